@@ -1,0 +1,117 @@
+using System;
+using wcl;
+
+
+namespace ElnoRex
+{
+	/// <summary>
+	/// Struct for BTDevice.
+	/// </summary>
+	internal struct BTDevice
+	{
+		/// <summary>
+		/// Device.
+		/// </summary>
+		public wclBluetoothDevice Device;
+
+		/// <summary>
+		/// Radio.
+		/// </summary>
+		public wclBluetoothRadio Radio;
+	}
+
+	/// <summary>
+	/// Conectivity to devices state variable.
+	/// </summary>
+	public enum BTState
+	{
+		/// <summary>
+		/// No selection.
+		/// </summary>
+		None,
+
+		/// <summary>
+		/// Devices found.
+		/// </summary>
+		Devices,
+
+		/// <summary>
+		/// Connecting.
+		/// </summary>
+		Connection,
+
+		/// <summary>
+		/// Device is connected.
+		/// </summary>
+		Connected
+	}
+
+	/// <summary>
+	/// Bluetooth devices.
+	/// </summary>
+	[Flags]
+	public enum BluetoothInstrument : uint
+	{
+		/// <summary>
+		/// obbera 330.
+		/// </summary>
+		obbera330 = 1 << 0,
+		/// <summary>
+		/// obbera 335.
+		/// </summary>
+		obbera335 = 1 << 1,
+		/// <summary>
+		/// obbera 340.
+		/// </summary>
+		obbera340 = 1 << 2,
+		/// <summary>
+		/// obbera 350 2010 CU.
+		/// </summary>
+		obbera350_2010_CU = 1 << 3,
+		/// <summary>
+		/// obbera 350 2010 MB.
+		/// </summary>
+		obbera350_2010_MB = 1 << 4,
+		/// <summary>
+		/// obbera 350.
+		/// </summary>
+		obbera350 = 1 << 5,
+		/// <summary>
+		/// obbera 308.
+		/// </summary>
+		obbera308 = 1 << 6,
+		/// <summary>
+		/// obbera 324.
+		/// </summary>
+		obbera324 = 1 << 7,
+		/// <summary>
+		/// obbera 320.
+		/// </summary>
+		obbera320 = 1 << 8,
+		/// <summary>
+		/// obbera 330i.
+		/// </summary>
+		obbera330i = 1 << 9,
+	}
+
+	/// <summary>
+	/// Result of BtConnection.Open.
+	/// </summary>
+	public enum BtConnectionResult : byte
+	{
+		/// <summary>
+		/// Everything okay.
+		/// </summary>
+		OK,
+
+		/// <summary>
+		/// Unknown error.
+		/// </summary>
+		Error,
+
+		/// <summary>
+		/// Already open.
+		/// </summary>
+		AlreadyOpen
+	}
+}

@@ -1,0 +1,13 @@
+namespace ElnoRex.Obbera330General
+{
+  /// <summary>
+  /// Describes a view identifier and the units it may be shown in.
+  /// </summary>
+  public struct IdentInfo
+  {
+    public ViewIdent viewIdent;
+    public string strViewIdent;
+    public byte byIdent;
+    public Einheit[] units;
+  }
+}

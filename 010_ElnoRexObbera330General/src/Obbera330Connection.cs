@@ -1,0 +1,13 @@
+namespace ElnoRex.Obbera330General
+{
+  /// <summary>
+  /// Implicit values 0 to 3. Reordering the members changes the numbers.
+  /// </summary>
+  public enum Obbera330Connection
+  {
+    USB,
+    IrDA,
+    Bluetooth,
+    Serial,
+  }
+}

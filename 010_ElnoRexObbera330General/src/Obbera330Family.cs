@@ -1,0 +1,12 @@
+namespace ElnoRex.Obbera330General
+{
+  /// <summary>
+  /// The declaration order fixes the numbers, and the first member is the default used in
+  /// Obbera330General.
+  /// </summary>
+  public enum Obbera330Family
+  {
+    obbera330_2004,
+    obbera330_2010,
+  }
+}

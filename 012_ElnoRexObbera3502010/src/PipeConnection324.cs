@@ -1,0 +1,45 @@
+using ElnoRex;
+
+namespace ElnoRex.Obbera350_2010
+{
+	class PipeConnection324
+	{
+		bool m_bIsTestGasAir;
+		bool? m_bIsGasBubble;
+		public ConnectionToPipeline Value
+		{
+			get
+			{
+				// Unless GasBubble has been set, the result stays NotConnected.
+				ConnectionToPipeline toPipeline = ConnectionToPipeline.NotConnected; //if first number = -1: unclear => don't show anything
+				if (m_bIsGasBubble.HasValue)
+				{
+					// A gas bubble of yes wins over the test gas; otherwise the test gas decides
+					// between air and other calibration.
+					if (m_bIsGasBubble == true && m_bIsGasBubble.HasValue)
+						toPipeline = ConnectionToPipeline.Tested;
+					else if (m_bIsTestGasAir)
+						toPipeline = ConnectionToPipeline.AirCalibrationOfSensor;
+					else
+						toPipeline = ConnectionToPipeline.OtherCalibrationOfSensor;
+				}
+				return toPipeline;
+			}
+		}
+
+		internal NoFloat TestGas
+		{
+			set
+			{
+				m_bIsTestGasAir = value.AssociateText == E_ASSOCIATE_TXT.TESTGAS_AIR;
+			}
+		}
+		internal NoFloat GasBubble
+		{
+			set
+			{
+				m_bIsGasBubble = value.AssociateText == E_ASSOCIATE_TXT.YES_VALUE;
+			}
+		}
+	}
+}
