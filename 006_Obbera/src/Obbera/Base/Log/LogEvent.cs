@@ -1,0 +1,4 @@
+namespace Obbera.Base.Log
+{
+  public delegate void LogEvent(object sender, LogEventArgs e);
+}

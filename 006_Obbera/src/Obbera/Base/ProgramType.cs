@@ -1,0 +1,54 @@
+namespace Obbera.Base
+{
+  /// <summary>
+  /// The edition of the program; Obbera.exe.config's ProgramType names one. Names that several
+  /// versions of the code spell differently share one value.
+  /// </summary>
+  public enum ProgramType
+  {
+    EasyHeat = 0,
+    easyHeat = 0,
+    EasyKool,
+    KOOL = EasyKool,
+    EasyEmission,
+    Service,
+    Services = Service,
+    ServicesRefrigerant,
+    Heizungscheck,
+    Logger,
+    Obbera_350,
+    Obbera_560,
+    Analysis,
+    easyAnalysis = Analysis,
+    Connect,
+    Basic,
+    Professional,
+    Pro = Professional,
+    Combustion,
+    Heating,
+    Frigo,
+    EMU,
+    Condensate,
+    Pressure,
+    HVAC,
+    Air,
+    KLM,
+    HeatingSystemEE,
+    SanitarySystems,
+    easyThermo,
+    THERMO = easyThermo,
+    easyComfort,
+    SmokeAndComfort,
+    S5,
+    EK,
+    BA,
+    Easy,
+    Alrinor,
+    Handheld,
+    Folder,
+    MEASUREMENTS,
+    EasyRegAssistant,
+    eMPROBook,
+    pdaObbera175CapeCodPda
+  }
+}

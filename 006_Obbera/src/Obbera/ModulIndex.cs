@@ -1,0 +1,76 @@
+namespace Obbera
+{
+  /// <summary>
+  /// Indexes of the program's modules. A link or favourite opens the module whose GetIndex()
+  /// returns the same number, so names that mean one module share its value.
+  /// </summary>
+  public enum ModulIndex
+  {
+    ModulIndexFirstTime = 1,
+    InitialPage = 1,
+
+    Customer = 100,
+    ShowCustomer = 100,
+    ShowCustomerChange = 101,
+    SearchCustomerSS = 102,
+    ShowSystemList = 105,
+    Systems = 110,
+    Cust_Systems = 111,
+    ActionCustomerImport = 120,
+    NewTask = 130,
+    ShowTask = 131,
+    ShowMeasurement = 140,
+    Easyheat_SearchMeasurement = 141,
+    ELEMENTS_MEAS = 142,
+    T300_ManageForms = 150,
+    OPERATE = 160,
+
+    Easyheat_ReadObbera330 = 3304,
+    Obbera330 = 3304,
+    EasyHeat_Config_330 = 3305,
+    ConfigureObbera330 = 3305,
+    Easyheat_OnlineObbera335 = 3306,
+    EasyHeat_Config_330_380 = 3384,
+    Easyheat_Messwerte_320 = 3160,
+    instrument320Read = 3160,
+    instrument320Load = 3161,
+    Easyheat_ConfigObbera320 = 3163,
+    instrument320Configure = 3163,
+    EasyHeat_Messwerte_300_2018 = 3040,
+    instrument300_2018Read = 3040,
+    EasyHeat_Config_300_2018 = 3044,
+    ConfigureObbera300_2018 = 3044,
+    instrument300_2018Configure = 3044,
+    EasyHeat_Messwerte_324 = 3240,
+    instrument324Read = 3240,
+    EasyHeat_Config_324 = 3244,
+    ConfigureObbera324 = 3244,
+    instrument324Configure = 3244,
+    EasyHeat_Messwerte_312 = 3120,
+    EasyHeat_Config_312 = 3124,
+    SV312_SVC = 3125,
+    EasyHeat_Messwerte_314 = 3140,
+    TG314_SVC = 3145,
+    Config3140300 = 3146,
+    Easyheat_ReadObbera350 = 3500,
+    Easyheat_OnlineObbera350 = 3501,
+    Easyheat_ConfigureObbera350 = 3502,
+    Config350 = 3502,
+    TG350_SVC = 3505,
+    LOG350_SVC = 3506,
+    ASTN350_HANDLER = 3507,
+    Easyheat_ReadObbera350_2010 = 3510,
+    Easyheat_OnlineObbera350_2010 = 3511,
+    Easyheat_ConfigureObbera350_2010 = 3512,
+    Easyheat_ReadLogger = 3600,
+    Config5620100 = 3620,
+    T560_ReadObbera560 = 5600,
+    T560_OnlineObbera560 = 5601,
+    T560_ConfigureObbera560 = 5602,
+    T560_MeasurementPointsRefrigerantStock = 5603,
+    T560_MeasurementPointsRefrigerantConsumption = 5604,
+    UrlHeatingCheck = 9000,
+
+    Configure = 19010
+  }
+}

@@ -1,0 +1,4 @@
+namespace Obbera.UI.Favorites
+{
+  public delegate void TFavoritesClickedEventHandler(object sender, TFavoritesClickedEventArgs e);
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using DalmeRex;
+using Obbera.UI.Errors;
+
+namespace Obbera.Tests
+{
+  /// <summary>
+  /// A fresh database in its own folder, and the message boxes of Obbera.UI.Errors.Error
+  /// answered by the test instead of a user.
+  /// </summary>
+  public sealed class TestEnvironment : IDisposable
+  {
+    public readonly string Folder = Path.Combine(Path.GetTempPath(), "ObberaTest" + Guid.NewGuid().ToString("N"));
+    public readonly List<string> Messages = new List<string>();
+    public DialogResult Answer = DialogResult.Yes;
+    private readonly List<IDisposable> m_open = new List<IDisposable>();
+
+    public TestEnvironment()
+    {
+      Directory.CreateDirectory(Folder);
+      Error.Show = (owner, text, caption, buttons, icon) => { Messages.Add(text); return Answer; };
+    }
+
+    public string DatabaseFile
+    {
+      get { return Path.Combine(Folder, "Obbera.db"); }
+    }
+
+    public Database OpenDatabase()
+    {
+      Database database = new Database(DatabaseFile);
+      m_open.Add(database);
+      return database;
+    }
+
+    // Runs the window's message loop until the condition holds or the time is up.
+    public static bool WaitFor(Func<bool> condition, int milliseconds)
+    {
+      DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+      while (!condition() && DateTime.Now < end)
+      {
+        Application.DoEvents();
+        System.Threading.Thread.Sleep(20);
+      }
+      return condition();
+    }
+
+    public void Dispose()
+    {
+      foreach (IDisposable item in m_open)
+        item.Dispose();
+      try { Directory.Delete(Folder, true); } catch (IOException) { }
+    }
+  }
+}
