@@ -16,6 +16,7 @@ using Infragistics.Win.UltraWinTabs;
 
 using Obbera.Base;
 using DalmeRex;
+using DB = DalmeRex;
 using Obbera.UI;
 using Obbera.UI.Controls;
 using Obbera.UI.Entry;
@@ -554,6 +555,8 @@ namespace Obbera.Modul.Customer
 			int iSystemsChanged = 0;
 			int iSystemsError = 0;
 			bool bZeroName = false;
+			string strLastCustomerID = string.Empty;								// the last imported customer becomes the actual one
+			string strLastCustomerName = string.Empty;
 
 			DataTable tableImport = m_dataGridPreview.DataSource as DataTable;
 			DB.Customer customer = new DB.Customer(m_database);
@@ -680,11 +683,14 @@ namespace Obbera.Modul.Customer
 					}
 					case DatabaseError.Duplicate:
 					{															// duplicate
-						// A duplicate insert falls back to an update of the existing record; the
-						// update result decides whether the row counts as changed or as an error.
+						// A duplicate insert falls back to an update of the existing record (found by
+						// its shown ID); the update result decides whether the row counts as changed
+						// or as an error.
+						string strIDShown = listImport.GetField("CustomerID");
+						listImport.SetField("CustomerID", customer.GetCustomerIDFromShowID(strIDShown));
 						if (customer.Update(m_programType, listImport))								// check: update worked ?
 						{
-							strCustomerIDShown = listImport.GetField("CustomerID");
+							strCustomerIDShown = strIDShown;
 							iCustomersChanged++;								// duplicated, but updtated
 						}
 						else
@@ -711,6 +717,8 @@ namespace Obbera.Modul.Customer
 				// is then skipped as having no customer ID.
 				listMeasplace.SetField("CustomerID", customer.GetCustomerIDFromShowID(strCustomerIDShown));
 				listMeasplace.AddField("OwnerAddress", "1");
+				if (listMeasplace.GetField("CustomerID").Length > 0)
+				{ strLastCustomerID = listMeasplace.GetField("CustomerID"); strLastCustomerName = listImport.GetField("LastName"); }
 
 				//================ Check if any measplace values are written ================
 				bool bSystemValues = false;
@@ -809,6 +817,8 @@ namespace Obbera.Modul.Customer
 			TMessageBox.Show(strMessage, m_rm.GetString("ImportCustomer"), 
 				MessageBoxButtons.OK, MessageBoxIcon.Information);
 
+			if (strLastCustomerID.Length > 0)
+				OnCustomerChanged(strLastCustomerID, strLastCustomerName);
 			// back to customer manager
 			OnLinkModul(ModulIndex.Customer);
 		}
@@ -1071,9 +1081,10 @@ namespace Obbera.Modul.Customer
 				strProvider += " ; User ID=" + m_textBoxUserId.Text;
 			if (m_textBoxPassword.Text.Length > 0)								// check: password
 				strProvider += " ; Jet OLEDB:Database Password=" + m_textBoxPassword.Text;
-			OleDbConnection connection = new OleDbConnection(strProvider);		// Create: connection
+			OleDbConnection connection;
 			try
 			{
+				connection = new OleDbConnection(strProvider);					// Create: connection (fails where OLE DB is missing)
 				connection.Open();												// Open: connection
 			}
 			catch	
@@ -1172,9 +1183,10 @@ namespace Obbera.Modul.Customer
 			if (strFile.ToLower().EndsWith(".xlsx"))
 				strProvider = "Provider=Microsoft.ACE.OLEDB.12.0;Password=\"\";User ID=Admin;Data Source=" + strFile + ";Mode=Share Deny Write;Extended Properties=\"HDR=YES;\";Jet OLEDB:Engine Type=37";
 
-			OleDbConnection connection = new OleDbConnection(strProvider);		// Create: connection
+			OleDbConnection connection;
 			try
 			{
+				connection = new OleDbConnection(strProvider);					// Create: connection (fails where OLE DB is missing)
 				connection.Open();												// Open: connection
 			}
 			catch (Exception ex)

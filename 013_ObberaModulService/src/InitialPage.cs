@@ -159,7 +159,7 @@ namespace Obbera.Modul.Service
       if( !config.HasFolder )
       {
         Noname noname = new Noname(database, m_programType);
-        Customer customer = new Customer(database);
+        DalmeRex.Customer customer = new DalmeRex.Customer(database);
         string customerId = customer.GetCustomerIDFromShowID( noname.SearchOrCreateAndReturnIdShown() );
 
         OnCustomerChanged( customerId, "NONAME" );

@@ -44,6 +44,10 @@ CREATE TABLE System (
   Special01 TEXT, Special02 TEXT, Special03 TEXT, Special04 TEXT, Special05 TEXT,
   Special06 TEXT, Special07 TEXT, Special08 TEXT, Special09 TEXT, Special10 TEXT,
   AdditionalData1 TEXT, AdditionalData2 TEXT, AdditionalData3 TEXT,
+  BoilerManufacturer TEXT, BoilerType TEXT, BoilerPower TEXT, BoilerPowerUnit TEXT, BoilerYear TEXT,
+  BoilerSerialNumber TEXT,
+  FurnaceManufacturer TEXT, FurnaceType TEXT, FurnacePower TEXT, FurnacePowerUnit TEXT, FurnaceYear TEXT,
+  FurnaceSerialNumber TEXT, FurnaceOrderNumber TEXT,
   LastChange DATETIME,
   ReplikID TEXT
 );

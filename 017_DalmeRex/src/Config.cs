@@ -110,6 +110,19 @@ namespace DalmeRex
       set { SetBool("IsCustomerIDNumeric", value); }
     }
 
+    // Customers and their systems are kept (off: measurements only).
+    public bool IsCustomerManagement
+    {
+      get { return GetBool("IsCustomerManagement", true); }
+      set { SetBool("IsCustomerManagement", value); }
+    }
+
+    public bool IsSystemIDNumeric
+    {
+      get { return GetBool("IsSystemIDNumeric", true); }
+      set { SetBool("IsSystemIDNumeric", value); }
+    }
+
     // Editions whose instruments keep a country in their address data.
     public bool HasCountryInAddressData(ProgramType programType)
     {
@@ -120,6 +133,39 @@ namespace DalmeRex
     {
       get { return GetBool("HasHeizungscheck", false); }
       set { SetBool("HasHeizungscheck", value); }
+    }
+    #endregion
+
+    #region customer import
+    // The last import's source file and kind (0 text file, 1 Access, 2 Excel).
+    public string ImportFile
+    {
+      get { return getValue("ImportFile", string.Empty); }
+      set { setValue("ImportFile", value); }
+    }
+
+    public int ImportType
+    {
+      get { int type; return int.TryParse(getValue("ImportType", "0"), out type) ? type : 0; }
+      set { setValue("ImportType", value.ToString()); }
+    }
+
+    // Whether a text file's first line (its header) is left out of the import.
+    public bool IsFirstImportLineIgnored
+    {
+      get { return GetBool("IsFirstImportLineIgnored", true); }
+      set { SetBool("IsFirstImportLineIgnored", value); }
+    }
+
+    // The field the import maps the source's column (counted from 0) to.
+    public string GetImportColumn(int column)
+    {
+      return getValue("ImportColumn" + column, string.Empty);
+    }
+
+    public void SetImportColumn(string field, int column)
+    {
+      setValue("ImportColumn" + column, field);
     }
     #endregion
 

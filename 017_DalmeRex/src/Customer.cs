@@ -301,9 +301,8 @@ namespace DalmeRex
                     if (column == null)
                         return customerIDShown;
 
-                    // The column is upper-cased in SQL but the value is not. The match therefore
-                    // only hits when the caller's value is already upper case.
-                    strSql += "UCASE(" + column + ") ='" + strValue.Replace("'", "''") + "' AND ";
+                    // Column and value are both upper-cased, so the match ignores case.
+                    strSql += "UCASE(" + column + ") ='" + strValue.ToUpper().Replace("'", "''") + "' AND ";
                 }
             }
 

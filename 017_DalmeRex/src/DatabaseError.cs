@@ -2,7 +2,8 @@ namespace DalmeRex
 {
   /// <summary>
   /// Result of a database write. The parts name the same result in several ways: those share
-  /// a value (Customer.Insert's DuplicateKey is what the import reads as Duplicate).
+  /// a value (Customer.Insert's DuplicateKey and HeatingSystem.Insert's SystemIDExists are what the
+  /// import reads as Duplicate).
   /// </summary>
   public enum DatabaseError
   {
@@ -14,7 +15,7 @@ namespace DalmeRex
     RecordDuplicateFailed = DuplicateKey,
     GeneralError = 2,
     SystemErrSave = 3,
-    SystemIDExists = 4,
+    SystemIDExists = DuplicateKey,
     SystemIDShownExists = 5,
     accessDenied = 6,
     DatabaseFull = 7

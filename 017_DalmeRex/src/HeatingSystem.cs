@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
 using System.Data.Common;
 using Obbera.Base;
 using Obbera.Base.Log;
@@ -59,6 +61,66 @@ namespace DalmeRex
         }
       }
       return DatabaseError.NoError;
+    }
+
+    // Writes the fields of the list that are columns of System into the system with its SystemID.
+    public bool Update(FieldList fields)
+    {
+      List<string> columns = new List<string>();
+      using (DbCommand command = CreateCommand("SELECT * FROM System WHERE 0 = 1"))
+      using (DbDataReader reader = command.ExecuteReader())
+      {
+        for (int i = 0; i < reader.FieldCount; i++)
+          columns.Add(reader.GetName(i));
+      }
+
+      StringBuilder sql = new StringBuilder("UPDATE System SET LastChange = @p0");
+      List<object> values = new List<object> { m_database.CurrentTimestamp };
+      for (int i = 0; i < fields.Count; i++)
+      {
+        string column = columns.Find(c => string.Equals(c, fields.GetFieldName(i), StringComparison.OrdinalIgnoreCase));
+        if (null == column || column == "SystemID" || column == "LastChange")
+          continue;
+        values.Add(fields.GetField(i));
+        sql.Append(", ").Append(column).Append(" = @p").Append(values.Count - 1);
+      }
+      values.Add(fields.GetField("SystemID"));
+      sql.Append(" WHERE SystemID = @p").Append(values.Count - 1);
+      m_database.OnLogMessage(this, new LogEventArgs(LogType.Detail, 9201, sql.ToString()));
+      using (DbCommand command = CreateCommand(sql.ToString(), values.ToArray()))
+      {
+        try
+        {
+          return command.ExecuteNonQuery() > 0;
+        }
+        catch (DbException err)
+        {
+          m_database.ShowDBError(err);
+          return false;
+        }
+      }
+    }
+
+    // The next free system number: one more than the highest number among the systems' keys and
+    // shown IDs.
+    public string GetNextSystemID()
+    {
+      using (DbCommand command = CreateCommand("SELECT MAX(MAX(IFNULL(INT(SystemID), 0)), MAX(IFNULL(INT(SystemIDShown), 0))) FROM System"))
+      {
+        object value = command.ExecuteScalar();
+        long last = (null == value || value is DBNull) ? 0 : Convert.ToInt64(value);
+        return (last + 1).ToString();
+      }
+    }
+
+    // The shown ID of the customer's system with that identifier, "-" if the customer has none.
+    public string GetSystemIDShownIdentifierCustomerID(string identifier, string customerID)
+    {
+      using (DbCommand command = CreateCommand("SELECT SystemIDShown FROM System WHERE Identifier = @p0 AND CustomerID = @p1", identifier, customerID))
+      {
+        object value = command.ExecuteScalar();
+        return (null == value || value is DBNull) ? "-" : Convert.ToString(value);
+      }
     }
 
     public void Delete(string systemID)

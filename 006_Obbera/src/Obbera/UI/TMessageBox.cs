@@ -11,5 +11,10 @@ namespace Obbera.UI
     {
       return Errors.Error.Show(null, text, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
     }
+
+    public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+    {
+      return Errors.Error.Show(null, text, caption, buttons, icon);
+    }
   }
 }

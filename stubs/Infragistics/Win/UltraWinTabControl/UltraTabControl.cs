@@ -1,0 +1,115 @@
+// Stand-in for Infragistics.Win.UltraWinTabControl.UltraTabControl (not served): a WinForms TabControl whose pages are
+// the visible UltraTabs; shared controls move onto whichever page is selected.
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinTabs;
+
+namespace Infragistics.Win.UltraWinTabControl
+{
+  public class UltraTabControl : TabControl
+  {
+    private readonly UltraTabsCollection m_tabs;
+    private readonly List<Control> m_sharedControls = new List<Control>();
+    private UltraTab m_previousTab;
+
+    public event SelectedTabChangedEventHandler SelectedTabChanged;
+
+    public UltraTabControl()
+    {
+      m_tabs = new UltraTabsCollection(this);
+    }
+
+    public ViewStyle ViewStyle { get; set; }
+
+    public TabLayoutStyle TabLayoutStyle { get; set; }
+
+    public UltraTabControlStyle Style { get; set; }
+
+    public int InterTabSpacing { get; set; }
+
+    public bool UseOsThemes { get; set; }
+
+    public UltraTabsCollection Tabs
+    {
+      get { return m_tabs; }
+    }
+
+    // Controls shown on every page.
+    public IList<Control> SharedControls
+    {
+      get { return new SharedControlList(this); }
+    }
+
+    public new UltraTab SelectedTab
+    {
+      get
+      {
+        UltraTabPageControl page = base.SelectedTab as UltraTabPageControl;
+        return null == page ? null : page.Tab;
+      }
+      set
+      {
+        if (null != value && value.Visible)
+          base.SelectedTab = value.TabPage;
+      }
+    }
+
+    // Puts the pages of the visible tabs into the control, in the order of the tabs.
+    internal void UpdatePages()
+    {
+      UltraTab selected = SelectedTab;
+      List<TabPage> pages = new List<TabPage>();
+      foreach (UltraTab tab in m_tabs)
+      {
+        if (tab.Visible)
+          pages.Add(tab.TabPage);
+      }
+      bool same = pages.Count == TabPages.Count;
+      for (int i = 0; same && i < pages.Count; i++)
+        same = TabPages[i] == pages[i];
+      if (same)
+        return;
+      TabPages.Clear();
+      TabPages.AddRange(pages.ToArray());
+      if (null != selected && selected.Visible)
+        base.SelectedTab = selected.TabPage;
+      MoveSharedControls();
+    }
+
+    private void MoveSharedControls()
+    {
+      TabPage page = base.SelectedTab;
+      if (null == page)
+        return;
+      foreach (Control control in m_sharedControls)
+        page.Controls.Add(control);
+    }
+
+    protected override void OnSelectedIndexChanged(EventArgs e)
+    {
+      base.OnSelectedIndexChanged(e);
+      MoveSharedControls();
+      UltraTab tab = SelectedTab;
+      if (null != SelectedTabChanged)
+        SelectedTabChanged(this, new SelectedTabChangedEventArgs(tab, m_previousTab));
+      m_previousTab = tab;
+    }
+
+    private class SharedControlList : List<Control>, IList<Control>
+    {
+      private readonly UltraTabControl m_owner;
+
+      public SharedControlList(UltraTabControl owner) : base(owner.m_sharedControls)
+      {
+        m_owner = owner;
+      }
+
+      public new void Add(Control control)
+      {
+        m_owner.m_sharedControls.Add(control);
+        m_owner.MoveSharedControls();
+      }
+    }
+  }
+}
