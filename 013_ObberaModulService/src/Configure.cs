@@ -322,7 +322,7 @@ namespace Obbera.Modul.Service
         private void OnFillDatabase(object sender, EventArgs e)
         {
 
-            Customer customer = new Customer(m_database);
+            DalmeRex.Customer customer = new DalmeRex.Customer(m_database);
             HeatingSystem system = new HeatingSystem(m_database);
 
             int numCustomers;

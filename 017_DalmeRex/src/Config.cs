@@ -169,6 +169,230 @@ namespace DalmeRex
     }
     #endregion
 
+    #region configuration (module Configure)
+    public bool IsTaskManagement
+    {
+      get { return GetBool("IsTaskManagement", false); }
+      set { SetBool("IsTaskManagement", value); }
+    }
+
+    public bool IsDataSheet
+    {
+      get { return GetBool("IsDataSheet", false); }
+      set { SetBool("IsDataSheet", value); }
+    }
+
+    public bool LogCommunication
+    {
+      get { return GetBool("LogCommunication", false); }
+      set { SetBool("LogCommunication", value); }
+    }
+
+    public bool SynchronizeTime
+    {
+      get { return GetBool("SynchronizeTime", true); }
+      set { SetBool("SynchronizeTime", value); }
+    }
+
+    public bool AutoUpdateCheck
+    {
+      get { return GetBool("AutoUpdateCheck", true); }
+      set { SetBool("AutoUpdateCheck", value); }
+    }
+
+    public bool ShowOffsetFactor
+    {
+      get { return GetBool("ShowOffsetFactor", false); }
+      set { SetBool("ShowOffsetFactor", value); }
+    }
+
+    public bool IsDemo
+    {
+      get { return GetBool("IsDemo", false); }
+      set { SetBool("IsDemo", value); }
+    }
+
+    public bool HasComplianceTest
+    {
+      get { return GetBool("HasComplianceTest", false); }
+      set { SetBool("HasComplianceTest", value); }
+    }
+
+    public bool UseEmulatorComplianceTesting
+    {
+      get { return GetBool("UseEmulatorComplianceTesting", false); }
+      set { SetBool("UseEmulatorComplianceTesting", value); }
+    }
+
+    public bool CheckMeasurementSignature
+    {
+      get { return GetBool("CheckMeasurementSignature", false); }
+      set { SetBool("CheckMeasurementSignature", value); }
+    }
+
+    public bool IsObbera350Maritime
+    {
+      get { return GetBool("IsObbera350Maritime", false); }
+      set { SetBool("IsObbera350Maritime", value); }
+    }
+
+    public bool IsObbera350_2010_Fake
+    {
+      get { return GetBool("IsObbera350_2010_Fake", false); }
+      set { SetBool("IsObbera350_2010_Fake", value); }
+    }
+
+    public bool IgnoreObbera330_380BoxStatus
+    {
+      get { return GetBool("IgnoreObbera330_380BoxStatus", false); }
+      set { SetBool("IgnoreObbera330_380BoxStatus", value); }
+    }
+
+    public bool IsObbera360
+    {
+      get { return GetBool("IsObbera360", false); }
+      set { SetBool("IsObbera360", value); }
+    }
+
+    public bool IsObbera560
+    {
+      get { return GetBool("IsObbera560", false); }
+      set { SetBool("IsObbera560", value); }
+    }
+
+    public string OwnerCompany
+    {
+      get { return getValue("OwnerCompany", ""); }
+      set { setValue("OwnerCompany", value); }
+    }
+
+    public string OwnerStreet
+    {
+      get { return getValue("OwnerStreet", ""); }
+      set { setValue("OwnerStreet", value); }
+    }
+
+    public string OwnerCity
+    {
+      get { return getValue("OwnerCity", ""); }
+      set { setValue("OwnerCity", value); }
+    }
+
+    public string OwnerCountry
+    {
+      get { return getValue("OwnerCountry", ""); }
+      set { setValue("OwnerCountry", value); }
+    }
+
+    public string OwnerPhone
+    {
+      get { return getValue("OwnerPhone", ""); }
+      set { setValue("OwnerPhone", value); }
+    }
+
+    public string OwnerMobile
+    {
+      get { return getValue("OwnerMobile", ""); }
+      set { setValue("OwnerMobile", value); }
+    }
+
+    public string OwnerFax
+    {
+      get { return getValue("OwnerFax", ""); }
+      set { setValue("OwnerFax", value); }
+    }
+
+    public string OwnerEmail
+    {
+      get { return getValue("OwnerEmail", ""); }
+      set { setValue("OwnerEmail", value); }
+    }
+
+    public string OwnerHomepage
+    {
+      get { return getValue("OwnerHomepage", ""); }
+      set { setValue("OwnerHomepage", value); }
+    }
+
+    // Connections of the instruments: a port name (COM1 …) or USB.
+    public string Connection324
+    {
+      get { return getValue("Connection324", "USB"); }
+      set { setValue("Connection324", value); }
+    }
+
+    public string Connection350
+    {
+      get { return getValue("Connection350", "USB"); }
+      set { setValue("Connection350", value); }
+    }
+
+    // Preferred units, as codes (see Configure's units pages).
+    public string PreferedTemperature
+    {
+      get { return getValue("PreferedTemperature", "0"); }
+      set { setValue("PreferedTemperature", value); }
+    }
+
+    public string PreferedLength
+    {
+      get { return getValue("PreferedLength", "0"); }
+      set { setValue("PreferedLength", value); }
+    }
+
+    public string PreferedPressure
+    {
+      get { return getValue("PreferedPressure", "0"); }
+      set { setValue("PreferedPressure", value); }
+    }
+
+    public string PreferedRefrigerant
+    {
+      get { return getValue("PreferedRefrigerant", "0"); }
+      set { setValue("PreferedRefrigerant", value); }
+    }
+
+    public string PreferedOilAmount
+    {
+      get { return getValue("PreferedOilAmount", "0"); }
+      set { setValue("PreferedOilAmount", value); }
+    }
+
+    public string PreferedAltitude
+    {
+      get { return getValue("PreferedAltitude", "0"); }
+      set { setValue("PreferedAltitude", value); }
+    }
+
+    // The look of the program's windows.
+    public string ColorScheme
+    {
+      get { return getValue("ColorScheme", "Blue"); }
+      set { setValue("ColorScheme", value); }
+    }
+
+    // The program's language (a culture name; empty: the system's), taken at the start.
+    public string Language
+    {
+      get { return getValue("Language", ""); }
+      set { setValue("Language", value); }
+    }
+
+    // The logger's measurement interval in seconds.
+    public string LoggerInterval
+    {
+      get { return getValue("LoggerInterval", "60"); }
+      set { setValue("LoggerInterval", value); }
+    }
+
+    // The folder the last backup of the database went to.
+    public string BackupFolder
+    {
+      get { return getValue("BackupFolder", ""); }
+      set { setValue("BackupFolder", value); }
+    }
+    #endregion
+
     #region instruments in use
     public bool IsLogger
     {
@@ -239,6 +463,7 @@ namespace DalmeRex
     public bool IsObbera330_380_Allowed
     {
       get { return GetBool("IsObbera330_380_Allowed", false); }
+      set { SetBool("IsObbera330_380_Allowed", value); }
     }
     #endregion
   }

@@ -29,6 +29,10 @@ namespace Obbera
 
       using (Database database = new Database(DatabaseFile))
       {
+        // The language chosen in the configuration (none: the system's).
+        string language = new Config(database).Language;
+        if (language.Length > 0)
+          Localize.Language = new System.Globalization.CultureInfo(language);
         Application.Run(new MainWindow(database, ProgramTypeSetting, UserRightsSetting));
       }
     }

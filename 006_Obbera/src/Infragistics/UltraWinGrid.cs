@@ -1,0 +1,5 @@
+// The Infragistics namespace TabPageAutoUpdate (013) and LoadDevice (008) name in a using line; they
+// use nothing from it. An empty namespace is seen only inside its own assembly, so it is declared here.
+namespace Infragistics.Win.UltraWinGrid
+{
+}
