@@ -9,6 +9,7 @@ using Obbera.Base;
 using Obbera.Modul.Service;
 using Obbera.UI.Controls;
 using Xunit;
+using static Obbera.Tests.TestEnvironment;
 
 namespace Obbera.Tests
 {
@@ -23,17 +24,6 @@ namespace Obbera.Tests
       Assert.True(window.Open((int)ModulIndex.Configure));
       Assert.IsType<Configure>(window.ActualModul);
       return window;
-    }
-
-    private static IEnumerable<T> All<T>(Control parent) where T : Control
-    {
-      foreach (Control child in parent.Controls)
-      {
-        if (child is T)
-          yield return (T)child;
-        foreach (T inner in All<T>(child))
-          yield return inner;
-      }
     }
 
     private static UltraTabControl Tabs(MainWindow window)

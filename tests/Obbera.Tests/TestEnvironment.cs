@@ -48,6 +48,18 @@ namespace Obbera.Tests
       return condition();
     }
 
+    // The controls of that type in the control, at any depth.
+    public static IEnumerable<T> All<T>(Control parent) where T : Control
+    {
+      foreach (Control child in parent.Controls)
+      {
+        if (child is T)
+          yield return (T)child;
+        foreach (T inner in All<T>(child))
+          yield return inner;
+      }
+    }
+
     public void Dispose()
     {
       foreach (IDisposable item in m_open)
