@@ -718,7 +718,10 @@ namespace Obbera.Modul.Customer
 				listMeasplace.SetField("CustomerID", customer.GetCustomerIDFromShowID(strCustomerIDShown));
 				listMeasplace.AddField("OwnerAddress", "1");
 				if (listMeasplace.GetField("CustomerID").Length > 0)
-				{ strLastCustomerID = listMeasplace.GetField("CustomerID"); strLastCustomerName = listImport.GetField("LastName"); }
+				{
+					strLastCustomerID = listMeasplace.GetField("CustomerID");
+					strLastCustomerName = listImport.GetField("LastName");
+				}
 
 				//================ Check if any measplace values are written ================
 				bool bSystemValues = false;
