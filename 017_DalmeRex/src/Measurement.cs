@@ -1,0 +1,119 @@
+using System;
+using System.Data.Common;
+using System.IO;
+using System.Text;
+using Obbera.Base;
+using Obbera.Base.Log;
+
+namespace DalmeRex
+{
+  /// <summary>
+  /// Access to the stored measurements (table Measurement). A measurement's protocol is the file
+  /// "M" + its ID padded to 8 digits + ".XML" in the database folder.
+  /// </summary>
+  public class Measurement
+  {
+    private readonly Database m_database;
+
+    public Measurement(Database database)
+    {
+      m_database = database;
+    }
+
+    private DbCommand CreateCommand(string sql, params object[] values)
+    {
+      DbCommand command = m_database.Connection.CreateCommand();
+      command.CommandText = sql;
+      for (int i = 0; i < values.Length; i++)
+      {
+        DbParameter parameter = command.CreateParameter();
+        parameter.ParameterName = "@p" + i;
+        parameter.Value = values[i];
+        command.Parameters.Add(parameter);
+      }
+      return command;
+    }
+
+    public string GetProtocolFileName(string measurementID)
+    {
+      return Path.Combine(m_database.Directory, "M" + measurementID.PadLeft(8, '0') + ".XML");
+    }
+
+    // The measurement's row; bCheckSignature is taken by callers that verify signed data, which
+    // this database does not hold.
+    public FieldList GetMeasurementDetails(string measurementID, bool bCheckSignature, bool bInvariant)
+    {
+      using (DbCommand command = CreateCommand("SELECT * FROM Measurement WHERE MeasurementID = @p0", measurementID))
+      using (DbDataReader reader = command.ExecuteReader())
+      {
+        if (reader.Read())
+          return m_database.FillFromDataReader(reader, bInvariant);
+      }
+      return new FieldList();
+    }
+
+    // The highest numeric ID plus one ("1" for an empty table).
+    public string GetNextMeasurementID()
+    {
+      using (DbCommand command = CreateCommand("SELECT MAX(INT(MeasurementID)) FROM Measurement"))
+      {
+        object value = command.ExecuteScalar();
+        return (null == value || value is DBNull) ? "1" : (Convert.ToInt64(value) + 1).ToString();
+      }
+    }
+
+    // A new row; a protocol given as text is written to the measurement's protocol file.
+    public DatabaseError Insert(FieldList fields, string strProtocol)
+    {
+      using (DbCommand command = CreateCommand("SELECT COUNT(*) FROM Measurement WHERE MeasurementID = @p0", fields.GetField("MeasurementID")))
+      {
+        if (Convert.ToInt32(command.ExecuteScalar()) > 0)
+          return DatabaseError.RecordDuplicateFailed;
+      }
+      string strInsert = m_database.MakeInsert("Measurement", fields);
+      m_database.OnLogMessage(this, new LogEventArgs(LogType.Detail, 9300, strInsert));
+      using (DbCommand command = CreateCommand(strInsert))
+      {
+        try
+        {
+          command.ExecuteNonQuery();
+        }
+        catch (DbException err)
+        {
+          m_database.ShowDBError(err);
+          return DatabaseError.GeneralError;
+        }
+      }
+      if (!string.IsNullOrEmpty(strProtocol))
+        File.WriteAllText(GetProtocolFileName(fields.GetField("MeasurementID")), strProtocol, Encoding.UTF8);
+      return DatabaseError.NoError;
+    }
+
+    // Removes the row and its protocol file.
+    public bool Delete(string measurementID)
+    {
+      if (!m_database.Delete("Measurement", "MeasurementID", measurementID))
+        return false;
+      string file = GetProtocolFileName(measurementID);
+      try
+      {
+        if (File.Exists(file))
+          File.Delete(file);
+      }
+      catch (IOException)
+      {
+        return false;
+      }
+      return true;
+    }
+
+    public string GetFormularID(string measurementID)
+    {
+      using (DbCommand command = CreateCommand("SELECT FormularID FROM Measurement WHERE MeasurementID = @p0", measurementID))
+      {
+        object value = command.ExecuteScalar();
+        return (null == value || value is DBNull) ? string.Empty : Convert.ToString(value);
+      }
+    }
+  }
+}
