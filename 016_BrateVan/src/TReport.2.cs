@@ -368,8 +368,8 @@ namespace BrateVan
             // Hard margins are read from the device context before PageUnit is changed. GetHdc
             // must be paired with ReleaseHdc before drawing again through Graphics.
             IntPtr hdc = g.GetHdc ();
-            int iHardMarginX = GetDeviceCaps ( hdc.ToInt32 (), PHYSICALOFFSETX );
-            int iHardMarginY = GetDeviceCaps ( hdc.ToInt32 (), PHYSICALOFFSETY );
+            int iHardMarginX = GetDeviceCaps ( hdc, PHYSICALOFFSETX );
+            int iHardMarginY = GetDeviceCaps ( hdc, PHYSICALOFFSETY );
             g.ReleaseHdc ( hdc );
             // Field rectangles below are converted from 1/100 mm to device pixels: value * dpi /
             // 254.

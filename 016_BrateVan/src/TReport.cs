@@ -31,7 +31,7 @@ namespace BrateVan
         /// by the unprintable border of the device.
         /// </summary>
         [DllImport ( "gdi32.dll" )]
-        private static extern int GetDeviceCaps ( int hdc, int capindex );
+        private static extern int GetDeviceCaps ( IntPtr hdc, int capindex );
         /// <summary>
         /// Device capability indices for the physical page offsets in device units; these are the
         /// GDI index values passed to GetDeviceCaps.

@@ -47,3 +47,15 @@ CREATE TABLE System (
   LastChange DATETIME,
   ReplikID TEXT
 );
+
+CREATE TABLE Report (
+  TemplateName TEXT NOT NULL PRIMARY KEY,
+  Description TEXT,
+  Culture TEXT,
+  TemplateXML TEXT
+);
+
+CREATE TABLE Logo (
+  LogoID INTEGER PRIMARY KEY,
+  Image BLOB
+);

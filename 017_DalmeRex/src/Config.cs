@@ -116,6 +116,20 @@ namespace DalmeRex
       return programType == ProgramType.Service || programType == ProgramType.EasyEmission;
     }
 
+    // The instrument offers the compliance test (calibration-gas checks in the reports).
+    public bool HasComplianceTest
+    {
+      get { return GetBool("HasComplianceTest", false); }
+      set { SetBool("HasComplianceTest", value); }
+    }
+
+    // Names of the measurement channels read so far, '$'-separated.
+    public string AvailableChannels
+    {
+      get { return getValueLong("AvailableChannels", string.Empty); }
+      set { setValueLong("AvailableChannels", value); }
+    }
+
     public bool HasHeizungscheck
     {
       get { return GetBool("HasHeizungscheck", false); }

@@ -24,6 +24,7 @@ namespace Obbera
     ELEMENTS_MEAS = 142,
     T300_ManageForms = 150,
     OPERATE = 160,
+    ReportDesign = 170,
 
     Easyheat_ReadObbera330 = 3304,
     Obbera330 = 3304,

@@ -1,0 +1,181 @@
+using System;
+using System.Data;
+using System.Drawing;
+
+namespace BrateVan.Printing
+{
+    /// <summary>
+    /// prints the rows of a data table below a top position, one line a row under a header of
+    /// the column captions, and goes on on the next page where the page is full
+    /// </summary>
+    public class DataTablePrinter
+    {
+        private DataTable m_dataTable;
+        private bool m_bOptimizeOneRow;
+        private bool m_bNoHeader;
+        private Int32[] m_iRanges;
+        private float m_fFontHeight;
+        private int m_iTableArea;
+        private int m_iTableRange;
+        private int m_iTableType;
+        private RectangleF m_bounds;
+        private int m_iNextRow;
+        private float m_fYPos;
+
+        /// <summary>
+        /// bOptimizeOneRow: a table of one row is printed as one line per column (caption and
+        /// value); bNoHeader: no line of column captions
+        /// </summary>
+        public DataTablePrinter ( DataTable dataTable, bool bOptimizeOneRow, bool bNoHeader )
+        {
+            m_dataTable = dataTable;
+            m_bOptimizeOneRow = bOptimizeOneRow;
+            m_bNoHeader = bNoHeader;
+            m_fFontHeight = 10;
+            m_bounds = RectangleF.Empty;
+            m_iNextRow = -1;
+        }
+
+        /// <summary>
+        /// first row of each measurement in the table; TableRange n (from 1) prints the rows of
+        /// the n-th measurement only
+        /// </summary>
+        public Int32[] Ranges
+        {
+            get { return m_iRanges; }
+            set { m_iRanges = value; }
+        }
+
+        /// <summary>
+        /// font size in points
+        /// </summary>
+        public float FontHeight
+        {
+            get { return m_fFontHeight; }
+            set { m_fFontHeight = value; }
+        }
+
+        /// <summary>
+        /// 0: the table flows over the page from the top position on; else it is printed inside Bounds
+        /// </summary>
+        public int TableArea
+        {
+            get { return m_iTableArea; }
+            set { m_iTableArea = value; }
+        }
+
+        public int TableRange
+        {
+            get { return m_iTableRange; }
+            set { m_iTableRange = value; }
+        }
+
+        public int TableType
+        {
+            get { return m_iTableType; }
+            set { m_iTableType = value; }
+        }
+
+        /// <summary>
+        /// rectangle (in the units of the graphics) that holds the table when TableArea is not 0
+        /// </summary>
+        public RectangleF Bounds
+        {
+            get { return m_bounds; }
+            set { m_bounds = value; }
+        }
+
+        /// <summary>
+        /// position below the last printed line
+        /// </summary>
+        public float GetYPos ()
+        {
+            return m_fYPos;
+        }
+
+        /// <summary>
+        /// first and last (excluded) row to print
+        /// </summary>
+        private void GetRowRange ( out int iFirst, out int iEnd )
+        {
+            iFirst = 0;
+            iEnd = m_dataTable.Rows.Count;
+            if ( m_iRanges != null && m_iTableRange > 0 && m_iTableRange <= m_iRanges.Length )
+            {
+                iFirst = m_iRanges[ m_iTableRange - 1 ];
+                if ( m_iTableRange < m_iRanges.Length )
+                    iEnd = Math.Min ( iEnd, m_iRanges[ m_iTableRange ] );
+            }
+        }
+
+        /// <summary>
+        /// prints from fTop on (inside Bounds when TableArea is not 0); true, if rows are left for
+        /// the next page
+        /// </summary>
+        public bool Print ( Graphics g, float fTop )
+        {
+            int iFirst, iEnd;
+            GetRowRange ( out iFirst, out iEnd );
+            RectangleF area;
+            if ( m_iTableArea != 0 && !m_bounds.IsEmpty )
+            {
+                area = m_bounds;
+                m_iNextRow = iFirst;
+            }
+            else
+            {
+                // Without bounds the table uses the page less a margin of 1 cm.
+                RectangleF page = g.VisibleClipBounds;
+                float fMarginX = g.DpiX / 2.54f;
+                float fMarginY = g.DpiY / 2.54f;
+                area = new RectangleF ( page.X + fMarginX, Math.Max ( fTop, page.Y + fMarginY ),
+                                        page.Width - 2 * fMarginX, page.Bottom - fMarginY - Math.Max ( fTop, page.Y + fMarginY ) );
+                if ( m_iNextRow < iFirst )
+                    m_iNextRow = iFirst;
+            }
+            int iColumns = m_dataTable.Columns.Count;
+            using ( Font font = new Font ( "Arial", m_fFontHeight, FontStyle.Regular, GraphicsUnit.Point ) )
+            {
+                float fLine = font.GetHeight ( g ) * 1.2f;
+                float y = area.Y;
+                if ( m_bOptimizeOneRow && iEnd - iFirst == 1 )
+                {
+                    float fHalf = area.Width / 2;
+                    for ( int c = 0; c < iColumns && y + fLine <= area.Bottom; c++ )
+                    {
+                        g.DrawString ( m_dataTable.Columns[ c ].Caption, font, Brushes.Black, new RectangleF ( area.X, y, fHalf, fLine ) );
+                        g.DrawString ( m_dataTable.Rows[ iFirst ][ c ].ToString (), font, Brushes.Black, new RectangleF ( area.X + fHalf, y, fHalf, fLine ) );
+                        y += fLine;
+                    }
+                    m_fYPos = y;
+                    m_iNextRow = -1;
+                    return false;
+                }
+                float fColumn = iColumns > 0 ? area.Width / iColumns : area.Width;
+                if ( !m_bNoHeader )
+                {
+                    for ( int c = 0; c < iColumns; c++ )
+                        g.DrawString ( m_dataTable.Columns[ c ].Caption, font, Brushes.Black, new RectangleF ( area.X + c * fColumn, y, fColumn, fLine ) );
+                    y += fLine;
+                    g.DrawLine ( Pens.Black, area.X, y, area.Right, y );
+                }
+                while ( m_iNextRow < iEnd && y + fLine <= area.Bottom )
+                {
+                    DataRow row = m_dataTable.Rows[ m_iNextRow ];
+                    for ( int c = 0; c < iColumns; c++ )
+                        g.DrawString ( row[ c ].ToString (), font, Brushes.Black, new RectangleF ( area.X + c * fColumn, y, fColumn, fLine ) );
+                    y += fLine;
+                    m_iNextRow++;
+                }
+                m_fYPos = y;
+            }
+            // A table inside bounds prints what fits; a flowing table goes on on the next page.
+            if ( m_iTableArea != 0 || m_iNextRow >= iEnd )
+            {
+                m_iNextRow = -1;
+                return false;
+            }
+            return true;
+        }
+    }
+}
