@@ -129,6 +129,13 @@ namespace DalmeRex
       return programType == ProgramType.Service || programType == ProgramType.EasyEmission;
     }
 
+    // Names of the measurement channels read so far, '$'-separated.
+    public string AvailableChannels
+    {
+      get { return getValueLong("AvailableChannels", string.Empty); }
+      set { setValueLong("AvailableChannels", value); }
+    }
+
     public bool HasHeizungscheck
     {
       get { return GetBool("HasHeizungscheck", false); }

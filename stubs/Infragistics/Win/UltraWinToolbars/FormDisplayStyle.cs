@@ -6,6 +6,7 @@ namespace Infragistics.Win.UltraWinToolbars
     Default,
     Standard,
     RoundedFormWithSkinnedToolbars,
-    RoundedSizable
+    RoundedSizable,
+    RoundedFixed
   }
 }
