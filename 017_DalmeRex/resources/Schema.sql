@@ -48,6 +48,25 @@ CREATE TABLE System (
   BoilerSerialNumber TEXT,
   FurnaceManufacturer TEXT, FurnaceType TEXT, FurnacePower TEXT, FurnacePowerUnit TEXT, FurnaceYear TEXT,
   FurnaceSerialNumber TEXT, FurnaceOrderNumber TEXT,
+  Altitude TEXT, BoilerPowerText TEXT, BoilerTypeInt TEXT, ComplDescription TEXT,
+  ComplEquipment TEXT, ComplEquipmentId TEXT, ComplEquipmentManufacturer TEXT,
+  ComplEquipmentModel TEXT, ComplEquipmentO2Correct TEXT, ComplEquipmentPermitCo TEXT,
+  ComplEquipmentPermitNOX TEXT, ComplEquipmentPermitNo TEXT, ComplEquipmentPermitUnit TEXT,
+  ComplEquipmentPermitload TEXT, ComplEquipmentSerial TEXT, ComplEquipmentSiteRated TEXT,
+  ComplEquipmentSiteRpm TEXT, ComplFuelEngineHorsepower TEXT, ComplFuelEnginePowerUnit TEXT,
+  ComplFuelHeatInput TEXT, ComplFuelName TEXT, ComplFuelSpecificFuelComsumption TEXT,
+  ComplFuelType TEXT, ComplSicNaics TEXT, ComplTestDataFuelHeatContent TEXT,
+  ComplTestDataFuelUsage TEXT, ComplTestDataHourOperated TEXT, ComplTestDataPoint TEXT,
+  ComplTestDataType TEXT, ComplThirdPCity TEXT, ComplThirdPCompanyName TEXT, ComplThirdPEmail TEXT,
+  ComplThirdPPerson TEXT, ComplThirdPPhone TEXT, ComplThirdPPoBox TEXT, ComplThirdPPoCity TEXT,
+  ComplThirdPPoZipCode TEXT, ComplThirdPRemark TEXT, ComplThirdPSameasFolder TEXT,
+  ComplThirdPStreet TEXT, ComplThirdPZipcode TEXT, CrossDimA TEXT, CrossDimB TEXT,
+  CrossSectionType TEXT, DewpAmbAir TEXT, FillupOil TEXT, FillupRefrigerant TEXT,
+  FurnacePowerText TEXT, HumAmbAir TEXT, InjectorType TEXT, InstallDate TEXT, LastChimneyVisit TEXT,
+  LastMaintenance TEXT, LastService TEXT, MaintenanceInterval TEXT, MaxPressHigh TEXT,
+  MaxPressLow TEXT, NextMaintenance TEXT, OffsetFactor TEXT, PitotFactor TEXT, Refrigerant TEXT,
+  SmokeOutletType TEXT, StartUpBoiler TEXT, StartUpBurner TEXT, TempAmbAir TEXT, Special11 TEXT,
+  Special12 TEXT, Special13 TEXT, Special14 TEXT, Special15 TEXT, Special16 TEXT, DataSheet TEXT,
   LastChange DATETIME,
   ReplikID TEXT
 );
@@ -63,3 +82,52 @@ CREATE TABLE Logo (
   LogoID INTEGER PRIMARY KEY,
   Image BLOB
 );
+
+CREATE TABLE TASK (
+  TaskID TEXT NOT NULL PRIMARY KEY,
+  SystemID TEXT,
+  InitialTime DATETIME,
+  StartTime DATETIME,
+  Employee1 TEXT,
+  Description TEXT,
+  TaskType INTEGER,
+  TaskState INTEGER,
+  LastChange DATETIME
+);
+
+CREATE TABLE Measurement (
+  MeasurementID TEXT NOT NULL PRIMARY KEY,
+  SystemID TEXT,
+  MeasureTime DATETIME,
+  EndTime DATETIME,
+  Type INTEGER,
+  FormularID TEXT,
+  Protocol TEXT,
+  LastChange DATETIME
+);
+
+CREATE TABLE Formular (
+  FormularID TEXT NOT NULL PRIMARY KEY,
+  Template TEXT,
+  LastChange DATETIME
+);
+
+CREATE TABLE FormularData (
+  FormularID TEXT NOT NULL,
+  FieldName TEXT NOT NULL,
+  FieldValue TEXT,
+  PRIMARY KEY (FormularID, FieldName)
+);
+
+CREATE TABLE Refrigerants (
+  Name TEXT NOT NULL PRIMARY KEY
+);
+
+INSERT INTO Refrigerants (Name) VALUES ('R134a');
+INSERT INTO Refrigerants (Name) VALUES ('R404A');
+INSERT INTO Refrigerants (Name) VALUES ('R407C');
+INSERT INTO Refrigerants (Name) VALUES ('R410A');
+INSERT INTO Refrigerants (Name) VALUES ('R22');
+INSERT INTO Refrigerants (Name) VALUES ('R32');
+INSERT INTO Refrigerants (Name) VALUES ('R290');
+INSERT INTO Refrigerants (Name) VALUES ('R744');

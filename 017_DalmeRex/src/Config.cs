@@ -177,6 +177,13 @@ namespace DalmeRex
     #endregion
 
     #region configuration (module Configure)
+    // The heating-system screens keep the data of the French maintenance attestation (boiler
+    // classes, smoke outlet, last service).
+    public bool HasAttestationDEntretien(ProgramType programType)
+    {
+      return GetBool("HasAttestationDEntretien", false);
+    }
+
     public bool IsTaskManagement
     {
       get { return GetBool("IsTaskManagement", false); }
@@ -447,6 +454,12 @@ namespace DalmeRex
     {
       get { return GetBool("IsObbera350_2010", true); }
       set { SetBool("IsObbera350_2010", value); }
+    }
+
+    public bool IsObbera300
+    {
+      get { return GetBool("IsObbera300", false); }
+      set { SetBool("IsObbera300", value); }
     }
 
     public bool IsObbera300_2018

@@ -39,11 +39,16 @@ namespace DalmeRex
         return Convert.ToInt32(command.ExecuteScalar());
     }
 
-    // A new system: its key (SystemID) must be unused.
+    // A new system: its key (SystemID) must be unused, and so must its shown ID if it has one. A
+    // list without a key gets the next free system number, written into the list.
     public DatabaseError Insert(FieldList fields)
     {
+      if (fields.GetField("SystemID").Length == 0)
+        fields.SetField("SystemID", GetNextSystemID());
       if (Count("SELECT COUNT(*) FROM System WHERE SystemID = @p0", fields.GetField("SystemID")) > 0)
         return DatabaseError.SystemIDExists;
+      if (IsSystemIDShownUsed(fields.GetField("SystemIDShown")))
+        return DatabaseError.SystemIDShownExists;
 
       string strInsert = m_database.MakeInsert("System", fields);
       m_database.OnLogMessage(this, new LogEventArgs(LogType.Detail, 9200, strInsert));
@@ -121,6 +126,42 @@ namespace DalmeRex
         object value = command.ExecuteScalar();
         return (null == value || value is DBNull) ? "-" : Convert.ToString(value);
       }
+    }
+
+    // The system's row (empty list if there is none).
+    public FieldList GetSystemDetails(string systemID, bool bInvariant)
+    {
+      using (DbCommand command = CreateCommand("SELECT * FROM System WHERE SystemID = @p0", systemID))
+      using (DbDataReader reader = command.ExecuteReader())
+      {
+        if (reader.Read())
+          return m_database.FillFromDataReader(reader, bInvariant);
+      }
+      return new FieldList();
+    }
+
+    // Adds the system's columns to the list as "System" + column (LastChange and ReplikID left out).
+    public void FillSystemData(string systemID, FieldList listData, bool bInvariant)
+    {
+      FieldList fieldsSystem = GetSystemDetails(systemID, bInvariant);
+      for (int i = 0; i < fieldsSystem.Count; i++)
+      {
+        string strFieldName = fieldsSystem.GetFieldName(i);
+        if (!strFieldName.Equals("LastChange", StringComparison.OrdinalIgnoreCase) && !strFieldName.Equals("ReplikID", StringComparison.OrdinalIgnoreCase))
+          listData.AddField("System" + strFieldName, fieldsSystem.GetField(i));
+      }
+    }
+
+    // Whether a system already shows that ID (an empty ID is never used).
+    public bool IsSystemIDShownUsed(string systemIDShown)
+    {
+      return !string.IsNullOrEmpty(systemIDShown) && Count("SELECT COUNT(*) FROM System WHERE SystemIDShown = @p0", systemIDShown) > 0;
+    }
+
+    // Whether the customer (folder) already has a system with that identifier.
+    public bool IsSystemIDFolderUsed(string customerID, string identifier)
+    {
+      return Count("SELECT COUNT(*) FROM System WHERE CustomerID = @p0 AND Identifier = @p1", customerID, identifier) > 0;
     }
 
     public void Delete(string systemID)

@@ -1,0 +1,4 @@
+namespace Obbera.Modul.HeatingSystem
+{
+	internal delegate void SystemFinishedEventHandler(object sender, SystemFinishedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Obbera.UI.Controls
+{
+  public delegate void TDataListSelectionEventHandler(object sender, TDataListSelectionEventArgs e);
+}
