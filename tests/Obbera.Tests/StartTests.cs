@@ -81,17 +81,17 @@ namespace Obbera.Tests
     }
 
     [Fact]
-    public void FirstStartAsksToConfigureOnlyOnce()
+    public void FirstStartAsksToConfigureOnlyOnceAndYesOpensConfigure()
     {
       using (TestEnvironment env = new TestEnvironment())
       {
         Database database = env.OpenDatabase();
-        env.Answer = DialogResult.No;
+        env.Answer = DialogResult.Yes;
         using (MainWindow window = Start(database, Program.DEFAULT_PROGRAM_TYPE, true))
         {
-          Assert.True(TestEnvironment.WaitFor(() => env.Messages.Count > 0, 5000));
+          Assert.True(TestEnvironment.WaitFor(() => window.ActualModul.GetIndex() == (int)ModulIndex.Configure, 5000));
           Assert.Contains("first start", env.Messages[0]);
-          TestEnvironment.WaitFor(() => false, 2500);
+          TestEnvironment.WaitFor(() => false, 1500);
           Assert.Single(env.Messages);
         }
         Assert.Equal("1", new Config(database).getValueMachine("UsageCount", "0"));
@@ -101,6 +101,7 @@ namespace Obbera.Tests
         {
           TestEnvironment.WaitFor(() => env.Messages.Count > 0, 1500);
           Assert.Empty(env.Messages);
+          Assert.IsType<InitialPage>(window.ActualModul);
         }
       }
     }
