@@ -86,7 +86,81 @@ namespace ElnoRex
 		Charging,
 
 		/// <summary> Starting, if already averaging</summary>
-		Averaging
+		Averaging,
+
+		// Names that other parts use; those that mean a member above share its value.
+		AccuIsCharged = 28,
+		AveragingIsNotSupported = 29,
+		COMMAND_NOT_AVAILABLE = 30,
+		COMMLAYER_INVALID_BAUDRATE = 31,
+		COMMLAYER_INVALID_PORT = PortNotAvailable,
+		CannotOpenComPort = PortNotAvailable,
+		CannotOpenInterface = 32,
+		CannotReadProtocolFromInstrument = 33,
+		CartridgeFull = 34,
+		ComPortBlocked = PortInUse,
+		CommunicationError = 35,
+		Corrupt = 36,
+		CountryAccessProhibited = 37,
+		CountryNotApplicable = 38,
+		CurrentlyDoesMeasurements = Measuring,
+		DEVICE_INVALID_RESPONSE = InvalidResponse,
+		DEVICE_NOT_CONNECTED = NoConnection,
+		DEVICE_NO_CONNECTION = NoConnection,
+		DEVICE_NO_RESPONSE = NoResponse,
+		DEVICE_WRONG_DEVICE = DeviceTypeMismatch,
+		DateOutsideSupportedRange = 42,
+		DeviceAlreadyConnected = 43,
+		DeviceBusy = 44,
+		DeviceHasInsufficientMemory = 45,
+		DeviceNotUp = 46,
+		DeviceTypeMismatch = 47,
+		Device_Not_Connected = NoConnection,
+		ELNOREX_INTERNAL_ERROR = InternalError,
+		ELNOREX_LOCATION_IS_ACTIVE = 49,
+		ELNOREX_LOCATION_NOT_FOUND = 50,
+		FILENAME_NOT_VALID = 51,
+		File_missing = 52,
+		FuelUnavail = FuelNotAvailable,
+		HardwareError = 53,
+		INVALID_ARGUMENT = InvalidValue,
+		INVALID_PARAMETER = InvalidValue,
+		IdentifierUnknown = InvalidIdentifier,
+		InternalError = 54,
+		InvalidParameterValue = InvalidValue,
+		InvalidParticleProbeState = 55,
+		MaximumFolderFull = TooMuchFolders,
+		Measuring = 56,
+		NameLength = 57,
+		NoDeviceFound = 58,
+		NoError = None,
+		NoMeasBox = 59,
+		NoPCCommandsAllowed = 60,
+		NoResponse = 61,
+		NotOperable = 62,
+		NotSupported = NotSupportedByDevice,
+		NotUnderstood = 63,
+		OBBERA_CEATION_FAILED = 64,
+		OBBERA_NOT_POSSIBLE_ON_DEVICE = 65,
+		OperationNotSupported = NotSupportedByDevice,
+		PARAMETER_OUT_OF_RANGE = ValueOutOfRange,
+		ParameterInvalid = InvalidValue,
+		RadioNotFound = 67,
+		RefrigerantUnavail = RefrigerantNotAvailable,
+		RemovingAnyLocationsFailed = 68,
+		SensorCutoffValueNotChanged = 69,
+		Setting = 70,
+		SpecialCharacters = InvalidCharactersInIdendifier,
+		SystemFolder = 71,
+		TimedOut = NoResponse,
+		TooManyBoxes = 73,
+		UndefinedDeviceDriverError = 74,
+		UnexpectedData_Generic = 75,
+		UnexpectedData_NotFound = 76,
+		UnsupportedFunction = NotSupportedByDevice,
+		ValueNotallowed = 77,
+		ValueOutOfRange = 78,
+		eFunctionNotAvailable = NotSupportedByDevice
 	}
 
 	/// <summary> Defines the error level for messages in <see cref="Errors"/> </summary>
@@ -220,7 +294,71 @@ namespace ElnoRex
 		T177_SOLAR = 1779,
 
 		/// <summary> Flexim - additional analyzer, ie when the connected in an external device is handling the probe header data and settings </summary>
-		FLEXIM = 1799
+		FLEXIM = 1799,
+
+		// Names that other parts use; those that mean a member above share its value.
+		BigBox = 1800,
+		Bimis = 1801,
+		CuWithBox = 1802,
+		CuWithBoxWithCo = 1803,
+		DEVICE_300_2018 = T300_2018,
+		DEVICE_330 = T330,
+		DEVICE_330_2010 = T330_2010,
+		DEVICE_335_2010 = 1804,
+		DTLog = 1805,
+		DT_330 = 1806,
+		DT_350 = 1807,
+		DT_360 = 1808,
+		EngineGas = 1809,
+		EngineGas750 = 1810,
+		Explorer = 1811,
+		HWlog = 1812,
+		Instrument312 = T312,
+		Invalid = UNKNOWN,
+		LeakageMeter = 1813,
+		MediumBox = 1814,
+		Messbox350 = T350_2010_MB,
+		None = UNKNOWN,
+		OBBERA300 = 1815,
+		OBBERA316NO_2 = 1816,
+		OBBERA335NO = 1817,
+		OBBERA350_2010 = T350_2010_MB,
+		OBBERA_350_M_CO_NO = 1818,
+		Obbera300_2018 = T300_2018,
+		Obbera320 = T320,
+		Obbera330 = T330,
+		Obbera350M = T350_M,
+		Obbera350Plus = 1819,
+		Obbera350_8 = 1820,
+		Obbera350v2_11 = 1821,
+		Other = 1822,
+		Oxy1 = 1823,
+		ST350HH = 1824,
+		ST355 = 1825,
+		ST805 = ANALOG,
+		SmallBox = 1826,
+		SmartDTLog = 1827,
+		SmartDTLogText = 1828,
+		T301 = T300_2018,
+		T331 = T330_2010,
+		T355 = T350_2010_BT,
+		Undefined = UNKNOWN,
+		co2 = 1829,
+		obbera300 = 1830,
+		obbera300_first_generation = 1831,
+		obbera324 = T324,
+		obbera330 = T330,
+		obbera330i1 = 1832,
+		obbera350 = 1833,
+		obbera350_350XL = 1834,
+		obbera350_Mini_Box = 1835,
+		obberaEasy_320 = 1836,
+		obberaEasy_330FL = 1837,
+		obbera_300 = 1838,
+		obbera_330_2i = 1839,
+		obbera_350_Cool = 1840,
+		oxygen = 1841,
+		ruler = 1842
 	}
 
 	/// <summary> defines what kind of electro chemical cell (\see _Test656#GetCellTypeName()) are connected to the instrument. </summary>
@@ -453,7 +591,43 @@ namespace ElnoRex
 		/// <summary>
 		/// Like NO_LONG, it only exists in the short code range.
 		/// </summary>
-		NO_LOW_LONG = 29, // has no equiv for new cells
+		NO_LOW_LONG = 29, // has no equiv for new cells,
+
+		// Names that other parts use; those that mean a member above share its value.
+		CT_CO2IR = 168632323,
+		CT_NO2_CHEMICAL = 168632324,
+		CT_NO_EC = 168632325,
+		CT_O2_USA = 168632326,
+		CxHy = 168632327,
+		GroupCO = 168632328,
+		GroupCO2 = 168632329,
+		GroupCOH2 = 168632330,
+		GroupCOLow = 168632331,
+		GroupCxHy = 168632332,
+		GroupH2S = 168632333,
+		GroupMask = 168632334,
+		GroupNO = 168632335,
+		GroupNO2 = 168632336,
+		GroupNOLow = 168632337,
+		GroupNOx = 168632338,
+		GroupO2 = 168632339,
+		GroupSO2 = 168632340,
+		GroupSO2Low = 168632341,
+		NO2_MiniClip = 168632342,
+		NOLow = NO_LOW,
+		NO_2 = 168632343,
+		NO_MiniClip = 168632344,
+		NO_MiniClip2 = 168632345,
+		NO_MiniClip3 = 168632346,
+		NO_MiniClip4 = 168632347,
+		NO_Saf = 168632348,
+		NOlow = NO_LOW,
+		NOlow_Saf = 168632349,
+		RHTemp = 168632350,
+		SO2Low = SO2_LOW,
+		SO2Low_2 = 168632351,
+		SO2_2 = 168632352,
+		SO2_Legacy = 168632353
 	}
 
 	/// <summary> defines methods to mount a boiler bypass </summary>
@@ -469,7 +643,13 @@ namespace ElnoRex
 		DirettaSerieConGas = 2,
 
 		/// <summary>gerade Anbindung, direkt  (Prüfstandtest AW1) </summary>
-		InDirettaConAria = 3
+		InDirettaConAria = 3,
+
+		// Names that other parts use; those that mean a member above share its value.
+		AirCalibrationOfSensor = 4,
+		NotConnected = 5,
+		OtherCalibrationOfSensor = 6,
+		Tested = 7
 	}
 
 	/// <summary>
@@ -533,7 +713,18 @@ namespace ElnoRex
 		/// <summary> 25: Taiwan </summary>
 		RCH = 25,
 		/// <summary> 26: Bulgaria </summary>
-		BG = 26
+		BG = 26,
+
+		// Names that other parts use; those that mean a member above share its value.
+		BE = 27,
+		CHN = 28,
+		DE = 29,
+		Default = 30,
+		FR = 31,
+		France = 32,
+		GBR = GB,
+		Switzerland = 33,
+		UNKNOWN = Unknown
 	}
 
 	#region DEVICE SPECIFIER
@@ -595,6 +786,17 @@ namespace ElnoRex
 
 		///<summary> 4000mg/m³</summary>
 		MG_4000,
+
+		// Names that other parts use; those that mean a member above share its value.
+		_10 = 173,
+		_100 = 174,
+		_130 = 175,
+		_20 = 176,
+		_2500 = 177,
+		_40 = 178,
+		_4000 = 179,
+		_55 = 180,
+		_600 = 181
 	}
 
 	/// <summary>
@@ -614,6 +816,11 @@ namespace ElnoRex
 
 		/// <summary> nicht bestanden </summary>
 		Class3 = 0x8D,
+
+		// Names that other parts use; those that mean a member above share its value.
+		GasClass1 = 142,
+		GasClass2 = 143,
+		GasClass3 = 144
 	}
 
 	/// <summary>
@@ -638,7 +845,14 @@ namespace ElnoRex
 		Class4 = 0x89,
 
 		/// <summary> nicht zutreffend</summary>
-		Class5 = 0x8A
+		Class5 = 0x8A,
+
+		// Names that other parts use; those that mean a member above share its value.
+		ChaudGasClass1 = 139,
+		ChaudGasClass2 = 140,
+		ChaudGasClass3 = 141,
+		ChaudGasClass4 = 142,
+		ChaudGasClass5 = 143
 	}
 
 	/// <summary>
@@ -738,6 +952,10 @@ namespace ElnoRex
 
 		/// <summary>Empfehlungsklasse 1 nicht gemessen, aber Empfehlungsklasse 2/3 gemessen</summary>
 		Class2_3 = 0x96,
+
+		// Names that other parts use; those that mean a member above share its value.
+		OilClass1 = 151,
+		OilClass2 = 152
 	}
 
 	/// <summary> Art des Heizkessels </summary>
@@ -757,6 +975,10 @@ namespace ElnoRex
 
 		/// <summary> Wert nicht gesetzt</summary>
 		Unset = 255,
+
+		// Names that other parts use; those that mean a member above share its value.
+		BOILER_TYPE_INVALID = 256,
+		BOILER_TYPE_UNKNOWN = 257
 	}
 
 	#endregion

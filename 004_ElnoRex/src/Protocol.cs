@@ -17,9 +17,9 @@ namespace ElnoRex
 		private int m_iType;
 		private string m_strMeasurementTypeId;
 		private int m_iSystemType;
-		private Obbera.ZivMeasValue m_fPressureBarometric;
-		private Obbera.ZivMeasValue m_fAltitude;
-		private Obbera.ZivMeasValue m_fPressureAbsolute;
+		private ElnoRex.ZivMeasValue m_fPressureBarometric;
+		private ElnoRex.ZivMeasValue m_fAltitude;
+		private ElnoRex.ZivMeasValue m_fPressureAbsolute;
 		private string m_strLoggerPgm;
 
 		/// <summary>
@@ -152,7 +152,7 @@ namespace ElnoRex
 			}
 		}
 
-		public Obbera.ZivMeasValue PressureBarometric
+		public ElnoRex.ZivMeasValue PressureBarometric
 		{
 			get
 			{
@@ -164,7 +164,7 @@ namespace ElnoRex
 			}
 		}
 
-		public Obbera.ZivMeasValue Altitude
+		public ElnoRex.ZivMeasValue Altitude
 		{
 			get
 			{
@@ -176,7 +176,7 @@ namespace ElnoRex
 			}
 		}
 
-		public Obbera.ZivMeasValue PressureAbsolute
+		public ElnoRex.ZivMeasValue PressureAbsolute
 		{
 			get
 			{

@@ -9,5 +9,8 @@ namespace ElnoRex.Obbera330General
     USB = 0,
     Bluetooth = 2,
     Serial = 3,
+
+    // Names that other parts use; those that mean a member above share its value.
+    CRADLE = 4
   }
 }

@@ -9,5 +9,10 @@ namespace ElnoRex.Obbera330General
     IrDA,
     Bluetooth,
     Serial,
+
+    // Names that other parts use; those that mean a member above share its value.
+    BLUETOOTHEMULATION = 4,
+    BT300 = 5,
+    CRADLE = 6
   }
 }

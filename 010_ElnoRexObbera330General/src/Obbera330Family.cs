@@ -8,5 +8,10 @@ namespace ElnoRex.Obbera330General
   {
     obbera330_2004,
     obbera330_2010,
+
+    // Names that other parts use; those that mean a member above share its value.
+    CLASSIC = obbera330_2004,
+    Obbera330 = obbera330_2004,
+    Undefined = 2
   }
 }

@@ -121,6 +121,19 @@ namespace DalmeRex
       get { return GetBool("HasHeizungscheck", false); }
       set { SetBool("HasHeizungscheck", value); }
     }
+
+    public bool HasComplianceTest
+    {
+      get { return GetBool("HasComplianceTest", false); }
+      set { SetBool("HasComplianceTest", value); }
+    }
+
+    // Channel names of the read protocols, "$"-delimited, for the report designer.
+    public string AvailableChannels
+    {
+      get { return getValueLong("AvailableChannels", string.Empty); }
+      set { setValueLong("AvailableChannels", value); }
+    }
     #endregion
 
     #region instruments in use

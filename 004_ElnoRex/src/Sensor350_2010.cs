@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+
+namespace ElnoRex
+{
+	/// <summary>
+	/// One sensor of an obbera350_2010 family instrument: its cell, gas, slot number and the gases
+	/// it can be cross-adjusted against.
+	/// </summary>
+	public class Sensor350_2010
+	{
+		private CellTypes m_cellType = CellTypes.NIL;
+		private SensorType2010 m_sensorType;
+		private int m_iNumber;
+		private IList<SensorType2010> m_crossGasses = new List<SensorType2010>();
+
+		public CellTypes CellType
+		{
+			get { return m_cellType; }
+			set { m_cellType = value; }
+		}
+
+		public SensorType2010 SensorType
+		{
+			get { return m_sensorType; }
+			set { m_sensorType = value; }
+		}
+
+		/// <summary> Slot of the sensor in the instrument. </summary>
+		public int Number
+		{
+			get { return m_iNumber; }
+			set { m_iNumber = value; }
+		}
+
+		public IList<SensorType2010> CrossGasses
+		{
+			get { return m_crossGasses; }
+			set { m_crossGasses = value; }
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace Obbera.Base
+{
+  /// <summary>
+  /// Small helpers on arrays and flag words used by the instrument classes.
+  /// </summary>
+  public static class ArrayExtensions
+  {
+    // A copy of the array with 'offset' empty places in front.
+    public static T[] CopyFromOffsetToLarger<T>(this T[] source, int offset)
+    {
+      T[] result = new T[source.Length + offset];
+      Array.Copy(source, 0, result, offset, source.Length);
+      return result;
+    }
+
+    public static bool IsFlagSet(this uint flags, uint flag)
+    {
+      return (flags & flag) == flag;
+    }
+  }
+}
