@@ -110,7 +110,7 @@ namespace ElnoRex.UnitConversion
         FluidOunceUS = USFluidOunce,
 
         // Units only other parts name.
-        Centimeter,
+        Centimeter = mgPerM3 + 1,
         Yard,
         SquareYard,
         Pounce,
