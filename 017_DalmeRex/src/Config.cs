@@ -134,6 +134,13 @@ namespace DalmeRex
       get { return GetBool("HasHeizungscheck", false); }
       set { SetBool("HasHeizungscheck", value); }
     }
+
+    // Channel names of the read protocols, "$"-delimited, for the report designer.
+    public string AvailableChannels
+    {
+      get { return getValueLong("AvailableChannels", string.Empty); }
+      set { setValueLong("AvailableChannels", value); }
+    }
     #endregion
 
     #region customer import
