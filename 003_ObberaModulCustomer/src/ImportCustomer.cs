@@ -560,7 +560,7 @@ namespace Obbera.Modul.Customer
 
 			DataTable tableImport = m_dataGridPreview.DataSource as DataTable;
 			DB.Customer customer = new DB.Customer(m_database);
-			HeatingSystem hs = new HeatingSystem(m_database);
+			DB.HeatingSystem hs = new DB.HeatingSystem(m_database);
 
 			if (m_bDuplicateColumn)													// check: Duplicate column
 			{

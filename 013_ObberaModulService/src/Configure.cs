@@ -323,7 +323,7 @@ namespace Obbera.Modul.Service
         {
 
             DalmeRex.Customer customer = new DalmeRex.Customer(m_database);
-            HeatingSystem system = new HeatingSystem(m_database);
+            DalmeRex.HeatingSystem system = new DalmeRex.HeatingSystem(m_database);
 
             int numCustomers;
             int numSystems;

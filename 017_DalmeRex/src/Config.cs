@@ -141,6 +141,7 @@ namespace DalmeRex
       get { return GetBool("HasHeizungscheck", false); }
       set { SetBool("HasHeizungscheck", value); }
     }
+
     #endregion
 
     #region customer import
