@@ -41,5 +41,14 @@ namespace Obbera.Modul.HeatingSystem
 			m_entryMask.Fill(m_systemFields);
 			ValuesChanged += delegate { m_buttonApply.Enabled = true; };
 		}
+
+		// Adds the tester's fields to the system's list; false if the mask does not pass its checks.
+		public bool ReadData(ref FieldList fields)
+		{
+			if (!m_entryMask.Check())
+				return false;
+			m_entryMask.Read(fields);
+			return true;
+		}
 	}
 }
