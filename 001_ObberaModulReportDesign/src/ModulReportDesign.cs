@@ -153,7 +153,15 @@ namespace Obbera.Modul.ReportDesign {
                 return;
             }
             DataFieldsDialog dialog = new DataFieldsDialog(0, m_programType, m_report, m_database);
-            if (dialog.ShowDialog() != DialogResult.OK || dialog.InternationalName == null) {
+            // The chosen field is read while the dialog closes: Mono drops the tree's selection
+            // once the dialog is closed.
+            string strName = null;
+            string strLocalizedName = null;
+            dialog.FormClosing += delegate {
+                strName = dialog.InternationalName;
+                strLocalizedName = dialog.LocalizedName;
+            };
+            if (dialog.ShowDialog() != DialogResult.OK || strName == null) {
                 return;
             }
             int iX, iY;
@@ -161,8 +169,8 @@ namespace Obbera.Modul.ReportDesign {
             int.TryParse(m_textY.Text, out iY);
             TReportField field = m_report.ReportFields.Add(m_report.ActualPage, iX, iY, FIELD_WIDTH, FIELD_HEIGHT);
             field.Type = TReportFieldType.dataField;
-            field.Text = dialog.InternationalName;
-            field.LocalizedText = dialog.LocalizedName;
+            field.Text = strName;
+            field.LocalizedText = strLocalizedName;
             if (!m_report.DataFields.IsAvailable(field.Text)) {
                 m_report.DataFields.AddField(field.Text, field.LocalizedText);
             }
