@@ -209,5 +209,136 @@ namespace Obbera.Tests
         }
       }
     }
+
+    // The printer stand-in: CUPS with the cups-pdf backend, which writes each job as a PDF
+    // file into ~/PDF (.ci/run installs and starts it).
+    [Fact]
+    public void PrintSendsTheFilledPageToThePrinter()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Assert.NotEmpty(PrinterSettings.InstalledPrinters.Cast<string>());
+        string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+        Directory.CreateDirectory(folder);
+        string[] before = Directory.GetFiles(folder, "*.pdf");
+        TReport report = MakeTemplate(env.OpenDatabase());
+
+        WhenShown(f => true, f => f.AcceptButton.PerformClick());
+        report.Print(Data(), null, false);
+
+        string printed = null;
+        Assert.True(TestEnvironment.WaitFor(() => null != (printed = Directory.GetFiles(folder, "*.pdf").Except(before).FirstOrDefault()), 30000));
+        TestEnvironment.WaitFor(() => false, 1000);
+        // The printed text arrives as outlines; the job is the report's one A4 page.
+        using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(printed))
+        {
+          Assert.Equal(1, pdf.NumberOfPages);
+          Assert.InRange(pdf.GetPage(1).Width, 594, 596);
+        }
+        Assert.Empty(env.Messages);
+      }
+    }
+
+    [Fact]
+    public void DataFieldsDialogEnablesOkOnlyForADataField()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        new Config(database).AvailableChannels = "O2$CO$";
+        TReport report = MakeTemplate(database);
+        using (DataFieldsDialog dialog = new DataFieldsDialog(0, ProgramType.EasyHeat, report, database))
+        {
+          dialog.Show();
+          Button ok = (Button)dialog.AcceptButton;
+          TreeView tree = Find<TreeView>(dialog);
+          Label info = Find<Obbera.UI.Controls.TInfoBox>(dialog);
+          Assert.False(ok.Enabled);
+          Assert.Null(dialog.InternationalName);
+
+          dialog.ActualField = "CustomerNameComplete";
+          Assert.True(ok.Enabled);
+          Assert.Equal("CustomerNameComplete", dialog.InternationalName);
+          Assert.Equal("Customer name complete", dialog.LocalizedName);
+          Assert.Equal("First and last name of the customer.", info.Text);
+
+          dialog.ActualField = "CustomerStreet";
+          Assert.Equal("No information on this field.", info.Text);
+
+          tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Name == "Customer");
+          Assert.False(ok.Enabled);
+          Assert.Null(dialog.InternationalName);
+
+          // Hidden fields and fields of the other editions get no node; channels get five each.
+          dialog.ActualField = "CustomerCustomerID";
+          Assert.Null(dialog.InternationalName);
+          dialog.ActualField = "MeasurementChannel.Max.CO";
+          Assert.Equal("CO_maximum", dialog.LocalizedName);
+        }
+      }
+    }
+
+    [Theory]
+    [InlineData(ProgramType.EasyHeat, false, "SystemBoilerManufacturer", "SystemSpecial01")]
+    [InlineData(ProgramType.KOOL, false, "SystemRefrigerant", "VAR0")]
+    [InlineData(ProgramType.MEASUREMENTS, false, "SystemSpecial01", "CustomerComplThirdPCompanyName")]
+    [InlineData(ProgramType.MEASUREMENTS, true, "CustomerComplThirdPCompanyName", "SystemSpecial01")]
+    public void NewTemplatesGetTheDefaultFieldsOfTheEdition(ProgramType programType, bool compliance, string present, string absent)
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        new Config(database).HasComplianceTest = compliance;
+        TReport report = new TReport(database);
+        Assert.True(report.GenerateNewTemplate("New", "Description", programType));
+        Assert.True(report.ReadTemplate("New", ReportType.Standard, programType));
+        Assert.True(report.DataFields.IsAvailable(present));
+        Assert.False(report.DataFields.IsAvailable(absent));
+        Assert.Equal(2100, report.PageWidth);
+        Assert.Equal(2970, report.PageHeight);
+        Assert.Equal(9, report.FontSize);
+      }
+    }
+
+    [Fact]
+    public void TemplatesOfEachKindAreReadFromTheirPlace()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        TReport report = MakeTemplate(database);
+        report.PageWidth = 2970;
+        report.PageHeight = 2100;
+        Assert.True(report.SaveTemplate(ReportType.Page, null));
+
+        // A print report comes from the database, with its fields, captions and paper size.
+        TReport read = new TReport(database);
+        Assert.True(read.ReadTemplate(TEMPLATE, ReportType.PrintReport, ProgramType.EasyHeat));
+        Assert.Equal(3, read.ReportFields.Count);
+        Assert.Equal("Customer name complete", read.ReportFields[1].LocalizedText);
+        Assert.Equal(2970, read.PageWidth);
+        using (PrintPreviewControl preview = new PrintPreviewControl())
+        {
+          read.PrintPreview(preview);
+          Assert.Equal((int)(2970 / 2.54), preview.Document.DefaultPageSettings.PaperSize.Width);
+          Assert.Equal((int)(2100 / 2.54), preview.Document.DefaultPageSettings.PaperSize.Height);
+        }
+
+        // A missing print report is offered for creation; refused, nothing is read.
+        env.Answer = DialogResult.No;
+        Assert.False(read.ReadTemplate("Missing", ReportType.PrintReport, ProgramType.EasyHeat));
+        Assert.Single(env.Messages);
+
+        // An entry form is a file in the database folder; its entry fields are the form's fields.
+        Assert.True(read.GenerateNewEntryTemplate("Boiler"));
+        Assert.True(read.ReadTemplate("Boiler", ReportType.DataEntryForm, ProgramType.EasyHeat));
+        Assert.Equal(0, read.ReportFields.Count);
+
+        // A data sheet that does not exist yet starts empty under its file name.
+        Assert.True(read.ReadTemplate(Path.Combine(env.Folder, "D000000Sheet.xml"), ReportType.DataSheet, ProgramType.EasyHeat));
+        Assert.Equal(0, read.ReportFields.Count);
+        Assert.Equal(0, read.DataFields.Count);
+      }
+    }
   }
 }
