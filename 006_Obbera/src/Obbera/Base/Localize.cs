@@ -27,10 +27,10 @@ namespace Obbera.Base
       get { return CultureInfo.CurrentCulture; }
     }
 
-    // Data entry form files are named with this prefix and the language's LCID.
+    // Data entry form files are named "E", the location's LCID in six digits, then the form's name.
     public static string DataEntryFormPrefix
     {
-      get { return "Form" + Language.LCID.ToString(); }
+      get { return "E" + Location.LCID.ToString().PadLeft(6, '0'); }
     }
 
     public static string GetText(ResourceManager rm, string key)
