@@ -6,6 +6,8 @@ namespace Infragistics.Win.UltraWinToolbars
     Default,
     Standard,
     RoundedFormWithSkinnedToolbars,
-    RoundedSizable
+    RoundedSizable,
+    RoundedFixed,
+    StandardMdiSupport
   }
 }
