@@ -441,11 +441,10 @@ namespace ElnoRex
 				if(channel.TagValuePosition == ValuePositionForSettings.Last && m_actualSettings.ContainsKey(channel.Tag))
 				{
 					string strTag = "<" + channel.Tag + ">" + m_actualSettings[channel.Tag] + "</" + channel.Tag + ">";
-					// Searching from the end finds that channel in the last row. "<Ch1" would also
-					// match "<Ch10" and up, so with ten or more channels a lower number can pick
-					// up a wrong element.
+					// Searching from the end finds that channel in the last row; the name ends in ">"
+					// or, with a Diluted attribute, in a blank, so "<Ch1" does not match "<Ch10".
 					string strTagBegin = "<Ch" + i;
-					int iTagBegin = strProtocolXML.LastIndexOf(strTagBegin);
+					int iTagBegin = Math.Max(strProtocolXML.LastIndexOf(strTagBegin + ">"), strProtocolXML.LastIndexOf(strTagBegin + " "));
 					int iValueBegin = strProtocolXML.IndexOf(">", iTagBegin) + 1;
 					int iValueEnd = strProtocolXML.IndexOf("</", iValueBegin);
 					string strValueLast = strProtocolXML.Substring(iValueBegin, iValueEnd - iValueBegin);
