@@ -7,6 +7,7 @@ namespace Infragistics.Win.UltraWinToolbars
     Standard,
     RoundedFormWithSkinnedToolbars,
     RoundedSizable,
-    RoundedFixed
+    RoundedFixed,
+    StandardMdiSupport
   }
 }
