@@ -670,15 +670,15 @@ namespace ElnoRex
         MG_600 = 163,
 
         // Names that other parts use; those that mean a member above share its value.
-        EmissionDust200 = 164,
-        EmissionDust230 = 165,
-        EmissionDust250 = 166,
-        EmissionDust30 = 167,
-        EmissionDust45 = 168,
-        EmissionDust60 = 169,
-        EmissionDust600 = 170,
-        EmissionDust75 = 171,
-        EmissionDust80 = 172
+        EmissionDust200 = MG_200,
+        EmissionDust230 = MG_230,
+        EmissionDust250 = MG_250,
+        EmissionDust30 = MG_30,
+        EmissionDust45 = MG_45,
+        EmissionDust60 = MG_60,
+        EmissionDust600 = MG_600,
+        EmissionDust75 = MG_75,
+        EmissionDust80 = MG_80
     }
 
     /// <summary>

@@ -788,15 +788,15 @@ namespace ElnoRex
 		MG_4000,
 
 		// Names that other parts use; those that mean a member above share its value.
-		_10 = 173,
-		_100 = 174,
-		_130 = 175,
-		_20 = 176,
-		_2500 = 177,
-		_40 = 178,
-		_4000 = 179,
-		_55 = 180,
-		_600 = 181
+		_10 = MG_10,
+		_100 = MG_100,
+		_130 = MG_130,
+		_20 = MG_20,
+		_2500 = MG_2500,
+		_40 = MG_40,
+		_4000 = MG_4000,
+		_55 = MG_55,
+		_600 = MG_600
 	}
 
 	/// <summary>
@@ -818,9 +818,9 @@ namespace ElnoRex
 		Class3 = 0x8D,
 
 		// Names that other parts use; those that mean a member above share its value.
-		GasClass1 = 142,
-		GasClass2 = 143,
-		GasClass3 = 144
+		GasClass1 = Class1,
+		GasClass2 = Class2,
+		GasClass3 = Class3
 	}
 
 	/// <summary>
@@ -848,11 +848,11 @@ namespace ElnoRex
 		Class5 = 0x8A,
 
 		// Names that other parts use; those that mean a member above share its value.
-		ChaudGasClass1 = 139,
-		ChaudGasClass2 = 140,
-		ChaudGasClass3 = 141,
-		ChaudGasClass4 = 142,
-		ChaudGasClass5 = 143
+		ChaudGasClass1 = Class1,
+		ChaudGasClass2 = Class2,
+		ChaudGasClass3 = Class3,
+		ChaudGasClass4 = Class4,
+		ChaudGasClass5 = Class5
 	}
 
 	/// <summary>
@@ -954,8 +954,8 @@ namespace ElnoRex
 		Class2_3 = 0x96,
 
 		// Names that other parts use; those that mean a member above share its value.
-		OilClass1 = 151,
-		OilClass2 = 152
+		OilClass1 = Class1,
+		OilClass2 = Class2_3
 	}
 
 	/// <summary> Art des Heizkessels </summary>

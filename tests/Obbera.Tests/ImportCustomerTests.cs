@@ -58,20 +58,6 @@ namespace Obbera.Tests
       }
     }
 
-    private static List<string> Query(Database database, string sql)
-    {
-      List<string> rows = new List<string>();
-      using (DbCommand command = database.Connection.CreateCommand())
-      {
-        command.CommandText = sql;
-        using (DbDataReader reader = command.ExecuteReader())
-        {
-          while (reader.Read())
-            rows.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(i => reader.IsDBNull(i) ? "" : reader.GetValue(i).ToString())));
-        }
-      }
-      return rows;
-    }
 
     private static void Import(TestEnvironment env, MainWindow window, string file, params string[] labels)
     {

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
+using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using DalmeRex;
@@ -58,6 +60,22 @@ namespace Obbera.Tests
         foreach (T inner in All<T>(child))
           yield return inner;
       }
+    }
+
+    // The rows of the query, each as its values joined by "|".
+    public static List<string> Query(Database database, string sql)
+    {
+      List<string> rows = new List<string>();
+      using (DbCommand command = database.Connection.CreateCommand())
+      {
+        command.CommandText = sql;
+        using (DbDataReader reader = command.ExecuteReader())
+        {
+          while (reader.Read())
+            rows.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(i => reader.IsDBNull(i) ? "" : reader.GetValue(i).ToString())));
+        }
+      }
+      return rows;
     }
 
     public void Dispose()

@@ -13,10 +13,13 @@ using Obbera.Base;
 using Obbera.UI;
 using Obbera.UI.Errors;
 using Obbera.UI.Controls;
+using Obbera.UI.Forms;
 using DalmeRex;
 using BrateVan.iTextSharpProducer;
 using ElnoRex;
 using ElnoRex.UnitConversion;
+using typeBoilerType = ElnoRex.BoilerType;
+using typeOutlet = ElnoRex.SmokeOutletType;
 
 namespace Obbera.Modul.HeatingSystem
 {
@@ -750,7 +753,7 @@ namespace Obbera.Modul.HeatingSystem
 			{
 				// Neuanlage
 				// Kundendaten holen ...
-				Customer customer = new Customer(database);
+				DalmeRex.Customer customer = new DalmeRex.Customer(database);
 				FieldList customerFields = customer.GetCustomerDetails(m_strActualCustomerID, false);
 				// ... und übernehmen
 				systemFieldList.AddField("OwnerAddress", "1");
@@ -1541,7 +1544,7 @@ namespace Obbera.Modul.HeatingSystem
 			if (fields.GetField("OwnerAddress").Equals("1"))
 			{
 				// Checkbox "Gleich Wie Besitzeradresse" gesetzt
-				Customer customer = new Customer(m_database);
+				DalmeRex.Customer customer = new DalmeRex.Customer(m_database);
 				FieldList customerDetails = customer.GetCustomerDetails(m_strActualCustomerID, false);
 
 				// Es können trotzdem noch Unterschiede vorhanden sein, deshalb wird nicht auf Änderung überprüft.
@@ -1577,7 +1580,7 @@ namespace Obbera.Modul.HeatingSystem
 			if (fields.GetField("ComplThirdPSameasFolder").Equals("1"))
 			{
 				// Checkbox "Gleich Wie Besitzeradresse" gesetzt
-				Customer customer = new Customer(m_database);
+				DalmeRex.Customer customer = new DalmeRex.Customer(m_database);
 				FieldList customerDetails = customer.GetCustomerDetails(m_strActualCustomerID, false);
 
 				// Es können trotzdem noch Unterschiede vorhanden sein, deshalb wird nicht auf Änderung überprüft.
