@@ -1008,6 +1008,8 @@ namespace Obbera.Modul.HeatingSystem
 
 					UseOwnerAddressIfNeeded(ref fields);
 
+					// The stored metric values are converted into the user's units before the masks are filled.
+					SetCrossSectionDataOnUI(fields);
 					m_entryMaskLocation.Fill(fields);
 					m_entryMaskInstallation.Fill(fields);
 					m_entryMaskCoolingDevice.Fill(fields);
@@ -1016,9 +1018,6 @@ namespace Obbera.Modul.HeatingSystem
 					m_entryMaskMaintenance.Fill(fields);
 					m_entryCrossData.Fill(fields);
 					SetOffsetFactorDefault(fields);
-					// Called after the masks are filled. It writes converted values back into the
-					// list, but the masks have already been filled with the stored metric values.
-					SetCrossSectionDataOnUI(fields);
 					foreach (TabPageSystem tab in m_arrayTabPages)
 					{
 						tab.FillEntryMask(fields);
