@@ -329,6 +329,20 @@ namespace DalmeRex
       set { setValue("OwnerHomepage", value); }
     }
 
+    // The owner's data (the user's own company) as report fields, named as its settings.
+    public void FillOwnerData(FieldList listData)
+    {
+      listData.AddField("OwnerCompany", OwnerCompany);
+      listData.AddField("OwnerStreet", OwnerStreet);
+      listData.AddField("OwnerCity", OwnerCity);
+      listData.AddField("OwnerCountry", OwnerCountry);
+      listData.AddField("OwnerPhone", OwnerPhone);
+      listData.AddField("OwnerMobile", OwnerMobile);
+      listData.AddField("OwnerFax", OwnerFax);
+      listData.AddField("OwnerEmail", OwnerEmail);
+      listData.AddField("OwnerHomepage", OwnerHomepage);
+    }
+
     // Connections of the instruments: a port name (COM1 …) or USB.
     public string Connection324
     {

@@ -14,6 +14,7 @@ using DalmeRex;
 using Obbera.UI;
 using Obbera.UI.Errors;
 using Obbera.UI.Controls;
+using BrateVan.iTextSharpProducer;
 using Infragistics.Win.UltraWinTabControl;
 
 namespace Obbera.Modul.HeatingSystem
@@ -182,7 +183,7 @@ namespace Obbera.Modul.HeatingSystem
 
             DalmeRex.HeatingSystem heatingSystem = new DalmeRex.HeatingSystem(dataBase);
             FieldList systemDetails = heatingSystem.GetSystemDetails(m_strActualSystemID, false);
-            Customer customer = new Customer(dataBase);
+            DalmeRex.Customer customer = new DalmeRex.Customer(dataBase);
             FieldList customerDetails = customer.GetCustomerDetails(systemDetails.GetField("CustomerID"), false);
             Config config = new Config(m_database);
 
@@ -2264,7 +2265,7 @@ namespace Obbera.Modul.HeatingSystem
             }
             fieldLists[0].AddField("UnitRefrigerant", UnitConv.GetName(unitRefrigerant));
 
-            Customer Customer = new Customer(m_database);
+            DalmeRex.Customer Customer = new DalmeRex.Customer(m_database);
             Customer.FillCustomerData(m_strActualCustomerID, fieldLists[0], false);
 
             fieldLists[0].AddField("ActualDate", System.DateTime.Now.ToString("d", DateTimeFormatInfo.CurrentInfo));
