@@ -166,5 +166,26 @@ namespace Obbera.Tests
         }
       }
     }
+
+    [Fact]
+    public void ThePressurePreferenceGivesTheUnitTheMaskShowsAndReads()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        string customerID;
+        using (MainWindow window = Start(env, database, out customerID))
+        {
+          new Config(database).PreferedPressure = "2";
+          OpenMask(window);
+          // The default of 920 hPa shows in mmHg.
+          Assert.Contains(All<TextBox>(window.ModulPanel), t => t.Text == "690");
+          Enter(window, "SystemIDShown", "17", "AbsPressure", "750");
+          Click(window, "Apply");
+          Assert.Empty(env.Messages);
+          Assert.Equal(999.9, double.Parse(Query(database, "SELECT AbsPressure FROM System").Single(), System.Globalization.CultureInfo.InvariantCulture), 1);
+        }
+      }
+    }
   }
 }
