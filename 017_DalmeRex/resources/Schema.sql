@@ -103,6 +103,7 @@ CREATE TABLE Measurement (
   Type INTEGER,
   FormularID TEXT,
   Protocol TEXT,
+  ApplicationData TEXT,
   LastChange DATETIME
 );
 

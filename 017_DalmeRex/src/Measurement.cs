@@ -115,5 +115,23 @@ namespace DalmeRex
         return (null == value || value is DBNull) ? string.Empty : Convert.ToString(value);
       }
     }
+
+    // The values entered on the instrument with the measurement (column ApplicationData: one
+    // "name=value" a line) are added to data.
+    public void GetApplicationData(string measurementID, FieldList data)
+    {
+      using (DbCommand command = CreateCommand("SELECT ApplicationData FROM Measurement WHERE MeasurementID = @p0", measurementID))
+      {
+        object value = command.ExecuteScalar();
+        if (null == value || value is DBNull)
+          return;
+        foreach (string line in Convert.ToString(value).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+        {
+          int separator = line.IndexOf('=');
+          if (separator > 0)
+            data.AddField(line.Substring(0, separator), line.Substring(separator + 1));
+        }
+      }
+    }
   }
 }
