@@ -6,6 +6,7 @@ using ElnoRex;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Obbera.Base;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Obbera.Tests
@@ -81,6 +82,63 @@ namespace Obbera.Tests
         using (FileStream stream = File.OpenRead(fileXls))
           Assert.Equal(15.0, new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheet("obbera").GetRow(2).GetCell(2).NumericCellValue);
         Assert.Empty(env.Messages);
+      }
+    }
+
+    [Fact]
+    public void AMeasurementThatDoesNotExistIsNotExported()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        string file = Path.Combine(env.Folder, "none.xlsx");
+        Assert.False(ImportExportXLS.Export(ProgramType.EasyHeat, env.OpenDatabase(), file, "99", false, false, new FieldList()));
+        Assert.False(File.Exists(file));
+        Assert.Single(env.Messages);
+      }
+    }
+
+    [Fact]
+    public void LiveValuesAreExportedFromTheListsAndFromATable()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        DateTime start = new DateTime(2024, 3, 1, 10, 0, 0);
+        ListView values = new ListView();
+        values.Columns.Add("Time");
+        values.Columns.Add("CO\u2082");
+        values.Items.Add(new ListViewItem(new[] { start.ToString(), "9.5" }));
+        values.Items.Add(new ListViewItem(new[] { start.AddSeconds(20).ToString(), "9.7" }));
+        ListView results = new ListView();
+        results.Columns.Add("Result");
+        results.Columns.Add("CO\u2082");
+        results.Items.Add(new ListViewItem(new[] { "Mean", "9.6" }));
+        string file = Path.Combine(env.Folder, "online.xlsx");
+
+        Assert.True(ImportExportXLS.ExportOnline(database, values, results, file));
+        using (FileStream stream = File.OpenRead(file))
+        {
+          ISheet sheet = new XSSFWorkbook(stream).GetSheet("obbera");
+          Assert.Equal("CO2", sheet.GetRow(0).GetCell(2).StringCellValue);
+          Assert.Equal(20.0, sheet.GetRow(2).GetCell(1).NumericCellValue);
+          Assert.Equal(9.7, sheet.GetRow(2).GetCell(2).NumericCellValue, 3);
+          Assert.Equal("Mean", sheet.GetRow(3).GetCell(0).StringCellValue);
+        }
+
+        System.Data.DataTable table = new System.Data.DataTable();
+        table.Columns.Add("Time");
+        table.Columns.Add("O2");
+        table.Rows.Add(start.ToString(), "20.9");
+        table.Rows.Add(start.AddSeconds(1).ToString(), "n/a");
+        string file360 = Path.Combine(env.Folder, "online360.xls");
+
+        Assert.True(ImportExportXLS.ExportOnline360(database, table, file360));
+        using (FileStream stream = File.OpenRead(file360))
+        {
+          ISheet sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheet("Online");
+          Assert.Equal(20.9, sheet.GetRow(1).GetCell(1).NumericCellValue, 3);
+          Assert.Equal("-", sheet.GetRow(2).GetCell(1).StringCellValue);
+        }
       }
     }
 
