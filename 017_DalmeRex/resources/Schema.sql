@@ -98,8 +98,9 @@ CREATE TABLE TASK (
 CREATE TABLE Measurement (
   MeasurementID TEXT NOT NULL PRIMARY KEY,
   SystemID TEXT,
-  MeasureTime DATETIME,
-  EndTime DATETIME,
+  -- text as the program writes it (DateTime "G" of the current culture), which DATETIME can't read back
+  MeasureTime TEXT,
+  EndTime TEXT,
   Type INTEGER,
   FormularID TEXT,
   Protocol TEXT,

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BrateVan;
+using DalmeRex;
+using ElnoRex;
+using Obbera.Base;
+using Obbera.Modul.HeatingSystem;
+using Obbera.UI.Controls;
+using Xunit;
+using static Obbera.Tests.TestEnvironment;
+
+namespace Obbera.Tests
+{
+  [Collection("UI")]
+  public class DetailsSystemTests
+  {
+    // A customer and a system stored as the import module stores them, made actual in the main
+    // window, and a protocol per measurement id (values of channel "O2" in %).
+    private static MainWindow Start(TestEnvironment env, Database database, ProgramType programType, params string[] systemNameValue)
+    {
+      Application.DoEvents();
+      env.Messages.Clear();
+      new Config(database).setValueMachine("UsageCount", "1");
+      new Config(database).IsTaskManagement = true;
+      FieldList customer = new FieldList();
+      customer.AddField("CustomerID", "100");
+      customer.AddField("LastName", "Müller");
+      Assert.Equal(DatabaseError.NoError, new Customer(database).Insert(programType, customer));
+      string customerID = Query(database, "SELECT CustomerID FROM Customer").Single();
+      FieldList system = new FieldList();
+      system.AddField("CustomerID", customerID);
+      system.AddField("SystemIDShown", "17");
+      for (int i = 0; i < systemNameValue.Length; i += 2)
+        system.AddField(systemNameValue[i], systemNameValue[i + 1]);
+      Assert.Equal(DatabaseError.NoError, new DalmeRex.HeatingSystem(database).Insert(system));
+      MainWindow window = new MainWindow(database, programType, Program.DEFAULT_USER_RIGHTS);
+      window.Show();
+      foreach (Interface modul in window.Moduls)
+      {
+        modul.SetActualCustomer(customerID, "Müller");
+        modul.SetActualSystem(system.GetField("SystemID"));
+      }
+      return window;
+    }
+
+    private static void InsertMeasurement(Database database, string id, DateTime start, string formularID, params string[] channelValues)
+    {
+      XmlProtocol protocol = new XmlProtocol("Obbera 330", start, start.AddMinutes(1), null);
+      for (int i = 0; i < channelValues.Length; i += 2)
+        protocol.AddChannel(channelValues[i], "%", -1);
+      protocol.AddValues(start, Enumerable.Range(0, channelValues.Length / 2).Select(i => channelValues[2 * i + 1]).ToArray(), null);
+      FieldList fields = new FieldList();
+      fields.AddField("MeasurementID", id);
+      fields.AddField("SystemID", Query(database, "SELECT SystemID FROM System").Single());
+      fields.AddField("MeasureTime", start.ToString("G"));
+      fields.AddField("EndTime", start.AddMinutes(1).ToString("G"));
+      fields.AddField("Type", "3000");
+      if (formularID != null)
+        fields.AddField("FormularID", formularID);
+      Assert.Equal(DatabaseError.NoError, new Measurement(database).Insert(fields, protocol.FinalizeString()));
+    }
+
+    private static TDataList List(MainWindow window, int index)
+    {
+      Assert.True(window.Open(110));
+      Assert.IsType<DetailsSystem>(window.ActualModul);
+      return All<TDataList>(window.ModulPanel).ElementAt(index);
+    }
+
+    // The button of that text on the page that holds the list.
+    private static void Click(TDataList list, string text)
+    {
+      All<TButtonX>(list.Parent).Single(b => b.Text == text).PerformClick();
+    }
+
+    private static void Select(TDataList list, params int[] rows)
+    {
+      foreach (int row in rows)
+        list.Items[row].Selected = true;
+      Application.DoEvents();
+    }
+
+    // Clicks OK in the first dialog of that type that opens while the action runs.
+    private static void WithDialog<T>(Action action) where T : Form
+    {
+      using (Timer timer = new Timer { Interval = 50 })
+      {
+        timer.Tick += (sender, e) =>
+        {
+          T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+          if (null == dialog)
+            return;
+          timer.Stop();
+          All<TButtonX>(dialog).Single(b => b.Text == "OK").PerformClick();
+        };
+        timer.Start();
+        action();
+      }
+    }
+
+    [Fact]
+    public void TheDetailsShowTheStoredValuesInThePreferredUnitsAndTheTasksAndMeasurements()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        new Config(database).PreferedPressure = "2";
+        using (MainWindow window = Start(env, database, ProgramType.HVAC, "Identifier", "Keller", "AbsPressure", "950.0000"))
+        {
+          string systemID = Query(database, "SELECT SystemID FROM System").Single();
+          Query(database, "INSERT INTO TASK (TaskID, SystemID, Description, TaskType, TaskState) VALUES ('5', '" + systemID + "', 'Burner service', 100, 100)");
+          InsertMeasurement(database, "1", new DateTime(2024, 3, 1, 10, 0, 0), null, "O2", "3.5");
+
+          TDataList measurements = List(window, 0);
+          Assert.Empty(env.Messages);
+          Assert.Equal("Müller: Keller", window.ModulHeader);
+          // 950 hPa shown in the unit of pressure preference "2" (the details' own mapping: inHg).
+          Assert.Contains(All<Label>(window.ModulPanel), l => l.Text == "28 inHg");
+          Assert.Equal(new[] { "1" }, measurements.Items.Cast<ListViewItem>().Select(i => i.Text));
+          TDataList tasks = All<TDataList>(window.ModulPanel).Single(l => l.Items.Count > 0 && l.Items[0].Text == "5");
+          Assert.Contains(tasks.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>(), s => s.Text == "Burner service");
+        }
+      }
+    }
+
+    [Fact]
+    public void DeleteRemovesTheChosenMeasurementWithItsProtocol()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        using (MainWindow window = Start(env, database, ProgramType.Heating))
+        {
+          InsertMeasurement(database, "1", new DateTime(2024, 3, 1, 10, 0, 0), null, "O2", "3.5");
+          InsertMeasurement(database, "2", new DateTime(2024, 3, 2, 10, 0, 0), null, "O2", "4.5");
+          string protocol1 = new Measurement(database).GetProtocolFileName("1");
+          Assert.True(File.Exists(protocol1));
+
+          TDataList measurements = List(window, 0);
+          // (Deleting a task is not tested: its list sits on the second, unshown tab, where a
+          // chosen row raises no selection under Mono.)
+          env.Messages.Clear();
+          Select(measurements, 0);
+          Click(measurements, "Delete");
+          Assert.Equal(new[] { "Do you really want to delete this measurement?" }, env.Messages);
+          Assert.Equal(new[] { "2" }, Query(database, "SELECT MeasurementID FROM Measurement"));
+          Assert.False(File.Exists(protocol1));
+          Assert.True(File.Exists(new Measurement(database).GetProtocolFileName("2")));
+          Assert.Equal(new[] { "2" }, measurements.Items.Cast<ListViewItem>().Select(i => i.Text));
+        }
+      }
+    }
+
+    [Fact]
+    public void CombineStoresANewMeasurementWhoseProtocolHoldsTheRowsAndChannelsOfBoth()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        using (MainWindow window = Start(env, database, ProgramType.Heating))
+        {
+          InsertMeasurement(database, "1", new DateTime(2024, 3, 2, 10, 0, 0), null, "O2", "3.5", "CO2", "9.8");
+          InsertMeasurement(database, "2", new DateTime(2024, 3, 1, 10, 0, 0), null, "O2", "4.25");
+
+          TDataList measurements = List(window, 0);
+          Select(measurements, 0, 1);
+          Click(measurements, "Combine");
+          Assert.Empty(env.Messages);
+          Assert.Equal(new[] { "1", "2", "3" }, Query(database, "SELECT MeasurementID FROM Measurement ORDER BY MeasurementID"));
+          Assert.Equal(3, measurements.Items.Count);
+          Assert.Equal("3", window.ActualMeasurementID);
+
+          // Read back: the rows in time order, each channel once, "-" where a source lacks it.
+          DataTable table = new CombineProtocol().ReadProtocol(new Measurement(database).GetProtocolFileName("3"), string.Empty, string.Empty);
+          Assert.Equal(new[] { "DateTime", "$special MeasType", "% O2", "% CO2" }, table.Columns.Cast<DataColumn>().Select(c => c.Caption));
+          Assert.Equal(new[] { "03/01/2024 10:00:00|Measurement type 3000|4.25|-", "03/02/2024 10:00:00|Measurement type 3000|3.5|9.8" },
+            table.Rows.Cast<DataRow>().Select(r => ((DateTime)r[0]).ToString("G", System.Globalization.CultureInfo.InvariantCulture) + "|" + string.Join("|", r.ItemArray.Skip(1))));
+        }
+      }
+    }
+  }
+}
