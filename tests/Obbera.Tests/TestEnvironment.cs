@@ -7,6 +7,9 @@ using System.Windows.Forms;
 using DalmeRex;
 using Obbera.UI.Errors;
 
+// Error.Show is one static hook: tests that answer message boxes must not run at the same time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Obbera.Tests
 {
   /// <summary>
