@@ -141,8 +141,6 @@ namespace Obbera.Tests
           Assert.True(File.Exists(protocol1));
 
           TDataList measurements = List(window, 0);
-          // (Deleting a task is not tested: its list sits on the second, unshown tab, where a
-          // chosen row raises no selection under Mono.)
           env.Messages.Clear();
           Select(measurements, 0);
           Click(measurements, "Delete");
@@ -151,6 +149,56 @@ namespace Obbera.Tests
           Assert.False(File.Exists(protocol1));
           Assert.True(File.Exists(new Measurement(database).GetProtocolFileName("2")));
           Assert.Equal(new[] { "2" }, measurements.Items.Cast<ListViewItem>().Select(i => i.Text));
+        }
+      }
+    }
+
+    [Fact]
+    public void DeleteRemovesTheChosenTask()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        using (MainWindow window = Start(env, database, ProgramType.Heating))
+        {
+          string systemID = Query(database, "SELECT SystemID FROM System").Single();
+          Query(database, "INSERT INTO TASK (TaskID, SystemID, Description, TaskType, TaskState) VALUES ('5', '" + systemID + "', 'Burner service', 100, 100)");
+          Query(database, "INSERT INTO TASK (TaskID, SystemID, Description, TaskType, TaskState) VALUES ('6', '" + systemID + "', 'Chimney', 100, 100)");
+          List(window, 0);
+          TDataList tasks = All<TDataList>(window.ModulPanel).Single(l => l.Items.Count == 2 && l.Items[0].Text == "5");
+          // the tasks' tab is shown first, as the user does
+          TabPage page = (TabPage)tasks.Parent;
+          ((TabControl)page.Parent).SelectedTab = page;
+          Application.DoEvents();
+
+          Select(tasks, 0);
+          Click(tasks, "Delete");
+          Assert.Single(env.Messages);
+          Assert.Equal(new[] { "6" }, Query(database, "SELECT TaskID FROM TASK"));
+          Assert.Equal(new[] { "6" }, tasks.Items.Cast<ListViewItem>().Select(i => i.Text));
+        }
+      }
+    }
+
+    // The list shows "yes" for a measurement with an entry form; choosing it offers Copy form.
+    [Fact]
+    public void AMeasurementWithAFormOffersCopyForm()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        using (MainWindow window = Start(env, database, ProgramType.Combustion))
+        {
+          InsertMeasurement(database, "1", new DateTime(2024, 3, 1, 10, 0, 0), "4", "O2", "3.5");
+          InsertMeasurement(database, "2", new DateTime(2024, 3, 2, 10, 0, 0), null, "O2", "4.5");
+          TDataList measurements = List(window, 0);
+          Button copy = All<TButtonX>(measurements.Parent).Single(b => b.Text == "Copy form");
+
+          Select(measurements, 0);
+          Assert.True(copy.Enabled);
+          measurements.Items[0].Selected = false;
+          Select(measurements, 1);
+          Assert.False(copy.Enabled);
         }
       }
     }

@@ -235,8 +235,9 @@ namespace Obbera.UI.Controls
       return text;
     }
 
-    // The fields of a shown row, by the names of the data set's columns.
-    private static FieldList GetFields(ListViewItem item)
+    // The fields of a shown row, by the names of the data set's columns; a shown column gives the
+    // text the row shows (which its owner may have rewritten, e.g. "yes" for a form).
+    private FieldList GetFields(ListViewItem item)
     {
       FieldList fields = new FieldList();
       DataRow row = null == item ? null : item.Tag as DataRow;
@@ -244,6 +245,8 @@ namespace Obbera.UI.Controls
       {
         foreach (DataColumn column in row.Table.Columns)
           fields.AddField(column.ColumnName, row[column] is DBNull ? string.Empty : Convert.ToString(row[column], CultureInfo.InvariantCulture));
+        for (int i = 0; i < m_columns.Count && i < item.SubItems.Count; i++)
+          fields.AddField(m_columns[i].Field, item.SubItems[i].Text);
       }
       return fields;
     }
