@@ -18,23 +18,9 @@ namespace DalmeRex
     }
 
     #region stored values
-    private DbCommand CreateCommand(string sql, params object[] values)
-    {
-      DbCommand command = m_database.Connection.CreateCommand();
-      command.CommandText = sql;
-      for (int i = 0; i < values.Length; i++)
-      {
-        DbParameter parameter = command.CreateParameter();
-        parameter.ParameterName = "@p" + i;
-        parameter.Value = values[i];
-        command.Parameters.Add(parameter);
-      }
-      return command;
-    }
-
     private string Read(string sql, string strDefault, params object[] values)
     {
-      using (DbCommand command = CreateCommand(sql, values))
+      using (DbCommand command = m_database.CreateCommand(sql, values))
       {
         object value = command.ExecuteScalar();
         return (null == value || value is DBNull) ? strDefault : Convert.ToString(value);
@@ -48,7 +34,7 @@ namespace DalmeRex
 
     public void setValue(string name, string value)
     {
-      using (DbCommand command = CreateCommand("INSERT OR REPLACE INTO Config (Name, Value) VALUES (@p0, @p1)", name, value))
+      using (DbCommand command = m_database.CreateCommand("INSERT OR REPLACE INTO Config (Name, Value) VALUES (@p0, @p1)", name, value))
         command.ExecuteNonQuery();
     }
 
@@ -60,7 +46,7 @@ namespace DalmeRex
 
     public void setValueMachine(string name, string value)
     {
-      using (DbCommand command = CreateCommand("INSERT OR REPLACE INTO ConfigMachine (Machine, Name, Value) VALUES (@p0, @p1, @p2)", Environment.MachineName, name, value))
+      using (DbCommand command = m_database.CreateCommand("INSERT OR REPLACE INTO ConfigMachine (Machine, Name, Value) VALUES (@p0, @p1, @p2)", Environment.MachineName, name, value))
         command.ExecuteNonQuery();
     }
 

@@ -61,6 +61,21 @@ namespace DalmeRex
       get { return m_connection; }
     }
 
+    // A command on the connection whose values @p0, @p1 … are taken as parameters.
+    public DbCommand CreateCommand(string sql, params object[] values)
+    {
+      DbCommand command = m_connection.CreateCommand();
+      command.CommandText = sql;
+      for (int i = 0; i < values.Length; i++)
+      {
+        DbParameter parameter = command.CreateParameter();
+        parameter.ParameterName = "@p" + i;
+        parameter.Value = values[i];
+        command.Parameters.Add(parameter);
+      }
+      return command;
+    }
+
     // The folder of the database file, where protocol files and templates live.
     public string Directory
     {
@@ -158,13 +173,8 @@ namespace DalmeRex
 
     public bool Delete(string table, string keyColumn, string value)
     {
-      using (DbCommand command = m_connection.CreateCommand())
+      using (DbCommand command = CreateCommand("DELETE FROM " + table + " WHERE " + keyColumn + " = @p0", value))
       {
-        command.CommandText = "DELETE FROM " + table + " WHERE " + keyColumn + " = @value";
-        DbParameter parameter = command.CreateParameter();
-        parameter.ParameterName = "@value";
-        parameter.Value = value;
-        command.Parameters.Add(parameter);
         try
         {
           command.ExecuteNonQuery();

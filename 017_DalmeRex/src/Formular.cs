@@ -17,31 +17,17 @@ namespace DalmeRex
       m_database = database;
     }
 
-    private DbCommand CreateCommand(string sql, params object[] values)
-    {
-      DbCommand command = m_database.Connection.CreateCommand();
-      command.CommandText = sql;
-      for (int i = 0; i < values.Length; i++)
-      {
-        DbParameter parameter = command.CreateParameter();
-        parameter.ParameterName = "@p" + i;
-        parameter.Value = values[i];
-        command.Parameters.Add(parameter);
-      }
-      return command;
-    }
-
     // The form's row (with "Template"); its entered values go into data.
     public FieldList GetFormularDetails(string formularID, bool bInvariant, FieldList data)
     {
       FieldList details = new FieldList();
-      using (DbCommand command = CreateCommand("SELECT * FROM Formular WHERE FormularID = @p0", formularID))
+      using (DbCommand command = m_database.CreateCommand("SELECT * FROM Formular WHERE FormularID = @p0", formularID))
       using (DbDataReader reader = command.ExecuteReader())
       {
         if (reader.Read())
           details = m_database.FillFromDataReader(reader, bInvariant);
       }
-      using (DbCommand command = CreateCommand("SELECT FieldName, FieldValue FROM FormularData WHERE FormularID = @p0", formularID))
+      using (DbCommand command = m_database.CreateCommand("SELECT FieldName, FieldValue FROM FormularData WHERE FormularID = @p0", formularID))
       using (DbDataReader reader = command.ExecuteReader())
       {
         while (reader.Read())
@@ -55,11 +41,11 @@ namespace DalmeRex
     {
       using (DbTransaction transaction = m_database.Connection.BeginTransaction())
       {
-        using (DbCommand command = CreateCommand("DELETE FROM FormularData WHERE FormularID = @p0", formularID))
+        using (DbCommand command = m_database.CreateCommand("DELETE FROM FormularData WHERE FormularID = @p0", formularID))
           command.ExecuteNonQuery();
         for (int i = 0; i < data.Count; i++)
         {
-          using (DbCommand command = CreateCommand("INSERT INTO FormularData (FormularID, FieldName, FieldValue) VALUES (@p0, @p1, @p2)", formularID, data.GetFieldName(i), data.GetField(i)))
+          using (DbCommand command = m_database.CreateCommand("INSERT INTO FormularData (FormularID, FieldName, FieldValue) VALUES (@p0, @p1, @p2)", formularID, data.GetFieldName(i), data.GetField(i)))
             command.ExecuteNonQuery();
         }
         transaction.Commit();

@@ -19,23 +19,9 @@ namespace DalmeRex
       m_database = database;
     }
 
-    private DbCommand CreateCommand(string sql, params object[] values)
-    {
-      DbCommand command = m_database.Connection.CreateCommand();
-      command.CommandText = sql;
-      for (int i = 0; i < values.Length; i++)
-      {
-        DbParameter parameter = command.CreateParameter();
-        parameter.ParameterName = "@p" + i;
-        parameter.Value = values[i];
-        command.Parameters.Add(parameter);
-      }
-      return command;
-    }
-
     private int Count(string sql, params object[] values)
     {
-      using (DbCommand command = CreateCommand(sql, values))
+      using (DbCommand command = m_database.CreateCommand(sql, values))
         return Convert.ToInt32(command.ExecuteScalar());
     }
 
@@ -72,7 +58,7 @@ namespace DalmeRex
     public bool Update(FieldList fields)
     {
       List<string> columns = new List<string>();
-      using (DbCommand command = CreateCommand("SELECT * FROM System WHERE 0 = 1"))
+      using (DbCommand command = m_database.CreateCommand("SELECT * FROM System WHERE 0 = 1"))
       using (DbDataReader reader = command.ExecuteReader())
       {
         for (int i = 0; i < reader.FieldCount; i++)
@@ -92,7 +78,7 @@ namespace DalmeRex
       values.Add(fields.GetField("SystemID"));
       sql.Append(" WHERE SystemID = @p").Append(values.Count - 1);
       m_database.OnLogMessage(this, new LogEventArgs(LogType.Detail, 9201, sql.ToString()));
-      using (DbCommand command = CreateCommand(sql.ToString(), values.ToArray()))
+      using (DbCommand command = m_database.CreateCommand(sql.ToString(), values.ToArray()))
       {
         try
         {
@@ -110,7 +96,7 @@ namespace DalmeRex
     // shown IDs.
     public string GetNextSystemID()
     {
-      using (DbCommand command = CreateCommand("SELECT MAX(MAX(IFNULL(INT(SystemID), 0)), MAX(IFNULL(INT(SystemIDShown), 0))) FROM System"))
+      using (DbCommand command = m_database.CreateCommand("SELECT MAX(MAX(IFNULL(INT(SystemID), 0)), MAX(IFNULL(INT(SystemIDShown), 0))) FROM System"))
       {
         object value = command.ExecuteScalar();
         long last = (null == value || value is DBNull) ? 0 : Convert.ToInt64(value);
@@ -121,7 +107,7 @@ namespace DalmeRex
     // The shown ID of the customer's system with that identifier, "-" if the customer has none.
     public string GetSystemIDShownIdentifierCustomerID(string identifier, string customerID)
     {
-      using (DbCommand command = CreateCommand("SELECT SystemIDShown FROM System WHERE Identifier = @p0 AND CustomerID = @p1", identifier, customerID))
+      using (DbCommand command = m_database.CreateCommand("SELECT SystemIDShown FROM System WHERE Identifier = @p0 AND CustomerID = @p1", identifier, customerID))
       {
         object value = command.ExecuteScalar();
         return (null == value || value is DBNull) ? "-" : Convert.ToString(value);
@@ -131,7 +117,7 @@ namespace DalmeRex
     // The system's row (empty list if there is none).
     public FieldList GetSystemDetails(string systemID, bool bInvariant)
     {
-      using (DbCommand command = CreateCommand("SELECT * FROM System WHERE SystemID = @p0", systemID))
+      using (DbCommand command = m_database.CreateCommand("SELECT * FROM System WHERE SystemID = @p0", systemID))
       using (DbDataReader reader = command.ExecuteReader())
       {
         if (reader.Read())

@@ -20,20 +20,6 @@ namespace DalmeRex
       m_database = database;
     }
 
-    private DbCommand CreateCommand(string sql, params object[] values)
-    {
-      DbCommand command = m_database.Connection.CreateCommand();
-      command.CommandText = sql;
-      for (int i = 0; i < values.Length; i++)
-      {
-        DbParameter parameter = command.CreateParameter();
-        parameter.ParameterName = "@p" + i;
-        parameter.Value = values[i];
-        command.Parameters.Add(parameter);
-      }
-      return command;
-    }
-
     public string GetProtocolFileName(string measurementID)
     {
       return Path.Combine(m_database.Directory, "M" + measurementID.PadLeft(8, '0') + ".XML");
@@ -43,7 +29,7 @@ namespace DalmeRex
     // this database does not hold.
     public FieldList GetMeasurementDetails(string measurementID, bool bCheckSignature, bool bInvariant)
     {
-      using (DbCommand command = CreateCommand("SELECT * FROM Measurement WHERE MeasurementID = @p0", measurementID))
+      using (DbCommand command = m_database.CreateCommand("SELECT * FROM Measurement WHERE MeasurementID = @p0", measurementID))
       using (DbDataReader reader = command.ExecuteReader())
       {
         if (reader.Read())
@@ -55,7 +41,7 @@ namespace DalmeRex
     // The highest numeric ID plus one ("1" for an empty table).
     public string GetNextMeasurementID()
     {
-      using (DbCommand command = CreateCommand("SELECT MAX(INT(MeasurementID)) FROM Measurement"))
+      using (DbCommand command = m_database.CreateCommand("SELECT MAX(INT(MeasurementID)) FROM Measurement"))
       {
         object value = command.ExecuteScalar();
         return (null == value || value is DBNull) ? "1" : (Convert.ToInt64(value) + 1).ToString();
@@ -65,14 +51,14 @@ namespace DalmeRex
     // A new row; a protocol given as text is written to the measurement's protocol file.
     public DatabaseError Insert(FieldList fields, string strProtocol)
     {
-      using (DbCommand command = CreateCommand("SELECT COUNT(*) FROM Measurement WHERE MeasurementID = @p0", fields.GetField("MeasurementID")))
+      using (DbCommand command = m_database.CreateCommand("SELECT COUNT(*) FROM Measurement WHERE MeasurementID = @p0", fields.GetField("MeasurementID")))
       {
         if (Convert.ToInt32(command.ExecuteScalar()) > 0)
           return DatabaseError.RecordDuplicateFailed;
       }
       string strInsert = m_database.MakeInsert("Measurement", fields);
       m_database.OnLogMessage(this, new LogEventArgs(LogType.Detail, 9300, strInsert));
-      using (DbCommand command = CreateCommand(strInsert))
+      using (DbCommand command = m_database.CreateCommand(strInsert))
       {
         try
         {
@@ -109,7 +95,7 @@ namespace DalmeRex
 
     public string GetFormularID(string measurementID)
     {
-      using (DbCommand command = CreateCommand("SELECT FormularID FROM Measurement WHERE MeasurementID = @p0", measurementID))
+      using (DbCommand command = m_database.CreateCommand("SELECT FormularID FROM Measurement WHERE MeasurementID = @p0", measurementID))
       {
         object value = command.ExecuteScalar();
         return (null == value || value is DBNull) ? string.Empty : Convert.ToString(value);
@@ -120,7 +106,7 @@ namespace DalmeRex
     // "name=value" a line) are added to data.
     public void GetApplicationData(string measurementID, FieldList data)
     {
-      using (DbCommand command = CreateCommand("SELECT ApplicationData FROM Measurement WHERE MeasurementID = @p0", measurementID))
+      using (DbCommand command = m_database.CreateCommand("SELECT ApplicationData FROM Measurement WHERE MeasurementID = @p0", measurementID))
       {
         object value = command.ExecuteScalar();
         if (null == value || value is DBNull)

@@ -17,25 +17,11 @@ namespace DalmeRex
       m_database = database;
     }
 
-    private DbCommand CreateCommand(string sql, params object[] values)
-    {
-      DbCommand command = m_database.Connection.CreateCommand();
-      command.CommandText = sql;
-      for (int i = 0; i < values.Length; i++)
-      {
-        DbParameter parameter = command.CreateParameter();
-        parameter.ParameterName = "@p" + i;
-        parameter.Value = values[i];
-        command.Parameters.Add(parameter);
-      }
-      return command;
-    }
-
     // Name and description of every template, by name.
     public FieldList AvailableTemplates()
     {
       FieldList templates = new FieldList();
-      using (DbCommand command = CreateCommand("SELECT TemplateName, Description FROM Report ORDER BY TemplateName"))
+      using (DbCommand command = m_database.CreateCommand("SELECT TemplateName, Description FROM Report ORDER BY TemplateName"))
       using (DbDataReader reader = command.ExecuteReader())
       {
         while (reader.Read())
@@ -46,7 +32,7 @@ namespace DalmeRex
 
     private string Read(string column, string name)
     {
-      using (DbCommand command = CreateCommand("SELECT " + column + " FROM Report WHERE TemplateName = @p0", name))
+      using (DbCommand command = m_database.CreateCommand("SELECT " + column + " FROM Report WHERE TemplateName = @p0", name))
       {
         object value = command.ExecuteScalar();
         return (null == value || value is DBNull) ? null : Convert.ToString(value);
@@ -68,7 +54,7 @@ namespace DalmeRex
     // same name is replaced.
     public DatabaseError InsertUpdate(FieldList fields)
     {
-      using (DbCommand command = CreateCommand("INSERT OR REPLACE INTO Report (TemplateName, Description, Culture, TemplateXML) VALUES (@p0, @p1, @p2, @p3)",
+      using (DbCommand command = m_database.CreateCommand("INSERT OR REPLACE INTO Report (TemplateName, Description, Culture, TemplateXML) VALUES (@p0, @p1, @p2, @p3)",
         fields.GetField("TemplateName"), fields.GetField("Description"), fields.GetField("Culture"), fields.GetField("TemplateXML")))
       {
         try
