@@ -49,7 +49,8 @@ namespace Obbera
       Height = 768;
 
       m_treeModuls = new TreeView { Dock = DockStyle.Left, Width = 220, HideSelection = false };
-      m_treeModuls.NodeMouseClick += (sender, e) => { if (e.Node.Tag is Interface) Open((Interface)e.Node.Tag); };
+      // A module shown greyed (IsEnabled false, e.g. no customer chosen yet) is not opened.
+      m_treeModuls.NodeMouseClick += (sender, e) => { if (e.Node.Tag is Interface && ((Interface)e.Node.Tag).IsEnabled()) Open((Interface)e.Node.Tag); };
       m_labelHeader = new Label { Dock = DockStyle.Top, Height = 32, Font = new Font(Font.FontFamily, 12f, FontStyle.Bold), TextAlign = ContentAlignment.MiddleLeft };
       m_modulPanel = new Panel { Dock = DockStyle.Fill };
       StatusStrip statusStrip = new StatusStrip();
