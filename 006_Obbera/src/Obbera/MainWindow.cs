@@ -141,15 +141,20 @@ namespace Obbera
     {
       m_treeModuls.BeginUpdate();
       m_treeModuls.Nodes.Clear();
+      ImageList images = new ImageList { ImageSize = new Size(16, 16) };
       foreach (Interface modul in m_moduls)
       {
         string category = modul.GetCategory();
         TreeNode categoryNode = m_treeModuls.Nodes[category] ?? m_treeModuls.Nodes.Add(category, category);
-        TreeNode node = categoryNode.Nodes.Add(modul.GetName());
+        Bitmap bitmap = modul.GetSmallBitmap();
+        if (null != bitmap)
+          images.Images.Add(modul.GetIndex().ToString(), bitmap);
+        TreeNode node = categoryNode.Nodes.Add(modul.GetIndex().ToString(), modul.GetName(), modul.GetIndex().ToString(), modul.GetIndex().ToString());
         node.Tag = modul;
         node.ToolTipText = modul.GetNameHelp();
         node.ForeColor = modul.IsEnabled() ? SystemColors.WindowText : SystemColors.GrayText;
       }
+      m_treeModuls.ImageList = images;
       m_treeModuls.ExpandAll();
       m_treeModuls.EndUpdate();
     }
