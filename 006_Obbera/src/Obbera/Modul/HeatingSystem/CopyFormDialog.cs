@@ -48,16 +48,7 @@ namespace Obbera.Modul.HeatingSystem
 			m_labelTemplate.SetBounds(10, 10, 400, 40);
 			Controls.Add(m_labelTemplate);
 
-			TButtonX buttonOK = new TButtonX(m_rm, "OK");
-			buttonOK.Click += new EventHandler(OnOK);
-			TButtonX buttonCancel = new TButtonX(m_rm, "Cancel");
-			buttonCancel.DialogResult = DialogResult.Cancel;
-			buttonCancel.Location = new Point(ClientSize.Width - 10 - buttonCancel.Width, ClientSize.Height - 10 - buttonCancel.Height);
-			buttonOK.Location = new Point(buttonCancel.Left - 10 - buttonOK.Width, buttonCancel.Top);
-			Controls.Add(buttonOK);
-			Controls.Add(buttonCancel);
-			AcceptButton = buttonOK;
-			CancelButton = buttonCancel;
+			AcceptButton = Obbera.UI.Forms.DialogButtons.Add(this, m_rm, new EventHandler(OnOK));
 		}
 
 	#endregion

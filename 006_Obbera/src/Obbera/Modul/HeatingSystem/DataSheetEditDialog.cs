@@ -48,17 +48,7 @@ namespace Obbera.Modul.HeatingSystem
 			m_tabDataSheet.Init();
 			Text = m_tabDataSheet.Text;
 
-			TButtonX buttonOK = new TButtonX(rm, "OK");
-			buttonOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			buttonOK.Click += new EventHandler(OnOK);
-			TButtonX buttonCancel = new TButtonX(rm, "Cancel");
-			buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			buttonCancel.DialogResult = DialogResult.Cancel;
-			buttonCancel.Location = new Point(ClientSize.Width - 10 - buttonCancel.Width, ClientSize.Height - 10 - buttonCancel.Height);
-			buttonOK.Location = new Point(buttonCancel.Left - 10 - buttonOK.Width, buttonCancel.Top);
-			Controls.Add(buttonOK);
-			Controls.Add(buttonCancel);
-			CancelButton = buttonCancel;
+			Obbera.UI.Forms.DialogButtons.Add(this, rm, new EventHandler(OnOK));
 		}
 
 	#endregion

@@ -76,18 +76,7 @@ namespace Obbera.Modul.HeatingSystem
 			}
 			m_entryMask.Fill(m_formularData);
 
-			TButtonX buttonOK = new TButtonX(m_rm, "OK");
-			buttonOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			buttonOK.Click += new EventHandler(OnOK);
-			TButtonX buttonCancel = new TButtonX(m_rm, "Cancel");
-			buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			buttonCancel.DialogResult = DialogResult.Cancel;
-			buttonCancel.Location = new Point(ClientSize.Width - 10 - buttonCancel.Width, ClientSize.Height - 10 - buttonCancel.Height);
-			buttonOK.Location = new Point(buttonCancel.Left - 10 - buttonOK.Width, buttonCancel.Top);
-			Controls.Add(buttonOK);
-			Controls.Add(buttonCancel);
-			AcceptButton = buttonOK;
-			CancelButton = buttonCancel;
+			AcceptButton = Obbera.UI.Forms.DialogButtons.Add(this, m_rm, new EventHandler(OnOK));
 		}
 
 	#endregion

@@ -59,19 +59,9 @@ namespace Obbera.UI.Forms
       m_dataList.viewEvent += new EventHandler(OnOK);
       Controls.Add(m_dataList);
 
-      m_buttonOK = new TButtonX(m_rm, "OK");
+      m_buttonOK = DialogButtons.Add(this, m_rm, new EventHandler(OnOK));
       m_buttonOK.Enabled = false;
-      m_buttonOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-      m_buttonOK.Click += new EventHandler(OnOK);
-      TButtonX buttonCancel = new TButtonX(m_rm, "Cancel");
-      buttonCancel.DialogResult = DialogResult.Cancel;
-      buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-      buttonCancel.Location = new Point(ClientSize.Width - 10 - buttonCancel.Width, ClientSize.Height - 10 - buttonCancel.Height);
-      m_buttonOK.Location = new Point(buttonCancel.Left - 10 - m_buttonOK.Width, buttonCancel.Top);
-      Controls.Add(m_buttonOK);
-      Controls.Add(buttonCancel);
       AcceptButton = m_buttonOK;
-      CancelButton = buttonCancel;
 
       Filter();
     }
