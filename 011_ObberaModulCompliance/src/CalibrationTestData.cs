@@ -5,6 +5,7 @@ using Obbera.Modul.Compliance;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
+using DB = DalmeRex;
 
 namespace Obbera.Modul.Compliance
 {

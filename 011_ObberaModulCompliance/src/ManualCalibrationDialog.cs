@@ -210,6 +210,7 @@ namespace Obbera.Modul.Compliance
       this.Controls.Add(labelComboSerialNumber);
 
       m_comboSerialNumber = new TComboBox();
+      m_comboSerialNumber.DropDownStyle = ComboBoxStyle.DropDown;
       foreach (string sSerialNumer in strSerialNumbersAvailable)
       {
         // Empty serial numbers are skipped so they do not appear as blank entries in the list.

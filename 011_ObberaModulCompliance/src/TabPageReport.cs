@@ -10,6 +10,7 @@ using NValidate.Framework;
 using Obbera.Base;
 using DalmeRex;
 using BrateVan;
+using BrateVan.iTextSharpProducer;
 using Obbera.UI.Controls;
 
 namespace Obbera.Modul.Compliance
@@ -346,7 +347,7 @@ namespace Obbera.Modul.Compliance
             _fieldsData.AddField("Print.MeasureType", measureTypeName);
 
             string systemID = fields.GetField("SystemID");
-            HeatingSystem system = new DalmeRex.HeatingSystem(_database);
+            DalmeRex.HeatingSystem system = new DalmeRex.HeatingSystem(_database);
             system.FillSystemData(systemID, _fieldsData, false);
 
             system.GetDataSheet(systemID, _fieldsData);
@@ -407,7 +408,7 @@ namespace Obbera.Modul.Compliance
             // customer
             //**************************
             string customerid = _fieldsData.GetField("SystemCustomerID");
-            Customer customer = new Customer(_database);
+            DalmeRex.Customer customer = new DalmeRex.Customer(_database);
             customer.FillCustomerData(customerid, _fieldsData, false);
 
             var calc = new Calculator();

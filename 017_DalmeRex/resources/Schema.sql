@@ -67,6 +67,7 @@ CREATE TABLE System (
   MaxPressLow TEXT, NextMaintenance TEXT, OffsetFactor TEXT, PitotFactor TEXT, Refrigerant TEXT,
   SmokeOutletType TEXT, StartUpBoiler TEXT, StartUpBurner TEXT, TempAmbAir TEXT, Special11 TEXT,
   Special12 TEXT, Special13 TEXT, Special14 TEXT, Special15 TEXT, Special16 TEXT, DataSheet TEXT,
+  ComplFuelFFactor TEXT,
   LastChange DATETIME,
   ReplikID TEXT
 );
@@ -105,6 +106,8 @@ CREATE TABLE Measurement (
   FormularID TEXT,
   Protocol TEXT,
   ApplicationData TEXT,
+  -- compliance testing: the measurements that hold the checks of this measurement
+  ComplPreCheckID TEXT, ComplPostCheckID TEXT, ComplRepeatabilityCheckID TEXT, ComplStabilityCheckID TEXT,
   LastChange DATETIME
 );
 
@@ -119,6 +122,15 @@ CREATE TABLE FormularData (
   FieldName TEXT NOT NULL,
   FieldValue TEXT,
   PRIMARY KEY (FormularID, FieldName)
+);
+
+-- compliance testing: the calibration gas cylinders (O2 in vol%, CO, NO and NO2 in ppm)
+CREATE TABLE CalibrationGas (
+  Name TEXT NOT NULL PRIMARY KEY,
+  CylinderID TEXT,
+  Manufacturer TEXT,
+  ExpiryDate TEXT,
+  O2 REAL, CO REAL, NO REAL, NO2 REAL
 );
 
 CREATE TABLE Refrigerants (

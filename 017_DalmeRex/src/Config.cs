@@ -225,6 +225,13 @@ namespace DalmeRex
       set { SetBool("UseEmulatorComplianceTesting", value); }
     }
 
+    // The compliance test method (Obbera.Modul.Compliance.TestMethod) of the calibration checks.
+    public int ComplianceTestingMethod
+    {
+      get { int method; return int.TryParse(getValue("ComplianceTestingMethod", "0"), out method) ? method : 0; }
+      set { setValue("ComplianceTestingMethod", value.ToString()); }
+    }
+
     public bool CheckMeasurementSignature
     {
       get { return GetBool("CheckMeasurementSignature", false); }

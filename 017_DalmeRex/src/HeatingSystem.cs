@@ -138,6 +138,19 @@ namespace DalmeRex
       }
     }
 
+    // The entries of the system's data sheet (column DataSheet, one "name=value" a line) are added
+    // to the list.
+    public void GetDataSheet(string systemID, FieldList listData)
+    {
+      string[] lines = GetSystemDetails(systemID, false).GetField("DataSheet").Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+      foreach (string line in lines)
+      {
+        string[] nameValue = line.Split(new[] { '=' }, 2);
+        if (2 == nameValue.Length && nameValue[0].Length > 0)
+          listData.AddField(nameValue[0], nameValue[1]);
+      }
+    }
+
     // Whether a system already shows that ID (an empty ID is never used).
     public bool IsSystemIDShownUsed(string systemIDShown)
     {

@@ -102,6 +102,17 @@ namespace DalmeRex
       }
     }
 
+    // Links a compliance check (stored as a measurement of its own) to the tested measurement:
+    // checkField is one of ComplPreCheckID, ComplPostCheckID, ComplRepeatabilityCheckID and
+    // ComplStabilityCheckID.
+    public bool SetComplianceCheckID(string measurementID, string checkField, string checkID)
+    {
+      if (Array.IndexOf(new[] { "ComplPreCheckID", "ComplPostCheckID", "ComplRepeatabilityCheckID", "ComplStabilityCheckID" }, checkField) < 0)
+        return false;
+      using (DbCommand command = m_database.CreateCommand("UPDATE Measurement SET " + checkField + " = @p0 WHERE MeasurementID = @p1", checkID, measurementID))
+        return command.ExecuteNonQuery() > 0;
+    }
+
     // The values entered on the instrument with the measurement (column ApplicationData: one
     // "name=value" a line) are added to data.
     public void GetApplicationData(string measurementID, FieldList data)

@@ -64,6 +64,7 @@ namespace Obbera
     Easyheat_OnlineObbera350_2010 = 3511,
     Easyheat_ConfigureObbera350_2010 = 3512,
     Easyheat_ReadLogger = 3600,
+    ComplianceTesting = 3700,
     Config5620100 = 3620,
     T560_ReadObbera560 = 5600,
     T560_OnlineObbera560 = 5601,

@@ -49,6 +49,12 @@ namespace Infragistics.Win.UltraWinTabControl
       }
     }
 
+    // Whether the tab shows in its control's tab row (a WinForms tab control shows all its tabs).
+    public bool IsInView
+    {
+      get { return m_visible && null != TabControl; }
+    }
+
     public bool Selected
     {
       get { return null != TabControl && TabControl.SelectedTab == this; }

@@ -12,7 +12,8 @@ namespace Obbera.UI.Controls
     {
       None,
       Number,   // digits
-      Float     // digits, one decimal separator, a leading minus
+      Float,    // digits, one decimal separator, a leading minus
+      String    // any text
     }
 
     public Mask Masked { get; set; }
