@@ -132,7 +132,7 @@ namespace Obbera.Modul.Compliance
       // writing back into the gas object.
       dtPicker.Value = CalibrationGas.ExpiryDate;
       InputCollection.Add(dtPicker);
-      dtPicker.TextChanged += new EventHandler(txt_TextChanged);
+      dtPicker.ValueChanged += new EventHandler(txt_TextChanged);
       dtPicker.Name = "ExpiryDate";
       AddTextBox(InputCollection, Convert.ToString(CalibrationGas.O2), "O2", TTextBox.Mask.Float);
       AddTextBox(InputCollection, Convert.ToString(CalibrationGas.CO), "CO", TTextBox.Mask.Float);

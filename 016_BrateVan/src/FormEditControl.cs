@@ -14,6 +14,7 @@ namespace BrateVan
     public class FormEditControl : ScrollableControl
     {
         private const int MARGIN = 10;
+        private const double SCREEN_DPI = 96.0;
 
         private readonly Database m_database;
         private FieldList m_fieldsData = new FieldList ();
@@ -68,7 +69,7 @@ namespace BrateVan
         // 1/100 mm of the paper in pixels of the screen at the report's zoom.
         private int ToScreen ( int hundredthMillimetres )
         {
-            return (int) ( hundredthMillimetres / 2540.0 * DeviceDpi * Report.Zoom / 100 );
+            return (int) ( hundredthMillimetres / 2540.0 * SCREEN_DPI * Report.Zoom / 100 );
         }
 
         protected override void OnPaint ( PaintEventArgs e )

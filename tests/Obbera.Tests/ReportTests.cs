@@ -20,7 +20,7 @@ namespace Obbera.Tests
     private const string TEMPLATE = "MeasureData.Test";
 
     // Acts on the first visible form that matches, once it is shown (a modal dialog included).
-    private static void WhenShown(Func<Form, bool> match, Action<Form> act)
+    internal static void WhenShown(Func<Form, bool> match, Action<Form> act)
     {
       Timer timer = new Timer { Interval = 100 };
       timer.Tick += (sender, e) =>
