@@ -22,8 +22,8 @@ namespace Obbera.Modul.Compliance
 	/// the actual measurement's type filled with its readings and results; its calibration tab
 	/// edits the calibration gases (CalibrationGasDialog) and takes the four checks of the
 	/// actual measurement by hand (ManualCalibrationDialog). Each check is stored as a measurement
-	/// of its own, its XML as the protocol, and linked through the actual measurement's
-	/// Compl*CheckID field.
+	/// of its own, its XML in the row's Protocol column, and linked through the actual
+	/// measurement's Compl*CheckID field.
 	/// </summary>
 	public class ModulCompliance : Interface
 	{
@@ -228,9 +228,9 @@ namespace Obbera.Modul.Compliance
 			Measurement measurement = new Measurement(m_database);
 			string checkID = measurement.GetMeasurementDetails(m_strActualMeasurementID, false, false).GetField(LINK_FIELDS[check]);
 			CalibrationTestData data = m_checks[check];
-			string protocol = checkID.Length > 0 ? measurement.GetProtocolFileName(checkID) : null;
-			if (null != protocol && File.Exists(protocol))
-				data.FromXml(File.ReadAllText(protocol));
+			FieldList stored = checkID.Length > 0 ? measurement.GetMeasurementDetails(checkID, false, false) : null;
+			if (null != stored && stored.GetField("Protocol").Length > 0)
+				data.FromXml(stored.GetField("Protocol"));
 
 			CalibrationGas gas = m_gasList[(string)m_comboGas.SelectedItem];
 			CalibrationSettings settings = data.CalibrationSettings;
@@ -258,14 +258,13 @@ namespace Obbera.Modul.Compliance
 				measurement.Delete(checkID);
 			else
 				checkID = measurement.GetNextMeasurementID();
-			string xml = data.ToXml();
 			FieldList fields = new FieldList();
 			fields.AddField("MeasurementID", checkID);
 			fields.AddField("SystemID", tested.GetField("SystemID"));
 			fields.AddField("MeasureTime", data.MeasureData.StartTime.ToString("G"));
 			fields.AddField("Type", ((int)CHECK_TYPES[check]).ToString());
-			fields.AddField("Protocol", xml);
-			if (measurement.Insert(fields, xml) == DatabaseError.NoError)
+			fields.AddField("Protocol", data.ToXml());
+			if (measurement.Insert(fields, null) == DatabaseError.NoError)
 				measurement.SetComplianceCheckID(m_strActualMeasurementID, LINK_FIELDS[check], checkID);
 
 			string serialNumber = data.MeasureData.SerialNumber;

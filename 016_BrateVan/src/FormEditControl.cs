@@ -66,10 +66,10 @@ namespace BrateVan
             AutoScrollPosition = new Point ( ToScreen ( topLeft.X ), ToScreen ( topLeft.Y ) );
         }
 
-        // 1/100 mm of the paper in pixels of the screen at the report's zoom.
-        private int ToScreen ( int hundredthMillimetres )
+        // 1/10 mm of the paper (the report's unit) in pixels of the screen at the report's zoom.
+        private int ToScreen ( int tenthMillimetres )
         {
-            return (int) ( hundredthMillimetres / 2540.0 * SCREEN_DPI * Report.Zoom / 100 );
+            return (int) ( tenthMillimetres / 254.0 * SCREEN_DPI * Report.Zoom / 100 );
         }
 
         protected override void OnPaint ( PaintEventArgs e )

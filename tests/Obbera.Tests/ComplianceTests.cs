@@ -98,8 +98,8 @@ namespace Obbera.Tests
       All<TButtonX>(parent).Single(b => b.Text == text).PerformClick();
     }
 
-    // A check as the module stores it: a measurement of its own with the check's XML as its
-    // protocol, linked to measurement 1.
+    // A check as the module stores it: a measurement of its own with the check's XML in its
+    // Protocol column, linked to measurement 1.
     private static void InsertCheck(Database database, string id, string link, Action<CalibrationTestData> fill)
     {
       CalibrationTestData data = new CalibrationTestData(TestMethod.ASTM_D6522, string.Empty, string.Empty);
@@ -109,7 +109,7 @@ namespace Obbera.Tests
       fields.AddField("MeasurementID", id);
       fields.AddField("Type", "3041");
       fields.AddField("Protocol", data.ToXml());
-      Assert.Equal(DatabaseError.NoError, new Measurement(database).Insert(fields, data.ToXml()));
+      Assert.Equal(DatabaseError.NoError, new Measurement(database).Insert(fields, null));
       Assert.True(new Measurement(database).SetComplianceCheckID("1", link, id));
     }
 
@@ -247,7 +247,7 @@ namespace Obbera.Tests
 
         string checkID = Query(database, "SELECT ComplPreCheckID FROM Measurement WHERE MeasurementID = '1'").Single();
         Assert.Equal(new[] { "3041" }, Query(database, "SELECT Type FROM Measurement WHERE MeasurementID = '" + checkID + "'"));
-        using (MainWindow window = Start(database))
+        using (MainWindow window = Start(env.OpenDatabase()))
         {
           FieldList fields = All<FormEditControl>(window.ModulPanel).Single().FieldsData;
           Assert.Equal("98.0", fields.GetField("Compliance.PreCheck.SpanTestMeasuredNO"));
