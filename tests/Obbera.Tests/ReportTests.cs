@@ -229,12 +229,15 @@ namespace Obbera.Tests
         string printed = null;
         Assert.True(TestEnvironment.WaitFor(() => null != (printed = Directory.GetFiles(folder, "*.pdf").Except(before).FirstOrDefault()), 30000));
         TestEnvironment.WaitFor(() => false, 1000);
-        // The printed text arrives as outlines; the job is the report's one A4 page.
+        // The job is the report's one A4 page, with its texts.
         using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(printed))
         {
           Assert.Equal(1, pdf.NumberOfPages);
           Assert.InRange(pdf.GetPage(1).Width, 594, 596);
         }
+        string text = PdfText(printed);
+        Assert.Contains("Service report", text);
+        Assert.Contains("Jane Doe", text);
         Assert.Empty(env.Messages);
       }
     }
