@@ -25,17 +25,22 @@ namespace DalmeRex
       return Path.Combine(m_database.Directory, "M" + measurementID.PadLeft(8, '0') + ".XML");
     }
 
-    // The measurement's row; bCheckSignature is taken by callers that verify signed data, which
-    // this database does not hold.
+    // The measurement's row, its Protocol read from the protocol file where the row holds none
+    // (Insert writes it there); null where no row has that ID. bCheckSignature is taken by callers
+    // that verify signed data, which this database does not hold.
     public FieldList GetMeasurementDetails(string measurementID, bool bCheckSignature, bool bInvariant)
     {
+      FieldList details;
       using (DbCommand command = m_database.CreateCommand("SELECT * FROM Measurement WHERE MeasurementID = @p0", measurementID))
       using (DbDataReader reader = command.ExecuteReader())
       {
-        if (reader.Read())
-          return m_database.FillFromDataReader(reader, bInvariant);
+        if (!reader.Read())
+          return null;
+        details = m_database.FillFromDataReader(reader, bInvariant);
       }
-      return new FieldList();
+      if (details.GetField("Protocol").Length == 0 && File.Exists(GetProtocolFileName(measurementID)))
+        details.AddField("Protocol", File.ReadAllText(GetProtocolFileName(measurementID), Encoding.UTF8));
+      return details;
     }
 
     // The highest numeric ID plus one ("1" for an empty table).

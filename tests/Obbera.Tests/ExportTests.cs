@@ -41,9 +41,9 @@ namespace Obbera.Tests
       measurement.AddField("MeasureTime", "2024-03-01 10:00:00");
       measurement.AddField("EndTime", "2024-03-01 10:01:00");
       measurement.AddField("Type", "0");
-      measurement.AddField("Protocol", protocol.FinalizeString());
       measurement.AddField("ApplicationData", "VAR0=Chimney north\nVAR1=42");
-      Assert.Equal(DatabaseError.NoError, new Measurement(database).Insert(measurement, string.Empty));
+      // stored as the read modules store it: the protocol goes to the measurement's protocol file
+      Assert.Equal(DatabaseError.NoError, new Measurement(database).Insert(measurement, protocol.FinalizeString()));
       return "1";
     }
 
@@ -93,7 +93,8 @@ namespace Obbera.Tests
         string file = Path.Combine(env.Folder, "none.xlsx");
         Assert.False(ImportExportXLS.Export(ProgramType.EasyHeat, env.OpenDatabase(), file, "99", false, false, new FieldList()));
         Assert.False(File.Exists(file));
-        Assert.Single(env.Messages);
+        // the export's own path for a measurement that cannot be read: no protocol error shown
+        Assert.Empty(env.Messages);
       }
     }
 
