@@ -1087,7 +1087,7 @@ namespace Obbera.Modul.Customer
 			OleDbConnection connection;
 			try
 			{
-				connection = new OleDbConnection(strProvider);					// Create: connection (fails where OLE DB is missing)
+				connection = NewOleDbConnection(strProvider);					// Create: connection (fails where OLE DB is missing)
 				connection.Open();												// Open: connection
 			}
 			catch	
@@ -1144,6 +1144,16 @@ namespace Obbera.Modul.Customer
 			FillImport(strSelect, connection);									// fill table with data
 			connection.Close();
 		}
+
+		//	#### NewOleDbConnection ####
+		// Mono has no OLE DB: its OleDbConnection throws from the constructor, and the object left
+		// behind throws again from its finalizer, which ends the process. So there none is made.
+		private static OleDbConnection NewOleDbConnection(string strProvider)
+		{
+			if (Type.GetType("Mono.Runtime") != null)
+				throw new NotSupportedException("OLE DB is not available.");
+			return new OleDbConnection(strProvider);
+		}
 		#endregion Read Access DB
 
 
@@ -1189,7 +1199,7 @@ namespace Obbera.Modul.Customer
 			OleDbConnection connection;
 			try
 			{
-				connection = new OleDbConnection(strProvider);					// Create: connection (fails where OLE DB is missing)
+				connection = NewOleDbConnection(strProvider);					// Create: connection (fails where OLE DB is missing)
 				connection.Open();												// Open: connection
 			}
 			catch (Exception ex)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -139,8 +140,24 @@ namespace Obbera.Tests
       }
     }
 
+    // Run in a process of its own (csharp, Mono's C# shell): there, as in the program, an
+    // exception from an object's cleanup ends the process, which the test host lets pass.
     [Fact]
     public void AccessAndExcelEndInTheModulesOwnMessagesWithoutTheProviders()
+    {
+      string folder = Path.GetDirectoryName(typeof(ImportCustomerTests).Assembly.Location);
+      ProcessStartInfo start = new ProcessStartInfo("csharp", "-r:Obbera.Tests.dll -e 'Obbera.Tests.ImportCustomerTests.AccessAndExcel(); System.Console.WriteLine(\"done\");'")
+        { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+      start.EnvironmentVariables["MONO_PATH"] = folder;
+      using (Process process = Process.Start(start))
+      {
+        string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+        process.WaitForExit();
+        Assert.True(0 == process.ExitCode && output.Contains("done"), output);
+      }
+    }
+
+    public static void AccessAndExcel()
     {
       using (TestEnvironment env = new TestEnvironment())
       {
@@ -160,6 +177,8 @@ namespace Obbera.Tests
           Assert.True(All<TButtonX>(window.ModulPanel).Single(b => b.Text == "Next").Visible);
         }
       }
+      System.GC.Collect();
+      System.GC.WaitForPendingFinalizers();
     }
 
     [Fact]
