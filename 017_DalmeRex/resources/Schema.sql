@@ -1,6 +1,7 @@
 -- The program's database (SQLite). Created on first start by DalmeRex.Database.
 -- Column names are those the program's SQL and field lists use; values are kept as text
--- unless the code reads them as numbers, dates or flags.
+-- unless the code reads them as numbers or dates. A flag is an INTEGER, so the "1"/"0" the
+-- code writes reads back as "1"/"0" (a BOOLEAN column would read back "True").
 
 CREATE TABLE Config (
   Name TEXT NOT NULL PRIMARY KEY COLLATE NOCASE,
@@ -34,7 +35,7 @@ CREATE TABLE System (
   CustomerID TEXT,
   Identifier TEXT,
   Selection TEXT,
-  OwnerAddress BOOLEAN,
+  OwnerAddress INTEGER,
   ContactPerson TEXT, Street TEXT, City TEXT, ZIPCode TEXT, Country TEXT,
   Phone TEXT, Mobile TEXT, Fax TEXT, Email TEXT,
   Remark TEXT,

@@ -109,8 +109,9 @@ namespace Obbera.Tests
       {
         Database database = env.OpenDatabase();
         new Config(database).PreferedPressure = "2";
-        using (MainWindow window = Start(env, database, ProgramType.HVAC, "Identifier", "Keller", "AbsPressure", "950.0000"))
+        using (MainWindow window = Start(env, database, ProgramType.HVAC, "Identifier", "Keller", "AbsPressure", "950.0000", "OwnerAddress", "1", "Street", "Lagerweg 2"))
         {
+          Query(database, "UPDATE Customer SET Street = 'Hauptstr. 1'");
           string systemID = Query(database, "SELECT SystemID FROM System").Single();
           Query(database, "INSERT INTO TASK (TaskID, SystemID, Description, TaskType, TaskState) VALUES ('5', '" + systemID + "', 'Burner service', 100, 100)");
           InsertMeasurement(database, "1", new DateTime(2024, 3, 1, 10, 0, 0), null, "O2", "3.5");
@@ -120,6 +121,9 @@ namespace Obbera.Tests
           Assert.Equal("Müller: Keller", window.ModulHeader);
           // 950 hPa shown in the unit of pressure preference "2" (the details' own mapping: inHg).
           Assert.Contains(All<Label>(window.ModulPanel), l => l.Text == "28 inHg");
+          // the system flagged to use its owner's address shows the owner's street
+          Assert.Contains(All<Label>(window.ModulPanel), l => l.Text == "Hauptstr. 1");
+          Assert.DoesNotContain(All<Label>(window.ModulPanel), l => l.Text == "Lagerweg 2");
           Assert.Equal(new[] { "1" }, measurements.Items.Cast<ListViewItem>().Select(i => i.Text));
           TDataList tasks = All<TDataList>(window.ModulPanel).Single(l => l.Items.Count > 0 && l.Items[0].Text == "5");
           Assert.Contains(tasks.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>(), s => s.Text == "Burner service");

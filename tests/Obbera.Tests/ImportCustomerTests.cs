@@ -78,7 +78,7 @@ namespace Obbera.Tests
 
           Assert.Equal(new[] { "1|Müller|Hans|Köln", "2|Schäfer|Eva|Bonn" },
             Query(database, "SELECT CustomerIDShown, LastName, FirstName, City FROM Customer ORDER BY CustomerIDShown"));
-          Assert.Equal(new[] { "Müller|Keller|Vitola|True", "Schäfer|Dach|Ecotec|True" },
+          Assert.Equal(new[] { "Müller|Keller|Vitola|1", "Schäfer|Dach|Ecotec|1" },
             Query(database, "SELECT c.LastName, s.Identifier, s.BoilerManufacturer, s.OwnerAddress FROM System s JOIN Customer c ON c.CustomerID = s.CustomerID ORDER BY c.LastName"));
           string result = env.Messages.Single();
           Assert.Contains("Customers added: 2", result);
