@@ -75,7 +75,8 @@ namespace ElnoRex
 
 		/// <summary>
 		/// Returns the shown id of the first customer whose LastName is the literal "NONAME" or
-		/// else the localized name. Only when neither exists is a new one created, so repeated
+		/// else the localized name, or else the placeholder's shown id when a customer has it (Service
+		/// stores it under that alone). Only when none exists is a new one created, so repeated
 		/// calls do not pile up duplicates.
 		/// </summary>
 		public string SearchOrCreateAndReturnIdShown()
@@ -90,6 +91,8 @@ namespace ElnoRex
 			{
 				fields.SetField("LastName", LocalizedDummyName);
 				strReturn = customer.GetFirstCustomerIDShown(fields);
+				if (strReturn == string.Empty && customer.IsCustomerIDUsed(NoNameCustomerIdShown))
+					strReturn = NoNameCustomerIdShown;
 				if (strReturn == string.Empty)
 				{
 					string strCustomerId = CreateCustomerAndGetId();

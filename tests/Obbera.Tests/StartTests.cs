@@ -119,20 +119,23 @@ namespace Obbera.Tests
       }
     }
 
-    [Fact]
-    public void WithoutFoldersTheStartPageMakesOneNonameCustomer()
+    // Service keeps the NONAME customer under its shown ID, the other editions under its LastName.
+    [Theory]
+    [InlineData(Program.DEFAULT_PROGRAM_TYPE, "LastName")]
+    [InlineData(ProgramType.Service, "CustomerIDShown")]
+    public void WithoutFoldersTheStartPageMakesOneNonameCustomer(ProgramType programType, string nameField)
     {
       using (TestEnvironment env = new TestEnvironment())
       {
         Database database = env.OpenDatabase();
         string first;
-        using (MainWindow window = Start(database, Program.DEFAULT_PROGRAM_TYPE))
+        using (MainWindow window = Start(database, programType))
           first = window.ActualCustomerID;
-        using (MainWindow window = Start(database, Program.DEFAULT_PROGRAM_TYPE))
+        using (MainWindow window = Start(database, programType))
           Assert.Equal(first, window.ActualCustomerID);
 
         Assert.NotEqual(string.Empty, first);
-        Assert.Equal("NONAME", new Customer(database).GetCustomerDetails(first, true).GetField("LastName"));
+        Assert.Equal("NONAME", new Customer(database).GetCustomerDetails(first, true).GetField(nameField));
         Assert.Equal(1, database.FillDataSet("SELECT * FROM Customer").Tables[0].Rows.Count);
       }
     }
