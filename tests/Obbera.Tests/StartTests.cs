@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DalmeRex;
@@ -132,7 +133,13 @@ namespace Obbera.Tests
         using (MainWindow window = Start(database, programType))
           first = window.ActualCustomerID;
         using (MainWindow window = Start(database, programType))
+        {
           Assert.Equal(first, window.ActualCustomerID);
+          // the module list shows the modules that the NONAME customer enables, as Edit system, ungreyed
+          TreeNode[] nodes = window.Controls.OfType<TreeView>().Single().Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).ToArray();
+          Assert.Contains(nodes, n => n.Tag is Obbera.Modul.HeatingSystem.ChangeSystem);
+          Assert.All(nodes, n => Assert.Equal(((Interface)n.Tag).IsEnabled() ? SystemColors.WindowText : SystemColors.GrayText, n.ForeColor));
+        }
 
         Assert.NotEqual(string.Empty, first);
         Assert.Equal("NONAME", new Customer(database).GetCustomerDetails(first, true).GetField(nameField));

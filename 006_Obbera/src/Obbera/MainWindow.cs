@@ -152,11 +152,20 @@ namespace Obbera
         TreeNode node = categoryNode.Nodes.Add(modul.GetIndex().ToString(), modul.GetName(), modul.GetIndex().ToString(), modul.GetIndex().ToString());
         node.Tag = modul;
         node.ToolTipText = modul.GetNameHelp();
-        node.ForeColor = modul.IsEnabled() ? SystemColors.WindowText : SystemColors.GrayText;
       }
+      ShowEnabled();
       m_treeModuls.ImageList = images;
       m_treeModuls.ExpandAll();
       m_treeModuls.EndUpdate();
+    }
+
+    // Each module's node greyed while the module is not enabled; again after each change of the
+    // actual customer, system or measurement.
+    private void ShowEnabled()
+    {
+      foreach (TreeNode categoryNode in m_treeModuls.Nodes)
+        foreach (TreeNode node in categoryNode.Nodes)
+          node.ForeColor = ((Interface)node.Tag).IsEnabled() ? SystemColors.WindowText : SystemColors.GrayText;
     }
 
     protected override void OnLoad(EventArgs e)
@@ -226,6 +235,7 @@ namespace Obbera
       m_actualCustomerName = customerName;
       foreach (Interface modul in m_moduls)
         modul.SetActualCustomer(customerID, customerName);
+      ShowEnabled();
     }
 
     private void OnSystemChanged(object sender, string systemID)
@@ -233,6 +243,7 @@ namespace Obbera
       m_actualSystemID = systemID;
       foreach (Interface modul in m_moduls)
         modul.SetActualSystem(systemID);
+      ShowEnabled();
     }
 
     private void OnMeasurementChanged(object sender, string measurementID)
@@ -240,6 +251,7 @@ namespace Obbera
       m_actualMeasurementID = measurementID;
       foreach (Interface modul in m_moduls)
         modul.SetActualMeasurement(measurementID);
+      ShowEnabled();
     }
 
     protected override void OnFormClosing(FormClosingEventArgs e)
