@@ -207,6 +207,44 @@ namespace Obbera.Tests
       }
     }
 
+    // The measurement's protocol, stored as the read modules store it, reaches the printer
+    // stand-in (CUPS with cups-pdf, jobs as PDF files in ~/PDF) in the report's fields.
+    [Fact]
+    public void TheEasyKoolReportPrintsTheChosenMeasurementsValues()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        TReport template = new TReport(database);
+        Assert.True(template.GenerateNewTemplate("MeasureData.5998", "Cooling protocol", ProgramType.EasyKool));
+        Assert.True(template.ReadTemplate("MeasureData.5998", ReportType.PrintReport, ProgramType.EasyKool));
+        TReportField field = template.ReportFields.Add(1, 100, 100, 800, 60);
+        field.Type = TReportFieldType.dataField;
+        field.Text = "TemperaturesVal1";
+        Assert.True(template.SaveTemplate(ReportType.PrintReport, null));
+        string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+        Directory.CreateDirectory(folder);
+        string[] before = Directory.GetFiles(folder, "*.pdf");
+        using (MainWindow window = Start(env, database, ProgramType.EasyKool))
+        {
+          InsertMeasurement(database, "1", new DateTime(2024, 3, 1, 10, 0, 0), null, "t1", "7.5");
+          ListViewEx print = All<ListViewEx>(List(window, 0).Parent.Parent.Parent).Single(l => l.Columns.Count == 4 && l.Items.Count == 1);
+          ((ComboBox)print.GetEmbeddedControl(3, 0)).SelectedIndex = 6;
+          using (Timer timer = new Timer { Interval = 100 })
+          {
+            timer.Tick += (sender, e) => { Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f != window); if (null != dialog) { timer.Stop(); dialog.AcceptButton.PerformClick(); } };
+            timer.Start();
+            All<TButtonX>(print.Parent).Single(b => b.Text == "Print").PerformClick();
+          }
+        }
+        string printed = null;
+        Assert.True(WaitFor(() => null != (printed = Directory.GetFiles(folder, "*.pdf").Except(before).FirstOrDefault()), 30000));
+        WaitFor(() => false, 1000);
+        using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(printed))
+          Assert.Contains("7.5", string.Join(" ", pdf.GetPages().Select(p => p.Text)));
+      }
+    }
+
     [Fact]
     public void CombineStoresANewMeasurementWhoseProtocolHoldsTheRowsAndChannelsOfBoth()
     {
