@@ -123,6 +123,9 @@ namespace Obbera.Tests
           Assert.Contains(All<Label>(window.ModulPanel), l => l.Text == "28 inHg");
           // the system flagged to use its owner's address shows the owner's street
           Assert.Contains(All<Label>(window.ModulPanel), l => l.Text == "Hauptstr. 1");
+          // no resource key shown raw (the owner's tab and ID, the folder button)
+          Assert.DoesNotContain(All<Control>(window.ModulPanel), c => c.Text.EndsWith(".Text"));
+          Assert.Contains(All<TButtonX>(window.ModulPanel), b => b.Text == "Folder data");
           Assert.DoesNotContain(All<Label>(window.ModulPanel), l => l.Text == "Lagerweg 2");
           Assert.Equal(new[] { "1" }, measurements.Items.Cast<ListViewItem>().Select(i => i.Text));
           TDataList tasks = All<TDataList>(window.ModulPanel).Single(l => l.Items.Count > 0 && l.Items[0].Text == "5");

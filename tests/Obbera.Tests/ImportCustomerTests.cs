@@ -76,6 +76,8 @@ namespace Obbera.Tests
         {
           Import(env, window, WriteFile(env, "customers.csv", Header.Concat(Rows).ToArray()), Mapping);
 
+          // no resource key shown raw (the column page's tab)
+          Assert.DoesNotContain(All<Control>(window.ModulPanel), c => c.Text.EndsWith(".Text"));
           Assert.Equal(new[] { "1|Müller|Hans|Köln", "2|Schäfer|Eva|Bonn" },
             Query(database, "SELECT CustomerIDShown, LastName, FirstName, City FROM Customer ORDER BY CustomerIDShown"));
           Assert.Equal(new[] { "Müller|Keller|Vitola|1", "Schäfer|Dach|Ecotec|1" },
