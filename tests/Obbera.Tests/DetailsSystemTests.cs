@@ -109,8 +109,9 @@ namespace Obbera.Tests
       {
         Database database = env.OpenDatabase();
         new Config(database).PreferedPressure = "2";
-        using (MainWindow window = Start(env, database, ProgramType.HVAC, "Identifier", "Keller", "AbsPressure", "950.0000"))
+        using (MainWindow window = Start(env, database, ProgramType.HVAC, "Identifier", "Keller", "AbsPressure", "950.0000", "OwnerAddress", "1", "Street", "Lagerweg 2"))
         {
+          Query(database, "UPDATE Customer SET Street = 'Hauptstr. 1'");
           string systemID = Query(database, "SELECT SystemID FROM System").Single();
           Query(database, "INSERT INTO TASK (TaskID, SystemID, Description, TaskType, TaskState) VALUES ('5', '" + systemID + "', 'Burner service', 100, 100)");
           InsertMeasurement(database, "1", new DateTime(2024, 3, 1, 10, 0, 0), null, "O2", "3.5");
@@ -120,6 +121,12 @@ namespace Obbera.Tests
           Assert.Equal("Müller: Keller", window.ModulHeader);
           // 950 hPa shown in the unit of pressure preference "2" (the details' own mapping: inHg).
           Assert.Contains(All<Label>(window.ModulPanel), l => l.Text == "28 inHg");
+          // the system flagged to use its owner's address shows the owner's street
+          Assert.Contains(All<Label>(window.ModulPanel), l => l.Text == "Hauptstr. 1");
+          // no resource key shown raw (the owner's tab and ID, the folder button)
+          Assert.DoesNotContain(All<Control>(window.ModulPanel), c => c.Text.EndsWith(".Text"));
+          Assert.Contains(All<TButtonX>(window.ModulPanel), b => b.Text == "Folder data");
+          Assert.DoesNotContain(All<Label>(window.ModulPanel), l => l.Text == "Lagerweg 2");
           Assert.Equal(new[] { "1" }, measurements.Items.Cast<ListViewItem>().Select(i => i.Text));
           TDataList tasks = All<TDataList>(window.ModulPanel).Single(l => l.Items.Count > 0 && l.Items[0].Text == "5");
           Assert.Contains(tasks.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>(), s => s.Text == "Burner service");
@@ -200,6 +207,44 @@ namespace Obbera.Tests
           Select(measurements, 1);
           Assert.False(copy.Enabled);
         }
+      }
+    }
+
+    // The measurement's protocol, stored as the read modules store it, reaches the printer
+    // stand-in (CUPS with cups-pdf, jobs as PDF files in ~/PDF) in the report's fields.
+    [Fact]
+    public void TheEasyKoolReportPrintsTheChosenMeasurementsValues()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        TReport template = new TReport(database);
+        Assert.True(template.GenerateNewTemplate("MeasureData.5998", "Cooling protocol", ProgramType.EasyKool));
+        Assert.True(template.ReadTemplate("MeasureData.5998", ReportType.PrintReport, ProgramType.EasyKool));
+        TReportField field = template.ReportFields.Add(1, 100, 100, 800, 60);
+        field.Type = TReportFieldType.dataField;
+        field.Text = "TemperaturesVal1";
+        Assert.True(template.SaveTemplate(ReportType.PrintReport, null));
+        string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+        Directory.CreateDirectory(folder);
+        string[] before = Directory.GetFiles(folder, "*.pdf");
+        using (MainWindow window = Start(env, database, ProgramType.EasyKool))
+        {
+          InsertMeasurement(database, "1", new DateTime(2024, 3, 1, 10, 0, 0), null, "t1", "7.5");
+          ListViewEx print = All<ListViewEx>(List(window, 0).Parent.Parent.Parent).Single(l => l.Columns.Count == 4 && l.Items.Count == 1);
+          ((ComboBox)print.GetEmbeddedControl(3, 0)).SelectedIndex = 6;
+          using (Timer timer = new Timer { Interval = 100 })
+          {
+            timer.Tick += (sender, e) => { Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f != window); if (null != dialog) { timer.Stop(); dialog.AcceptButton.PerformClick(); } };
+            timer.Start();
+            All<TButtonX>(print.Parent).Single(b => b.Text == "Print").PerformClick();
+          }
+        }
+        string printed = null;
+        Assert.True(WaitFor(() => null != (printed = Directory.GetFiles(folder, "*.pdf").Except(before).FirstOrDefault()), 30000));
+        WaitFor(() => false, 1000);
+        using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(printed))
+          Assert.Contains("7.5", string.Join(" ", pdf.GetPages().Select(p => p.Text)));
       }
     }
 
