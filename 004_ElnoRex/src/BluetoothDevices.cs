@@ -92,6 +92,10 @@ namespace ElnoRex
 		/// obbera 330i.
 		/// </summary>
 		obbera330i = 1 << 9,
+		/// <summary>
+		/// Any instrument of the 330 driver (330, 335, 340).
+		/// </summary>
+		obbera_330 = obbera330 | obbera335 | obbera340,
 	}
 
 	/// <summary>
@@ -112,6 +116,11 @@ namespace ElnoRex
 		/// <summary>
 		/// Already open.
 		/// </summary>
-		AlreadyOpen
+		AlreadyOpen,
+
+		/// <summary> The names the 330 driver uses for OK, Error and AlreadyOpen. </summary>
+		Success = OK,
+		Failed = Error,
+		ConnectedButNotPaired = AlreadyOpen
 	}
 }

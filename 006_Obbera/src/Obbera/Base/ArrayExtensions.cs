@@ -15,6 +15,14 @@ namespace Obbera.Base
       return result;
     }
 
+    // A copy of the array from 'offset' on (the elements before it left out).
+    public static T[] CopyFromOffsetToSmaller<T>(this T[] source, int offset)
+    {
+      T[] result = new T[source.Length - offset];
+      Array.Copy(source, offset, result, 0, result.Length);
+      return result;
+    }
+
     public static bool IsFlagSet(this uint flags, uint flag)
     {
       return (flags & flag) == flag;

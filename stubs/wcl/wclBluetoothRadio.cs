@@ -1,0 +1,8 @@
+// Stand-in for the wcl Bluetooth library (not served): a local Bluetooth radio. Only what the
+// program's files name so far; the simulated radio comes with the Bluetooth issue.
+namespace wcl
+{
+	public class wclBluetoothRadio
+	{
+	}
+}
