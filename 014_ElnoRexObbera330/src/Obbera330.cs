@@ -404,6 +404,7 @@ namespace ElnoRex.Obbera330
 			m_bProtocolsLoaded = false;
 
 			bConnected = true;
+			Obbera330Family = Obbera330Family.obbera330_2004;
 
 			DeviceType330 deviceType = DeviceType330;
 			if ( deviceType == DeviceType330.Obbera335 || deviceType == DeviceType330.Obbera340 )
@@ -836,7 +837,7 @@ namespace ElnoRex.Obbera330
 
 						// The reply carries the new location's ID and description, which
 						// SetFuelAtLocation copies to attach the fuel.
-						SetFuelAtLocation( rBuffer, locations[i].Fuel );
+						SetFuelAtLocation( m_obberaProtokoll.ExtractData( rBuffer ), locations[i].Fuel );
 					}
 				}
 			}
@@ -905,7 +906,7 @@ namespace ElnoRex.Obbera330
 			byFuel[0] = OP_GET_FUELUSER;
 			byFuel[1] = (byte)(fuelNumber & 0xff);
 
-			byte[] byFuelData = m_obberaProtokoll.TransceiveData( byFuel, byFuel.Length );
+			byte[] byFuelData = m_obberaProtokoll.ExtractData( m_obberaProtokoll.TransceiveData( byFuel, byFuel.Length ) );
 
 			byData[  0] = OP_MEMORY;
 			byData[  1] = (byte)0x02;

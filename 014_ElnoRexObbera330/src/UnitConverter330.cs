@@ -17,10 +17,8 @@ namespace ElnoRex.Obbera330
             float fValueInSquareMeter = 0;
             switch ((Einheit)value.wUnit)
             {
-                // cm² is converted with the DM2 conversion constant, not a cm² one. Any change
-                // here also changes every cm² reading that is passed on.
                 case Einheit.UNIT_CM2:
-                    fValueInSquareMeter = UnitConv.UserToISO(value.Value.fValue, Units.UNIT_PHYS_AREA_DM2);
+                    fValueInSquareMeter = UnitConv.UserToISO(value.Value.fValue, Units.SquareCentiMeter);
                     break;
                 case Einheit.UNIT_MM2:
                     fValueInSquareMeter = UnitConv.UserToISO(value.Value.fValue, Units.UNIT_PHYS_AREA_MM2);

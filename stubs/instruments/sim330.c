@@ -20,10 +20,11 @@ enum
     GET_DATETIME_LOCK = 0x3C, GET_VERSION = 0x40, GET_SERIALNUMBER = 0x41, OP_GET_IDENT = 0x42,
     GET_DEVICETYPE = 0x43, OP_GET_SHOWON = 0x49, GET_O2REF = 0x51, SET_O2REF = 0x52, GET_NO2_ADD = 0x53,
     SET_NO2_ADD = 0x54, GET_TOX_SENSOR_LIST = 0x55, GET_RECAL_DATA = 0x56, INIT_CALDATA = 0x57,
-    GET_ACTCELLSHEADER = 0x58, GET_ACT_FUEL_NR = 0x59, GET_ALL_ACT_USER_VAL = 0x5A, GET_LASTSERVICEDATE = 0x61,
+    GET_ACTCELLSHEADER = 0x58, GET_ACT_FUEL_NR = 0x59, GET_ALL_ACT_USER_VAL = 0x5A, GET_ALL_FLUEGAS_VAL = 0x5B,
+    GET_NUM_FLUEGAS_VAL = 0x5C, GET_COUNTRY_VALS = 0x5D, GET_MEASCONFIG = 0x62, GET_LASTSERVICEDATE = 0x61,
     GET_MEASSTATE = 0x63, GET_MEAS_ZEROFLAG = 0x64, GET_OPERATING_HOURS = 0x65, GET_OPTION = 0x66,
     OP_GET_COUNTRY_VERSION = 0x8C, OP_GET_SLAVE_MODE = 0x90, OP_MEMORY = 0xA5, OP_GET_FLUEGAS_VALS = 0xA7,
-    OP_GET_FUEL_DESC = 0xB0, OP_GET_STRING = 0xB1, OP_GET_FUELUSER = 0xB9, OP_GET_ACTCELLSHEADER_DATA = 0xBB,
+    OP_GET_FUEL_DESC = 0xB0, OP_GET_STRING = 0xB1, OP_GET_FUELUSER = 0xB9, OP_GET_ACTCELLSHEADER_DATA = 0xBB, OP_GET_FACTOR = 0xBE,
     OP_CELL_BLOCK_ACCESS = 0xD1, OP_GET_PARTICLE_DEVICE_STATE = 0xD7, GET_USERVIEW = 0xE0,
     GET_PRN_HEADLINES = 0xE2, GET_PRN_FOOTLINE = 0xE3, OP_SET_PRN_HEADLINES = 0xF2, OP_SET_PRN_FOOTLINE = 0xF3
 };
@@ -377,8 +378,11 @@ static void put_location_extras(sbuf *b, istate *s, int location)
 {
     int start = b->length, i, dims = 0;
     sb_u16(b, 0);
-    sb_u16(b, 8); sb_u16(b, 0); sb_u16(b, 8);
-    sb_u16(b, istate_get_int(s, "location", location, "fuel", 0));
+    if (istate_get(s, "location", location, "fuel"))
+    {
+        sb_u16(b, 8); sb_u16(b, 0); sb_u16(b, 8);
+        sb_u16(b, istate_get_int(s, "location", location, "fuel", 0));
+    }
     sb_u16(b, 128); sb_u16(b, 0); sb_u16(b, 12 + 12 * 8); sb_u16(b, 0);
     sb_u32(b, istate_get_int(s, "location", location, "cross", 0xFF17));
     for (i = 0; i < 5 && dims < 2; i++)
@@ -765,6 +769,30 @@ static int sensor_command(istate *s, const unsigned char *cmd, int length, sbuf 
     return 1;
 }
 
+/* ---- live values: [live] vN=ident,value,unit,decimals; idents from 0xFF00 on are the user's
+   values (boiler temperature, smoke numbers ...), the others the flue-gas values ---- */
+
+static void put_live_values(sbuf *out, istate *s, int user)
+{
+    char key[16];
+    const char *line;
+    int i;
+    for (i = 1; snprintf(key, sizeof key, "v%d", i), (line = istate_get(s, "live", 0, key)); i++)
+    {
+        long ident = 0;
+        float value = 0;
+        int unit = 0, decimals = 0;
+        sscanf(line, "%li,%f,%d,%d", &ident, &value, &unit, &decimals);
+        if ((ident >= 0xFF00) != user)
+            continue;
+        sb_u32(out, ident);
+        sb_f32(out, value);
+        sb_u16(out, unit);
+        sb_u8(out, decimals & 0xff);
+        sb_zero(out, 4);
+    }
+}
+
 /* ---- all commands ---- */
 
 static void set_float(istate *s, const char *key, const unsigned char *value, int *changed)
@@ -946,24 +974,23 @@ int sim330_command(istate *s, const char *model, const unsigned char *cmd, int l
     case GET_ACT_FUEL_NR:
         sb_u8(out, istate_get_int(s, "device", 0, "fuel", 0));
         return 0;
-    case GET_ALL_ACT_USER_VAL:      /* live values: ident, value, unit, decimals */
+    case GET_ALL_ACT_USER_VAL: case GET_ALL_FLUEGAS_VAL: case GET_COUNTRY_VALS:
+        put_live_values(out, s, cmd[0] == GET_ALL_ACT_USER_VAL);
+        return 0;
+    case GET_NUM_FLUEGAS_VAL:
     {
-        char key[16];
-        const char *line;
-        for (i = 1; snprintf(key, sizeof key, "v%d", i), (line = istate_get(s, "live", 0, key)); i++)
-        {
-            long ident = 0;
-            float value = 0;
-            int unit = 0, decimals = 0;
-            sscanf(line, "%li,%f,%d,%d", &ident, &value, &unit, &decimals);
-            sb_u32(out, ident);
-            sb_f32(out, value);
-            sb_u16(out, unit);
-            sb_u8(out, decimals & 0xff);
-            sb_zero(out, 4);
-        }
+        sbuf values = { 0 };
+        put_live_values(&values, s, 0);
+        sb_u8(out, values.length / 15);
+        free(values.data);
         return 0;
     }
+    case GET_MEASCONFIG:
+        sb_u8(out, istate_get_int(s, "device", 0, "measconfig", 4));
+        return 0;
+    case OP_GET_FACTOR:
+        sb_f32(out, 1);
+        return 0;
     case GET_PRN_HEADLINES: case GET_PRN_FOOTLINE: case OP_SET_PRN_HEADLINES: case OP_SET_PRN_FOOTLINE:
         return print_command(s, cmd, length, out, changed);
     }
