@@ -6,6 +6,7 @@ using ElnoRex;
 using ElnoRex.Obbera312;
 using ElnoRex.Obbera330;
 using ElnoRex.Obbera330General;
+using Obbera.Base.Communication;
 using Xunit;
 
 namespace Obbera.Tests
@@ -31,7 +32,8 @@ namespace Obbera.Tests
       "[folder]\nnumber=F1\ncustomer=Miller\nroad=Main Street 1\nzip=12345\ncity=Town\n" +
       "[location]\nfolder=F1\nname=BOILER\n" +
       "[protocol]\nfolder=F1\nlocation=BOILER\nstart=2024-04-01 08:00:00\ninterval=1000\ntype=0\n" +
-      "ch1=0x0300,3,254,O2,%\nr1=3.5\nr2=3.25\n";
+      "ch1=0x0300,3,254,O2,%\nch2=0x0100,1,255,T flue,°C\nch3=0x0200,2,0,CO,ppm\nch4=0x0400,3,255,CO2,%\n" +
+      "r1=3.5;120;10;9.1\nr2=3.25;121;12;9.3\n";
 
     private const string Device312 = "[device]\nmodel=312\nserial=345\nfirmware=2.1A\ncom=5\n";
 
@@ -167,7 +169,9 @@ namespace Obbera.Tests
 
         XmlDocument xml = new XmlDocument();
         xml.LoadXml(obbera.ReadProtocol(protocol));
+        Assert.Equal("4", xml.DocumentElement.SelectSingleNode("Channels").InnerText);
         Assert.Equal("3.25", xml.DocumentElement.SelectSingleNode("M2/Ch1").InnerText);
+        Assert.Equal("9.3", xml.DocumentElement.SelectSingleNode("M2/Ch4").InnerText);
 
         obbera.DeleteProtocol(protocol);
         Assert.Empty(obbera.Protocols);
@@ -362,6 +366,41 @@ namespace Obbera.Tests
         Assert.Equal(0, obbera.FreeMemory);
       }
       Assert.Contains("counts=120", File.ReadAllText(path));
+    }
+
+    [Fact]
+    public void FramesCarryTheirCrcAndBrokenAnswersAreRejected()
+    {
+      ObberaProtokoll protokoll = new ObberaProtokoll();
+      Assert.Equal(new byte[] { 0x12, 0, 0, 0, 1, 1, 0x42, 0xEF, 0xD3 }, protokoll.BuildFrame(0, true, new byte[] { 0x42 }, 0, 1));
+
+      // an answer: firmware 1.31, opcode 0x42, status 0, then "T330"
+      byte[] answer = protokoll.BuildFrame(0, true, new byte[] { 0x1F, 0x01, 0x42, 0, (byte)'T', (byte)'3', (byte)'3', (byte)'0' }, 0, 8);
+      Assert.Equal("T330", Codepage.CP437ToString(protokoll.ExtractData(answer)));
+      answer[8] ^= 0xFF;
+      Assert.Null(protokoll.ExtractData(answer));
+      byte[] refused = protokoll.BuildFrame(0, true, new byte[] { 0x1F, 0x01, 0x42, 1 }, 0, 4);
+      Assert.Null(protokoll.ExtractData(refused));
+      byte[] firstBlockOnly = protokoll.BuildFrame(0, false, new byte[] { 0x1F, 0x01, 0x42, 0 }, 0, 4);
+      Assert.Null(protokoll.ExtractData(firstBlockOnly));
+    }
+
+    [Fact]
+    public void UnitConverter330ConvertsToIsoUnits()
+    {
+      UnitConverter330 converter = new UnitConverter330();
+      TMEASVALUE value = new TMEASVALUE();
+      value.Value.fValue = 250f;
+      value.wUnit = (ushort)Einheit.UNIT_CM2;
+      Assert.Equal(0.025f, converter.GetSquareMeterValue(value), 5);
+      value.wUnit = (ushort)Einheit.eUNIT_MMETER;
+      Assert.Equal(0.25f, converter.GetMeterValue(value), 5);
+      value.wUnit = (ushort)Einheit.UNIT_MBAR;
+      Assert.Equal(250f, converter.GetHectoPascalValue(value), 3);
+      value.wUnit = (ushort)Einheit.UNIT_DEG_F;
+      Assert.Equal(121.11f, converter.GetCelsiusValue(value), 2);
+      value.wUnit = (ushort)Einheit.UNIT_MBAR;
+      Assert.Equal(20f, converter.GetCelsiusValue(value));
     }
   }
 }
