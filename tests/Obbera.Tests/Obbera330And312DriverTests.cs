@@ -117,6 +117,19 @@ namespace Obbera.Tests
     }
 
     [Fact]
+    public void A335OverIrDAGivesItsProtocol()
+    {
+      Instrument("a335.ini", Device335 + "irda=1\n" + Memory335);
+      using (Obbera330 obbera = new Obbera330(1, false, 0))
+      {
+        obbera.Connect();
+        XmlDocument xml = new XmlDocument();
+        xml.LoadXml(obbera.ReadProtocol(obbera.Protocols[0]));
+        Assert.Equal("9.3", xml.DocumentElement.SelectSingleNode("M2/Ch4").InnerText);
+      }
+    }
+
+    [Fact]
     public void AMissingInstrumentOrA312EndsInTheDriversError()
     {
       Instrument("a330.ini", Device330);
