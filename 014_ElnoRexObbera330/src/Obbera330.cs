@@ -5288,7 +5288,7 @@ namespace ElnoRex.Obbera330
 							if ( value[i].FuelType == 1 )
 								pBuffer[64] = (byte)(pBuffer[64] | 0x04);
 							else
-								pBuffer[64] = (byte)(pBuffer[64] ^ 0x04);
+								pBuffer[64] = (byte)(pBuffer[64] & ~0x04);
 
 							var	pCommandName		= new byte[35];
 							for (int k=0; k<pCommandName.Length; k++ )

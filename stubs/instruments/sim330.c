@@ -26,7 +26,10 @@ enum
     OP_GET_COUNTRY_VERSION = 0x8C, OP_GET_SLAVE_MODE = 0x90, OP_MEMORY = 0xA5, OP_GET_FLUEGAS_VALS = 0xA7,
     OP_GET_FUEL_DESC = 0xB0, OP_GET_STRING = 0xB1, OP_GET_FUELUSER = 0xB9, OP_GET_ACTCELLSHEADER_DATA = 0xBB, OP_GET_FACTOR = 0xBE,
     OP_CELL_BLOCK_ACCESS = 0xD1, OP_GET_PARTICLE_DEVICE_STATE = 0xD7, GET_USERVIEW = 0xE0,
-    GET_PRN_HEADLINES = 0xE2, GET_PRN_FOOTLINE = 0xE3, OP_SET_PRN_HEADLINES = 0xF2, OP_SET_PRN_FOOTLINE = 0xF3
+    GET_PRN_HEADLINES = 0xE2, GET_PRN_FOOTLINE = 0xE3, OP_SET_PRN_HEADLINES = 0xF2, OP_SET_PRN_FOOTLINE = 0xF3,
+    GET_ERROR = 0x5E, GET_FUELCOEFFTEXT = 0x5F, GET_FUELID_LIST = 0x60, GET_QAVERSION = 0x67, OP_GET_CODE = 0x7E,
+    OP_GET_VIEW_UNITS = 0xA4, OP_GET_THRESHOLDS = 0xAD, OP_MEASPROGS = 0xBC, OP_SET_USERVIEW = 0xF0,
+    OP_SET_FUELNAME = 0xFA, OP_SET_COEFF = 0xFB
 };
 
 enum { KIND_FOLDER = 1, KIND_LOCATION = 2, KIND_PROTOCOL = 3 };
@@ -38,6 +41,7 @@ enum { KIND_FOLDER = 1, KIND_LOCATION = 2, KIND_PROTOCOL = 3 };
 #define STRING_VIEW 1000
 #define STRING_FUEL 2000
 #define STRING_UNIT 84
+#define STRING_COEFF 3000
 
 static const char *kind_section[] = { "", "folder", "location", "protocol" };
 
@@ -277,6 +281,9 @@ static void put_extras(sbuf *b, istate *s, int protocol, const char *model)
 
 /* ---- strings: fuels, units and idents of the stored channels ---- */
 
+/* the instrument's labels of the coefficients (GET_FUELCOEFFTEXT) */
+static const char *coeff_texts[] = { "CO2max", "O2 reference", "Hu", "VAG", "H2O", "VLmin", "", "QA1", "QA2", "QA3", "QA4", "QA5", "QA6", "QA7", "QA8", "QA9", "QA10" };
+
 static int find_fuel(istate *s, int id)
 {
     int i;
@@ -315,7 +322,13 @@ static int put_string(sbuf *b, istate *s, int number)
 {
     char text[128] = "";
     int p, c, fuel;
-    if (number >= STRING_FUEL)
+    if (number >= STRING_COEFF)
+    {
+        if (number - STRING_COEFF >= 17)
+            return 1;
+        snprintf(text, sizeof text, "%s", coeff_texts[number - STRING_COEFF]);
+    }
+    else if (number >= STRING_FUEL)
     {
         if ((fuel = find_fuel(s, number - STRING_FUEL)) < 0)
             return 1;
@@ -341,14 +354,68 @@ static int put_string(sbuf *b, istate *s, int number)
     return 0;
 }
 
+/* A fuel's record: CO2max, O2 reference, QA1..QA10, Hu, VAG, H2O, VLmin (floats), flags
+   (1 soot, 2 user fuel, 4 fuel type, 0x10 particle fuel). */
+static const char *fuel_keys[] = { "co2max", "o2ref", "qa1", "qa2", "qa3", "qa4", "qa5", "qa6", "qa7", "qa8", "qa9", "qa10", "hu", "vag", "h2o", "vlmin" };
+static const char *fuel_flags[] = { "soot", "user", "type", "", "particle" };
+
 static void put_fuel(sbuf *b, istate *s, int id)
 {
-    int fuel = find_fuel(s, id), start = b->length;
-    sb_f32(b, istate_get_double(s, "fuel", fuel, "co2max", 0));
-    sb_f32(b, istate_get_double(s, "fuel", fuel, "o2ref", 0));
-    sb_zero(b, 60);
-    b->data[start + 64] = istate_get_int(s, "fuel", fuel, "soot", 0) ? 1 : 0;
+    int fuel = find_fuel(s, id), i, flags = 0;
+    for (i = 0; i < 16; i++)
+        sb_f32(b, istate_get_double(s, "fuel", fuel, fuel_keys[i], 0));
+    for (i = 0; i < 5; i++)
+        if (*fuel_flags[i] && istate_get_int(s, "fuel", fuel, fuel_flags[i], 0))
+            flags |= 1 << i;
+    sb_u8(b, flags);
     sb_zero(b, 3);
+}
+
+static void read_fuel(istate *s, int fuel, const unsigned char *record, int length)
+{
+    char text[32];
+    int i;
+    for (i = 0; i < 16 && 4 * i + 4 <= length; i++)
+    {
+        snprintf(text, sizeof text, "%g", rdf(record + 4 * i));
+        istate_set(s, "fuel", fuel, fuel_keys[i], text);
+    }
+    for (i = 0; i < 5 && length > 64; i++)
+        if (*fuel_flags[i])
+            istate_set_int(s, "fuel", fuel, fuel_flags[i], (record[64] >> i) & 1);
+}
+
+static int fuel_command(istate *s, const unsigned char *cmd, int length, sbuf *out, int *changed)
+{
+    int i, fuel = length > 1 ? find_fuel(s, cmd[1]) : -1;
+    char name[64];
+    switch (cmd[0])
+    {
+    case GET_FUELCOEFFTEXT:
+        for (i = 0; i < 17; i++)
+            sb_u16(out, STRING_COEFF + i);
+        return 0;
+    case GET_FUELID_LIST:
+        sb_u8(out, istate_count(s, "fuel"));
+        sb_u8(out, 0);
+        for (i = 0; i < istate_count(s, "fuel"); i++)
+            sb_u16(out, istate_get_int(s, "fuel", i, "id", 0));
+        return 0;
+    case OP_SET_FUELNAME:
+        if (fuel < 0 || length < 33)
+            return 1;
+        get_utf16(cmd + 3, 15, name, sizeof name);
+        istate_set(s, "fuel", fuel, "name", name);
+        *changed = 1;
+        return 0;
+    case OP_SET_COEFF:
+        if (fuel < 0 || length < 9 + 64)
+            return 1;
+        read_fuel(s, fuel, cmd + 9, length - 9);
+        *changed = 1;
+        return 0;
+    }
+    return -1;
 }
 
 /* ---- 335/340: a location's extra data (fuel, cross-section and flow values) ---- */
@@ -793,6 +860,148 @@ static void put_live_values(sbuf *out, istate *s, int user)
     }
 }
 
+/* ---- display views, logger programmes, battery, errors ---- */
+
+/* [userview] vN=ident,unit,ident byte (vN=- : an empty slot) */
+static int view_command(istate *s, const unsigned char *cmd, int length, sbuf *out, int *changed)
+{
+    char key[16], value[64];
+    const char *line;
+    int i, p, c;
+    switch (cmd[0])
+    {
+    case GET_USERVIEW:
+        for (i = 1; snprintf(key, sizeof key, "v%d", i), (line = istate_get(s, "userview", 0, key)); i++)
+        {
+            long ident = 0;
+            int unit = 0, byte_ident = 0;
+            if (*line == '-')
+            {
+                sb_u8(out, 0);
+                sb_u8(out, 0xff);
+                sb_zero(out, 6);
+                continue;
+            }
+            sscanf(line, "%li,%d,%d", &ident, &unit, &byte_ident);
+            sb_u32(out, ident);
+            sb_u8(out, unit);
+            sb_u8(out, 0);
+            sb_u8(out, byte_ident);
+            sb_u8(out, 0);
+        }
+        return 0;
+    case OP_SET_USERVIEW:
+        while (istate_count(s, "userview"))
+            istate_remove(s, "userview", 0);
+        istate_add(s, "userview");
+        for (i = 0; 1 + 8 * i + 8 <= length; i++)
+        {
+            const unsigned char *view = cmd + 1 + 8 * i;
+            snprintf(key, sizeof key, "v%d", i + 1);
+            if (view[0] == 0 && view[1] == 0xff)
+                snprintf(value, sizeof value, "-");
+            else
+                snprintf(value, sizeof value, "0x%04X,%d,%d", rd32(view), view[4], view[6]);
+            istate_set(s, "userview", 0, key, value);
+        }
+        *changed = 1;
+        return 0;
+    case OP_GET_VIEW_UNITS:     /* the units the stored channels of that ident have */
+        if (length < 5)
+            return 1;
+        sb_put(out, cmd + 1, 4);
+        for (p = 0; p < istate_count(s, "protocol"); p++)
+            for (c = 0; c < channel_count(s, p); c++)
+                if (channel_number(s, p, c, 0) == (long)rd32(cmd + 1))
+                {
+                    sb_u8(out, channel_number(s, p, c, 1));
+                    sb_zero(out, 3);
+                }
+        return 0;
+    case OP_MEASPROGS:      /* 335/340 logger programmes: [program] id, name, cycle (ms), gastime, maxvalues */
+    {
+        int program = -1;
+        if (length < 2)
+            return 1;
+        if (cmd[1] == 0)
+        {
+            sb_u8(out, istate_count(s, "program"));
+            for (i = 0; i < istate_count(s, "program"); i++)
+                sb_u8(out, istate_get_int(s, "program", i, "id", i + 1));
+            return 0;
+        }
+        for (i = 0; length > 5 && i < istate_count(s, "program"); i++)
+            if (istate_get_int(s, "program", i, "id", i + 1) == cmd[5])
+                program = i;
+        if (program < 0)
+            return 1;
+        if (cmd[1] == 1)
+        {
+            int start = out->length;
+            sb_zero(out, 2);
+            sb_utf16(out, sim_text(s, "program", program, "name"), 13);
+            sb_zero(out, 44 - (out->length - start));
+            sb_u32(out, istate_get_int(s, "program", program, "maxvalues", 0));
+            sb_zero(out, 8);
+            sb_u32(out, istate_get_int(s, "program", program, "cycle", 1000));
+            sb_u32(out, istate_get_int(s, "program", program, "gastime", 0));
+            return 0;
+        }
+        if (cmd[1] != 2 || length < 9 + 64)
+            return 1;
+        get_utf16(cmd + 9 + 2, 12, value, sizeof value);
+        istate_set(s, "program", program, "name", value);
+        istate_set_int(s, "program", program, "maxvalues", rd32(cmd + 9 + 44));
+        istate_set_int(s, "program", program, "cycle", rd32(cmd + 9 + 56));
+        istate_set_int(s, "program", program, "gastime", rd32(cmd + 9 + 60));
+        *changed = 1;
+        return 0;
+    }
+    case OP_GET_CODE:       /* battery: 6 capacity, 9 remaining (mAh), 8 cycles */
+        if (length < 2)
+            return 1;
+        if (cmd[1] == 8)
+            sb_u16(out, istate_get_int(s, "device", 0, "accu_cycles", 0));
+        else if (cmd[1] == 6 || cmd[1] == 9)
+            sb_f32(out, istate_get_double(s, "device", 0, cmd[1] == 6 ? "accu_capacity" : "accu_remaining", 0));
+        else
+            return 1;
+        return 0;
+    case GET_ERROR:     /* byte 7 bit 2: particle filter, byte 22 bit 0: pump flow low */
+    {
+        int start = out->length;
+        sb_zero(out, 32);
+        if (istate_get_int(s, "device", 0, "error_filter", 0))
+            out->data[start + 7] |= 0x04;
+        if (istate_get_int(s, "device", 0, "error_pump", 0))
+            out->data[start + 22] |= 0x01;
+        return 0;
+    }
+    case GET_QAVERSION:
+    {
+        int major = 1, minor = 0;
+        time_t date = parse_time(istate_get(s, "device", 0, "qa_date"));
+        struct tm tm;
+        sscanf(sim_text(s, "device", 0, "qa_version"), "%d.%x", &major, &minor);
+        localtime_r(&date, &tm);
+        sb_u8(out, minor);
+        sb_u8(out, major);
+        sb_zero(out, 2);
+        sb_u16(out, date ? tm.tm_year + 1900 : 2000);
+        sb_u8(out, date ? tm.tm_mon + 1 : 1);
+        sb_u8(out, date ? tm.tm_mday : 1);
+        return 0;
+    }
+    case OP_GET_THRESHOLDS:     /* [device] thresholdN= */
+        if (length < 2)
+            return 1;
+        snprintf(key, sizeof key, "threshold%d", cmd[1]);
+        sb_f32(out, istate_get_double(s, "device", 0, key, 0));
+        return 0;
+    }
+    return -1;
+}
+
 /* ---- all commands ---- */
 
 static void set_float(istate *s, const char *key, const unsigned char *value, int *changed)
@@ -994,5 +1203,7 @@ int sim330_command(istate *s, const char *model, const unsigned char *cmd, int l
     case GET_PRN_HEADLINES: case GET_PRN_FOOTLINE: case OP_SET_PRN_HEADLINES: case OP_SET_PRN_FOOTLINE:
         return print_command(s, cmd, length, out, changed);
     }
+    if ((i = fuel_command(s, cmd, length, out, changed)) >= 0 || (i = view_command(s, cmd, length, out, changed)) >= 0)
+        return i;
     return sensor_command(s, cmd, length, out, changed);
 }

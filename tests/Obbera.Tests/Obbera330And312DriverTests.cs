@@ -302,6 +302,25 @@ namespace Obbera.Tests
     }
 
     [Fact]
+    public void FuelsOfA335AreListedAndChanged()
+    {
+      string path = Instrument("a335.ini", Device335 + "[fuel]\nid=2\nname=Natural gas\nco2max=11.7\n[fuel]\nid=30\nname=User 1\nco2max=15\nuser=1\n");
+      using (Obbera330 obbera = Connect330(23456))
+      {
+        FuelData[] fuels = obbera.FuelList;
+        Assert.Equal(new[] { "Natural gas", "User 1" }, fuels.Select(f => f.Name));
+        Assert.Equal("CO2max", fuels[0].strCO2max);
+        fuels[1].Name = "Wood chips";
+        fuels[1].fCO2max = 20.3f;
+        fuels[1].Changed = true;
+        obbera.FuelList = fuels;
+        Assert.Equal(20.3f, obbera.FuelList[1].fCO2max, 3);
+        Assert.Equal(0, obbera.FuelList[1].FuelType);
+      }
+      Assert.Contains("name=Wood chips", File.ReadAllText(path));
+    }
+
+    [Fact]
     public void MemoryIsWipedAndClockSetOnA330()
     {
       string path = Instrument("a330.ini", Device330 + Memory330);
