@@ -205,6 +205,7 @@ namespace ElnoRex.Obbera312
 				ThrowError(DeviceError.DEVICE_NOT_CONNECTED);
 			}
 			// wir übernehmen alle Ordner und Standorte
+			m_protocols.Clear();
 			byte[] b = new byte[6];
 			for(int i = 0; i < b.Length; i++)
 			{
@@ -212,6 +213,7 @@ namespace ElnoRex.Obbera312
 				b[i] = 255;
 			}
 			ReadFolder(b);			
+			m_bProtocolsLoaded = true;
 		}
 		
 		private void ReadFolder(byte[] byItemStart)
@@ -552,10 +554,9 @@ namespace ElnoRex.Obbera312
 					uint iFree, iUsed;
 					iFree = BitConverter.ToUInt32(byResult, 0);
 					iUsed = BitConverter.ToUInt32(byResult, 4);
-					// Returns used memory as a percentage of the value at offset 0, despite the
-					// property name. A zero at offset 0 makes the float division yield infinity or
-					// NaN instead of throwing.
-					return (100.0f * iUsed) / iFree;
+					// The free part of the memory in percent. An empty answer (both zero) makes the
+					// float division yield NaN instead of throwing.
+					return (100.0f * iFree) / (iFree + iUsed);
 				}
 			}
 		}
@@ -765,8 +766,8 @@ namespace ElnoRex.Obbera312
 			{
 				lock(this)
 				{
-					// Loads the list only while m_bProtocolsLoaded is false. The shown code never
-					// sets it true, so each read enumerates the device memory again.
+					// Loads the list only while m_bProtocolsLoaded is false, that is on the first
+					// read and after a protocol was deleted.
 					LoadProtocolInfo();
 					return m_protocols;
 				}

@@ -3500,7 +3500,7 @@ namespace ElnoRex.Obbera330
 				timedateCommand[5]					= (byte)(actTime.Year & 0xff);
 				timedateCommand[6]					= (byte)(actTime.Year >> 8);
 				timedateCommand[7]					= (byte)actTime.Month;
-				timedateCommand[8]					= (byte)value.Day;
+				timedateCommand[8]					= (byte)actTime.Day;
 				int oldTimeout						= m_obberaProtokoll.Transactor.InitialTimeout;
 				m_obberaProtokoll.Transactor.InitialTimeout = 3000;
 				byte[] timedateCommand_ynchro       = m_obberaProtokoll.TransceiveData(timedateCommand, 9);

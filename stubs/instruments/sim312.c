@@ -356,8 +356,8 @@ int sim312_command(istate *s, const unsigned char *cmd, int length, sbuf *out, i
         }
         *changed = 1;
         return 0;
-    case MEM_AVAILSTORE:
-        sb_u32(out, memory_size(s));
+    case MEM_AVAILSTORE:    /* free and used bytes */
+        sb_u32(out, memory_size(s) > memory_used(s) ? memory_size(s) - memory_used(s) : 0);
         sb_u32(out, memory_used(s));
         return 0;
     case MEM_FREESTORE:

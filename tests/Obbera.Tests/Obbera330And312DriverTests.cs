@@ -326,8 +326,8 @@ namespace Obbera.Tests
       string path = Instrument("a330.ini", Device330 + Memory330);
       using (Obbera330 obbera = Connect330(12345))
       {
-        obbera.DateTime = new DateTime(2030, 6, 1, 12, 0, 0);
-        Assert.InRange(obbera.DateTime, new DateTime(2030, 6, 1, 12, 0, 0), new DateTime(2030, 6, 1, 12, 0, 5));
+        obbera.DateTime = new DateTime(2030, 6, 30, 23, 59, 59);
+        Assert.InRange(obbera.DateTime, new DateTime(2030, 6, 30, 23, 59, 59), new DateTime(2030, 7, 1, 0, 0, 5));
         obbera.SynchronizeTime();
         Assert.InRange(obbera.DateTime, DateTime.Now.AddSeconds(-5), DateTime.Now.AddSeconds(5));
 
@@ -358,6 +358,7 @@ namespace Obbera.Tests
       string path = Instrument("b312.ini", Device312 + Memory312);
       using (Obbera312 obbera = Connect312(64))
       {
+        Assert.Single(obbera.Protocols);
         Protocol protocol = obbera.Protocols.Cast<Protocol>().Single();
         Assert.Equal("HOUSE", protocol.Location.strLocation);
         Assert.Equal(new DateTime(2024, 5, 1, 12, 0, 1), protocol.EndTime);
@@ -369,6 +370,7 @@ namespace Obbera.Tests
         Assert.Equal("0.12", xml.DocumentElement.SelectSingleNode("LeakageRate").InnerText);
 
         obbera.DeleteProtocol(protocol);
+        Assert.Empty(obbera.Protocols);
       }
       Assert.DoesNotContain("[protocol]", File.ReadAllText(path));
     }
@@ -393,9 +395,9 @@ namespace Obbera.Tests
         obbera.SetLoggerPgm(0, logger);
         Assert.Equal(5, obbera.GetLoggerPgm(0).iCycle);
 
-        Assert.True(obbera.FreeMemory > 0);
+        Assert.InRange(obbera.FreeMemory, 1f, 99f);
         obbera.ClearMemory();
-        Assert.Equal(0, obbera.FreeMemory);
+        Assert.Equal(100f, obbera.FreeMemory);
       }
       Assert.Contains("counts=120", File.ReadAllText(path));
     }
