@@ -195,13 +195,15 @@ namespace Obbera.Tests
     [Fact]
     public void LocationsOfA330AreLoadedChangedAndRemoved()
     {
-      string path = Instrument("a330.ini", Device330 + Memory330);
+      string path = Instrument("a330.ini", Device330 + Memory330 + "[fuel]\nid=2\nname=Natural gas\n");
       using (Obbera330 obbera = Connect330(12345))
       {
         Assert.Equal(200, obbera.MaxAllowedLocations);
         Assert.Equal(new[] { "BOILER 1", "BOILER 2" }, obbera.GetAllLocations().Select(l => l.strLocation));
 
-        obbera.LoadLocations(new[] { Location("", "Flat 3", "Jones"), Location("", "Flat 4", "Brown") });
+        LocationDescr withFuel = Location("", "Flat 4", "Brown");
+        withFuel.Fuel = "Erdgas";
+        obbera.LoadLocations(new[] { Location("", "Flat 3", "Jones"), withFuel });
         LocationDescr changed = Location("", "BOILER 2", "Smith");
         changed.strRoad = "New Road 9";
         obbera.ChangeLocation(changed);
@@ -212,7 +214,7 @@ namespace Obbera.Tests
         Assert.Equal("New Road 9", locations[0].strRoad);
         Assert.Equal("Jones", locations[1].strName);
       }
-      Assert.Contains("name=FLAT 4", File.ReadAllText(path));
+      Assert.Matches(@"name=FLAT 4\ncustomer=Brown\n[^\[]*fuel=2", File.ReadAllText(path));
     }
 
     [Fact]

@@ -78,6 +78,8 @@ namespace Obbera.Base.Communication
 				}
 				else if (!IsAck(Send(frame), iBlock))
 					return null;
+				if (iBlocks > 1)
+					OnProgress(100 * (iBlock + 1) / iBlocks);
 			}
 			if (byReply == null)
 				return null;
@@ -87,7 +89,6 @@ namespace Obbera.Base.Communication
 			while (m_bUseBlocks && iLastFrame >= 0 && (byReply[iLastFrame + 4] & FLAG_LAST) == 0)
 			{
 				int iBlock = byReply[iLastFrame + 1] | (byReply[iLastFrame + 2] << 8) | (byReply[iLastFrame + 3] << 16);
-				OnProgress(iBlock);
 				byte[] byNext = Send(new byte[] { BLOCK_ACK, (byte)(iBlock & 0xff), (byte)((iBlock >> 8) & 0xff) });
 				if (byNext == null)
 					return null;
@@ -96,6 +97,8 @@ namespace Obbera.Base.Communication
 				Array.Copy(byNext, 0, byJoined, byReply.Length, byNext.Length);
 				byReply = byJoined;
 				iLastFrame = LastFrameOffset(byReply);
+				if (iLastFrame >= 0 && (byReply[iLastFrame + 4] & FLAG_LAST) != 0)
+					OnProgress(100);
 			}
 			return byReply;
 		}
@@ -238,10 +241,11 @@ namespace Obbera.Base.Communication
 			Transceived(this, new TransceiveEventArgs(sb.ToString().TrimEnd()));
 		}
 
-		private void OnProgress(int iBlock)
+		// The part of a message in blocks that has gone (a request) or come (an answer: at its end).
+		private void OnProgress(int iPercent)
 		{
 			if (Progress != null)
-				Progress(this, new ProgressEventArgs(Math.Min(99, iBlock * 10)));
+				Progress(this, new ProgressEventArgs(iPercent));
 		}
 	}
 }
