@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using ElnoRex;
 
@@ -64,20 +65,22 @@ namespace Obbera.Base.Communication
 			if (m_transactor == null)
 				return null;
 
+			// without acknowledgements all blocks go at once; with them, each waits for its "06 lo hi"
 			int iBlocks = Math.Max(1, (iLength + MAX_BLOCK - 1) / MAX_BLOCK);
 			byte[] byReply = null;
+			List<byte> byFrames = new List<byte>();
 			for (int iBlock = 0; iBlock < iBlocks; iBlock++)
 			{
 				int iOffset = iBlock * MAX_BLOCK;
-				byte[] frame = BuildFrame(iBlock, iBlock == iBlocks - 1, byData, iOffset, Math.Min(MAX_BLOCK, iLength - iOffset));
-				if (!m_bUseBlocks || iBlock == iBlocks - 1)
+				byFrames.AddRange(BuildFrame(iBlock, iBlock == iBlocks - 1, byData, iOffset, Math.Min(MAX_BLOCK, iLength - iOffset)));
+				if (iBlock == iBlocks - 1)
+					byReply = Send(byFrames.ToArray());
+				else if (m_bUseBlocks)
 				{
-					byte[] byPart = Send(frame);
-					if (iBlock == iBlocks - 1)
-						byReply = byPart;
+					if (!IsAck(Send(byFrames.ToArray()), iBlock))
+						return null;
+					byFrames.Clear();
 				}
-				else if (!IsAck(Send(frame), iBlock))
-					return null;
 				if (iBlocks > 1)
 					OnProgress(100 * (iBlock + 1) / iBlocks);
 			}
