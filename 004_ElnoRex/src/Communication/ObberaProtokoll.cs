@@ -98,8 +98,11 @@ namespace Obbera.Base.Communication
 				byte[] byJoined = new byte[byReply.Length + byNext.Length];
 				Array.Copy(byReply, byJoined, byReply.Length);
 				Array.Copy(byNext, 0, byJoined, byReply.Length, byNext.Length);
+				int iPrevious = byReply.Length;
 				byReply = byJoined;
 				iLastFrame = LastFrameOffset(byReply);
+				if (iLastFrame < iPrevious)
+					break;		// no further block came: ExtractData rejects the answer
 				if (iLastFrame >= 0 && (byReply[iLastFrame + 4] & FLAG_LAST) != 0)
 					OnProgress(100);
 			}
