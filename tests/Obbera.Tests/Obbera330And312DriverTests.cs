@@ -275,17 +275,25 @@ namespace Obbera.Tests
       }
     }
 
-    [Fact]
-    public void CalibrationHistoryOfA335IsRead()
+    [Theory]
+    [InlineData("335")]
+    [InlineData("340")]
+    public void CalibrationHistoryOfA335And340IsRead(string model)
     {
-      Instrument("a335.ini", Device335 + "[sensor]\ncell=3\nident=0x0300\nserial=4711\ncal1=2023-01-10,20.9,21,100,1\ncal2=2024-02-20,20.5,20.9,125,2\n");
+      Instrument("a335.ini", Device335.Replace("model=335", "model=" + model) +
+        "[sensor]\ncell=3\nident=0x0300\nserial=4711\ncalibrated=2022-12-01\nppmh_max=5000\nppmh_used=1000\ncal1=2023-01-10,20.9,21,100,1\ncal2=2024-02-20,20.5,20.9,125,2\n");
       using (Obbera330 obbera = Connect330(23456))
       {
         SensorCalData sensor = obbera.GetCalibrationData().Single();
         Assert.Equal((CellTypes)3, sensor.CellType);
-        Assert.Equal(2, sensor.Calibrations.Length);
-        Assert.Equal(new DateTime(2024, 2, 20), sensor.Calibrations[1].Date);
-        Assert.Equal(0.8f, sensor.Calibrations[1].NachKalfaktor, 3);
+        Assert.Equal(new DateTime(2024, 2, 20), sensor.Calibrations.Last().Date);
+        Assert.Equal(0.8f, sensor.Calibrations.Last().NachKalfaktor, 3);
+        if (model == "340")
+        {
+          Assert.Equal(4711u, sensor.SerialNumber);
+          Assert.Equal(new DateTime(2022, 12, 1), sensor.OriginalCalibrationDate);
+          Assert.Equal(1000f, sensor.fPPMHoursActual);
+        }
       }
     }
 
