@@ -92,15 +92,19 @@ namespace Obbera.Tests
     [Fact]
     public void A330OverUsbIsIdentified()
     {
-      Instrument("a330.ini", Device330 + Memory330);
+      string path = Instrument("a330.ini", Device330 + Memory330);
       using (Obbera330 obbera = Connect330(12345))
       {
+        obbera.IsAlive();
         Assert.Equal("obbera 330-2", obbera.Name);
         Assert.Equal("00012345", obbera.SerialNumber);
         Assert.Equal("1.31", obbera.FirmwareVersion);
         Assert.Equal(DeviceType.Obbera330, obbera.DeviceType);
         Assert.Equal(CountryVersion.D, obbera.CountryVersion);
         Assert.Equal(Obbera330Family.CLASSIC, obbera.Obbera330Family);
+
+        File.Delete(path);      // unplugged
+        Assert.Throws<DeviceException>(() => obbera.IsAlive());
       }
     }
 
