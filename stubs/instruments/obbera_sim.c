@@ -49,6 +49,35 @@ void obbera_sim_close(const char *name)
     memset(c, 0, sizeof *c);
 }
 
+void obbera_sim_open(obbera_sim_link *link, const char *channel, const char *models, const char *serial)
+{
+    snprintf(link->channel, sizeof link->channel, "%s", channel);
+    snprintf(link->models, sizeof link->models, "%s", models);
+    snprintf(link->serial, sizeof link->serial, "%s", serial);
+    link->queued = 0;
+    obbera_sim_close(channel);
+}
+
+int obbera_sim_write(obbera_sim_link *link, const unsigned char *data, int length)
+{
+    int answer = obbera_sim_transact(link->channel, link->models, link->serial, data, length,
+                                     link->queue + link->queued, sizeof link->queue - link->queued);
+    if (answer < 0)
+        return -1;
+    link->queued += answer;
+    return length;
+}
+
+int obbera_sim_read(obbera_sim_link *link, unsigned char *data, int length)
+{
+    if (length > link->queued)
+        length = link->queued;
+    memcpy(data, link->queue, length);
+    memmove(link->queue, link->queue + length, link->queued - length);
+    link->queued -= length;
+    return length;
+}
+
 /* ---- buffers, texts, dates ---- */
 
 void sb_put(sbuf *b, const void *data, int length)

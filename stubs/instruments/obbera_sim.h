@@ -28,4 +28,22 @@ int obbera_sim_transact(const char *channel, const char *models, const char *ser
 /* Forgets what is kept for the channel (the link was closed). */
 void obbera_sim_close(const char *channel);
 
+/* A link of a transport stand-in to one instrument: what the program writes goes to the
+   instrument (obbera_sim_transact), its answer waits in the queue until the program reads it. */
+typedef struct
+{
+    char channel[48];
+    char models[32];
+    char serial[32];
+    unsigned char queue[65536];
+    int queued;
+} obbera_sim_link;
+
+/* Opens the link (channel, models and serial as for obbera_sim_transact). */
+void obbera_sim_open(obbera_sim_link *link, const char *channel, const char *models, const char *serial);
+/* Writes the bytes to the instrument; -1 if it is gone. */
+int obbera_sim_write(obbera_sim_link *link, const unsigned char *data, int length);
+/* Reads at most length waiting bytes; how many. */
+int obbera_sim_read(obbera_sim_link *link, unsigned char *data, int length);
+
 #endif

@@ -18,13 +18,7 @@
 #define FT_DEVICE_NOT_OPENED 3
 #define FT_OPEN_BY_SERIAL_NUMBER 1
 
-typedef struct
-{
-    char serial[32];
-    char channel[48];
-    unsigned char queue[65536];
-    int queued;
-} device;
+typedef obbera_sim_link device;
 
 static int product_id(const char *model)
 {
@@ -92,10 +86,10 @@ int32_t FT_OpenEx(const char *argument, uint32_t flags, void **handle)
         if (serial && strcmp(serial, argument) == 0)
         {
             device *d = calloc(1, sizeof(device));
-            snprintf(d->serial, sizeof d->serial, "%s", serial);
-            snprintf(d->channel, sizeof d->channel, "usb:%s", serial);
+            char channel[48];
+            snprintf(channel, sizeof channel, "usb:%s", serial);
+            obbera_sim_open(d, channel, OBBERA_SIM_MODELS, serial);
             istate_free(s);
-            obbera_sim_close(d->channel);
             *handle = d;
             return FT_OK;
         }
@@ -127,14 +121,10 @@ int32_t FT_Purge(device *d, uint32_t mask)
 
 int32_t FT_Write(device *d, const unsigned char *buffer, uint32_t count, uint32_t *written)
 {
-    int answer;
     if (!d)
         return FT_INVALID_HANDLE;
-    answer = obbera_sim_transact(d->channel, OBBERA_SIM_MODELS, d->serial, buffer, count,
-                                 d->queue + d->queued, sizeof d->queue - d->queued);
-    if (answer < 0)
+    if (obbera_sim_write(d, buffer, count) < 0)
         return FT_DEVICE_NOT_OPENED;    /* the instrument is gone */
-    d->queued += answer;
     *written = count;
     return FT_OK;
 }
@@ -151,12 +141,7 @@ int32_t FT_Read(device *d, unsigned char *buffer, uint32_t count, uint32_t *read
 {
     if (!d)
         return FT_INVALID_HANDLE;
-    if (count > (uint32_t)d->queued)
-        count = d->queued;
-    memcpy(buffer, d->queue, count);
-    memmove(d->queue, d->queue + count, d->queued - count);
-    d->queued -= count;
-    *read = count;
+    *read = obbera_sim_read(d, buffer, count);
     return FT_OK;
 }
 

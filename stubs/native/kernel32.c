@@ -20,11 +20,8 @@ typedef struct
 {
     int open;
     int port;
-    char serial[32];
-    char channel[16];
     uint32_t baud;
-    unsigned char queue[65536];
-    int queued;
+    obbera_sim_link link;
 } port;
 
 static port s_ports[PORTS];
@@ -71,13 +68,13 @@ int32_t CreateFileA(const char *name, uint32_t access, uint32_t share, void *sec
         errno = 4;
         return -1;
     }
+    char channel[16];
     memset(&s_ports[i], 0, sizeof(port));
     s_ports[i].open = 1;
     s_ports[i].port = number;
-    snprintf(s_ports[i].serial, sizeof s_ports[i].serial, "%s", istate_get(s, "device", 0, "serial"));
-    snprintf(s_ports[i].channel, sizeof s_ports[i].channel, "com%d", number);
+    snprintf(channel, sizeof channel, "com%d", number);
+    obbera_sim_open(&s_ports[i].link, channel, OBBERA_SIM_MODELS, istate_get(s, "device", 0, "serial"));
     istate_free(s);
-    obbera_sim_close(s_ports[i].channel);
     return FIRST_HANDLE + i;
 }
 
@@ -86,7 +83,7 @@ int32_t CloseHandle(int32_t handle)
     port *p = by_handle(handle);
     if (!p)
         return 0;
-    obbera_sim_close(p->channel);
+    obbera_sim_close(p->link.channel);
     p->open = 0;
     return 1;
 }
@@ -121,20 +118,16 @@ int32_t PurgeComm(int32_t handle, uint32_t flags)
     if (!p)
         return 0;
     if (flags & 0x0008)
-        p->queued = 0;
+        p->link.queued = 0;
     return 1;
 }
 
 int32_t WriteFile(int32_t handle, const unsigned char *buffer, uint32_t count, uint32_t *written, void *overlapped)
 {
     port *p = by_handle(handle);
-    int answer;
     if (!p)
         return 0;
-    answer = obbera_sim_transact(p->channel, OBBERA_SIM_MODELS, p->serial, buffer, count,
-                                 p->queue + p->queued, sizeof p->queue - p->queued);
-    if (answer > 0)
-        p->queued += answer;
+    obbera_sim_write(&p->link, buffer, count);
     *written = count;
     return 1;
 }
@@ -144,11 +137,6 @@ int32_t ReadFile(int32_t handle, unsigned char *buffer, uint32_t count, uint32_t
     port *p = by_handle(handle);
     if (!p)
         return 0;
-    if (count > (uint32_t)p->queued)
-        count = p->queued;
-    memcpy(buffer, p->queue, count);
-    memmove(p->queue, p->queue + count, p->queued - count);
-    p->queued -= count;
-    *read = count;
+    *read = obbera_sim_read(&p->link, buffer, count);
     return 1;
 }

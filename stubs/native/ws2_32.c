@@ -23,10 +23,8 @@
 typedef struct
 {
     int open;
-    char serial[32];
-    char channel[48];
-    unsigned char queue[65536];
-    int queued;
+    int connected;
+    obbera_sim_link link;
 } irsocket;
 
 static irsocket s_sockets[SOCKETS];
@@ -107,10 +105,11 @@ int32_t connect(int32_t s, const unsigned char *address, int32_t length)
         const char *serial = istate_get(found, "device", 0, "serial");
         if (strtoul(serial, NULL, 10) == id)
         {
-            snprintf(k->serial, sizeof k->serial, "%s", serial);
-            snprintf(k->channel, sizeof k->channel, "irda:%s", serial);
+            char channel[48];
+            snprintf(channel, sizeof channel, "irda:%s", serial);
+            obbera_sim_open(&k->link, channel, IRDA_MODELS, serial);
+            k->connected = 1;
             istate_free(found);
-            obbera_sim_close(k->channel);
             return 0;
         }
         istate_free(found);
@@ -121,15 +120,9 @@ int32_t connect(int32_t s, const unsigned char *address, int32_t length)
 int32_t send(int32_t s, const unsigned char *buffer, int32_t length, int32_t flags)
 {
     irsocket *k = by_socket(s);
-    int answer;
-    if (!k || !k->serial[0])
+    if (!k || !k->connected)
         return -1;
-    answer = obbera_sim_transact(k->channel, IRDA_MODELS, k->serial, buffer, length,
-                                 k->queue + k->queued, sizeof k->queue - k->queued);
-    if (answer < 0)
-        return -1;
-    k->queued += answer;
-    return length;
+    return obbera_sim_write(&k->link, buffer, length);
 }
 
 int32_t recv(int32_t s, unsigned char *buffer, int32_t length, int32_t flags)
@@ -137,12 +130,7 @@ int32_t recv(int32_t s, unsigned char *buffer, int32_t length, int32_t flags)
     irsocket *k = by_socket(s);
     if (!k)
         return -1;
-    if (length > k->queued)
-        length = k->queued;
-    memcpy(buffer, k->queue, length);
-    memmove(k->queue, k->queue + length, k->queued - length);
-    k->queued -= length;
-    return length;
+    return obbera_sim_read(&k->link, buffer, length);
 }
 
 int32_t ioctlsocket(int32_t s, uint32_t command, uint32_t *argument)
@@ -150,7 +138,7 @@ int32_t ioctlsocket(int32_t s, uint32_t command, uint32_t *argument)
     irsocket *k = by_socket(s);
     if (!k || command != FIONREAD)
         return -1;
-    *argument = k->queued;
+    *argument = k->link.queued;
     return 0;
 }
 
@@ -159,8 +147,8 @@ int32_t closesocket(int32_t s)
     irsocket *k = by_socket(s);
     if (!k)
         return -1;
-    if (k->channel[0])
-        obbera_sim_close(k->channel);
+    if (k->connected)
+        obbera_sim_close(k->link.channel);
     k->open = 0;
     return 0;
 }
