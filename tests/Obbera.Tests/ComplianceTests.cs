@@ -22,7 +22,8 @@ namespace Obbera.Tests
     private const string TEMPLATE = "MeasureData.3030";
 
     // A customer, a system with the compliance fields (an engine) and its NOx measurement (id 1):
-    // 52 minutes of readings every 15 s; CO is 5 ppm higher in the fourth repeatability cycle.
+    // 52 minutes of readings every 15 s; O2, CO and NO2 are higher in the fourth repeatability
+    // cycle.
     private static void Prepare(Database database)
     {
       new Config(database).setValueMachine("UsageCount", "1");
@@ -50,7 +51,7 @@ namespace Obbera.Tests
       protocol.AddChannel("NO", "ppm", -1);
       protocol.AddChannel("NO2", "ppm", -1);
       for (int i = 0; i <= 208; i++)
-        protocol.AddValues(start.AddSeconds(15 * i), new[] { "3.00", i > 200 ? "55.0" : "50.0", "100.0", "10.0" }, null);
+        protocol.AddValues(start.AddSeconds(15 * i), new[] { i > 200 ? "3.25" : "3.00", i > 200 ? "55.0" : "50.0", "100.0", i > 200 ? "10.6" : "10.0" }, null);
       FieldList fields = new FieldList();
       fields.AddField("MeasurementID", "1");
       fields.AddField("SystemID", system.GetField("SystemID"));
@@ -148,14 +149,17 @@ namespace Obbera.Tests
           Assert.Equal("Engine 2", fields.GetField("SystemIdentifier"));
           Assert.Equal("110.0", fields.GetField("Compliance.CorrNO"));
           Assert.Equal("121.1", fields.GetField("Compliance.CorrNOx"));
-          Assert.Equal("0.1471", fields.GetField("Compliance.NOX_LB_MMBTU"));
-          Assert.Equal("1.471", fields.GetField("Compliance.NOX_LB_HR"));
-          Assert.Equal("0.500", fields.GetField("Compliance.NOX_GM_HP_HRS"));
-          // Four cycles against the repeatability check's span gas: NO keeps 3 %, CO (55 in the
-          // fourth cycle against 50) does not.
+          Assert.Equal("0.1472", fields.GetField("Compliance.NOX_LB_MMBTU"));
+          Assert.Equal("1.472", fields.GetField("Compliance.NOX_LB_HR"));
+          Assert.Equal("0.501", fields.GetField("Compliance.NOX_GM_HP_HRS"));
+          // Four cycles against the repeatability check's span gas: NO keeps 3 %; NO2 (10.6 in the
+          // fourth cycle against 10) keeps 1 ppm; CO (55 against 50) keeps neither; O2 (3.25
+          // against 3) has only the 3 %.
           Assert.Equal("OK", fields.GetField("Compliance.Avg_NO_OK"));
+          Assert.Equal("OK", fields.GetField("Compliance.Avg_NO2_OK"));
           Assert.Equal("FAILED", fields.GetField("Compliance.Avg_CO_OK"));
           Assert.Equal("55.0", fields.GetField("Compliance.Avg_CO_Cycle4"));
+          Assert.Equal("FAILED", fields.GetField("Compliance.Avg_O2_OK"));
           Assert.Equal("Yes", fields.GetField("Compliance.Above90Percent"));
           Assert.Empty(env.Messages);
 
