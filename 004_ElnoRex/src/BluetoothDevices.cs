@@ -92,6 +92,8 @@ namespace ElnoRex
 		/// obbera 330i.
 		/// </summary>
 		obbera330i = 1 << 9,
+		/// <summary> obbera350 Cool (the 350's 310 variant). </summary>
+		obbera310 = 1 << 10,
 	}
 
 	/// <summary>
@@ -112,6 +114,13 @@ namespace ElnoRex
 		/// <summary>
 		/// Already open.
 		/// </summary>
-		AlreadyOpen
+		AlreadyOpen,
+
+		/// <summary> No instrument answered. </summary>
+		DeviceNotFound,
+
+		// the names the 2010-family drivers (012) use
+		Success = OK,
+		Already = AlreadyOpen
 	}
 }

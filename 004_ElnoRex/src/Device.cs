@@ -392,6 +392,12 @@ namespace ElnoRex
 			return strEinheit;
 		}
 
+		/// <summary> The unit text of an Einheit. </summary>
+		public string GetUnitName(Einheit einheit)
+		{
+			return Unit.GetUnitName(einheit);
+		}
+
 		/// <summary> The channel name written for a value that the driver adds itself (DilutionFactor, Fuel). </summary>
 		public string GetChannelIdent(string strIdent)
 		{

@@ -69,19 +69,19 @@ namespace ElnoRex
 
         // Names that other parts use; those that mean a member above share its value.
         None = 10000,
-        OBBERA310_CU = 10001,
+        OBBERA310_CU = obbera300_2018,
         OBBERA310_Messbox = 10002,
-        OBBERA320_CU_1 = 10003,
+        OBBERA320_CU_1 = obbera320,
         OBBERA320_CU_2 = 10004,
-        OBBERA330_CU_1 = 10005,
+        OBBERA330_CU_1 = obbera330i,
         OBBERA330_CU_2 = 10006,
         OBBERA330_Messbox_1 = 10007,
         OBBERA330_Messbox_2 = 10008,
-        OBBERA330_PC_1 = 10009,
+        OBBERA330_PC_1 = obbera330_2010,
         OBBERA330_PC_2 = 10010,
-        OBBERA350_CU_1 = 10011,
-        OBBERA350_CU_2 = 10012,
-        OBBERA350_Messbox_1 = 10013,
+        OBBERA350_CU_1 = obbera350_2010_CU,
+        OBBERA350_CU_2 = obbera324,
+        OBBERA350_Messbox_1 = obbera350_2010_MB,
         OBBERA350_Messbox_2 = 10014,
         obbera340_RAPID = 10015
     }

@@ -10,5 +10,6 @@ namespace ElnoRex
 		public int iCounts;
 		public int iCycle;
 		public int iGastime;
+		public System.DateTime startTime;
 	}
 }

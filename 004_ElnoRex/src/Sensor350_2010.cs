@@ -13,6 +13,24 @@ namespace ElnoRex
 		private int m_iNumber;
 		private IList<SensorType2010> m_crossGasses = new List<SensorType2010>();
 
+		// what the 2010-family drivers (012) read of a sensor
+		public string Name;
+		public int SerialNumber;
+		public Einheit Unit;
+		public int Precision;
+		public float ActualValue;
+		public float MinValue;
+		public float MaxValue;
+		public bool HasCutOffLevel;
+		/// <summary> Filter life time and time remaining (hours); fields, as the driver reads them by ref. </summary>
+		public float FilterLifeTime;
+		public float FilterRemaining;
+		public bool HasFilterTimeToBeReset;
+		public System.DateTime CheckDate;
+		public float Ist;
+		public float VerdFaktor;
+		public List<ErrorState> Errors = new List<ErrorState>();
+
 		public CellTypes CellType
 		{
 			get { return m_cellType; }

@@ -8,7 +8,6 @@ using System.Threading;
 using DalmeRex;
 using Obbera.Communication;
 using Obbera.Base;
-using Obbera.Protocol;
 using NValidate.Framework;
 using Obbera.Base.Log;
 

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using Obbera.Base;
 using Obbera.Base.Log;
-using ElnoRex.Obbera330_2010;
 
 using NValidate.Framework;
 
@@ -43,8 +42,8 @@ namespace ElnoRex.Obbera350_2010
             // The order of the returned halves matters: element 0 goes to the high word and
             // element 1 to the low word.
             uint[] time = DateConverter.From1601(dt);
-            filetime.dwHighDateTime = time[0];
-            filetime.dwLowDateTime = time[1];
+            filetime.dwHighDateTime = (int)time[0];
+            filetime.dwLowDateTime = (int)time[1];
 
             return filetime;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using ElnoRex.Obbera330General;
-using ElnoRex.ElnoRex;
 
 namespace ElnoRex.Obbera350_2010
 {
@@ -41,7 +40,7 @@ namespace ElnoRex.Obbera350_2010
         {
             get
             {
-                return ElnoRex.Obbera330General.DeviceType.Obbera300_2018;
+                return ElnoRex.DeviceType.Obbera300_2018;
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using InstrumentObbera330General;
 using Obbera.Base.Log;
 using DalmeRex;
 using System.Reflection;
@@ -143,9 +142,9 @@ namespace ElnoRex.Obbera350_2010
 			set { m_connection.DeviceName = value; }
 		}
 
-		public override CefData.DeviceType DeviceType
+		public override DeviceType DeviceType
 		{
-			get { return CefData.DeviceType.obbera324; }
+			get { return DeviceType.obbera324; }
 		}
 
 		public override DateTime DateTime

@@ -7,7 +7,6 @@ using Obbera.Base.Log;
 using DalmeRex;
 using ElnoRex;
 using ElnoRex.Obbera330General;
-using Obbera.Service;
 
 
 namespace ElnoRex.Obbera350_2010
@@ -670,7 +669,7 @@ namespace ElnoRex.Obbera350_2010
          if (m_fuel.GetFuelDetails(fuelId, fuelId).IsParticleFuel)
          {
            // remove fuel information in the scope of the particle matter
-           foreach( ElnoRex.Obbera330General.Protocol protocol in protocols )
+           foreach( ElnoRex.Protocol protocol in protocols )
            {
              protocol.Location.Fuel = string.Empty;
            } // foreach

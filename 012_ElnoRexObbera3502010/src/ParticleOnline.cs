@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using InstrumentObbera330General;
 
 namespace ElnoRex.Obbera350_2010
 {

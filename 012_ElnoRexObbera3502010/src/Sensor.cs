@@ -1,8 +1,6 @@
 using System;
 using Obbera.Base;
 using Obbera.Base.Log;
-using Obbera.Instruments.Helper;
-using Instrument.Obbera300.DriverObbera350_2010;
 using NValidate.Framework;
 
 namespace ElnoRex.Obbera350_2010

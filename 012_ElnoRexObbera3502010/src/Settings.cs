@@ -8,7 +8,6 @@ using System.Threading;
 using System.IO;
 using System.Resources;
 using Obbera.Base;
-using Obbera.Base.Error;
 
 namespace ElnoRex.Obbera350_2010
 {
@@ -952,7 +951,7 @@ namespace ElnoRex.Obbera350_2010
 
         public void CopyObbera350LogToSystemLog()
         {
-            string strFilePathLog = ElnoRex.Obbera350_2010.Constants350.LOG_FILE_PATH;
+            string strFilePathLog = ElnoRex.Constants350.LOG_FILE_PATH;
 
             if (LogCommunication && File.Exists(strFilePathLog))
             {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
-using Obbera.Base.Devices;
 using Obbera.Base;
 using ElnoRex.Obbera350_2010;
 using NValidate.Framework;
@@ -253,7 +252,7 @@ namespace ElnoRex.Obbera350_2010
                     }
                 case E_MEAS_TYPE.MEAS_PROG_PARTICLE:
                     //MEAS_PROG_PARTICLE doesn't display correctly on 331 older than 2.11.00
-                    if (m_settings.Device.DeviceType == Obbera.Base.Devices.DeviceType.Obbera330_2010 &&
+                    if (m_settings.Device.DeviceType == DeviceType.Obbera330_2010 &&
                         !((Obbera330_2010)m_settings.Device).IsFirmwareVersionEqualToOrGreaterThan(2, 11))
                     {
                         TVIEWVALUE particle = extraData.GetUserView((uint)E_MEMEXTRAID.PARTICLE, protocol);

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using InstrumentObbera330General;
-using ObberaBase.Definitions;
-using ElnoRex.AbstractClasses;
 using Obbera.Base.Log;
 using System.Diagnostics;
 using ElnoRex;

@@ -766,7 +766,7 @@ namespace ElnoRex.Obbera350_2010
             else
             {
                 GetSensorData();
-                XmlProtocol xmlProtocol = new XmlProtocol(Name, new DateTime(2003, 12, 24), new DateTime(2003, 12, 31));
+                XmlProtocol xmlProtocol = new XmlProtocol(Name, new DateTime(2003, 12, 24), new DateTime(2003, 12, 31), null);
                 Sensor350_2010[] sensorData = GetSensorData();
                 for (int i = 0; i < sensorData.Length; i++)
                 {
@@ -781,7 +781,7 @@ namespace ElnoRex.Obbera350_2010
                     {
                         values[j] = RandomValueForSensor(sensorData[j]);
                     }
-                    xmlProtocol.AddValues(DateTime.Now.AddSeconds(i), values);
+                    xmlProtocol.AddValues(DateTime.Now.AddSeconds(i), values, null);
                 }
 
                 protocolXML = xmlProtocol.FinalizeString();

@@ -111,7 +111,8 @@ namespace ElnoRex.Obbera350_2010
     {
         NORMAL = 0,     //  Normal operation  
         TEST = 1,     //  Testapplication via RS 232 C  
-        SLAVE = 2     //  Direct Slave mode 
+        SLAVE = 2,     //  Direct Slave mode 
+        DEVICE_MODE_UNSYNC_SLAVE = 3     //  slave mode, set again at once (not after SET_SLAVE_MODE_EACH_SECONDS); number chosen here, the stand-in uses the same
     };
 
     /// <summary>

@@ -253,7 +253,7 @@ namespace ElnoRex.Obbera350_2010
 
 				case Einheit.g14BI_U_hPa:
 					tmeasValue.Value.fValue = fValueISO;
-					tmeasValue.wUnit = (Int16)Einheit.g14BI_U_hPa;
+					tmeasValue.wUnit = (UInt16)Einheit.g14BI_U_hPa;
 					break;
 
 				default:
@@ -280,7 +280,7 @@ namespace ElnoRex.Obbera350_2010
 					break;
 				default:
 					tmeasValue.Value.fValue = fValueISO;
-					tmeasValue.wUnit = (Int16)Einheit.g14BI_U_DegC;
+					tmeasValue.wUnit = (UInt16)Einheit.g14BI_U_DegC;
 					break;
 			}
 
@@ -319,7 +319,7 @@ namespace ElnoRex.Obbera350_2010
 					// Unknown area units return square metres and rewrite the unit so value and
 					// unit stay consistent.
 					tmeasValue.Value.fValue = fValueISO;
-					tmeasValue.wUnit = (Int16)Einheit.g14BI_U_Area_qm;
+					tmeasValue.wUnit = (UInt16)Einheit.g14BI_U_Area_qm;
 					break;
 			}
 
@@ -358,7 +358,7 @@ namespace ElnoRex.Obbera350_2010
 				default:
 					// Unknown length units return metres and rewrite the unit to match.
 					tmeasValue.Value.fValue = fValueISO;
-					tmeasValue.wUnit = (Int16)Einheit.g14BI_U_m;
+					tmeasValue.wUnit = (UInt16)Einheit.g14BI_U_m;
 					break;
 			}
 

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using Obbera.Base;
-using Obbera.Base.Protocol;
-using Obbera.CalcVar;
 using ElnoRex;
-using eDIM.P_1;
 
 namespace ElnoRex.Obbera350_2010
 {

@@ -28,6 +28,36 @@ namespace Infragistics.Documents.Excel
             m_format = format;
         }
 
+        // Reads a workbook (.xls or .xlsx) with its sheets' cell values (numbers, texts, booleans).
+        public static Workbook Load(string fileName)
+        {
+            Workbook workbook = new Workbook();
+            IWorkbook book;
+            using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+            {
+                book = WorkbookFactory.Create(stream);
+            }
+            if (book is XSSFWorkbook)
+                workbook.m_format = WorkbookFormat.Excel2007;
+            for (int i = 0; i < book.NumberOfSheets; i++)
+            {
+                ISheet sheet = book.GetSheetAt(i);
+                Worksheet worksheet = workbook.m_worksheets.Add(sheet.SheetName);
+                foreach (IRow row in sheet)
+                {
+                    foreach (ICell cell in row)
+                    {
+                        CellType type = cell.CellType == CellType.Formula ? cell.CachedFormulaResultType : cell.CellType;
+                        object value = type == CellType.Numeric ? (object)cell.NumericCellValue
+                            : type == CellType.Boolean ? (object)cell.BooleanCellValue
+                            : type == CellType.String ? cell.StringCellValue : null;
+                        worksheet.Rows[row.RowNum].Cells[cell.ColumnIndex].Value = value;
+                    }
+                }
+            }
+            return workbook;
+        }
+
         // Writes the workbook in its current format (.xlsx for Excel2007, .xls otherwise).
         public void Save(string fileName, object saveOptions)
         {

@@ -1,0 +1,13 @@
+namespace ElnoRex.Obbera350_2010
+{
+    /// <summary> Smoke numbers, oil derivative and heat-carrier temperature of a smoke measurement. </summary>
+    public struct RusszOelWTT350
+    {
+        public int SmokeNumber1;
+        public int SmokeNumber2;
+        public int SmokeNumber3;
+        public global::OilDerivatives OilDerivate;
+        public int WTT;
+        public string UnitWTT;
+    }
+}

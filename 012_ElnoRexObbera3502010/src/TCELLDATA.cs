@@ -1,0 +1,18 @@
+using System.Runtime.InteropServices;
+
+namespace ElnoRex.Obbera350_2010
+{
+    /// <summary>
+    /// A sensor in its slot. Native layout (Pack=1, UTF-16 strings); the stand-in stubs/native/obbera350_types.h
+    /// declares the same.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
+    internal struct TCELLDATA
+    {
+        public byte bySlotNr;
+        public uint dwCellType;
+        public uint dwSerialNr;
+        public ushort wUnit;
+        public sbyte byExp;
+    }
+}

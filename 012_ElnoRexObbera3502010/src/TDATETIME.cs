@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace ElnoRex.Obbera350_2010
+{
+    /// <summary>
+    /// Date and time of the instrument clock. Native layout (Pack=1, UTF-16 strings); the stand-in stubs/native/obbera350_types.h
+    /// declares the same.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
+    internal struct TDATETIME
+    {
+        public TDATE tDate;
+        public TTIME tTime;
+    }
+}

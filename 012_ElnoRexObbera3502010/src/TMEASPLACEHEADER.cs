@@ -1,0 +1,17 @@
+using System.Runtime.InteropServices;
+
+namespace ElnoRex.Obbera350_2010
+{
+    /// <summary>
+    /// Name and position of a measuring place. Native layout (Pack=1, UTF-16 strings); the stand-in stubs/native/obbera350_types.h
+    /// declares the same.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
+    internal struct TMEASPLACEHEADER
+    {
+        public uint dwFolderNr;
+        public uint dwMeasPlaceNr;
+        public E_APPLICATION eApplication;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)] public string ecName;
+    }
+}
