@@ -297,10 +297,10 @@ namespace ElnoRex
 		FLEXIM = 1799,
 
 		// Names that other parts use; those that mean a member above share its value.
-		BigBox = T350_2010_MB,
+		BigBox = T324,
 		Bimis = T320,
 		CuWithBox = 1802,
-		CuWithBoxWithCo = T324,
+		CuWithBoxWithCo = T350_2010_MB,
 		DEVICE_300_2018 = T300_2018,
 		DEVICE_330 = T330,
 		DEVICE_330_2010 = T330_2010,
@@ -358,8 +358,8 @@ namespace ElnoRex
 		obbera_300 = T300_2018,
 		obbera_330_2i = 1839,
 		obbera_350_Cool = 1840,
-		oxygen = CuWithBox,
-		ruler = T350_2010_MB
+		oxygen = T350_2010_MB,
+		ruler = CuWithBox
 	}
 
 	/// <summary> defines what kind of electro chemical cell (\see _Test656#GetCellTypeName()) are connected to the instrument. </summary>

@@ -95,7 +95,7 @@ UNSUPPORTED int32_t OBBERA350SPI_GetActiveMeasplace(uint32_t uDeviceID, uint32_t
 UNSUPPORTED int32_t OBBERA350SPI_SetActiveMeasplace(uint32_t uDeviceID, uint32_t dwFolderID, uint32_t dwMeasPlaceID) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetPhysvalBaseunitsInfo(uint32_t uDeviceID, uint32_t dwViewIdent, uint16_t *wActualUnit) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetPumpFlow(uint32_t uDeviceID, TVIEWVALUE *fFlow) { return R_E_NOTIMPL; }
-UNSUPPORTED int32_t OBBERA350SPI_SetViewIdentValue(uint32_t uDeviceID, uint32_t dwViewIdent, TMEASVALUE tMeasValue) { return R_E_NOTIMPL; }
+UNSUPPORTED int32_t OBBERA350SPI_SetViewIdentValue(uint32_t uDeviceID, uint32_t dwViewIdent, uint64_t tMeasValue) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetCANBaudrate(uint32_t uDeviceID, int8_t *tCANBusLength) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_SetCANBaudrate(uint32_t uDeviceID, int8_t tCanBusLength) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_SetCANID(uint32_t uDeviceID, uint8_t byCanID) { return R_E_NOTIMPL; }
@@ -159,9 +159,9 @@ UNSUPPORTED int32_t OBBERA350SPI_GetParticleDataFuel(uint32_t uDeviceID, TPARTIC
 UNSUPPORTED int32_t OBBERA350SPI_SetCountryLanguage(uint32_t uDeviceID, uint16_t wAreaCountryID, uint16_t wLanguageID) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_SetRestartCAN(uint32_t uDeviceID, uint8_t byCanID) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetFuelCoeffO2Ref330(uint32_t uDeviceID, TMEASVALUE *byO2RefValue) { return R_E_NOTIMPL; }
-UNSUPPORTED int32_t OBBERA350SPI_SetFuelCoeffO2Ref330(uint32_t uDeviceID, TMEASVALUE byO2RefValue) { return R_E_NOTIMPL; }
+UNSUPPORTED int32_t OBBERA350SPI_SetFuelCoeffO2Ref330(uint32_t uDeviceID, uint64_t byO2RefValue) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetFuelCoeffO2Ref(uint32_t uDeviceID, TMEASVALUE *byO2RefValue) { return R_E_NOTIMPL; }
-UNSUPPORTED int32_t OBBERA350SPI_SetFuelCoeffO2Ref(uint32_t uDeviceID, TMEASVALUE byO2RefValue) { return R_E_NOTIMPL; }
+UNSUPPORTED int32_t OBBERA350SPI_SetFuelCoeffO2Ref(uint32_t uDeviceID, uint64_t byO2RefValue) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_SetParticleDataFuel(uint32_t uDeviceID, TPARTICLEDATA tParticleData) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetProtocolExtrasHuge(uint32_t uDeviceID, FILEPOSINFOEXTRA tFilePosInfoExtra, void *tMeasExtras, uint32_t uMaxLengthOut) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetMeasplaceEquipmentExtras(uint32_t uDeviceID, MEASPLACEPOS tMeasPlacePos, DP_MEASPLACE_EXTRAS_EQUIPMENT *tMeasplaceExtrasEquipment) { return R_E_NOTIMPL; }
@@ -246,9 +246,9 @@ UNSUPPORTED int32_t OBBERA350SPI_GetBoxListCount(uint32_t uDeviceID, uint8_t *bC
 UNSUPPORTED int32_t OBBERA350SPI_GetApplication(uint32_t uDeviceID, int8_t *bApplication) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_SetApplication(uint32_t uDeviceID, int8_t bApplication) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetNO2Addition(uint32_t uDeviceID, TMEASVALUE *measValue) { return R_E_NOTIMPL; }
-UNSUPPORTED int32_t OBBERA350SPI_SetNO2Addition(uint32_t uDeviceID, TMEASVALUE measValue) { return R_E_NOTIMPL; }
+UNSUPPORTED int32_t OBBERA350SPI_SetNO2Addition(uint32_t uDeviceID, uint64_t measValue) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetO2Ref(uint32_t uDeviceID, TMEASVALUE *measValue) { return R_E_NOTIMPL; }
-UNSUPPORTED int32_t OBBERA350SPI_SetO2Ref(uint32_t uDeviceID, TMEASVALUE measValue) { return R_E_NOTIMPL; }
+UNSUPPORTED int32_t OBBERA350SPI_SetO2Ref(uint32_t uDeviceID, uint64_t measValue) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetCurrentMeasurement(uint32_t uDeviceID, uint8_t *bActualMesssType) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_SetCurrentMeasurement(uint32_t uDeviceID, uint8_t bActualMesssType) { return R_E_NOTIMPL; }
 UNSUPPORTED int32_t OBBERA350SPI_GetDeviceMode(uint32_t uDeviceID, int8_t *eDeviceMode) { return R_E_NOTIMPL; }

@@ -176,7 +176,7 @@ int32_t OBBERA350SPI_GetSensorRecalDatalist(uint32_t uDeviceID, uint32_t dwCellI
     for (int i = 0; i < istate_count(s, sec); i++) {
         if (istate_get_int(s, sec, i, "cell", -1) != (long)dwCellID)
             continue;
-        if (out && (n + 1u) * sizeof(TCALIBRATIONDATA) <= uMaxLengthOut) {
+        if (out && n < uMaxLengthOut) {   /* the caller gives the number of entries */
             out[n].fCalibrDate = to_tdate(parse_time(istate_get(s, sec, i, "date")));
             out[n].fCalibrSoll = (float)istate_get_double(s, sec, i, "soll", 0);
             out[n].fCalibrIst = (float)istate_get_double(s, sec, i, "ist", 0);
@@ -214,7 +214,7 @@ int32_t OBBERA350SPI_GetSensorRecalValue(uint32_t uDeviceID, uint8_t byDilution,
     if (i < 0)
         return FAIL(R_E_INVALIDARG);
     memset(t, 0, sizeof *t);
-    t->ChannelInfo.dwIdent = dwCellID;
+    t->ChannelInfo.dwIdent = (uint32_t)istate_get_int(s, sec, i, "ident", dwCellID);
     t->MeasValue.Value.fValue = (float)istate_get_double(s, sec, i, "value", 0);
     t->MeasValue.wUnit = (uint16_t)istate_get_int(s, sec, i, "unit", 131);
     t->MeasValue.byExp = (int8_t)istate_get_int(s, sec, i, "exp", 0);
@@ -259,11 +259,79 @@ static int32_t set_meas(uint32_t id, const char *key, TMEASVALUE v)
     return save_free(s);
 }
 
+/* A TMEASVALUE handed by value: Mono passes the 7 packed bytes in a register, while gcc would
+   look for a packed struct with an unaligned field on the stack, so it is taken as its bytes. */
+static TMEASVALUE measvalue_arg(uint64_t raw)
+{
+    TMEASVALUE m;
+    memcpy(&m, &raw, sizeof m);
+    return m;
+}
+
 /* NO2 addition (no2addition=, ppm: unit 130) and O2 reference (o2ref=, %: unit 140) */
 int32_t OBBERA350SPI_GetNO2Addition(uint32_t uDeviceID, TMEASVALUE *m) { TMEASVALUE d = { { 5.0f }, 1, 130 }; return get_meas(uDeviceID, "no2addition", d, m); }
-int32_t OBBERA350SPI_SetNO2Addition(uint32_t uDeviceID, TMEASVALUE m) { return m.Value.fValue < 0 ? R_E_INVALIDARG : set_meas(uDeviceID, "no2addition", m); }
+int32_t OBBERA350SPI_SetNO2Addition(uint32_t uDeviceID, uint64_t raw) { TMEASVALUE m = measvalue_arg(raw); return m.Value.fValue < 0 ? R_E_INVALIDARG : set_meas(uDeviceID, "no2addition", m); }
 int32_t OBBERA350SPI_GetO2Ref(uint32_t uDeviceID, TMEASVALUE *m) { TMEASVALUE d = { { 3.0f }, 1, 140 }; return get_meas(uDeviceID, "o2ref", d, m); }
-int32_t OBBERA350SPI_SetO2Ref(uint32_t uDeviceID, TMEASVALUE m) { return m.Value.fValue < 0 || m.Value.fValue > 21 ? R_E_INVALIDARG : set_meas(uDeviceID, "o2ref", m); }
+int32_t OBBERA350SPI_SetO2Ref(uint32_t uDeviceID, uint64_t raw) { TMEASVALUE m = measvalue_arg(raw); return m.Value.fValue < 0 || m.Value.fValue > 25 ? R_E_INVALIDARG : set_meas(uDeviceID, "o2ref", m); }
+
+/* the values the box measures now: in flue gas (measurement=1, the default) each sensor's value=
+   under its view ident (ident=); in any other measurement the differential pressure (pressure=,
+   hPa); and the pump flow while the pump runs */
+static int current_values(istate *s, const conn_t *c, TVIEWVALUE *out, int max)
+{
+    char sec[40];
+    int n = 0;
+    box_section(c, "sensor", sec, sizeof sec);
+    if (get_long(s, c, "measurement", 1) != 1) {
+        if (out) {
+            memset(&out[0], 0, sizeof out[0]);
+            out[0].tChannelInfo.dwIdent = 770;
+            out[0].tMeasValue.Value.fValue = (float)atof(box_get(s, c, "pressure") ? box_get(s, c, "pressure") : "0");
+            out[0].tMeasValue.wUnit = 24;
+            out[0].fDilutionFactor = 1;
+        }
+        n = 1;
+    }
+    for (int i = 0; get_long(s, c, "measurement", 1) == 1 && i < istate_count(s, sec) && n < max; i++) {
+        if (!istate_get(s, sec, i, "ident"))
+            continue;
+        if (out) {
+            memset(&out[n], 0, sizeof out[n]);
+            out[n].tChannelInfo.dwIdent = (uint32_t)istate_get_int(s, sec, i, "ident", 0);
+            out[n].tChannelInfo.byCon = (uint8_t)c->canid;
+            out[n].tMeasValue.Value.fValue = (float)istate_get_double(s, sec, i, "value", 0);
+            out[n].tMeasValue.wUnit = (uint16_t)istate_get_int(s, sec, i, "unit", 131);
+            out[n].tMeasValue.byExp = (int8_t)istate_get_int(s, sec, i, "exp", 0);
+            out[n].fDilutionFactor = (float)get_long(s, c, "dilution", 1);
+        }
+        n++;
+    }
+    if (get_long(s, c, "pump", 0) && n < max) {
+        if (out) {
+            memset(&out[n], 0, sizeof out[n]);
+            out[n].tChannelInfo.dwIdent = 1281;
+            out[n].tMeasValue.Value.fValue = (float)atof(box_get(s, c, "pumpflow") ? box_get(s, c, "pumpflow") : "0");
+            out[n].tMeasValue.wUnit = 73;
+            out[n].fDilutionFactor = 1;
+        }
+        n++;
+    }
+    return n;
+}
+
+int32_t OBBERA350SPI_GetNumberOfCurrentViewValues(uint32_t uDeviceID, int8_t bFilter, uint16_t *wCount)
+{
+    OPEN(uDeviceID);
+    *wCount = (uint16_t)current_values(s, c, NULL, 1000);
+    return DONE();
+}
+
+int32_t OBBERA350SPI_GetCurrentViewValues(uint32_t uDeviceID, int8_t bFilter, TVIEWVALUELIST *list, void *vecViewValues, uint32_t uMaxCount)
+{
+    OPEN(uDeviceID);
+    current_values(s, c, (TVIEWVALUE *)vecViewValues, (int)uMaxCount);
+    return DONE();
+}
 
 /* ---------------------------------------------------------------- pump, dilution */
 

@@ -391,13 +391,91 @@ int32_t OBBERA350SPI_SetMeasplaceCommentExtras(uint32_t uDeviceID, TMEASPLACEEXT
     return save_free(s);
 }
 
-/* the active measuring place (activefolder=, activeplace= of the box) */
+/* the equipment (gas meter) extras of a place: counter=, equipname= */
+static int32_t get_equipment(uint32_t id, MEASPLACEPOS pos, uint32_t *folder, uint32_t *place, TEQUIPMENTDATAEXTRAS *e)
+{
+    OPEN_BOX(id);
+    int i = place_index(s, n.place, pos.dwFolderNr, pos.dwMeasPlaceNr);
+    if (i < 0)
+        return FAIL(R_DATA_MISSING);
+    *folder = pos.dwFolderNr;
+    *place = pos.dwMeasPlaceNr;
+    memset(e, 0, sizeof *e);
+    e->tMeasExtra.dwMemId = 49;   /* E_MEMEXTRAID.EQUIPMENTDATA_NEW */
+    e->tMeasExtra.wItemSize = (uint16_t)sizeof *e;
+    get_text(s, n.place, i, "counter", e->ecCounterNr, 21);
+    get_text(s, n.place, i, "equipname", e->ecName, 21);
+    return DONE();
+}
+
+static int32_t set_equipment(uint32_t id, uint32_t folder, uint32_t place, const TEQUIPMENTDATAEXTRAS *e)
+{
+    OPEN_BOX(id);
+    int i = place_index(s, n.place, folder, place);
+    if (i < 0)
+        return FAIL(R_DATA_MISSING);
+    set_text(s, n.place, i, "counter", e->ecCounterNr, 21);
+    set_text(s, n.place, i, "equipname", e->ecName, 21);
+    return save_free(s);
+}
+
+int32_t OBBERA350SPI_GetMeasplaceEquipmentExtras(uint32_t uDeviceID, MEASPLACEPOS pos, DP_MEASPLACE_EXTRAS_EQUIPMENT *t) { return get_equipment(uDeviceID, pos, &t->dwFolderNr, &t->dwMeasPlaceNr, &t->stEquipmentDataExtras); }
+int32_t OBBERA350SPI_GetMeasplaceEquipmentExtrasNew(uint32_t uDeviceID, MEASPLACEPOS pos, DP_MEASPLACE_EXTRAS_EQUIP_NEW *t) { return get_equipment(uDeviceID, pos, &t->dwFolderNr, &t->dwMeasPlaceNr, &t->stEquipmentDataExtras); }
+int32_t OBBERA350SPI_SetMeasplaceEquipmentExtras(uint32_t uDeviceID, DP_MEASPLACE_EXTRAS_EQUIPMENT t) { return set_equipment(uDeviceID, t.dwFolderNr, t.dwMeasPlaceNr, &t.stEquipmentDataExtras); }
+int32_t OBBERA350SPI_SetMeasplaceEquipmentExtrasNew(uint32_t uDeviceID, DP_MEASPLACE_EXTRAS_EQUIP_NEW t) { return set_equipment(uDeviceID, t.dwFolderNr, t.dwMeasPlaceNr, &t.stEquipmentDataExtras); }
+
+/* the boiler and burner extras of a place: boilerbrand=, boilermodel=, boilerserial=,
+   burnerbrand=, burnermodel=, injector=, power=, boilertype=, smokeoutlet= */
+static const char *g_french_texts[] = { "boilerbrand", "boilermodel", "boilerserial", "burnerbrand", "burnermodel", "injector" };
+
+static uint16_t *french_text(TPROTOEXTRA_FRENCH_MPL *f, int k)
+{
+    uint16_t *texts[] = { f->ecBoilerBrand, f->ecBoilerModel, f->ecSerialNumber, f->ecBurnerBrand, f->ecBurnerModel, f->ecInjectorType };
+    return texts[k];
+}
+
+int32_t OBBERA350SPI_GetMeasplaceFrenchExtras(uint32_t uDeviceID, MEASPLACEPOS pos, DP_MEASPLACE_EXTRAS_FRENCH *t)
+{
+    OPEN_BOX(uDeviceID);
+    int i = place_index(s, n.place, pos.dwFolderNr, pos.dwMeasPlaceNr);
+    if (i < 0)
+        return FAIL(R_DATA_MISSING);
+    memset(t, 0, sizeof *t);
+    t->dwFolderNr = pos.dwFolderNr;
+    t->dwMeasPlaceNr = pos.dwMeasPlaceNr;
+    for (int k = 0; k < 6; k++)
+        get_text(s, n.place, i, g_french_texts[k], french_text(&t->stFrenchMeasPlaceDataExtras, k), 21);
+    t->stFrenchMeasPlaceDataExtras.fPower = (float)istate_get_double(s, n.place, i, "power", 0);
+    t->stFrenchMeasPlaceDataExtras.byBoilerType = (uint8_t)istate_get_int(s, n.place, i, "boilertype", 0);
+    t->stFrenchMeasPlaceDataExtras.bySmokeOutletType = (uint8_t)istate_get_int(s, n.place, i, "smokeoutlet", 0);
+    return DONE();
+}
+
+int32_t OBBERA350SPI_SetMeasplaceFrenchExtras(uint32_t uDeviceID, DP_MEASPLACE_EXTRAS_FRENCH t)
+{
+    OPEN_BOX(uDeviceID);
+    char v[32];
+    int i = place_index(s, n.place, t.dwFolderNr, t.dwMeasPlaceNr);
+    if (i < 0)
+        return FAIL(R_DATA_MISSING);
+    for (int k = 0; k < 6; k++)
+        set_text(s, n.place, i, g_french_texts[k], french_text(&t.stFrenchMeasPlaceDataExtras, k), 21);
+    snprintf(v, sizeof v, "%g", t.stFrenchMeasPlaceDataExtras.fPower);
+    istate_set(s, n.place, i, "power", v);
+    istate_set_int(s, n.place, i, "boilertype", t.stFrenchMeasPlaceDataExtras.byBoilerType);
+    istate_set_int(s, n.place, i, "smokeoutlet", t.stFrenchMeasPlaceDataExtras.bySmokeOutletType);
+    return save_free(s);
+}
+
+/* the active measuring place (activefolder=, activeplace= of the box; if none is set, the first
+   place) */
 int32_t OBBERA350SPI_GetActiveElements(uint32_t uDeviceID, FILEPOSINFO *tFileposInfo)
 {
-    OPEN(uDeviceID);
+    OPEN_BOX(uDeviceID);
     const char *f = box_get(s, c, "activefolder"), *p = box_get(s, c, "activeplace");
-    tFileposInfo->dwFolderNr = f ? (uint32_t)atol(f) : NONE_NR;
-    tFileposInfo->dwMeasPlaceNr = p ? (uint32_t)atol(p) : NONE_NR;
+    int first = istate_count(s, n.place) > 0 ? 0 : -1;
+    tFileposInfo->dwFolderNr = f ? (uint32_t)atol(f) : first < 0 ? NONE_NR : (uint32_t)istate_get_int(s, n.place, 0, "folder", 0);
+    tFileposInfo->dwMeasPlaceNr = p ? (uint32_t)atol(p) : first < 0 ? NONE_NR : (uint32_t)istate_get_int(s, n.place, 0, "id", 0);
     tFileposInfo->dwProtNr = NONE_NR;
     return DONE();
 }
