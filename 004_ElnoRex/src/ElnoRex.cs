@@ -701,7 +701,7 @@ namespace ElnoRex
         DistributionAndSupply = 5,
         Steig = 6,
         Supply = 7,
-        Undefined = 8,
+        Undefined = NotFoundInThisProtocol,
         Verbrauch = 9,
         Verteil = 10
     }
@@ -724,7 +724,7 @@ namespace ElnoRex
         PreliminaryCompliantlyMet = 3,
         PreliminaryNotCompliantlyMet = 4,
         PreliminaryNotMet = 5,
-        Undefined = 6
+        Undefined = NotFoundInThisProtocol
     }
 
     /// <summary>
@@ -747,7 +747,7 @@ namespace ElnoRex
         Ok = 9,
         OutOfService = 10,
         Repair = 11,
-        Undefined = 12
+        Undefined = NotFoundInThisProtocol
     }
 
     /// <summary>

@@ -648,7 +648,7 @@ namespace ElnoRex
 
 		// Names that other parts use; those that mean a member above share its value.
 		AirCalibrationOfSensor = 4,
-		NotConnected = 5,
+		NotConnected = Unset,
 		OtherCalibrationOfSensor = 6,
 		Tested = 7
 	}

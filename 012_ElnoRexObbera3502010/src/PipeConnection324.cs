@@ -4,12 +4,13 @@ namespace ElnoRex.Obbera350_2010
 {
 	class PipeConnection324
 	{
-		// The states of the pipe as ExtraData switches on them, each the ConnectionToPipeline it means.
+		// The states of the pipe as ExtraData switches on them, each the ConnectionToPipeline it means:
+		// closed after the test, or open towards the gas, the test gas or the air.
 		internal const int Undefined = (int)ConnectionToPipeline.Unset;
-		internal const int Closed = (int)ConnectionToPipeline.NotConnected;
-		internal const int Opened_gas = (int)ConnectionToPipeline.Tested;
-		internal const int Opened_testgas = (int)ConnectionToPipeline.OtherCalibrationOfSensor;
-		internal const int Opened_air = (int)ConnectionToPipeline.AirCalibrationOfSensor;
+		internal const int Closed = (int)ConnectionToPipeline.Tested;
+		internal const int Opened_gas = (int)ConnectionToPipeline.DirettaInParalleloConGas;
+		internal const int Opened_testgas = (int)ConnectionToPipeline.DirettaSerieConGas;
+		internal const int Opened_air = (int)ConnectionToPipeline.InDirettaConAria;
 
 		bool m_bIsTestGasAir;
 		bool? m_bIsGasBubble;

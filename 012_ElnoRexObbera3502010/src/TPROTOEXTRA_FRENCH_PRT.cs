@@ -3,13 +3,12 @@ using System.Runtime.InteropServices;
 namespace ElnoRex.Obbera350_2010
 {
     /// <summary>
-    /// The French extras of a protocol. Native layout (Pack=1, UTF-16 strings); the stand-in stubs/native/obbera350_types.h
+    /// The French extras of a protocol. The payload that follows the TMEASEXTRAS header of the extra. Native layout (Pack=1, UTF-16 strings); the stand-in stubs/native/obbera350_types.h
     /// declares the same.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
     internal struct TPROTOEXTRA_FRENCH_PRT
     {
-        public TMEASEXTRAS tMeasExtra;
         public uint dwFlags;
         public float fCOAmb;
         public float fInjectorPressure;

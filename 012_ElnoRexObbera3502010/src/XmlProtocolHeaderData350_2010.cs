@@ -33,9 +33,10 @@ namespace ElnoRex.Obbera350_2010
             return TryAdding(strKey, strValue == null ? null : strValue.Trim());
         }
 
+        /// <summary> A negative value (the drivers' -1) or NaN means the value is not set. </summary>
         public bool TryAddingFloat(string strKey, float fValue, string strFormat)
         {
-            return !float.IsNaN(fValue) && TryAdding(strKey, fValue.ToString(strFormat, NumberFormatInfo.InvariantInfo));
+            return !float.IsNaN(fValue) && fValue >= 0 && TryAdding(strKey, fValue.ToString(strFormat, NumberFormatInfo.InvariantInfo));
         }
 
         public bool TryAddingFlagAsBool(string strKey, uint dwFlags, uint dwMask)

@@ -28,6 +28,7 @@ enum { PID_350_CU = 14, PID_350_BOX = 15, PID_330_2010 = 20, PID_324 = 36, PID_3
 enum { BOXTYPE_T350_CU = 0, BOXTYPE_T350_BOX = 1, BOXTYPE_T330_2 = 2 };
 #define IDENT_TIME 265216u          /* the time channel of a protocol (Channels.IDENT_TIME) */
 #define CHANFLAG_TIME_STAMP 3       /* E_CHAN_FLAGS.TIME_STAMP_CHANNEL */
+#define CHANFLAG_DILUTION_INFO 2    /* E_CHAN_FLAGS.DILUTION_INFO */
 #define NONE_NR 0xFFFFFFFFu         /* end of a folder / place / protocol listing */
 
 /* one open connection: the instrument (by serial number) and the selected box */

@@ -284,7 +284,6 @@ typedef struct {
     uint8_t deviceType;
 } TDEVICETYPE;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint16_t szDeviceIdentNumber[21];
 } TDEVICE_IDENTIFY_NUMBER;
 typedef struct { uint8_t unused; } TFUEL;
@@ -314,7 +313,6 @@ typedef struct {
     TMEASPLACEEXTRA_COMMENT tMeasplaceExtraComment;
 } TMEASPLACEEXTRA_COMMENTANDPOS;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint16_t szProgName[21];
     uint8_t byProgSubType;
     uint32_t dwRampUpPhase;
@@ -322,7 +320,6 @@ typedef struct {
     uint32_t dwTestDataRate;
 } TMEASPROGSETTINGS;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint16_t szProgName[21];
     uint8_t byProgSubType;
     uint32_t dwRampUpPhase;
@@ -362,13 +359,11 @@ typedef struct {
 typedef struct { uint8_t unused; } TPARTICLEDATA;
 typedef struct { uint8_t unused; } TPROTIDLIST;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint8_t byBeforeAfterCat;
     uint32_t dwSerialNumber;
     FILEPOSINFO protoID;
 } TPROTOEXTRA_BEFOREAFTERCAT;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint32_t dwFlags;
     float fCOAmb;
     float fInjectorPressure;
@@ -378,21 +373,18 @@ typedef struct {
     TMEASVALUE tDraft;
 } TPROTOEXTRA_FRENCH_PRT;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint16_t ecCounter[21];
     uint16_t ecNumber[21];
     uint16_t ecFacility[21];
     uint16_t ecInspector[21];
 } TPROTOEXTRA_LEAKVOLUME;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint16_t ecCounter[21];
     uint16_t ecNumber[21];
     uint16_t ecFacility[21];
     uint16_t ecInspector[21];
 } TPROTOEXTRA_LEAKVOLUME_NEW;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint32_t dwSerialNumber_Box;
     uint32_t dwSerialNumber_Probe;
     uint16_t wFirmwareVersion_Box;
@@ -408,7 +400,6 @@ typedef struct {
     float fDilutionFactor;
 } TVIEWVALUE;
 typedef struct {
-    TMEASEXTRAS tMeasExtra;
     uint16_t wMeasType;
     TVIEWVALUE tStartPressure;
     TVIEWVALUE tEndPressure;

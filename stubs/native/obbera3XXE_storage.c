@@ -543,7 +543,9 @@ int32_t OBBERA350SPI_GetDefaultMeasPlace(uint32_t uDeviceID, MEASPLACEINFO *tMea
 /* ---------------------------------------------------------------- protocols */
 
 /* channels= "ident/unit/exponent,..." (ident decimal or 0x...); values= rows separated by ';',
-   values by ','. The instrument adds a time channel (IDENT_TIME, seconds since 1980). */
+   values by ','. The instrument puts its dilution channel first (E_CHAN_FLAGS.DILUTION_INFO,
+   dilution= of the protocol, 1 by default) and adds a time channel (IDENT_TIME, seconds since
+   1980) at the end. */
 static int parse_channels(const char *text, TMEMCHAN *out, int max)
 {
     char buf[1024];
@@ -614,10 +616,11 @@ static void read_protocol(istate *s, const char *sec, int i, TMEMPROT *p)
     p->EndTime = to_filetime(protocol_end(s, sec, i));
     int rows = row_count(istate_get(s, sec, i, "values"));
     int chans_n = parse_channels(istate_get(s, sec, i, "channels"), chans, 64);
-    p->byNumChannels = (uint8_t)(rows > 0 ? chans_n + 1 : chans_n);
+    p->byNumChannels = (uint8_t)(1 + chans_n + (rows > 0 ? 1 : 0));
     p->dwNumVal = (uint32_t)rows;
     p->dwCycle = (uint32_t)istate_get_int(s, sec, i, "cycle", 1000);
     p->fuelID = (uint16_t)istate_get_int(s, sec, i, "fuel", 1);
+    p->dwAddProtDataLength = istate_get(s, sec, i, "identnumber") ? (uint32_t)(sizeof(TMEASEXTRAS) + sizeof(TDEVICE_IDENTIFY_NUMBER)) : 0;
 }
 
 int32_t OBBERA350SPI_GetLoadProtHeader(uint32_t uDeviceID, FILEPOSINFOADD tFilePosInfoAdd, TMEMPROT *tMemProt)
@@ -656,14 +659,17 @@ int32_t OBBERA350SPI_GetProtocolChans(uint32_t uDeviceID, FILEPOSINFO tFilePosIn
     int i = protocol_index(s, n.protocol, tFilePosInfo);
     if (i < 0)
         return FAIL(R_DATA_MISSING);
-    TMEMCHAN chans[65];
-    int k = parse_channels(istate_get(s, n.protocol, i, "channels"), chans, 64);
+    TMEMCHAN chans[66];
+    int k = 1 + parse_channels(istate_get(s, n.protocol, i, "channels"), chans + 1, 64);
     int rows = row_count(istate_get(s, n.protocol, i, "values"));
-    for (int ch = 0; ch < k; ch++) {
+    memset(&chans[0], 0, sizeof chans[0]);
+    chans[0].byFlags = CHANFLAG_DILUTION_INFO;
+    chans[0].fMeanVal = (float)istate_get_double(s, n.protocol, i, "dilution", 1);
+    for (int ch = 1; ch < k; ch++) {
         float sum = 0, v[64];
         for (int r = 0; r < rows; r++)
-            if (row_values(istate_get(s, n.protocol, i, "values"), r, v, 64) > ch)
-                sum += v[ch];
+            if (row_values(istate_get(s, n.protocol, i, "values"), r, v, 64) >= ch)
+                sum += v[ch - 1];
         chans[ch].fMeanVal = rows ? sum / rows : 0;
     }
     if (rows > 0) {
@@ -691,16 +697,18 @@ static int32_t copy_rows(uint32_t id, FILEPOSINFO pos, uint32_t offset, uint32_t
     int rows = row_count(values);
     int64_t start = protocol_start(s, n.protocol, i), base1980 = parse_time("1980-01-01 00:00:00");
     long cycle = istate_get_int(s, n.protocol, i, "cycle", 1000);
+    float dilution = (float)istate_get_double(s, n.protocol, i, "dilution", 1);
     uint32_t o = 0;
     for (uint32_t r = offset; r < offset + count && (int)r < rows; r++) {
         float v[64] = { 0 };
         row_values(values, (int)r, v, 64);
-        if (o + (uint32_t)k + 1 > max_floats)
+        if (o + (uint32_t)k + 2 > max_floats)
             break;
-        memcpy(out + o, v, k * sizeof(float));
+        out[o] = dilution;
+        memcpy(out + o + 1, v, k * sizeof(float));
         int32_t stamp = (int32_t)(start - base1980 + (int64_t)r * cycle / 1000);
-        memcpy(out + o + k, &stamp, sizeof stamp);
-        o += (uint32_t)k + 1;
+        memcpy(out + o + 1 + k, &stamp, sizeof stamp);
+        o += (uint32_t)k + 2;
     }
     return DONE();
 }
@@ -715,14 +723,16 @@ int32_t OBBERA350SPI_GetProtocolMeasVals(uint32_t uDeviceID, FILEPOSINFO tFilePo
     return copy_rows(uDeviceID, tFilePosInfo, 0, 0xFFFFFFFFu, (float *)fData, uMaxLengthOut / sizeof(float));
 }
 
-/* extras: the instrument ident number (E_MEMEXTRAID.DEVICE_IDENTIFY_NUMBER, 41), if set */
+/* extras: the instrument ident number stored with the protocol (identnumber=;
+   E_MEMEXTRAID.DEVICE_IDENTIFY_NUMBER, 41) */
 int32_t OBBERA350SPI_GetProtocolExtraIDList(uint32_t uDeviceID, FILEPOSINFO tFilePosInfo, uint32_t *dwNumOfIDs, void *dwIDArray, uint32_t uMaxLengthOut)
 {
     OPEN_BOX(uDeviceID);
-    if (protocol_index(s, n.protocol, tFilePosInfo) < 0)
+    int i = protocol_index(s, n.protocol, tFilePosInfo);
+    if (i < 0)
         return FAIL(R_DATA_MISSING);
     *dwNumOfIDs = 0;
-    if (box_get(s, c, "identnumber") && uMaxLengthOut >= 4 && dwIDArray)
+    if (istate_get(s, n.protocol, i, "identnumber") && uMaxLengthOut >= 4 && dwIDArray)
         ((uint32_t *)dwIDArray)[(*dwNumOfIDs)++] = 41;
     return DONE();
 }
@@ -730,16 +740,15 @@ int32_t OBBERA350SPI_GetProtocolExtraIDList(uint32_t uDeviceID, FILEPOSINFO tFil
 int32_t OBBERA350SPI_GetProtocolExtras(uint32_t uDeviceID, FILEPOSINFOEXTRA tFilePosInfoExtra, void *tMeasExtras, uint32_t uMaxLengthOut)
 {
     OPEN_BOX(uDeviceID);
-    if (protocol_index(s, n.protocol, tFilePosInfoExtra.stFilePosInfo) < 0 || tFilePosInfoExtra.dwExtraID != 41 || !box_get(s, c, "identnumber")
-        || uMaxLengthOut < sizeof(TDEVICE_IDENTIFY_NUMBER)) {
-        istate_free(s);
-        return R_DATA_MISSING;
-    }
-    TDEVICE_IDENTIFY_NUMBER *nr = (TDEVICE_IDENTIFY_NUMBER *)tMeasExtras;
-    memset(nr, 0, sizeof *nr);
-    nr->tMeasExtra.dwMemId = 41;
-    nr->tMeasExtra.wItemSize = (uint16_t)sizeof *nr;
-    to_utf16(nr->szDeviceIdentNumber, 21, box_get(s, c, "identnumber"));
+    int i = protocol_index(s, n.protocol, tFilePosInfoExtra.stFilePosInfo);
+    if (i < 0 || tFilePosInfoExtra.dwExtraID != 41 || !istate_get(s, n.protocol, i, "identnumber") || uMaxLengthOut < sizeof(TMEASEXTRAS) + sizeof(TDEVICE_IDENTIFY_NUMBER))
+        return FAIL(R_DATA_MISSING);
+    TMEASEXTRAS *header = (TMEASEXTRAS *)tMeasExtras;
+    TDEVICE_IDENTIFY_NUMBER *nr = (TDEVICE_IDENTIFY_NUMBER *)(header + 1);
+    memset(header, 0, sizeof *header + sizeof *nr);
+    header->dwMemId = 41;
+    header->wItemSize = (uint16_t)sizeof *nr;
+    to_utf16(nr->szDeviceIdentNumber, 21, istate_get(s, n.protocol, i, "identnumber"));
     return DONE();
 }
 
