@@ -346,7 +346,7 @@ namespace ElnoRex
 		Undefined = UNKNOWN,
 		co2 = T300_2018,
 		obbera300 = T300_2018,
-		obbera300_first_generation = 1831,
+		obbera300_first_generation = T320,
 		obbera324 = T324,
 		obbera330 = T330_2010,
 		obbera330i1 = obbera_330_2i,

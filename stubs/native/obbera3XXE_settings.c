@@ -274,6 +274,29 @@ int32_t OBBERA350SPI_SetNO2Addition(uint32_t uDeviceID, uint64_t raw) { TMEASVAL
 int32_t OBBERA350SPI_GetO2Ref(uint32_t uDeviceID, TMEASVALUE *m) { TMEASVALUE d = { { 3.0f }, 1, 140 }; return get_meas(uDeviceID, "o2ref", d, m); }
 int32_t OBBERA350SPI_SetO2Ref(uint32_t uDeviceID, uint64_t raw) { TMEASVALUE m = measvalue_arg(raw); return m.Value.fValue < 0 || m.Value.fValue > 25 ? R_E_INVALIDARG : set_meas(uDeviceID, "o2ref", m); }
 
+/* the smoke-number measurement (E_MEAS_TYPE.MEAS_SMOKE_NR): its six values, by their
+   Ident350_2010 (smoke numbers 1-3, oil derivative, the mean, heat-carrier temperature °C) */
+#define MEAS_SMOKE_NR 29
+static const struct { uint32_t ident; const char *key; } g_smoke[6] = {
+    { 0x7F4C, "smoke1" }, { 0x7F4D, "smoke2" }, { 0x7F4E, "smoke3" }, { 0x7F36, "oilderivate" }, { 0x7F4F, "smokemean" }, { 0x7F56, "wtt" }
+};
+
+/* a value the user enters on the instrument: one of the smoke-number values */
+int32_t OBBERA350SPI_SetViewIdentValue(uint32_t uDeviceID, uint32_t dwViewIdent, uint64_t raw)
+{
+    TMEASVALUE m;
+    char v[32];
+    memcpy(&m, &raw, sizeof m);   /* as measvalue_arg: Mono passes the 7 packed bytes in a register */
+    OPEN(uDeviceID);
+    for (int k = 0; k < 6; k++)
+        if (g_smoke[k].ident == dwViewIdent) {
+            snprintf(v, sizeof v, "%g", m.Value.fValue);
+            box_set(s, c, g_smoke[k].key, v);
+            return save_free(s);
+        }
+    return FAIL(R_E_INVALIDARG);
+}
+
 /* the values the box measures now: in flue gas (measurement=1, the default) each sensor's value=
    under its view ident (ident=); in any other measurement the differential pressure (pressure=,
    hPa); and the pump flow while the pump runs */
@@ -282,6 +305,17 @@ static int current_values(istate *s, const conn_t *c, TVIEWVALUE *out, int max)
     char sec[40];
     int n = 0;
     box_section(c, "sensor", sec, sizeof sec);
+    if (get_long(s, c, "measurement", 1) == MEAS_SMOKE_NR) {
+        for (int k = 0; k < 6 && k < max; k++, n++)
+            if (out) {
+                memset(&out[k], 0, sizeof out[k]);
+                out[k].tChannelInfo.dwIdent = g_smoke[k].ident;
+                out[k].tMeasValue.Value.fValue = (float)atof(box_get(s, c, g_smoke[k].key) ? box_get(s, c, g_smoke[k].key) : "0");
+                out[k].tMeasValue.wUnit = (uint16_t)(k == 5 ? 1 : 0);
+                out[k].fDilutionFactor = 1;
+            }
+        return n;
+    }
     if (get_long(s, c, "measurement", 1) != 1) {
         if (out) {
             memset(&out[0], 0, sizeof out[0]);

@@ -161,6 +161,10 @@ namespace Obbera.Tests
         device.StartPump();
         Assert.Equal(1.2f, device.GetPumpFlow());
         device.StopPump();
+        RusszOelWTT350 smoke = device.RusszOelWTT;
+        smoke.WTT = 55;
+        device.RusszOelWTT = smoke;
+        Assert.Equal(55, device.RusszOelWTT.WTT);
         device.Disconnect();
         Instrument("t350.ini", Obbera350);
       }
@@ -188,6 +192,11 @@ namespace Obbera.Tests
       Instrument("t300.ini", "[device]\nmodel=300-2018\nserial=30000001\n");
       Assert.IsType<Obbera300_2018>(FactoryObbera330.CreateInstance(ProgramType.EasyHeat, Obbera330Connection.USB, false, 0));
       Assert.Null(FactoryObbera320.CreateInstance(ProgramType.EasyHeat, Obbera320Connection.USB, false, 0));
+      Instrument("t320.ini", "[device]\nmodel=320\nserial=32000001\n");
+      Obbera330General obbera320 = Assert.IsType<Obbera320>(FactoryObbera320.CreateInstance(ProgramType.EasyHeat, Obbera320Connection.USB, false, 0));
+      obbera320.Connect();
+      obbera320.SetPrintText(1, "Line two");
+      Assert.Equal("Line two", obbera320.GetPrintText(1));
       Assert.Equal("hPa", IdToString.GetUnit(DeviceType.T350_2010_MB, 24));
       Assert.Equal("Unit_7", IdToString.GetUnit(DeviceType.T350_2010_MB, 7));
       string unit = "", average = "";
