@@ -119,6 +119,10 @@ namespace ElnoRex.Obbera350_2010
             fuelData.O2BezugDef = tFuel.fO2RefDef;
             fuelData.CO2MaxDef = tFuel.fCO2MaxDef;
             fuelData.Coeff = tFuel.fCoeff ?? new float[16];
+            // the instrument reports the coefficients without names
+            fuelData.CoeffName = new string[fuelData.Coeff.Length];
+            for (int i = 0; i < fuelData.CoeffName.Length; i++)
+                fuelData.CoeffName[i] = string.Empty;
             fuelData.LossCoeffType = (TLossCoeffType)tFuel.byLossCoeffType;
             fuelData.IsParticleFuel = tFuel.byParticle != 0;
             fuelData.IsActive = wActFuelID == wFuelID;

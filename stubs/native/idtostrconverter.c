@@ -24,7 +24,7 @@ static const entry_t g_entries[] = {
     { UNIT, 14, ALL, "s" }, { UNIT, 22, 5, "" }, { UNIT, 23, ALL, "mbar" }, { UNIT, 24, ALL, "hPa" }, { UNIT, 25, ALL, "psi" },
     { UNIT, 64, ALL, "m" }, { UNIT, 70, ALL, "h" }, { UNIT, 73, ALL, "l/min" }, { UNIT, 80, ALL, "cm" }, { UNIT, 87, ALL, "m\xc2\xb2" },
     { UNIT, 130, 5, "ppm" }, { UNIT, 131, 5, "ppm" }, { UNIT, 132, 5, "mg" }, { UNIT, 137, ALL, "Pa" }, { UNIT, 139, 5, "mg/m\xc2\xb3" },
-    { UNIT, 140, 5, "%" }, { UNIT, 141, 2, "l/h" },
+    { UNIT, 140, 5, "%" }, { UNIT, 141, 2, "l/h" }, { UNIT, 1000, ALL, "" },   /* 1000: Einheit.BLANK_LINE */
     /* view idents (Ident350_2010) */
     { VIEW, 2305, 5, "O2" }, { VIEW, 2306, 5, "CO" }, { VIEW, 2307, ALL, "Ambient CO" }, { VIEW, 2308, 5, "CO undiluted" },
     { VIEW, 2310, 5, "NO" }, { VIEW, 2311, 5, "NO2" }, { VIEW, 2313, 5, "CO2" }, { VIEW, 769, 5, "Draught" },

@@ -367,6 +367,61 @@ int32_t OBBERA350SPI_GetCurrentViewValues(uint32_t uDeviceID, int8_t bFilter, TV
     return DONE();
 }
 
+/* the measurement cache: the measurements the user kept on the instrument, [cache] sections of
+   the box with measurement= (E_MEAS_TYPE) and values= "ident/unit/exponent/value,..." */
+int32_t OBBERA350SPI_GetMeasCacheCounter(uint32_t uDeviceID, uint8_t *byCounter)
+{
+    OPEN(uDeviceID);
+    char sec[40];
+    *byCounter = (uint8_t)istate_count(s, box_section(c, "cache", sec, sizeof sec));
+    return DONE();
+}
+
+static int cache_values(istate *s, const char *sec, int i, TVIEWVALUE *out, int max)
+{
+    char buf[1024];
+    int n = 0;
+    snprintf(buf, sizeof buf, "%s", istate_get(s, sec, i, "values") ? istate_get(s, sec, i, "values") : "");
+    for (char *save = NULL, *t = strtok_r(buf, ",", &save); t && n < max; t = strtok_r(NULL, ",", &save), n++) {
+        unsigned long ident = 0;
+        int unit = 0, exp = 0;
+        float value = 0;
+        sscanf(t, "%li/%d/%d/%f", (long *)&ident, &unit, &exp, &value);
+        if (out) {
+            memset(&out[n], 0, sizeof out[n]);
+            out[n].tChannelInfo.dwIdent = (uint32_t)ident;
+            out[n].tMeasValue.Value.fValue = value;
+            out[n].tMeasValue.wUnit = (uint16_t)unit;
+            out[n].tMeasValue.byExp = (int8_t)exp;
+            out[n].fDilutionFactor = 1;
+        }
+    }
+    return n;
+}
+
+int32_t OBBERA350SPI_GetMeasCacheNumberOfValues(uint32_t uDeviceID, uint8_t byID, uint8_t *byCounter)
+{
+    OPEN(uDeviceID);
+    char sec[40];
+    if (byID >= istate_count(s, box_section(c, "cache", sec, sizeof sec)))
+        return FAIL(R_E_INVALIDARG);
+    *byCounter = (uint8_t)cache_values(s, sec, byID, NULL, 255);
+    return DONE();
+}
+
+int32_t OBBERA350SPI_GetMeasCacheValues(uint32_t uDeviceID, uint8_t byID, TMEASCACHE_VALUES *t, void *vecViewValues, uint32_t uMaxCount)
+{
+    OPEN(uDeviceID);
+    char sec[40];
+    if (byID >= istate_count(s, box_section(c, "cache", sec, sizeof sec)))
+        return FAIL(R_E_INVALIDARG);
+    memset(t, 0, sizeof *t);
+    t->byMeasType = (uint8_t)istate_get_int(s, sec, byID, "measurement", 1);
+    t->dwCounter = byID;
+    cache_values(s, sec, byID, (TVIEWVALUE *)vecViewValues, (int)uMaxCount);
+    return DONE();
+}
+
 /* ---------------------------------------------------------------- pump, dilution */
 
 int32_t OBBERA350SPI_GetPumpInfo(uint32_t uDeviceID, TPUMPINFO *t)

@@ -177,18 +177,22 @@ int32_t OBBERA350SPI_GetCreateFolder2s(uint32_t uDeviceID, FOLDERINFO2S tFolderI
     return save_free(s);
 }
 
-/* removes a folder with its places and protocols (E_REMOVEOPERATION is not told apart) */
+/* E_REMOVEOPERATION: 0 the folder with its places and protocols, 1 only its places and
+   protocols, 2 every folder of the box */
 int32_t OBBERA350SPI_SetRemoveFolder(uint32_t uDeviceID, int8_t bRemoveOperation, uint32_t dwFolderID)
 {
     OPEN_BOX(uDeviceID);
     int i = find_section(s, n.folder, "id", dwFolderID);
-    if (i < 0)
+    if (i < 0 && bRemoveOperation != 2)
         return FAIL(R_DATA_MISSING);
-    istate_remove(s, n.folder, i);
+    if (bRemoveOperation != 1)
+        for (int j = istate_count(s, n.folder) - 1; j >= 0; j--)
+            if (bRemoveOperation == 2 || j == i)
+                istate_remove(s, n.folder, j);
     const char *list[] = { n.place, n.protocol };
     for (int k = 0; k < 2; k++)
         for (int j = istate_count(s, list[k]) - 1; j >= 0; j--)
-            if (istate_get_int(s, list[k], j, "folder", -1) == (long)dwFolderID)
+            if (bRemoveOperation == 2 || istate_get_int(s, list[k], j, "folder", -1) == (long)dwFolderID)
                 istate_remove(s, list[k], j);
     return save_free(s);
 }
