@@ -156,7 +156,7 @@ int32_t OBBERA350SPI_GetApplication(uint32_t uDeviceID, int8_t *bApplication)
     return DONE();
 }
 
-/* MEAS_STATUS: measstate= (MEAS_VIEW_STATES, 1 idle, 7 running), measprogstate= (E_MEASPROG_STATE),
+/* MEAS_STATUS: measstate= (MEAS_VIEW_STATES, 1 idle, 2 running), measprogstate= (E_MEASPROG_STATE),
    the progress of the phase (phasedone= of phasetotal=) */
 int32_t OBBERA350SPI_GetMeasStatus(uint32_t uDeviceID, MEAS_STATUS *tMeasStatus)
 {
@@ -172,7 +172,7 @@ int32_t OBBERA350SPI_GetMeasStatus(uint32_t uDeviceID, MEAS_STATUS *tMeasStatus)
 /* E_MEAS_ACTION: start 0, stop 1, cancel 2, zero 3, rinse 4 */
 int32_t OBBERA350SPI_SetMeasStatus(uint32_t uDeviceID, MEAS_STATUS tMeasStatus)
 {
-    static const char *states[] = { "7", "1", "1", "4", "3" };
+    static const char *states[] = { "2", "1", "1", "5", "4" };   /* running, idle, idle, zeroing, rinsing */
     if ((int8_t)tMeasStatus.byMeasState < 0 || tMeasStatus.byMeasState > 4)
         return R_E_INVALIDARG;
     OPEN(uDeviceID);
