@@ -96,6 +96,8 @@ namespace ElnoRex
 		/// Any instrument of the 330 driver (330, 335, 340).
 		/// </summary>
 		obbera_330 = obbera330 | obbera335 | obbera340,
+		/// <summary> obbera350 Cool (the 350's 310 variant). </summary>
+		obbera310 = 1 << 10,
 	}
 
 	/// <summary>
@@ -118,9 +120,13 @@ namespace ElnoRex
 		/// </summary>
 		AlreadyOpen,
 
-		/// <summary> The names the 330 driver uses for OK, Error and AlreadyOpen. </summary>
+		/// <summary> No instrument answered. </summary>
+		DeviceNotFound,
+
+		/// <summary> The names the 330 driver (014) and the 2010-family drivers (012) use. </summary>
 		Success = OK,
 		Failed = Error,
-		ConnectedButNotPaired = AlreadyOpen
+		ConnectedButNotPaired = AlreadyOpen,
+		Already = AlreadyOpen
 	}
 }
