@@ -24,14 +24,14 @@ namespace Obbera.Modul.Service
       AddCheck("Label.Obbera320.Text", "IsObbera320", () => c.IsObbera320, v => c.IsObbera320 = v);
       AddText("Label.Obbera320Connection.Text", "Obbera320.Connection", () => c.getValue("Obbera320.Connection", "USB"), v => c.setValue("Obbera320.Connection", v), TEntryMaskFilter.FilterNone, true);
       AddCheck("Label.Obbera324.Text", "IsObbera324", () => c.IsObbera324, v => c.IsObbera324 = v);
-      AddText("Label.Connection324.Text", "Connection324", () => c.Connection324, v => c.Connection324 = v, TEntryMaskFilter.FilterNone, true);
+      AddText("Label.Connection324.Text", "Connection324", () => c.getValue("Connection324", "USB"), v => c.setValue("Connection324", v), TEntryMaskFilter.FilterNone, true);
       AddCheck("Label.Obbera330.Text", "IsObbera330", () => c.IsObbera330, v => c.IsObbera330 = v);
       AddText("Label.Obbera330Connection.Text", "Obbera330.Connection", () => c.getValue("Obbera330.Connection", "USB"), v => c.setValue("Obbera330.Connection", v), TEntryMaskFilter.FilterNone, true);
       if (c.IsObbera330_380_Allowed)
         AddCheck("Label.Obbera330_380.Text", "IsObbera330_380", () => c.IsObbera330_380, v => c.IsObbera330_380 = v);
       AddCheck("Label.Obbera350.Text", "IsObbera350", () => c.IsObbera350, v => c.IsObbera350 = v);
       AddCheck("Label.Obbera350_2010.Text", "IsObbera350_2010", () => c.IsObbera350_2010, v => c.IsObbera350_2010 = v);
-      AddText("Label.Connection350.Text", "Connection350", () => c.Connection350, v => c.Connection350 = v, TEntryMaskFilter.FilterNone, true);
+      AddText("Label.Connection350.Text", "Connection350", () => c.getValue("Connection350", "USB"), v => c.setValue("Connection350", v), TEntryMaskFilter.FilterNone, true);
       AddCheck("Label.Obbera300_2018.Text", "IsObbera300_2018", () => c.IsObbera300_2018, v => c.IsObbera300_2018 = v);
       AddCheck("Label.LogCommunication.Text", "LogCommunication", () => c.LogCommunication, v => c.LogCommunication = v);
     }

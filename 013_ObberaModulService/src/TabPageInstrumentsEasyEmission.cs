@@ -19,7 +19,7 @@ namespace Obbera.Modul.Service
       Config c = m_config;
       AddCheck("Label.Obbera350.Text", "IsObbera350", () => c.IsObbera350, v => c.IsObbera350 = v);
       AddCheck("Label.Obbera350_2010.Text", "IsObbera350_2010", () => c.IsObbera350_2010, v => c.IsObbera350_2010 = v);
-      AddText("Label.Connection350.Text", "Connection350", () => c.Connection350, v => c.Connection350 = v, TEntryMaskFilter.FilterNone, true);
+      AddText("Label.Connection350.Text", "Connection350", () => c.getValue("Connection350", "USB"), v => c.setValue("Connection350", v), TEntryMaskFilter.FilterNone, true);
       AddCheck("Label.LogCommunication.Text", "LogCommunication", () => c.LogCommunication, v => c.LogCommunication = v);
     }
   }

@@ -336,17 +336,25 @@ namespace DalmeRex
       listData.AddField("OwnerHomepage", OwnerHomepage);
     }
 
-    // Connections of the instruments: a port name (COM1 …) or USB.
-    public string Connection324
+    // Connections of the 2010-family instruments: a name of Obbera350ConnectionType (USB, Bluetooth,
+    // SerialPort, CanUsb1 …), as the instrument page of the configuration stores it.
+    public Obbera350Connection Connection324
     {
-      get { return getValue("Connection324", "USB"); }
-      set { setValue("Connection324", value); }
+      get { return GetConnection350("Connection324"); }
+      set { setValue("Connection324", value.Type.ToString()); }
     }
 
-    public string Connection350
+    public Obbera350Connection Connection350
     {
-      get { return getValue("Connection350", "USB"); }
-      set { setValue("Connection350", value); }
+      get { return GetConnection350("Connection350"); }
+      set { setValue("Connection350", value.Type.ToString()); }
+    }
+
+    private Obbera350Connection GetConnection350(string strName)
+    {
+      Obbera350ConnectionType type;
+      Enum.TryParse(getValue(strName, "USB"), true, out type);
+      return new Obbera350Connection(type);
     }
 
     // Preferred units, as codes (see Configure's units pages).
