@@ -1,6 +1,9 @@
 using System;
 using System.Data;
 using System.Drawing;
+using Infragistics.Documents.Reports.Report;
+using Infragistics.Documents.Reports.Report.Section;
+using Infragistics.Documents.Reports.Report.Text;
 
 namespace BrateVan.Printing
 {
@@ -176,6 +179,56 @@ namespace BrateVan.Printing
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// writes the rows into a report page from (fX, fY) on, in points, inside the width fWidth
+        /// and the height fHeight; where the rows pass that height they go on on new pages of the
+        /// section (from 20 points below the top); returns the page of the last row (GetYPos: below it)
+        /// </summary>
+        public ISectionPage PrintPDF ( ISection section, ISectionPage page, float fX, float fY, float fWidth, float fHeight )
+        {
+            int iFirst, iEnd;
+            GetRowRange ( out iFirst, out iEnd );
+            int iColumns = m_dataTable.Columns.Count;
+            float fColumn = iColumns > 0 ? fWidth / iColumns : fWidth;
+            float fLine = m_fFontHeight * 1.4f;
+            float fBottom = fY + fHeight;
+            float y = fY;
+            if ( !m_bNoHeader )
+            {
+                for ( int c = 0; c < iColumns; c++ )
+                    AddPDFText ( page, m_dataTable.Columns[ c ].Caption, fX + c * fColumn, y, fColumn, fLine,
+                                 Infragistics.Documents.Reports.Graphics.FontStyle.Bold );
+                y += fLine;
+            }
+            for ( int r = iFirst; r < iEnd; r++ )
+            {
+                if ( y + fLine > fBottom )
+                {
+                    page = section.AddPage ();
+                    y = 20;
+                    fBottom = page.Height - 20;
+                }
+                for ( int c = 0; c < iColumns; c++ )
+                    AddPDFText ( page, m_dataTable.Rows[ r ][ c ].ToString (), fX + c * fColumn, y, fColumn, fLine,
+                                 Infragistics.Documents.Reports.Graphics.FontStyle.Regular );
+                y += fLine;
+            }
+            m_fYPos = y;
+            return page;
+        }
+
+        private void AddPDFText ( ISectionPage page, string strText, float fX, float fY, float fWidth, float fHeight,
+                                  Infragistics.Documents.Reports.Graphics.FontStyle style )
+        {
+            IText text = page.AddText ( fX, fY );
+            text.Width = new FixedWidth ( fWidth );
+            text.Height = new FixedHeight ( fHeight );
+            text.Style = new Style ( new Infragistics.Documents.Reports.Graphics.Font (
+                BrateVan.iTextSharpProducer.PDFWriter.GetEasternFontName ( "Arial" ), m_fFontHeight, style ),
+                Infragistics.Documents.Reports.Graphics.Brushes.Black );
+            text.AddContent ( strText );
         }
     }
 }
