@@ -27,6 +27,7 @@ namespace ElnoRex
 		public float FilterRemaining;
 		public bool HasFilterTimeToBeReset;
 		public System.DateTime CheckDate;
+		public System.DateTime DateLastNachKal;
 		public float Ist;
 		public float VerdFaktor;
 		public List<ErrorState> Errors = new List<ErrorState>();

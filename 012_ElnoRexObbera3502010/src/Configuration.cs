@@ -734,12 +734,13 @@ namespace ElnoRex.Obbera350_2010
 					this.m_settings.MeasMode = MeasMode.SmokeNumber;
 					TVIEWVALUE[] smokeNumbers = this.GetSmokeNumbers(measMode);
 					// Index mapping of the six values: 0 to 2 are the smoke numbers, 3 is the oil
-					// derivative, and 5 is WTT. Index 4 is not used. Fractions are cut off by the
-					// int cast.
+					// derivative, 4 their mean and 5 is WTT. Fractions of the smoke numbers are cut
+					// off by the int cast.
 					result.SmokeNumber1 = (int)smokeNumbers[0].tMeasValue.Value.fValue;
 					result.SmokeNumber2 = (int)smokeNumbers[1].tMeasValue.Value.fValue;
 					result.SmokeNumber3 = (int)smokeNumbers[2].tMeasValue.Value.fValue;
-					result.WTT = (int)smokeNumbers[5].tMeasValue.Value.fValue;
+					result.SmokeNumberMean = (int)smokeNumbers[4].tMeasValue.Value.fValue;
+					result.WTT = smokeNumbers[5].tMeasValue.Value.fValue;
 					result.UnitWTT = IdToString.GetUnit(this.m_settings.DeviceType, smokeNumbers[5].tMeasValue.wUnit);
 					result.OilDerivate = (global::OilDerivatives)(byte)smokeNumbers[3].tMeasValue.Value.fValue;
 					this.m_settings.Device.OnLogMessage(LogType.DEBUG, 0, "restoring current meas mode=" + measMode);
@@ -778,6 +779,8 @@ namespace ElnoRex.Obbera350_2010
 						this.SetViewValue(smokeNumbers[2]);
 						smokeNumbers[3].tMeasValue.Value.fValue = (float)(byte)value.OilDerivate;
 						this.SetViewValue(smokeNumbers[3]);
+						smokeNumbers[4].tMeasValue.Value.fValue = (float)value.SmokeNumberMean;
+						this.SetViewValue(smokeNumbers[4]);
 					}
 					this.m_settings.Device.OnLogMessage(LogType.DEBUG, 0, "restoring current meas mode=" + measMode);
 					this.m_settings.MeasMode = measMode;

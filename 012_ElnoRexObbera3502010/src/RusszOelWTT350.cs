@@ -6,8 +6,9 @@ namespace ElnoRex.Obbera350_2010
         public int SmokeNumber1;
         public int SmokeNumber2;
         public int SmokeNumber3;
+        public int SmokeNumberMean;
         public global::OilDerivatives OilDerivate;
-        public int WTT;
+        public float WTT;
         public string UnitWTT;
     }
 }

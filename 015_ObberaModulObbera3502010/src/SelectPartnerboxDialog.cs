@@ -11,7 +11,6 @@ namespace Obbera.Modul.Obbera350_2010
     using Obbera.UI.Errors;
 
     using ElnoRex;
-    using Obbera.Measurement;
     using ElnoRex.Obbera350_2010;
     /// <summary>
     /// Dialog zum Auswählen der Partnerboxen

@@ -7,11 +7,9 @@ using System.Resources;
 //UIElements
 using Infragistics.Win.UltraWinToolbars;
 using Obbera.UI;
-using Obbera.UI.CustomDrawnControls;
 using Obbera.UI.Controls;
 
 using Obbera.Base;
-using Obbera.Base.Types;
 using ElnoRex;
 using ElnoRex.Obbera350_2010;
 

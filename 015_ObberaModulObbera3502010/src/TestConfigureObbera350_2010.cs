@@ -42,7 +42,7 @@ namespace Obbera.Modul.Obbera350_2010
 		public void Activate_GoodConnection_InvisibleInfoBoxAndVisibleTabControlDevice() {
 			// The fake device returns these connect and alive results, giving the good and bad
 			// connection cases without real hardware.
-			targetDevice.ReturnConnect = Instrument.DeviceError.OK;
+			targetDevice.ReturnConnect = ElnoRex.DeviceError.OK;
 			targetDevice.ReturnIsAlive = true;
 			target.Activate(targetPanel, database);
 			Assert.That(targetPanel.Controls["InfoBox"] != null, "Infobox found");
@@ -53,7 +53,7 @@ namespace Obbera.Modul.Obbera350_2010
 
 		[Test]
 		public void Activate_BadConnection_VisibleInfoBoxAndInvisibleTabControlDevice() {
-			targetDevice.ReturnConnect = Instrument.DeviceError.PortInUse;
+			targetDevice.ReturnConnect = ElnoRex.DeviceError.PortInUse;
 			targetDevice.ReturnIsAlive = false;
 			target.Activate(targetPanel, database);
 			Assert.That(targetPanel.Controls["InfoBox"] != null, "Infobox found");

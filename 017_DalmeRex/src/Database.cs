@@ -19,8 +19,8 @@ namespace DalmeRex
   /// </summary>
   public class Database : IDisposable
   {
-    private readonly SqliteConnection m_connection;
-    private readonly string m_file;
+    private SqliteConnection m_connection;
+    private string m_file;
 
     public event LogEvent LogMessage;
 
@@ -30,7 +30,18 @@ namespace DalmeRex
       SqliteFunction.RegisterFunction(typeof(IntFunction));
     }
 
+    // A database that connectJET opens.
+    public Database()
+    {
+    }
+
     public Database(string file)
+    {
+      connectJET(file);
+    }
+
+    // Opens the database file (the program's SQLite file stands in for the Jet .mdb).
+    public void connectJET(string file)
     {
       m_file = Path.GetFullPath(file);
       System.IO.Directory.CreateDirectory(Path.GetDirectoryName(m_file));

@@ -11,6 +11,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
     using Obbera.Base;
     using BrateVan;
     using BrateVan.Printing;
+    using BrateVan.iTextSharpProducer;
     using ElnoRex;
 
     /// <summary>

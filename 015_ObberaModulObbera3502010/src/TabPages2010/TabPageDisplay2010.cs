@@ -9,9 +9,6 @@ using Obbera.UI;
 using Obbera.UI.Errors;
 using ElnoRex;
 using ElnoRex.Obbera350_2010;
-using Obbera.Modul.Measurement;
-using ElnoRex.DataAccessLayer;
-using Obbera.UI.Modulator;
 
 namespace Obbera.Modul.Obbera350_2010.TabPages2010
 {

@@ -178,7 +178,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 						}
 					}
 					IsDirty = false;
-				} catch (Instrument.DeviceException ex) {
+				} catch (ElnoRex.DeviceException ex) {
 					result = ApplyStatus.Failed;
 					Device.OnLogMessage(Log.LogType.Error, 0, Format.Exception(ex));
 				}

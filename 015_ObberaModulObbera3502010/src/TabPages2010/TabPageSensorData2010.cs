@@ -7,6 +7,7 @@ using System.Resources;
 using Infragistics.Win.UltraWinTabControl;
 using Infragistics.Win.UltraWinTabs;
 using Infragistics.Documents.Reports.Report;
+using Report = Infragistics.Documents.Reports.Report.Report;
 
 using Obbera.Base;
 using ElnoRex;
@@ -164,7 +165,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 			}
 		}
 		
-		public override Instrument.Obbera350_2010.Obbera350_2010 Device
+		public override ElnoRex.Obbera350_2010.Obbera350_2010 Device
 		{
 			get { return m_device; }
 			set {

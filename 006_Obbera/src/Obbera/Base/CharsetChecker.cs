@@ -35,5 +35,21 @@ namespace Obbera.Base
       }
       return true;
     }
+
+    /// <summary> The characters besides A-Z, a-z and 0-9 that the instruments' printers print. </summary>
+    public const string PRINTABLE_SPECIAL_CHARS = " .,:;-+/()&%'!?#*=@";
+
+    /// <summary> True if the printers of the instruments print every character of the text. </summary>
+    public static bool IsPrintableWithObberaPrinters(string text)
+    {
+      if (text == null)
+        return false;
+      foreach (char c in text)
+      {
+        if (!((c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9') || PRINTABLE_SPECIAL_CHARS.IndexOf(c) >= 0))
+          return false;
+      }
+      return true;
+    }
   }
 }

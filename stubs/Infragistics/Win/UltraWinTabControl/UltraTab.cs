@@ -20,6 +20,8 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public string Key { get; set; }
 
+    public Appearance Appearance { get; } = new Appearance();
+
     public string Text
     {
       get { return m_tabPage.Text; }

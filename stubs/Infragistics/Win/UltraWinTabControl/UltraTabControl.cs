@@ -30,6 +30,14 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public bool UseOsThemes { get; set; }
 
+    // Where the tab row stands, how its texts run and the size of a page: kept; the WinForms
+    // control keeps its row on top.
+    public TabOrientation TabOrientation { get; set; }
+
+    public TextOrientation TextOrientation { get; set; }
+
+    public System.Drawing.Size TabPageSize { get; set; }
+
     public UltraTabsCollection Tabs
     {
       get { return m_tabs; }

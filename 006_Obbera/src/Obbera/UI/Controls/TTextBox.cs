@@ -13,7 +13,8 @@ namespace Obbera.UI.Controls
       None,
       Number,   // digits
       Float,    // digits, one decimal separator, a leading minus
-      String    // any text
+      String,   // any text
+      OneDigitPoint // digits and one decimal separator
     }
 
     public Mask Masked { get; set; }
@@ -28,6 +29,8 @@ namespace Obbera.UI.Controls
         else if (Masked == Mask.Float)
           e.Handled = !((e.KeyChar.ToString() == separator && !Text.Contains(separator)) ||
                         (e.KeyChar == '-' && SelectionStart == 0 && !Text.Contains("-")));
+        else if (Masked == Mask.OneDigitPoint)
+          e.Handled = !(e.KeyChar.ToString() == separator && !Text.Contains(separator));
       }
       base.OnKeyPress(e);
     }

@@ -44,6 +44,43 @@ namespace Infragistics.Documents.Reports.Report
       }
     }
 
+    // Prints the pages on the printer, each text at its place in points (the second argument,
+    // whether the job shows its progress, is kept).
+    public void Print(string printerName, bool showProgress)
+    {
+      List<SectionPage> pages = new List<SectionPage>();
+      foreach (ReportSection section in m_sections)
+        pages.AddRange(section.Pages);
+      int next = 0;
+      using (System.Drawing.Printing.PrintDocument document = new System.Drawing.Printing.PrintDocument())
+      {
+        document.PrinterSettings.PrinterName = printerName;
+        document.PrintPage += (sender, e) =>
+        {
+          e.Graphics.PageUnit = System.Drawing.GraphicsUnit.Point;
+          foreach (PageText text in pages[next].Texts)
+          {
+            Graphics.Font font = text.Style.Font;
+            using (System.Drawing.Font gdiFont = new System.Drawing.Font(font.Name, font.Size, font.Style == Graphics.FontStyle.Bold ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular))
+            using (System.Drawing.Brush brush = new System.Drawing.SolidBrush(text.Style.Brush.Color))
+            {
+              float x = text.X;
+              if (text.Alignment.Horizontal != Alignment.Left && text.Width != null)
+              {
+                float free = text.Width.Value - e.Graphics.MeasureString(text.Content, gdiFont).Width;
+                x += text.Alignment.Horizontal == Alignment.Center ? free / 2 : free;
+              }
+              e.Graphics.DrawString(text.Content, gdiFont, brush, x, text.Y);
+            }
+          }
+          next++;
+          e.HasMorePages = next < pages.Count;
+        };
+        if (pages.Count > 0)
+          document.Print();
+      }
+    }
+
     private static void Draw(XGraphics gfx, PageText text)
     {
       Graphics.Font font = text.Style.Font;
