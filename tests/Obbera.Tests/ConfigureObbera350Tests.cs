@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinTabControl;
+using Obbera.Modul.Obbera350_2010;
+using Obbera.Modul.Obbera350_2010.TabPages2010;
+using Obbera.Base;
+using Obbera.UI.Controls;
+using Xunit;
+
+namespace Obbera.Tests
+{
+  /// <summary>
+  /// The module "Configure 350 (2010)" on a panel of a shown window, as the main window holds it,
+  /// against a simulated 350 control unit with two boxes (state file in OBBERA_INSTRUMENTS).
+  /// </summary>
+  public class ConfigureObbera350Tests : IDisposable
+  {
+    private const string State =
+      "[device]\nmodel=350\nserial=60000001\nname=Control unit\n" +
+      "[box]\ncanid=2\ntype=box\nserial=60000002\nname=Box A\ncountry=49\n" +
+      "[box]\ncanid=3\ntype=box\nserial=60000003\nname=Box B\ncountry=49\npumpflow=0.5\nleakthreshold=1.0\ndilutions=1,2,5\noilderivate=1\n" +
+      "[fuel]\nid=1\ntype=0\n" +
+      "[ident]\nident=2306\nunits=131,139\n[ident]\nident=2305\nunits=130\n" +
+      "[view:3]\nident=2306\nunit=131\n[view:3]\nident=2305\nunit=130\n" +
+      "[log:3]\ncategory=1\nsection=2\nnumber=3\n" +
+      "[sensor:3]\nslot=1\ncell=168632344\nident=2306\nunit=131\nvalue=250\ncutoff=4000\ncutoffmax=8000\nfilterlife=100\nfilterleft=20\n" +
+      "[calibration:3]\ncell=168632344\ndate=2023-05-01\nsoll=100\nist=98\n[calibration:3]\ncell=168632344\ndate=2024-05-01\nsoll=300\nist=290\n";
+
+    private readonly TestEnvironment m_env = new TestEnvironment();
+    private readonly string m_file;
+    private readonly Form m_form = new Form { Width = 1000, Height = 750 };
+    private readonly Panel m_panel = new Panel { Dock = DockStyle.Fill };
+    private readonly ConfigureObbera350_2010 m_modul = new ConfigureObbera350_2010();
+
+    public ConfigureObbera350Tests()
+    {
+      Environment.SetEnvironmentVariable("OBBERA_INSTRUMENTS", m_env.Folder);
+      m_file = Path.Combine(m_env.Folder, "t350.ini");
+      m_form.Controls.Add(m_panel);
+      m_form.Show();
+    }
+
+    public void Dispose()
+    {
+      m_env.Answer = DialogResult.No;
+      m_modul.Deactivate();
+      m_form.Dispose();
+      m_env.Dispose();
+    }
+
+    // Answers the next dialog of that type with the action, from within its modal loop.
+    private static void Answer<T>(Action<T> action) where T : Form
+    {
+      Timer timer = new Timer { Interval = 50 };
+      timer.Tick += delegate
+      {
+        T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+        if (form == null)
+          return;
+        timer.Dispose();
+        action(form);
+      };
+      timer.Start();
+    }
+
+    private static Button ButtonOf(Control parent, string text)
+    {
+      return TestEnvironment.All<Button>(parent).First(b => b.Text == text);
+    }
+
+    // Activates the module on the instrument of the state file; box 3 is chosen in the box selector.
+    private UltraTabControl Open()
+    {
+      File.WriteAllText(m_file, State);
+      Answer<TargetMessboxSelector>(f =>
+      {
+        TestEnvironment.All<ComboBox>(f).First().SelectedItem = 3;
+        ButtonOf(f, "OK").PerformClick();
+      });
+      m_modul.Activate(m_panel, m_env.OpenDatabase());
+      return (UltraTabControl)m_panel.Controls["TabControlDevice"];
+    }
+
+    private T Page<T>(UltraTabControl tabs) where T : TabPageConfig2010
+    {
+      T page = tabs.Tabs.OfType<T>().Single();
+      tabs.SelectedTab = page;
+      Application.DoEvents();
+      return page;
+    }
+
+    private string Ini
+    {
+      get { return File.ReadAllText(m_file); }
+    }
+
+    [Fact]
+    public void Open_NoInstrumentThenTwoBoxes_InfoBoxThenThePagesOfTheChosenBox()
+    {
+      m_modul.Timer.Interval = 100;
+      m_modul.Activate(m_panel, m_env.OpenDatabase());
+      Assert.True(m_panel.Controls["InfoBox"].Visible);
+      Assert.False(m_panel.Controls["TabControlDevice"].Visible);
+
+      File.WriteAllText(m_file, State);
+      Answer<TargetMessboxSelector>(f =>
+      {
+        TestEnvironment.All<ComboBox>(f).First().SelectedItem = 3;
+        ButtonOf(f, "OK").PerformClick();
+      });
+      Assert.True(TestEnvironment.WaitFor(() => m_panel.Controls["TabControlDevice"].Visible, 10000));
+      Assert.False(m_panel.Controls["InfoBox"].Visible);
+      UltraTabControl tabs = (UltraTabControl)m_panel.Controls["TabControlDevice"];
+      // a box shows display, diagnostics, smoke number and sensors; print texts are the 355's
+      Assert.Equal(new[] { "Display", "Diagnostics", "Smoke number / HCT", "Sensors" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+      Assert.Equal(3, m_modul.Device.CanID);
+    }
+
+    [Fact]
+    public void Display_LinesAndUnitsOfTheBox_ADeletedLineIsOnTheInstrumentAfterReady()
+    {
+      TabPageDisplay2010 page = Page<TabPageDisplay2010>(Open());
+      ListView list = TestEnvironment.All<ListView>(page.TabPage).Single();
+      Assert.NotEqual("", list.Items[0].SubItems[2].Text);
+      Assert.NotEqual("", list.Items[1].SubItems[1].Text);
+      Assert.Equal("", list.Items[2].SubItems[1].Text);
+
+      list.Items[0].Selected = true;
+      ButtonOf(page.TabPage, "Delete line").PerformClick();
+      ButtonOf(m_panel, "Ready").PerformClick();
+      Assert.Equal(new[] { "ident=2305" }, Ini.Split(new[] { "[view:3]\n" }, StringSplitOptions.None).Skip(1).Select(v => v.Split('\n')[0]));
+    }
+
+    [Fact]
+    public void Ready_WhileTheBoxMeasures_SaysSoAndWritesNothing_LeavingWithChangesAsks()
+    {
+      TabPageDisplay2010 page = Page<TabPageDisplay2010>(Open());
+      TestEnvironment.All<ListView>(page.TabPage).Single().Items[0].Selected = true;
+      ButtonOf(page.TabPage, "Delete line").PerformClick();
+      File.WriteAllText(m_file, Ini.Replace("name=Box B\n", "name=Box B\nmeasstate=2\n"));
+      ButtonOf(m_panel, "Ready").PerformClick();
+      Assert.Contains("measuring", m_env.Messages.Last());
+      Assert.Contains("ident=2306\nunit=131", Ini);
+
+      m_env.Answer = DialogResult.Cancel;
+      Assert.False(m_modul.Deactivate());
+      Assert.Contains("not been written", m_env.Messages.Last());
+    }
+
+    [Fact]
+    public void Diagnostics_ErrorLogIsConfirmed_GasPathCheckRunsThePump()
+    {
+      TabPageDiagnostics2010 page = Page<TabPageDiagnostics2010>(Open());
+      TDataList list = TestEnvironment.All<TDataList>(page.TabPage).Single();
+      Assert.Equal(1, list.Items.Count);
+      ButtonOf(page.TabPage, "Confirm all").PerformClick();
+      Assert.Equal(0, list.Items.Count);
+      Assert.Contains("confirmed=1", Ini);
+
+      string flow = null;
+      bool pumpRuns = false;
+      Answer<GasPathCheck>(f =>
+      {
+        TestEnvironment.WaitFor(() => (flow = string.Join("|", TestEnvironment.All<Label>(f).Select(l => l.Text))).Contains("l/min"), 3000);
+        pumpRuns = Ini.Contains("pump=1");
+        ButtonOf(f, "OK").PerformClick();
+      });
+      ButtonOf(page.TabPage, "Gas path check").PerformClick();
+      Assert.True(pumpRuns);
+      Assert.Contains("Pump flow: 0.50 l/min", flow);
+      Assert.Contains("Gas path leaking", flow);
+      Assert.Contains("pump=0", Ini);
+    }
+
+    [Fact]
+    public void SmokeNumber_ReadAndWrittenBack()
+    {
+      File.WriteAllText(m_file, State);
+      TabPageSmokeNumber2010 page = Page<TabPageSmokeNumber2010>(Open());
+      TEntryMask mask = TestEnvironment.All<TEntryMask>(page.TabPage).Single();
+      FieldList values = new FieldList();
+      mask.Read(values);
+      Assert.Equal("0", values.GetField("Smokenumber1"));
+      FieldList changed = new FieldList();
+      changed.AddField("Smokenumber1", "2");
+      changed.AddField("Smokenumber2", "3");
+      changed.AddField("Smokenumber3", "3");
+      changed.AddField("HCT", "55");
+      changed.AddField("SmokePumpNumber", "P7");
+      mask.Fill(changed);
+      ButtonOf(m_panel, "Ready").PerformClick();
+      string ini = Ini;
+      Assert.Contains("smoke1=2", ini);
+      Assert.Contains("smokemean=3", ini);
+      Assert.Contains("wtt=55", ini);
+      Assert.Contains("smokepump=P7", ini);
+    }
+  }
+}
