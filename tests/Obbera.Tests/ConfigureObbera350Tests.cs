@@ -50,13 +50,13 @@ namespace Obbera.Tests
       m_env.Dispose();
     }
 
-    // Answers the next dialog of that type with the action, from within its modal loop.
-    private static void Answer<T>(Action<T> action) where T : Form
+    // Answers the next dialog of that type (that fits) with the action, from within its modal loop.
+    private static void Answer<T>(Action<T> action, Func<T, bool> fits = null) where T : Form
     {
       Timer timer = new Timer { Interval = 50 };
       timer.Tick += delegate
       {
-        T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+        T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (fits == null || fits(f)));
         if (form == null)
           return;
         timer.Dispose();
@@ -196,6 +196,75 @@ namespace Obbera.Tests
       Assert.Contains("smokemean=3", ini);
       Assert.Contains("wtt=55", ini);
       Assert.Contains("smokepump=P7", ini);
+    }
+
+    [Fact]
+    public void Sensors_CutOffAndFilterWritten_RecalibrateOpensTheWizard_ReportPrintedAndSavedAsPdf()
+    {
+      TabPageSensorData2010 page = Page<TabPageSensorData2010>(Open());
+      TestEnvironment.All<TNumericUpDown>(page.TabPage).Single().Value = 3000;
+      ButtonOf(m_panel, "Ready").PerformClick();
+      Assert.Contains("cutoff=3000", Ini);
+      ButtonOf(page.TabPage, "Reset filter time").PerformClick();
+      Assert.Contains("filterleft=100", Ini);
+
+      bool wizard = false;
+      Answer<Obbera.Modul.Instrument.RecalWizard>(f => { wizard = true; f.Close(); });
+      ButtonOf(page.TabPage, "Recalibrate").PerformClick();
+      Assert.True(wizard);
+
+      string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+      Directory.CreateDirectory(folder);
+      string[] before = Directory.GetFiles(folder, "*.pdf");
+      Answer<Obbera.UI.Forms.SelectPrinterDialog>(f => f.AcceptButton.PerformClick());
+      ButtonOf(page.TabPage, "Print report").PerformClick();
+      Assert.True(TestEnvironment.WaitFor(() => Directory.GetFiles(folder, "*.pdf").Except(before).Any(), 30000));
+
+      string file = Path.Combine(m_env.Folder, "calibration.pdf");
+      Answer<Form>(f =>
+      {
+        TestEnvironment.All<ComboBox>(f).First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+        f.AcceptButton.PerformClick();
+      }, f => TestEnvironment.All<Control>(f).Any(c => c.GetType().Name == "MWFFileView"));
+      ButtonOf(page.TabPage, "Save report as PDF").PerformClick();
+      using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(file))
+      {
+        string text = string.Join(" ", pdf.GetPages().Select(p => p.Text));
+        Assert.Contains("Calibration report", text);
+        Assert.Contains("60000003", text);
+        Assert.Contains("300 ppm", text);
+      }
+    }
+
+    [Fact]
+    public void DilutionAndPartnerBoxes_ChosenInTheirDialogs()
+    {
+      UltraTabControl tabs = Open();
+      File.WriteAllText(m_file, Ini.Replace("name=Box A\n", "name=Box A\ndilutions=1,2\n"));
+      Answer<DilutionDialog2010>(f =>
+      {
+        TestEnvironment.All<ComboBox>(f).Single().SelectedItem = 5;
+        ButtonOf(f, "OK").PerformClick();
+      });
+      ButtonOf(m_panel, "Dilution...").PerformClick();
+      Assert.Contains("dilution=5", Ini);
+
+      string log = null;
+      m_modul.LogMessage += (sender, e) => log = e.Text;
+      bool okWithoutCurrentBox = true;
+      Answer<SelectPartnerboxDialog>(f =>
+      {
+        ComboBox[] combos = TestEnvironment.All<ComboBox>(f).ToArray();
+        combos[0].SelectedItem = 2;
+        combos[1].SelectedItem = 2;
+        okWithoutCurrentBox = ButtonOf(f, "OK").Enabled;
+        combos[0].SelectedItem = 2;
+        combos[1].SelectedItem = 3;
+        ButtonOf(f, "OK").PerformClick();
+      });
+      ButtonOf(m_panel, "Partner boxes...").PerformClick();
+      Assert.False(okWithoutCurrentBox);
+      Assert.Equal("partner boxes: before 3, after 2", log);
     }
   }
 }
