@@ -266,5 +266,20 @@ namespace Obbera.Tests
       Assert.False(okWithoutCurrentBox);
       Assert.Equal("partner boxes: before 3, after 2", log);
     }
+
+    [Fact]
+    public void Ready_APageTheInstrumentRefuses_SaysSoOnThatPage()
+    {
+      UltraTabControl tabs = Open();
+      TabPageDisplay2010 display = Page<TabPageDisplay2010>(tabs);
+      TestEnvironment.All<ListView>(display.TabPage).Single().Items[0].Selected = true;
+      ButtonOf(display.TabPage, "Insert line").PerformClick();
+      File.WriteAllText(m_file, Ini.Replace("name=Box B\n", "name=Box B\nmaxviews=1\n"));
+      Page<TabPageDiagnostics2010>(tabs);
+      ButtonOf(m_panel, "Ready").PerformClick();
+      Assert.Contains("did not take", m_env.Messages.Last());
+      Assert.Same(display, tabs.SelectedTab);
+      Assert.Contains("[view:3]\nident=2306", Ini);
+    }
   }
 }
