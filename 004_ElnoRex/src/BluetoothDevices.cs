@@ -96,6 +96,16 @@ namespace ElnoRex
 		/// Any instrument of the 330 driver (330, 335, 340).
 		/// </summary>
 		obbera_330 = obbera330 | obbera335 | obbera340,
+
+		/// <summary> The names BTManager uses. </summary>
+		Obbera_330 = obbera330,
+		Obbera_335 = obbera335,
+		Obbera_340 = obbera340,
+		Obbera_350_2010_CU = obbera350_2010_CU,
+		Obbera_350_2010_MB = obbera350_2010_MB,
+		Obbera_350_2001 = obbera350,
+		Obbera_324 = obbera324,
+		Obbera_320 = obbera320,
 	}
 
 	/// <summary>

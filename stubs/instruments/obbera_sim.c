@@ -302,6 +302,14 @@ static int run_command(istate *s, channel *c, const unsigned char *cmd, int leng
         return -1;
     if (strcmp(model, "312") == 0)
         status = sim312_command(s, cmd, length, &data, &raw, &changed);
+    else if (strcmp(model, "320") == 0 || strcmp(model, "330-2010") == 0)
+    {
+        /* the 2010 family over Bluetooth: only the probe for the ident is answered here (their
+           commands go through their native libraries): the type (0x40: 320, 'K': 330-2010), 1 */
+        status = cmd[0] != 0x42;
+        sb_u8(&data, model[1] == '2' ? 0x40 : 'K');
+        sb_u8(&data, 1);
+    }
     else
         status = sim330_command(s, model, cmd, length, &data, &changed);
     if (changed)

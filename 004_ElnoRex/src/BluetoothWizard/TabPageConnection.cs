@@ -9,6 +9,7 @@ using wcl;
 using Infragistics.Win.UltraWinTabControl;
 using Obbera.UI.Controls;
 using Obbera.UI.Errors;
+using Base = Obbera.Base;
 
 namespace ElnoRex.BluetoothWizard
 {

@@ -218,11 +218,11 @@ namespace ElnoRex.BluetoothWizard
             }
 
             // ActualRadioNr is advanced before SearchOneRadio. When it reaches the radio count,
-            // SearchOneRadio returns without searching, and the next check falls through to the
-            // loop logic.
+            // the next check goes on with the loop logic.
+            if (!IsRadioSearchComplete())
+                ActualRadioNr +=1;
             if (!IsRadioSearchComplete())
             {
-                ActualRadioNr +=1;
                 m_buttonRefresh.Enabled = false;
                 m_infoBox.Text = Localize.GetText(m_rm, "Info.BTWait.Text");
                 m_infoBox.Image = m_bitmapSearch;
@@ -242,6 +242,8 @@ namespace ElnoRex.BluetoothWizard
                 m_infoBox.Text = Localize.GetText(m_rm, "Info.BTSelectDevice.Text");
                 m_listViewDevices.Focus();
                 m_listViewDevices.Items[0].Selected = true;
+                // The item is selected since an earlier pass; the selection counts now.
+                OnSelectedIndexChanged(this, EventArgs.Empty);
             }
             else
             {
@@ -716,8 +718,8 @@ namespace ElnoRex.BluetoothWizard
 
                     BTState btState = BTState.None;
                     // A direct connection state is offered only when exactly one matching device
-                    // was counted.
-                    if (m_cDevicesFound == 1)
+                    // is listed.
+                    if (m_listViewDevices.Items.Count == 1)
                     {
                         btState = BTState.Connection;
                     }

@@ -49,6 +49,11 @@ namespace Infragistics.Win.UltraWinTabControl
       }
     }
 
+    public virtual void Dispose()
+    {
+      m_tabPage.Dispose();
+    }
+
     public bool Selected
     {
       get { return null != TabControl && TabControl.SelectedTab == this; }

@@ -12,6 +12,7 @@ namespace Infragistics.Win.UltraWinTabControl
     private readonly UltraTabsCollection m_tabs;
     private readonly List<Control> m_sharedControls = new List<Control>();
     private UltraTab m_previousTab;
+    private readonly Appearance m_clientAreaAppearance = new Appearance();
 
     public event SelectedTabChangedEventHandler SelectedTabChanged;
 
@@ -28,7 +29,13 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public int InterTabSpacing { get; set; }
 
-    public bool UseOsThemes { get; set; }
+    public DefaultableBoolean UseOsThemes { get; set; }
+
+    // The colour of the pages' client area (applied to the pages when set).
+    public Appearance ClientAreaAppearance
+    {
+      get { return m_clientAreaAppearance; }
+    }
 
     public UltraTabsCollection Tabs
     {
@@ -82,6 +89,8 @@ namespace Infragistics.Win.UltraWinTabControl
       TabPage page = base.SelectedTab;
       if (null == page)
         return;
+      if (!m_clientAreaAppearance.BackColor.IsEmpty)
+        page.BackColor = m_clientAreaAppearance.BackColor;
       foreach (Control control in m_sharedControls)
         page.Controls.Add(control);
     }

@@ -16,6 +16,20 @@ namespace Obbera.UI.Controls
       Padding = new Padding(6);
     }
 
+    // An icon in the box (shown as its image at the left).
+    public Icon Icon
+    {
+      get { return m_icon; }
+      set
+      {
+        m_icon = value;
+        Image = null == value ? null : value.ToBitmap();
+        ImageAlign = ContentAlignment.MiddleLeft;
+      }
+    }
+
+    private Icon m_icon;
+
     public TInfoBox(string text, int left, int top, int width, int height) : this()
     {
       Text = text;
