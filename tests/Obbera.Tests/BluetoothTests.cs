@@ -181,12 +181,14 @@ namespace Obbera.Tests
         Assert.Equal(wcl.wclClientState.csConnected, wizard.BluetoothClient.State);
       }
 
-      // a 340 asked for, none in range
+      // a 340 asked for: the one paired is out of range, so it is not listed and is unpaired
+      string state340 = Instrument("340.ini", "[device]\nmodel=340\nserial=7\nbluetooth=00:0B:CE:00:00:07\nbluetooth_range=0\nbluetooth_paired=1\n");
       using (BluetoothWizardDialog wizard = new BluetoothWizardDialog(BluetoothInstrument.obbera340, Api()))
       {
         wizard.Show();
         TInfoBox info = TestEnvironment.All<TInfoBox>(wizard).Single();
         Assert.True(TestEnvironment.WaitFor(() => info.Text.StartsWith("No instrument of the requested type"), 10000));
+        Assert.Contains("bluetooth_paired=0", File.ReadAllText(state340));
         TestEnvironment.All<Button>(wizard).Single(button => button.Text == "Cancel").PerformClick();
         Assert.Equal(DialogResult.Cancel, wizard.DialogResult);
       }
