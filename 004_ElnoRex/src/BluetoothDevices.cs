@@ -106,6 +106,12 @@ namespace ElnoRex
 		Obbera_350_2001 = obbera350,
 		Obbera_324 = obbera324,
 		Obbera_320 = obbera320,
+
+		/// <summary> The names the 2010 family's connection uses; obbera 310 (the 350 Cool's radio). </summary>
+		Obbera330 = obbera330,
+		Obbera320 = obbera320,
+		Obbera350 = obbera350,
+		Obbera310 = 1 << 10,
 	}
 
 	/// <summary>
@@ -128,9 +134,15 @@ namespace ElnoRex
 		/// </summary>
 		AlreadyOpen,
 
+		/// <summary>
+		/// No instrument found.
+		/// </summary>
+		DeviceNotFound,
+
 		/// <summary> The names the 330 driver uses for OK, Error and AlreadyOpen. </summary>
 		Success = OK,
 		Failed = Error,
-		ConnectedButNotPaired = AlreadyOpen
+		ConnectedButNotPaired = AlreadyOpen,
+		Already = AlreadyOpen
 	}
 }
