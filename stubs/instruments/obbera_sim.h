@@ -2,7 +2,8 @@
    instrument that reads the frames of the program's ObberaProtokoll (004) and answers every
    command that the drivers (014 Obbera330, 005 Obbera312) send, from the instrument's state
    file (stubs/native/instrument_state.h). Every transport stand-in hands its bytes here:
-   ftd2xx.c (USB), kernel32.c (serial ports), ws2_32.c (IrDA); a Bluetooth stand-in can too.
+   ftd2xx.c (USB), kernel32.c (serial ports), ws2_32.c (IrDA), and the simulated radio of
+   stubs/wcl (Bluetooth RFCOMM), which also reaches a 320 or 330-2010 for the probe of its ident.
 
    Framing (as ObberaProtokoll.cs): frame = 12 | block number (3 bytes LE) | flags (bit 0: last
    block, bit 1: no acknowledgements) | n | n payload bytes | CRC-16/MCRF4XX LE. A reply's
