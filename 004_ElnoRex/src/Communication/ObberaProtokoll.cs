@@ -24,7 +24,8 @@ namespace Obbera.Base.Communication
 	/// opcode answered and [3] a status (0: done; else the instrument refused the command),
 	/// followed by the data; ExtractData hands back the data. A message longer than 255 bytes
 	/// is split into blocks; with UseBlocks (the default) the receiver acknowledges each block
-	/// but the last with the 3 bytes "06 lo hi" (the block number) before the next one is sent;
+	/// but the last with the 3 bytes "06 80 nn" (nn the low byte of the block number; 0x80 second,
+	/// as BTManager tells an acknowledgement from an answer) before the next one is sent;
 	/// without it (IrDA, which secures its own link) the blocks follow each other at once.
 	/// The bulk reads of the 312 (0xC7, 0xC9) are answered with the bare data, without a frame.
 	/// </summary>
@@ -34,6 +35,7 @@ namespace Obbera.Base.Communication
 		public const byte FLAG_LAST			= 0x01;
 		public const byte FLAG_NO_ACK		= 0x02;
 		public const byte BLOCK_ACK			= 0x06;
+		public const byte BLOCK_ACK_MARK	= 0x80;
 		public const int HEADER_LENGTH		= 6;
 		public const int REPLY_HEADER_LENGTH	= 4;
 		public const int MAX_BLOCK			= 255;
@@ -92,7 +94,7 @@ namespace Obbera.Base.Communication
 			while (m_bUseBlocks && iLastFrame >= 0 && (byReply[iLastFrame + 4] & FLAG_LAST) == 0)
 			{
 				int iBlock = byReply[iLastFrame + 1] | (byReply[iLastFrame + 2] << 8) | (byReply[iLastFrame + 3] << 16);
-				byte[] byNext = Send(new byte[] { BLOCK_ACK, (byte)(iBlock & 0xff), (byte)((iBlock >> 8) & 0xff) });
+				byte[] byNext = Send(new byte[] { BLOCK_ACK, BLOCK_ACK_MARK, (byte)(iBlock & 0xff) });
 				if (byNext == null)
 					return null;
 				byte[] byJoined = new byte[byReply.Length + byNext.Length];
@@ -223,7 +225,7 @@ namespace Obbera.Base.Communication
 		private static bool IsAck(byte[] buffer, int iBlock)
 		{
 			return buffer != null && buffer.Length == 3 && buffer[0] == BLOCK_ACK
-				&& buffer[1] == (byte)(iBlock & 0xff) && buffer[2] == (byte)((iBlock >> 8) & 0xff);
+				&& buffer[1] == BLOCK_ACK_MARK && buffer[2] == (byte)(iBlock & 0xff);
 		}
 
 		private byte[] Send(byte[] frame)

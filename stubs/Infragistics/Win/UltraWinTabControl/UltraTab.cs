@@ -55,6 +55,11 @@ namespace Infragistics.Win.UltraWinTabControl
       get { return m_visible && null != TabControl; }
     }
 
+    public virtual void Dispose()
+    {
+      m_tabPage.Dispose();
+    }
+
     public bool Selected
     {
       get { return null != TabControl && TabControl.SelectedTab == this; }
