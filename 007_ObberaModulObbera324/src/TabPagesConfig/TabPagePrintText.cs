@@ -134,6 +134,10 @@ namespace Obbera.Modul.Obbera324.TabPagesConfig
       FieldList vText = new FieldList();
       m_entryPrint.Read(vText);
 
+      // A page that holds no lines (never read, or cleared since) keeps the instrument's texts.
+      if (vText.Count == 0)
+        return bOK;
+
       try
       {
         // All four slots are written whatever count the device reported on the last read.

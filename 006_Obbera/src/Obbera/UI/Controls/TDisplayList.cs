@@ -33,6 +33,20 @@ namespace Obbera.UI.Controls
       Relayout();
     }
 
+    // Sets the value of the line with that label.
+    public void UpdateLine(string label, string value)
+    {
+      for (int i = 0; i + 1 < Controls.Count; i += 2)
+      {
+        if (Controls[i].Text == label)
+        {
+          Controls[i + 1].Text = value ?? string.Empty;
+          Relayout();
+          return;
+        }
+      }
+    }
+
     public new void Clear()
     {
       while (Controls.Count > 0)
