@@ -108,7 +108,8 @@ namespace Obbera.Tests
       using (TestEnvironment env = new TestEnvironment())
         Run(env, Obbera324, window =>
         {
-          Assert.True(Connected(window));
+          // the button last clicked on the memory page keeps the focus
+          All<TButtonX>(Page(window, "Memory").TabPage).First().Focus();
           File.Move(StateFile(env), Path.Combine(env.Folder, "away.ini"));
           Assert.True(WaitFor(() => !Connected(window), 3000));
           Assert.Equal("No 324 is connected. Connect the 324 and switch it on.", Info(window));

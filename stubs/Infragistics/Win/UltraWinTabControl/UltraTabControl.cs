@@ -70,6 +70,11 @@ namespace Infragistics.Win.UltraWinTabControl
         same = TabPages[i] == pages[i];
       if (same)
         return;
+      // Mono's tab control reads its old selected index while a page holding the active control
+      // is taken out, so the control itself becomes the active one first.
+      ContainerControl container = GetContainerControl() as ContainerControl;
+      if (null != container && null != container.ActiveControl && Contains(container.ActiveControl))
+        container.ActiveControl = this;
       TabPages.Clear();
       TabPages.AddRange(pages.ToArray());
       if (null != selected && selected.Visible)
