@@ -125,7 +125,7 @@ namespace Obbera.Tests
         Run(env, Obbera324, window =>
         {
           UltraTab page = Page(window, "Device");
-          Assert.Equal("obbera 324", Value(page, "Device"));
+          Assert.Equal("obbera 324", Value(page, "Device type"));
           Assert.Equal("32400001", Value(page, "Serial number"));
           Assert.Equal("Germany", Value(page, "Country version"));
           Assert.Equal("70 %", Value(page, "Battery capacity"));
