@@ -328,6 +328,7 @@ namespace ElnoRex
 		Obbera330_2010 = T330_2010,
 		Obbera320 = T320,
 		Obbera330 = T330,
+		Obbera330Modular = 1841,
 		Obbera350M = T350_M,
 		Obbera350Plus = 1819,
 		Obbera350_8 = 1820,

@@ -50,6 +50,12 @@ namespace ElnoRex
 			set { m_iNumber = value; }
 		}
 
+		/// <summary> An O2 cell of the instrument's own make (O2, O2_0393_…): no recalibration by the user. </summary>
+		public bool IsOwnObberaO2Sensor
+		{
+			get { return m_cellType.ToString().StartsWith("O2"); }
+		}
+
 		public IList<SensorType2010> CrossGasses
 		{
 			get { return m_crossGasses; }

@@ -6,7 +6,6 @@ using System.Drawing;
 using Obbera.Base;
 using DalmeRex;
 using Infragistics.Win.UltraWinTabControl;
-using Obbera.UI.TabPage;
 using Obbera.UI.Controls;
 
 namespace Obbera.Modul.Obbera330 {

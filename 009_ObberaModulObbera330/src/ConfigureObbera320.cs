@@ -3,9 +3,9 @@ using System.Windows.Forms;
 using System.Drawing;
 using System;
 using Obbera.Base;
-using Obbera.UI.TabPage;
 using Obbera.UI.Controls;
 using DalmeRex;
+using ElnoRex;
 using ElnoRex.Obbera330Factory;
 using ElnoRex.Obbera330General;
 

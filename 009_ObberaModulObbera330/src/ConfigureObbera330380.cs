@@ -2,7 +2,6 @@ using System.Resources;
 using System.Windows.Forms;
 using System.Drawing;
 using Obbera.Base;
-using Obbera.UI.TabPage;
 using Obbera.UI.Controls;
 using DalmeRex;
 using ElnoRex.Obbera330Factory;

@@ -4,7 +4,6 @@ using System.Drawing.Printing;
 using Infragistics.Win.UltraWinTabControl;
 using Obbera.Base;
 using Obbera.UI.Controls;
-using Obbera.UI.TabPage;
 using System.Resources;
 using DalmeRex;
 using ElnoRex.Obbera330General;

@@ -173,7 +173,7 @@ namespace ElnoRex.Obbera330
 							{
 								try
 								{
-									if ( int.Parse( strSerialNumbers[i] ) == m_iSerialNumber )
+									if ( m_iSerialNumber == 0 || int.Parse( strSerialNumbers[i] ) == m_iSerialNumber )
 									{
 										strSerialNumber = strSerialNumbers[i];
 										break;
@@ -194,7 +194,7 @@ namespace ElnoRex.Obbera330
 								{
 									try
 									{
-										if ( int.Parse( strSerialNumbers[i] ) == m_iSerialNumber )
+										if ( m_iSerialNumber == 0 || int.Parse( strSerialNumbers[i] ) == m_iSerialNumber )
 										{
 											strSerialNumber = strSerialNumbers[i];
 											break;

@@ -28,8 +28,8 @@ namespace Obbera
 
     Easyheat_ReadObbera330 = 3304,
     Obbera330 = 3304,
-    EasyHeat_Config_330 = 3305,
-    ConfigureObbera330 = 3305,
+    EasyHeat_Config_330 = 3384,
+    ConfigureObbera330 = 3384,
     Easyheat_OnlineObbera335 = 3306,
     EasyHeat_Config_330_380 = 3384,
     Easyheat_Messwerte_320 = 3160,

@@ -10,6 +10,7 @@ using ElnoRex.Obbera330General;
 using Obbera.Modul.Instrument;
 using BrateVan;
 using BrateVan.Printing;
+using BrateVan.iTextSharpProducer;
 using Obbera.UI.Controls;
 using System.Data;
 using Infragistics.Documents.Reports.Report;

@@ -8,6 +8,7 @@ using Obbera.UI.Errors;
 using Obbera.UI.Controls;
 using ElnoRex.Obbera330General;
 using ElnoRex;
+using ObberaDevices = ElnoRex.DeviceType;
 
 namespace Obbera.Modul.Obbera330.TabPages
 {

@@ -9,6 +9,7 @@ using ElnoRex.Obbera330General;
 using Obbera.UI.Errors;
 using Obbera.UI.Controls;
 using ElnoRex;
+using ObberaDevices = ElnoRex.DeviceType;
 
 
 namespace Obbera.Modul.Obbera330.TabPages

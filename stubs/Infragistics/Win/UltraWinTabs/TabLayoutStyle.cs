@@ -9,6 +9,7 @@ namespace Infragistics.Win.UltraWinTabs
     SingleRowSizeToFit,
     MultiRowAutoSize,
     MultiRowSizeToFit,
-    RightAligned
+    RightAligned,
+    MultiLine
   }
 }

@@ -13,10 +13,42 @@ namespace Obbera.UI.Controls
       None,
       Number,   // digits
       Float,    // digits, one decimal separator, a leading minus
-      String    // any text
+      String,   // any text
+      Decimal   // digits, one decimal separator
     }
 
+    private string m_strError = string.Empty;
+
     public Mask Masked { get; set; }
+
+    // Text set by the program is no change of the user's.
+    public override string Text
+    {
+      get { return base.Text; }
+      set
+      {
+        base.Text = value;
+        Modified = false;
+      }
+    }
+
+    // Whether the user changed the text since the program last set it.
+    public bool IsDirty()
+    {
+      return Modified;
+    }
+
+    // Why the value was refused (empty: none); shown as the box's tooltip, the box marked.
+    public string ErrorString
+    {
+      get { return m_strError; }
+      set
+      {
+        m_strError = value ?? string.Empty;
+        BackColor = m_strError.Length > 0 ? System.Drawing.Color.MistyRose : System.Drawing.SystemColors.Window;
+        new ToolTip().SetToolTip(this, m_strError);
+      }
+    }
 
     protected override void OnKeyPress(KeyPressEventArgs e)
     {
@@ -25,9 +57,9 @@ namespace Obbera.UI.Controls
         string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         if (Masked == Mask.Number)
           e.Handled = true;
-        else if (Masked == Mask.Float)
+        else if (Masked == Mask.Float || Masked == Mask.Decimal)
           e.Handled = !((e.KeyChar.ToString() == separator && !Text.Contains(separator)) ||
-                        (e.KeyChar == '-' && SelectionStart == 0 && !Text.Contains("-")));
+                        (Masked == Mask.Float && e.KeyChar == '-' && SelectionStart == 0 && !Text.Contains("-")));
       }
       base.OnKeyPress(e);
     }
