@@ -718,14 +718,14 @@ namespace ElnoRex
 		BG = 26,
 
 		// Names that other parts use; those that mean a member above share its value.
-		BE = 27,
+		BE = B,
 		CHN = 28,
-		DE = 29,
-		Default = 30,
-		FR = 31,
-		France = 32,
+		DE = D,
+		Default = Unknown,
+		FR = F,
+		France = F,
 		GBR = GB,
-		Switzerland = 33,
+		Switzerland = CH,
 		UNKNOWN = Unknown
 	}
 

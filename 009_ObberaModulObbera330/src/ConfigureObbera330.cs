@@ -180,10 +180,9 @@ namespace Obbera.Modul.Obbera330
             m_timer = null;
             CloseDevice();
 
-            m_tabControl.Tabs.Clear();
+            m_modulPanel.Controls.Clear();
             m_tabControl.Dispose();
             m_tabControl = null;
-            m_modulPanel.Controls.Clear();
             return true;
         }
 

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using DalmeRex;
 using Infragistics.Win.UltraWinTabControl;
 using Obbera.Base;
+using Obbera.Modul.Obbera330;
 using Obbera.UI.Controls;
 using Xunit;
 using static Obbera.Tests.TestEnvironment;
@@ -21,12 +22,22 @@ namespace Obbera.Tests
     private const int CONFIGURE_330 = 3384, CONFIGURE_320 = 3163, CONFIGURE_300 = 3044;
 
     private const string Obbera330 =
-      "[device]\nmodel=330\nserial=12345\nfirmware=1.31\ntype=2\ncountry=1\no2ref=3\nno2add=5\n" +
+      "[device]\nmodel=330\nserial=12345\nfirmware=1.31\ntype=2\ncountry=8\no2ref=3\nno2add=5\n" +
       "[print]\nhead1=Heating Ltd\nhead2=Main Street 1\nhead3=Town\nfoot=Thank you\n" +
-      "[sensor]\ncell=2\nident=0x0200\nmin=100\ncutoff=4000\nmax=8000\n";
+      "[sensor]\ncell=11\nident=0x0200\nmin=100\ncutoff=4000\nmax=8000\n[sensor]\ncell=12\nident=0x0300\nmin=50\ncutoff=1000\nmax=3000\n";
+
+    private const string Obbera330_2010 =
+      "[device]\nmodel=330-2010\nserial=12345678\nname=Boiler room\nfirmware=1.11\ncountry=44\npassword=4711\n" +
+      "printtext1=Miller Heating\nprinttext2=Main Street 1\nprinttext3=Town\nprinttext4=Thank you\n" +
+      "[folder]\nid=1\nname=MILLER\n[folder]\nid=2\nname=EMPTY\n[place]\nfolder=1\nid=1\nname=BOILER\n" +
+      "[protocol]\nfolder=1\nplace=1\nid=1\nstart=2024-03-01 10:00:00\nchannels=2305/140/-1\nvalues=3.5;3.6\n" +
+      "[sensor]\nslot=1\ncell=167976962\ncutoffmax=8000\n" +
+      "[calibration]\ncell=167976962\ndate=2023-05-01\nsoll=100\nist=98\n[calibration]\ncell=167976962\ndate=2024-06-01\nsoll=200\nist=205\n";
 
     private readonly string m_folder = Path.Combine(Path.GetTempPath(), "Obbera330Modul" + Guid.NewGuid().ToString("N"));
     private readonly TestEnvironment m_env = new TestEnvironment();
+    private Database m_database;
+    private readonly System.Collections.Generic.List<MainWindow> m_windows = new System.Collections.Generic.List<MainWindow>();
 
     public ModulObbera330Tests()
     {
@@ -34,8 +45,14 @@ namespace Obbera.Tests
       Environment.SetEnvironmentVariable("OBBERA_INSTRUMENTS", m_folder);
     }
 
+    // Closing the window deactivates the module (its timer stops).
     public void Dispose()
     {
+      foreach (MainWindow window in m_windows)
+      {
+        window.Open(1);
+        window.Dispose();
+      }
       m_env.Dispose();
       Directory.Delete(m_folder, true);
     }
@@ -53,14 +70,31 @@ namespace Obbera.Tests
     // The main window of the edition, with the module of that index open.
     private MainWindow Start(ProgramType programType, int index)
     {
-      Database database = m_env.OpenDatabase();
+      Database database = m_database = m_env.OpenDatabase();
       Config config = new Config(database);
       config.setValueMachine("UsageCount", "1");
       config.IsObbera330_380_Allowed = true;
       MainWindow window = new MainWindow(database, programType, Program.DEFAULT_USER_RIGHTS);
       window.Show();
+      m_windows.Add(window);
       Assert.True(window.Open(index));
       return window;
+    }
+
+    // The module open on a connected instrument.
+    private MainWindow Connected(string state, ProgramType programType, int index)
+    {
+      Instrument(state);
+      MainWindow window = Start(programType, index);
+      Assert.True(WaitFor(() => Tabs(window).Visible, 3000));
+      return window;
+    }
+
+    // A user's edit of the box.
+    private static void Edit(TTextBox box, string text)
+    {
+      box.Text = text;
+      box.Modified = true;
     }
 
     private static UltraTabControl Tabs(MainWindow window)
@@ -83,15 +117,97 @@ namespace Obbera.Tests
     [Fact]
     public void Configure330SaysNoInstrumentAndConnectsOnceOneIsThere()
     {
-      using (MainWindow window = Start(ProgramType.Connect, CONFIGURE_330))
-      {
-        Assert.Equal("No instrument is connected. Connect the instrument and switch it on.", window.ModulPanel.Controls.OfType<TInfoBox>().Single().Text);
-        Assert.False(Tabs(window).Visible);
-        Instrument(Obbera330);
-        Assert.True(WaitFor(() => Tabs(window).Visible, 8000));
-        Assert.Equal(new[] { "Sensors", "Memory", "Calibration", "Print texts", "Test" }, Tabs(window).Tabs.Cast<UltraTab>().Select(t => t.Text));
-        Assert.True(window.Open(1));
-      }
+      MainWindow window = Start(ProgramType.Connect, CONFIGURE_330);
+      Assert.Equal("No instrument is connected. Connect the instrument and switch it on.", window.ModulPanel.Controls.OfType<TInfoBox>().Single().Text);
+      Assert.False(Tabs(window).Visible);
+      Instrument(Obbera330);
+      Assert.True(WaitFor(() => Tabs(window).Visible, 8000));
+      Assert.Equal(new[] { "Sensors", "Memory", "Calibration", "Print texts", "Test" }, Tabs(window).Tabs.Cast<UltraTab>().Select(t => t.Text));
+    }
+
+    [Fact]
+    public void SensorsCutOffAndO2ReferenceAreSentOnReady()
+    {
+      MainWindow window = Connected(Obbera330, ProgramType.Connect, CONFIGURE_330);
+      TTextBox[] boxes = All<TTextBox>(Page(window, "Sensors").TabPage).ToArray();
+      Assert.Equal(new[] { "5", "3.00", "4000", "1000" }, boxes.Select(b => b.Text));
+      Assert.True(boxes.All(b => b.Enabled));
+      Edit(boxes[1], "4.5");
+      Edit(boxes[2], "4500");
+      Click(window.ModulPanel, "Ready");
+      Assert.Equal(new[] { "The settings have been sent to the instrument." }, m_env.Messages);
+      Assert.Contains("cutoff=4500", State());
+      Assert.Contains("o2ref=4.5", State());
+    }
+
+    // The first generation reports an empty password.
+    [Fact]
+    public void NO2AdditionAsksForTheInstrumentsPasswordAndAWrongOneChangesNothing()
+    {
+      MainWindow window = Connected(Obbera330, ProgramType.Connect, CONFIGURE_330);
+      TTextBox no2 = All<TTextBox>(Page(window, "Sensors").TabPage).First();
+      Edit(no2, "8");
+      ReportTests.WhenShown(f => f is PasswordDialog, f => { ((PasswordDialog)f).Password = "1234"; f.AcceptButton.PerformClick(); });
+      Click(window.ModulPanel, "Ready");
+      Assert.Contains("no2add=5\n", State());
+      Assert.Equal(new[] { "The password is wrong. The NO2 addition has not been changed.", "Some settings could not be sent to the instrument. The page shown says which." }, m_env.Messages);
+      ReportTests.WhenShown(f => f is PasswordDialog, f => f.AcceptButton.PerformClick());
+      Click(window.ModulPanel, "Ready");
+      Assert.Contains("no2add=8\n", State());
+    }
+
+    [Fact]
+    public void MemoryIsClearedAndEmptyFoldersRemovedAfterTheQuestion()
+    {
+      MainWindow window = Connected(Obbera330_2010, ProgramType.Connect, CONFIGURE_330);
+      UltraTab page = Page(window, "Memory");
+      m_env.Answer = DialogResult.No;
+      Click(page.TabPage, "Remove empty folders");
+      Assert.Contains("name=EMPTY", State());
+      m_env.Answer = DialogResult.Yes;
+      Click(page.TabPage, "Remove empty folders");
+      Assert.DoesNotContain("name=EMPTY", State());
+      Assert.Contains("Empty folders removed: 1", m_env.Messages.Last());
+      Click(page.TabPage, "Clear memory");
+      Assert.DoesNotContain("[protocol]", State());
+      Assert.DoesNotContain("name=MILLER", State());
+      Assert.Equal("The memory of the instrument has been cleared.", m_env.Messages.Last());
+    }
+
+    private static TextBox PrintLine(MainWindow window, int line)
+    {
+      return All<TextBox>(All<TEntryMask>(Page(window, "Print texts").TabPage).Single()).ElementAt(line - 1);
+    }
+
+    [Fact]
+    public void PrintTextsAreEditedOrFilledFromTheOwnerAndSentOnReady()
+    {
+      MainWindow window = Connected(Obbera330_2010, ProgramType.Connect, CONFIGURE_330);
+      Assert.Equal("Thank you", PrintLine(window, 4).Text);
+      PrintLine(window, 4).Text = "See you";
+      Click(window.ModulPanel, "Ready");
+      Assert.Equal(new[] { "The settings have been sent to the instrument." }, m_env.Messages);
+      Assert.Contains("printtext4=See you", State());
+      Config config = new Config(m_database);
+      config.OwnerCompany = "Owner Ltd";
+      config.OwnerCity = "Village";
+      config.OwnerHomepage = "owner.example";
+      Click(Page(window, "Print texts").TabPage, "Owner data");
+      Click(window.ModulPanel, "Ready");
+      Assert.Contains("printtext1=Owner Ltd\nprinttext2=\nprinttext3=Village\nprinttext4=owner.example\n", State());
+    }
+
+    [Theory]
+    [InlineData(DialogResult.No, "printtext2=Main Street 1\n")]
+    [InlineData(DialogResult.Yes, "printtext2=High Street 2\n")]
+    public void LeavingWithUnsavedChangesAsksWhetherToStoreThem(DialogResult answer, string stored)
+    {
+      MainWindow window = Connected(Obbera330_2010, ProgramType.Connect, CONFIGURE_330);
+      PrintLine(window, 2).Text = "High Street 2";
+      m_env.Answer = answer;
+      Assert.True(window.Open(1));
+      Assert.Equal("The settings have been changed. Send them to the instrument?", m_env.Messages.Single());
+      Assert.Contains(stored, State());
     }
   }
 }
