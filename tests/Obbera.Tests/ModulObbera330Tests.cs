@@ -34,6 +34,11 @@ namespace Obbera.Tests
       "[sensor]\nslot=1\ncell=167976962\ncutoffmax=8000\n" +
       "[calibration]\ncell=167976962\ndate=2023-05-01\nsoll=100\nist=98\n[calibration]\ncell=167976962\ndate=2024-06-01\nsoll=200\nist=205\n";
 
+    private const string Obbera300_2018 =
+      "[device]\nmodel=300-2018\nserial=30000001\nfirmware=1.20\n" +
+      "[sensor]\nslot=1\ncell=167845889\n[sensor]\nslot=2\ncell=167976962\ncutoffmax=8000\n" +
+      "[calibration]\ncell=167845889\ndate=2023-05-01\nsoll=21\nist=20.9\n[calibration]\ncell=167976962\ndate=2023-05-01\nsoll=100\nist=98\n";
+
     private readonly string m_folder = Path.Combine(Path.GetTempPath(), "Obbera330Modul" + Guid.NewGuid().ToString("N"));
     private readonly TestEnvironment m_env = new TestEnvironment();
     private Database m_database;
@@ -208,6 +213,112 @@ namespace Obbera.Tests
       Assert.True(window.Open(1));
       Assert.Equal("The settings have been changed. Send them to the instrument?", m_env.Messages.Single());
       Assert.Contains(stored, State());
+    }
+
+    [Fact]
+    public void CalibrationHistoryIsShownPrintedAndSavedAsPdf()
+    {
+      MainWindow window = Connected(Obbera330_2010, ProgramType.Connect, CONFIGURE_330);
+      UltraTab page = Page(window, "Calibration");
+      ListView list = All<ListView>(page.TabPage).Single();
+      Assert.Equal(new[] { "200 ppm|205 ppm" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text + "|" + i.SubItems[2].Text));
+
+      string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+      Directory.CreateDirectory(folder);
+      string[] before = Directory.GetFiles(folder, "*.pdf");
+      ReportTests.WhenShown(f => f.AcceptButton != null, f => f.AcceptButton.PerformClick());
+      Click(page.TabPage, "Print");
+      Assert.True(WaitFor(() => Directory.GetFiles(folder, "*.pdf").Except(before).Any(f => PdfText(f).Contains("205 ppm")), 30000));
+
+      string file = Path.Combine(m_folder, "calibration.pdf");
+      ReportTests.WhenShown(f => All<Control>(f).Any(c => c.GetType().Name == "MWFFileView"), f =>
+      {
+        All<ComboBox>(f).First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+        f.AcceptButton.PerformClick();
+      });
+      Click(page.TabPage, "PDF");
+      // All calibrations, the first included (the list on the page starts with the second).
+      Assert.Contains("100 ppm", PdfText(file));
+      Assert.Contains("205 ppm", PdfText(file));
+    }
+
+    // The text of a PDF file (empty while it cannot be read yet).
+    private static string PdfText(string file)
+    {
+      try
+      {
+        using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(file))
+          return string.Join(" ", pdf.GetPages().Select(p => p.Text));
+      }
+      catch (Exception)
+      {
+        return string.Empty;
+      }
+    }
+
+    // The 300-2018 has no print texts; its O2 cell is not recalibrated by the user.
+    [Fact]
+    public void Configure300RecalibratesTheChosenSensorInTheWizard()
+    {
+      MainWindow window = Connected(Obbera300_2018, ProgramType.EasyHeat, CONFIGURE_300);
+      Assert.Equal(new[] { "Sensors", "Memory", "Calibration", "Test" }, Tabs(window).Tabs.Cast<UltraTab>().Select(t => t.Text));
+      UltraTab page = Page(window, "Calibration");
+      TButtonX[] recal = All<TButtonX>(page.TabPage).Where(b => b.Text == "Recalibrate").OrderBy(b => b.Top).ToArray();
+      Assert.Equal(2, recal.Length);
+      recal[0].PerformClick();
+      Assert.Equal("The oxygen sensor needs no recalibration.", m_env.Messages.Single());
+      Form wizard = null;
+      ReportTests.WhenShown(f => f is Obbera.Modul.Instrument.RecalWizard, f => { wizard = f; f.Close(); });
+      recal[1].PerformClick();
+      Assert.NotNull(wizard);
+      Assert.Equal(2, All<TButtonX>(page.TabPage).Count(b => b.Text == "Recalibrate"));
+    }
+
+    [Fact]
+    public void TestShowsTheInstrumentsFuelAndLiveValues()
+    {
+      string state = Obbera330.Replace("no2add=5\n", "no2add=5\nfuel=2\n") +
+        "[fuel]\nid=2\nname=Natural gas\nco2max=11.7\no2ref=3\n[live]\nv1=0x0300,20.5,3,255\n";
+      MainWindow window = Connected(state, ProgramType.Connect, CONFIGURE_330);
+      // Mono's message boxes, read and closed as they come.
+      System.Collections.Generic.List<string> boxes = new System.Collections.Generic.List<string>();
+      using (Timer timer = new Timer { Interval = 50 })
+      {
+        timer.Tick += (sender, e) =>
+        {
+          foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+          {
+            boxes.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
+            box.Close();
+          }
+        };
+        timer.Start();
+        Click(Page(window, "Test").TabPage, "Test");
+      }
+      Assert.Equal(new[] { "Natural gas 3 11.7", "Number of channels 1" }, boxes.Take(2));
+      Assert.StartsWith("20.5 ", boxes.Skip(2).Single());
+    }
+
+    // The 330-380 shows only in Connect with the instrument allowed; the 320 has no NO2
+    // addition; a module refuses an instrument of another model.
+    [Fact]
+    public void ModulesAndPagesFollowTheEditionAndTheInstrument()
+    {
+      MainWindow window = Start(ProgramType.EasyHeat, 1);
+      Assert.DoesNotContain(window.Moduls, m => m.GetIndex() == CONFIGURE_330);
+      Assert.Contains(window.Moduls, m => m.GetIndex() == CONFIGURE_300);
+
+      window = Connected("[device]\nmodel=320\nserial=32000001\nprinttext1=Miller\n", ProgramType.Connect, CONFIGURE_320);
+      Assert.Contains(window.Moduls, m => m.GetIndex() == CONFIGURE_330);
+      Assert.Contains("Print texts", Tabs(window).Tabs.Cast<UltraTab>().Select(t => t.Text));
+      Label no2 = All<Label>(Page(window, "Sensors").TabPage).Single(l => l.Text == "NO2 addition");
+      Assert.False(no2.Visible);
+      Assert.True(All<Label>(Page(window, "Sensors").TabPage).Single(l => l.Text == "O2 reference").Visible);
+
+      Instrument(Obbera330_2010);
+      Assert.True(window.Open(CONFIGURE_300));
+      Assert.Equal("The connected instrument cannot be configured here.", window.ModulPanel.Controls.OfType<TInfoBox>().Single().Text);
+      Assert.False(Tabs(window).Visible);
     }
   }
 }

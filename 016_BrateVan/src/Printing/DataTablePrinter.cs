@@ -139,6 +139,12 @@ namespace BrateVan.Printing
             int iColumns = m_dataTable.Columns.Count;
             using ( Font font = new Font ( "Arial", m_fFontHeight, FontStyle.Regular, GraphicsUnit.Point ) )
             {
+                // Mono's printer graphics report no page (0 x 0) and print no text into a rectangle
+                // once the unit is Pixel: there the columns take the width of their widest text, the
+                // texts are placed at points and the rows are not broken into pages.
+                bool bNoPage = g.VisibleClipBounds.Width <= 0 && m_iTableArea == 0;
+                if ( bNoPage )
+                    area = new RectangleF ( area.X, area.Y, iColumns * WidestText ( g, font, iFirst, iEnd ), float.MaxValue );
                 float fLine = font.GetHeight ( g ) * 1.2f;
                 float y = area.Y;
                 if ( m_bOptimizeOneRow && iEnd - iFirst == 1 )
@@ -146,8 +152,8 @@ namespace BrateVan.Printing
                     float fHalf = area.Width / 2;
                     for ( int c = 0; c < iColumns && y + fLine <= area.Bottom; c++ )
                     {
-                        g.DrawString ( m_dataTable.Columns[ c ].Caption, font, Brushes.Black, new RectangleF ( area.X, y, fHalf, fLine ) );
-                        g.DrawString ( m_dataTable.Rows[ iFirst ][ c ].ToString (), font, Brushes.Black, new RectangleF ( area.X + fHalf, y, fHalf, fLine ) );
+                        DrawText ( g, m_dataTable.Columns[ c ].Caption, font, new RectangleF ( area.X, y, fHalf, fLine ), bNoPage );
+                        DrawText ( g, m_dataTable.Rows[ iFirst ][ c ].ToString (), font, new RectangleF ( area.X + fHalf, y, fHalf, fLine ), bNoPage );
                         y += fLine;
                     }
                     m_fYPos = y;
@@ -158,7 +164,7 @@ namespace BrateVan.Printing
                 if ( !m_bNoHeader )
                 {
                     for ( int c = 0; c < iColumns; c++ )
-                        g.DrawString ( m_dataTable.Columns[ c ].Caption, font, Brushes.Black, new RectangleF ( area.X + c * fColumn, y, fColumn, fLine ) );
+                        DrawText ( g, m_dataTable.Columns[ c ].Caption, font, new RectangleF ( area.X + c * fColumn, y, fColumn, fLine ), bNoPage );
                     y += fLine;
                     g.DrawLine ( Pens.Black, area.X, y, area.Right, y );
                 }
@@ -166,7 +172,7 @@ namespace BrateVan.Printing
                 {
                     DataRow row = m_dataTable.Rows[ m_iNextRow ];
                     for ( int c = 0; c < iColumns; c++ )
-                        g.DrawString ( row[ c ].ToString (), font, Brushes.Black, new RectangleF ( area.X + c * fColumn, y, fColumn, fLine ) );
+                        DrawText ( g, row[ c ].ToString (), font, new RectangleF ( area.X + c * fColumn, y, fColumn, fLine ), bNoPage );
                     y += fLine;
                     m_iNextRow++;
                 }
@@ -179,6 +185,29 @@ namespace BrateVan.Printing
                 return false;
             }
             return true;
+        }
+
+        private static void DrawText ( Graphics g, string strText, Font font, RectangleF rect, bool bAtPoint )
+        {
+            if ( bAtPoint )
+                g.DrawString ( strText, font, Brushes.Black, rect.X, rect.Y );
+            else
+                g.DrawString ( strText, font, Brushes.Black, rect );
+        }
+
+        /// <summary>
+        /// width of the widest caption or value of the rows printed, with a gap of 5 mm
+        /// </summary>
+        private float WidestText ( Graphics g, Font font, int iFirst, int iEnd )
+        {
+            float fWidth = 0;
+            foreach ( DataColumn column in m_dataTable.Columns )
+            {
+                fWidth = Math.Max ( fWidth, g.MeasureString ( column.Caption, font ).Width );
+                for ( int r = iFirst; r < iEnd; r++ )
+                    fWidth = Math.Max ( fWidth, g.MeasureString ( m_dataTable.Rows[ r ][ column ].ToString (), font ).Width );
+            }
+            return fWidth + g.DpiX / 5.08f;
         }
 
         /// <summary>
