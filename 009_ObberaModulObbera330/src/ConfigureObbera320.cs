@@ -81,10 +81,9 @@ namespace Obbera.Modul.Obbera330 {
 		//------------------------------------------------------------
 
 		protected override ElnoRex.Obbera330General.Obbera330General CreateDevice(Config config) {
-			// The setting is read as text, with "0" if it is missing, and the number is cast to
-			// the connection type; for example "1" becomes value 1. Text that is not a number
-			// makes Convert.ToInt32 throw a FormatException.
-			ElnoRex.Obbera330General.Obbera320Connection communication = (ElnoRex.Obbera330General.Obbera320Connection)Convert.ToInt32(config.getValue("Obbera320.Connection", "0"));
+			// The setting is read as text, with "0" if it is missing: the connection's name, as the
+			// configuration (013) stores it, or its number; for example "USB" or "0".
+			ElnoRex.Obbera330General.Obbera320Connection communication = (ElnoRex.Obbera330General.Obbera320Connection)Enum.Parse(typeof(ElnoRex.Obbera330General.Obbera320Connection), config.getValue("Obbera320.Connection", "0"), true);
 			// The 320 module uses its own factory, but the logging flag and the trailing 0 are
 			// passed the same way as in the other modules.
 			return FactoryObbera320.CreateInstance(m_programType, communication, config.LogCommunication, 0);

@@ -73,7 +73,8 @@ namespace Obbera.Modul.Obbera330
 
         protected virtual Obbera330General CreateDevice(Config config)
         {
-            Obbera330Connection communication = (Obbera330Connection)Convert.ToInt32(config.getValue("Obbera330.Connection", "0"));
+            // The configuration (013) stores the connection's name, older settings its number.
+            Obbera330Connection communication = (Obbera330Connection)Enum.Parse(typeof(Obbera330Connection), config.getValue("Obbera330.Connection", "0"), true);
             if (!HasBluetoothAndIrDA() && (communication == Obbera330Connection.Bluetooth || communication == Obbera330Connection.IrDA))
                 communication = Obbera330Connection.USB;
             return FactoryObbera330.CreateInstance(m_programType, communication, config.LogCommunication, 0);

@@ -79,6 +79,9 @@ namespace Obbera.Tests
       Config config = new Config(database);
       config.setValueMachine("UsageCount", "1");
       config.IsObbera330_380_Allowed = true;
+      // The connections as the configuration stores them.
+      config.setValue("Obbera330.Connection", "USB");
+      config.setValue("Obbera320.Connection", "USB");
       MainWindow window = new MainWindow(database, programType, Program.DEFAULT_USER_RIGHTS);
       window.Show();
       m_windows.Add(window);
