@@ -137,8 +137,11 @@ namespace Obbera.Tests
     public void SensorsCutOffAndO2ReferenceAreSentOnReady()
     {
       MainWindow window = Connected(Obbera330, ProgramType.Connect, CONFIGURE_330);
+      // Back on the page, its values are read again: no change, no second row of a sensor.
+      Page(window, "Memory");
       TTextBox[] boxes = All<TTextBox>(Page(window, "Sensors").TabPage).ToArray();
       Assert.Equal(new[] { "5", "3.00", "4000", "1000" }, boxes.Select(b => b.Text));
+      Assert.False(All<TButtonX>(window.ModulPanel).Single(b => b.Text == "Ready").Enabled);
       Assert.True(boxes.All(b => b.Enabled));
       Edit(boxes[1], "4.5");
       Edit(boxes[2], "4500");

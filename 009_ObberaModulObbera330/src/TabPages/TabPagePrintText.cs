@@ -157,9 +157,9 @@ namespace Obbera.Modul.Obbera330.TabPages
 						m_entryPrint.AddLineText(Localize.GetText(m_rm, "Label.Footer.Text"), lineNumber.ToString(), 200, 24);
 					}
 				}
+				// The texts read are no change: the handler is attached after filling, once.
+				m_entryPrint.TextChanged -= new System.EventHandler(OnTextChanged);
 				m_entryPrint.Fill(fl);
-				// This handler is added again on every read, so after several reads one edit
-				// raises OnValuesChanged several times.
 				m_entryPrint.TextChanged += new System.EventHandler(OnTextChanged);
 
 				m_buttonOwner.Show();

@@ -220,22 +220,7 @@ namespace Obbera.Modul.Obbera330.TabPages
 					m_infoClock.Hide();
 
 					//remove sensor data
-					if (m_sensors != null)
-					{
-						// The sensor controls are created per connection, so they are removed and
-						// the arrays cleared; GetActualSensorValues builds them again.
-						for (int i = 0; i < m_sensors.Length; i++)
-						{
-							this.TabPage.Controls.Remove(m_labelSensors[i]);
-							this.TabPage.Controls.Remove(m_textSensors[i]);
-							this.TabPage.Controls.Remove(m_labelSensorsRange[i]);
-						}
-
-						m_labelSensors = null;
-						m_textSensors = null;
-						m_labelSensorsRange = null;
-						m_sensors = null;
-					}
+					RemoveSensorRows();
 				}
 				else if (this.Selected)
 				{
@@ -249,8 +234,30 @@ namespace Obbera.Modul.Obbera330.TabPages
 		// local helper methods
 		//***********************
 
+		private void RemoveSensorRows()
+		{
+			if (m_sensors != null)
+			{
+				// The sensor controls are created per reading, so they are removed and the arrays
+				// cleared; GetActualSensorValues builds them again.
+				for (int i = 0; i < m_sensors.Length; i++)
+				{
+					this.TabPage.Controls.Remove(m_labelSensors[i]);
+					this.TabPage.Controls.Remove(m_textSensors[i]);
+					this.TabPage.Controls.Remove(m_labelSensorsRange[i]);
+				}
+
+				m_labelSensors = null;
+				m_textSensors = null;
+				m_labelSensorsRange = null;
+				m_sensors = null;
+			}
+		}
+
 		private void GetActualSensorValues()
 		{
+			RemoveSensorRows();
+
 			m_labelO2Ref.Show();
 
 			m_infoClock.Show();
@@ -446,7 +453,9 @@ namespace Obbera.Modul.Obbera330.TabPages
 					m_textSensors[i].Masked = TTextBox.Mask.Float;
 					m_textSensors[i].TextChanged += new System.EventHandler(OnValueChanged);
 					m_textSensors[i].KeyPress += new System.Windows.Forms.KeyPressEventHandler(OnKeyPressed);
+					m_bIsLoading = true;
 					m_textSensors[i].Text = m_sensors[i].fActual.ToString("F0");
+					m_bIsLoading = false;
 					this.TabPage.Controls.Add(m_textSensors[i]);
 					// Every field shares the same Left and Width, so the last one sets the column
 					// for the range labels.
@@ -586,8 +595,7 @@ namespace Obbera.Modul.Obbera330.TabPages
 
 		private void OnSelectedTabChanged(object sender, Infragistics.Win.UltraWinTabControl.SelectedTabChangedEventArgs e)
 		{
-			// The sensor rows are added again on every tab selection without removing the old
-			// ones.
+			// The sensor rows are read again on every selection of the tab.
 			if (e.Tab == this && m_bConnected)
 			{
 				GetActualSensorValues();
