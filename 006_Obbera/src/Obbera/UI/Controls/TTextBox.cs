@@ -18,6 +18,7 @@ namespace Obbera.UI.Controls
     }
 
     private string m_strError = string.Empty;
+    private ToolTip m_toolTip;
 
     public Mask Masked { get; set; }
 
@@ -46,7 +47,9 @@ namespace Obbera.UI.Controls
       {
         m_strError = value ?? string.Empty;
         BackColor = m_strError.Length > 0 ? System.Drawing.Color.MistyRose : System.Drawing.SystemColors.Window;
-        new ToolTip().SetToolTip(this, m_strError);
+        if (null == m_toolTip)
+          m_toolTip = new ToolTip();
+        m_toolTip.SetToolTip(this, m_strError);
       }
     }
 
