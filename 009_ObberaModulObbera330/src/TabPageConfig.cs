@@ -52,11 +52,14 @@ namespace Obbera.Modul.Obbera330
         /// </summary>
         protected bool CheckForPassword(ResourceManager rm)
         {
-            using (PasswordDialog dialog = new PasswordDialog(rm))
+            using (BrateVan.SimpleEntry dialog = new BrateVan.SimpleEntry())
             {
+                dialog.Text = Localize.GetText(rm, "Dialog.Password.Text");
+                dialog.TextLabel = Localize.GetText(rm, "Label.Password.Text");
+                dialog.PasswordChar = '*';
                 if (dialog.ShowDialog() != DialogResult.OK)
                     return false;
-                if (dialog.Password == Device.Password)
+                if (dialog.TextEntry == Device.Password)
                     return true;
             }
             Error.showError(rm, 21033);

@@ -59,6 +59,15 @@ namespace BrateVan
         }
 
         /// <summary>
+        /// the character shown for each one entered (a password); '\0': the text itself
+        /// </summary>
+        public char PasswordChar
+        {
+            get { return m_textBox.PasswordChar; }
+            set { m_textBox.PasswordChar = value; }
+        }
+
+        /// <summary>
         /// the text the user entered
         /// </summary>
         public string TextEntry

@@ -2,10 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using BrateVan;
 using DalmeRex;
 using Infragistics.Win.UltraWinTabControl;
 using Obbera.Base;
-using Obbera.Modul.Obbera330;
 using Obbera.UI.Controls;
 using Xunit;
 using static Obbera.Tests.TestEnvironment;
@@ -158,11 +158,11 @@ namespace Obbera.Tests
       MainWindow window = Connected(Obbera330, ProgramType.Connect, CONFIGURE_330);
       TTextBox no2 = All<TTextBox>(Page(window, "Sensors").TabPage).First();
       Edit(no2, "8");
-      ReportTests.WhenShown(f => f is PasswordDialog, f => { ((PasswordDialog)f).Password = "1234"; f.AcceptButton.PerformClick(); });
+      ReportTests.WhenShown(f => f is SimpleEntry, f => { ((SimpleEntry)f).TextEntry = "1234"; f.AcceptButton.PerformClick(); });
       Click(window.ModulPanel, "Ready");
       Assert.Contains("no2add=5\n", State());
       Assert.Equal(new[] { "The password is wrong. The NO2 addition has not been changed.", "Some settings could not be sent to the instrument. The page shown says which." }, m_env.Messages);
-      ReportTests.WhenShown(f => f is PasswordDialog, f => f.AcceptButton.PerformClick());
+      ReportTests.WhenShown(f => f is SimpleEntry, f => f.AcceptButton.PerformClick());
       Click(window.ModulPanel, "Ready");
       Assert.Contains("no2add=8\n", State());
     }
