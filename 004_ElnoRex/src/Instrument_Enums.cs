@@ -328,6 +328,7 @@ namespace ElnoRex
 		Obbera330_2010 = T330_2010,
 		Obbera320 = T320,
 		Obbera330 = T330,
+		Obbera330Modular = 1841,
 		Obbera350M = T350_M,
 		Obbera350Plus = 1819,
 		Obbera350_8 = 1820,
@@ -717,14 +718,14 @@ namespace ElnoRex
 		BG = 26,
 
 		// Names that other parts use; those that mean a member above share its value.
-		BE = 27,
+		BE = B,
 		CHN = 28,
-		DE = 29,
-		Default = 30,
-		FR = 31,
-		France = 32,
+		DE = D,
+		Default = Unknown,
+		FR = F,
+		France = F,
 		GBR = GB,
-		Switzerland = 33,
+		Switzerland = CH,
 		UNKNOWN = Unknown
 	}
 
