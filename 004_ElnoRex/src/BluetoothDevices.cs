@@ -98,6 +98,22 @@ namespace ElnoRex
 		obbera_330 = obbera330 | obbera335 | obbera340,
 		/// <summary> obbera350 Cool (the 350's 310 variant). </summary>
 		obbera310 = 1 << 10,
+
+		/// <summary> The names BTManager uses. </summary>
+		Obbera_330 = obbera330,
+		Obbera_335 = obbera335,
+		Obbera_340 = obbera340,
+		Obbera_350_2010_CU = obbera350_2010_CU,
+		Obbera_350_2010_MB = obbera350_2010_MB,
+		Obbera_350_2001 = obbera350,
+		Obbera_324 = obbera324,
+		Obbera_320 = obbera320,
+
+		/// <summary> The names the 2010 family's connection uses; obbera 310 (the 350 Cool's radio). </summary>
+		Obbera330 = obbera330,
+		Obbera320 = obbera320,
+		Obbera350 = obbera350,
+		Obbera310 = obbera310,
 	}
 
 	/// <summary>

@@ -302,6 +302,14 @@ static int run_command(istate *s, channel *c, const unsigned char *cmd, int leng
         return -1;
     if (strcmp(model, "312") == 0)
         status = sim312_command(s, cmd, length, &data, &raw, &changed);
+    else if (strcmp(model, "320") == 0 || strcmp(model, "330-2010") == 0)
+    {
+        /* the 2010 family over Bluetooth: only the probe for the ident is answered here (their
+           commands go through their native libraries): the type (0x40: 320, 'K': 330-2010), 1 */
+        status = cmd[0] != 0x42;
+        sb_u8(&data, model[1] == '2' ? 0x40 : 'K');
+        sb_u8(&data, 1);
+    }
     else
         status = sim330_command(s, model, cmd, length, &data, &changed);
     if (changed)
@@ -337,8 +345,7 @@ int obbera_sim_transact(const char *name, const char *models, const char *serial
     /* the acknowledgement of an answer block: the next block */
     if (length == 3 && request[0] == BLOCK_ACK && c->answer.length > 0)
     {
-        int block = request[1] | (request[2] << 8);
-        if (block + 1 == c->next_block && c->next_block * MAX_BLOCK < c->answer.length)
+        if (request[2] == ((c->next_block - 1) & 0xff) && c->next_block * MAX_BLOCK < c->answer.length)
         {
             if (put_answer_block(c, &out, c->next_block, 0))
                 c->answer.length = 0;
@@ -362,7 +369,7 @@ int obbera_sim_transact(const char *name, const char *models, const char *serial
             {
                 if (!(f[4] & FLAG_NO_ACK))
                 {
-                    unsigned char ack[3] = { BLOCK_ACK, f[1], f[2] };
+                    unsigned char ack[3] = { BLOCK_ACK, 0x80, f[1] };
                     sb_put(&out, ack, 3);
                 }
                 continue;

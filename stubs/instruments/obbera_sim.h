@@ -2,13 +2,14 @@
    instrument that reads the frames of the program's ObberaProtokoll (004) and answers every
    command that the drivers (014 Obbera330, 005 Obbera312) send, from the instrument's state
    file (stubs/native/instrument_state.h). Every transport stand-in hands its bytes here:
-   ftd2xx.c (USB), kernel32.c (serial ports), ws2_32.c (IrDA); a Bluetooth stand-in can too.
+   ftd2xx.c (USB), kernel32.c (serial ports), ws2_32.c (IrDA), and the simulated radio of
+   stubs/wcl (Bluetooth RFCOMM), which also reaches a 320 or 330-2010 for the probe of its ident.
 
    Framing (as ObberaProtokoll.cs): frame = 12 | block number (3 bytes LE) | flags (bit 0: last
    block, bit 1: no acknowledgements) | n | n payload bytes | CRC-16/MCRF4XX LE. A reply's
    payload starts with the firmware version (2 bytes LE), the opcode answered and a status
    (0: done, 1: refused). Long messages travel in blocks of 255 bytes; unless the request said
-   "no acknowledgements", each block but the last waits for the 3 bytes 06 lo hi. */
+   "no acknowledgements", each block but the last waits for the 3 bytes 06 80 nn (nn: the block number's low byte). */
 #ifndef OBBERA_SIM_H
 #define OBBERA_SIM_H
 

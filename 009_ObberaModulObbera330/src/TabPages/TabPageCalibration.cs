@@ -10,6 +10,7 @@ using ElnoRex.Obbera330General;
 using Obbera.Modul.Instrument;
 using BrateVan;
 using BrateVan.Printing;
+using BrateVan.iTextSharpProducer;
 using Obbera.UI.Controls;
 using System.Data;
 using Infragistics.Documents.Reports.Report;
@@ -391,6 +392,9 @@ namespace Obbera.Modul.Obbera330.TabPages
 		{
 			System.Drawing.Printing.PrintDocument doc = new System.Drawing.Printing.PrintDocument();
 			doc.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.PrintPage);
+			// Mono's printer graphics (Unix) take a text's coordinates as points: at 72 dpi a pixel is a point.
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				doc.DefaultPageSettings.PrinterResolution = new System.Drawing.Printing.PrinterResolution { Kind = System.Drawing.Printing.PrinterResolutionKind.Custom, X = 72, Y = 72 };
 
 			System.Windows.Forms.PrintDialog dialog = new System.Windows.Forms.PrintDialog();
 			dialog.Document = doc;

@@ -12,6 +12,7 @@ namespace Infragistics.Win.UltraWinTabControl
     private readonly UltraTabsCollection m_tabs;
     private readonly List<Control> m_sharedControls = new List<Control>();
     private UltraTab m_previousTab;
+    private readonly Appearance m_clientAreaAppearance = new Appearance();
 
     public event SelectedTabChangedEventHandler SelectedTabChanged;
 
@@ -28,7 +29,13 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public int InterTabSpacing { get; set; }
 
-    public bool UseOsThemes { get; set; }
+    public DefaultableBoolean UseOsThemes { get; set; }
+
+    // The colour of the pages' client area (applied to the pages when set).
+    public Appearance ClientAreaAppearance
+    {
+      get { return m_clientAreaAppearance; }
+    }
 
     // Where the tab row stands, how its texts run and the size of a page: kept; the WinForms
     // control keeps its row on top.
@@ -78,6 +85,11 @@ namespace Infragistics.Win.UltraWinTabControl
         same = TabPages[i] == pages[i];
       if (same)
         return;
+      // Mono's tab control reads its old selected index while a page holding the active control
+      // is taken out, so the control itself becomes the active one first.
+      ContainerControl container = GetContainerControl() as ContainerControl;
+      if (null != container && null != container.ActiveControl && Contains(container.ActiveControl))
+        container.ActiveControl = this;
       TabPages.Clear();
       TabPages.AddRange(pages.ToArray());
       if (null != selected && selected.Visible)
@@ -90,6 +102,8 @@ namespace Infragistics.Win.UltraWinTabControl
       TabPage page = base.SelectedTab;
       if (null == page)
         return;
+      if (!m_clientAreaAppearance.BackColor.IsEmpty)
+        page.BackColor = m_clientAreaAppearance.BackColor;
       foreach (Control control in m_sharedControls)
         page.Controls.Add(control);
     }

@@ -4,8 +4,8 @@ using System.Windows.Forms;
 namespace Obbera.UI.Controls
 {
   /// <summary>
-  /// The calibration factors of a sensor (percent, 100 = no change) as points joined by a line,
-  /// one after another from the left, against the 100 % line.
+  /// The calibration factors of a sensor (in %, 100: no correction) as a line over the
+  /// calibrations, with the 100 % line dashed.
   /// </summary>
   public class CalibrationGraph : Control
   {
@@ -13,9 +13,8 @@ namespace Obbera.UI.Controls
 
     public CalibrationGraph()
     {
-      SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer |
-               ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
       BackColor = Color.White;
+      SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
     }
 
     public float[] Factors
@@ -31,26 +30,29 @@ namespace Obbera.UI.Controls
     protected override void OnPaint(PaintEventArgs e)
     {
       base.OnPaint(e);
-      Rectangle area = new Rectangle(10, 10, Width - 20, Height - 20);
-      e.Graphics.DrawRectangle(Pens.Gray, area);
-      // the scale reaches the largest deviation from 100 %, at least 10 %
-      float fRange = 10f;
-      foreach (float fFactor in m_factors)
-        fRange = System.Math.Max(fRange, System.Math.Abs(fFactor - 100f));
-      float fMiddle = area.Top + area.Height / 2f;
-      e.Graphics.DrawLine(Pens.LightGray, area.Left, fMiddle, area.Right, fMiddle);
+      Graphics g = e.Graphics;
+      g.DrawRectangle(Pens.Gray, 0, 0, Width - 1, Height - 1);
+      // The scale takes in 100 % and every factor, with a margin of 5 %.
+      float fMin = 95f, fMax = 105f;
+      foreach (float f in m_factors)
+      {
+        fMin = System.Math.Min(fMin, f - 5f);
+        fMax = System.Math.Max(fMax, f + 5f);
+      }
+      float fScale = (Height - 20) / (fMax - fMin);
+      float yNominal = 10 + (fMax - 100f) * fScale;
+      using (Pen dashed = new Pen(Color.Gray) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash })
+        g.DrawLine(dashed, 5, yNominal, Width - 5, yNominal);
       if (m_factors.Length == 0)
         return;
+      float fStep = m_factors.Length > 1 ? (Width - 20f) / (m_factors.Length - 1) : 0f;
       PointF[] points = new PointF[m_factors.Length];
       for (int i = 0; i < m_factors.Length; i++)
-      {
-        float fX = area.Left + area.Width * (i + 1f) / (m_factors.Length + 1f);
-        float fY = fMiddle - (m_factors[i] - 100f) / fRange * (area.Height / 2f);
-        points[i] = new PointF(fX, fY);
-        e.Graphics.FillEllipse(Brushes.Blue, fX - 3, fY - 3, 6, 6);
-      }
+        points[i] = new PointF(10 + i * fStep, 10 + (fMax - m_factors[i]) * fScale);
       if (points.Length > 1)
-        e.Graphics.DrawLines(Pens.Blue, points);
+        g.DrawLines(Pens.Blue, points);
+      foreach (PointF p in points)
+        g.FillEllipse(Brushes.Blue, p.X - 3, p.Y - 3, 6, 6);
     }
   }
 }
