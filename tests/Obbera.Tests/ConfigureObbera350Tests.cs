@@ -281,5 +281,16 @@ namespace Obbera.Tests
       Assert.Same(display, tabs.SelectedTab);
       Assert.Contains("[view:3]\nident=2306", Ini);
     }
+
+    [Fact]
+    public void Pages_OfAnInstrumentWithoutPollutantBoxes_OnlyDiagnostics()
+    {
+      m_modul.Device = new ElnoRex.Obbera350_2010.TestFakeObbera350_2010(new DalmeRex.Obbera350Connection(), false);
+      m_modul.Activate(m_panel, m_env.OpenDatabase());
+      UltraTabControl tabs = (UltraTabControl)m_panel.Controls["TabControlDevice"];
+      Assert.True(tabs.Visible);
+      Assert.Equal(new[] { "Diagnostics" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+      Assert.Equal(2, TestEnvironment.All<TDataList>(tabs).Single().Items.Count);
+    }
   }
 }
