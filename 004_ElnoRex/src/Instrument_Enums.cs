@@ -337,7 +337,7 @@ namespace ElnoRex
 		Other = ANALOG,
 		Oxy1 = 1823,
 		ST350HH = T350_2010_MB,
-		ST355 = 1825,
+		ST355 = T355,
 		ST805 = ANALOG,
 		SmallBox = T300_2018,
 		SmartDTLog = 1827,
