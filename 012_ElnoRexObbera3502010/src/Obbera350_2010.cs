@@ -427,6 +427,22 @@ namespace ElnoRex.Obbera350_2010
             set { m_dilution.CurrentFactor = value; }
         }
 
+        /// <summary>
+        /// Stores on the selected box its partner boxes: the boxes (CAN ids) measuring before and
+        /// after the catalytic converter.
+        /// </summary>
+        public virtual void SetPartnerBoxes(int iCanIdBefore, int iCanIdAfter)
+        {
+            lock (this)
+            {
+                m_settings.CheckConnection();
+                int hr = DriverObbera350_2010.OBBERA350SPI_SetVorKatBox(m_settings.DeviceID, (byte)iCanIdBefore);
+                Helper2010.HandleError(hr, "SetVorKatBox", this);
+                hr = DriverObbera350_2010.OBBERA350SPI_SetNachKatBox(m_settings.DeviceID, (byte)iCanIdAfter);
+                Helper2010.HandleError(hr, "SetNachKatBox", this);
+            }
+        }
+
         #endregion
 
         #region fuels, smoke numbers

@@ -392,15 +392,15 @@ namespace Obbera.Modul.Obbera350_2010
         }
 
         /// <summary>
-        /// Chooses the partner boxes before and after the catalytic converter; the choice is
-        /// written in the log.
+        /// Chooses the partner boxes before and after the catalytic converter and stores them on
+        /// the chosen box.
         /// </summary>
         private void OnPartnerButtonClick(object sender, EventArgs e)
         {
             SelectPartnerboxDialog dialog = new SelectPartnerboxDialog(m_rm, m_device, (byte)m_messbox.CanID);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                OnLogMessage(Log.LogType.Message, 0, "partner boxes: before " + dialog.CanIdBefore + ", after " + dialog.CanIdAfter);
+                m_device.SetPartnerBoxes(dialog.CanIdBefore, dialog.CanIdAfter);
             }
         }
 

@@ -500,6 +500,19 @@ int32_t OBBERA350SPI_GetDilutionFactorList(uint32_t uDeviceID, void *out, uint32
     return DONE();
 }
 
+/* the partner boxes of the selected box: beforecat= / aftercat= (CAN ids of boxes on the bus) */
+static int32_t set_partner(uint32_t uDeviceID, const char *key, uint8_t bBox)
+{
+    OPEN(uDeviceID);
+    if (find_section(s, "box", "canid", bBox) < 0)
+        return FAIL(R_E_INVALIDARG);
+    put_long(s, c, key, bBox);
+    return save_free(s);
+}
+
+int32_t OBBERA350SPI_SetVorKatBox(uint32_t uDeviceID, uint8_t bBox) { return set_partner(uDeviceID, "beforecat", bBox); }
+int32_t OBBERA350SPI_SetNachKatBox(uint32_t uDeviceID, uint8_t bBox) { return set_partner(uDeviceID, "aftercat", bBox); }
+
 /* ---------------------------------------------------------------- error log */
 
 /* [log] sections: category, section, number, slot, cell, confirmed; the unconfirmed ones answer */

@@ -237,10 +237,9 @@ namespace Obbera.Tests
     }
 
     [Fact]
-    public void DilutionAndPartnerBoxes_ChosenInTheirDialogs()
+    public void Dilution_ChosenInItsDialog_IsOnTheInstrument()
     {
-      UltraTabControl tabs = Open();
-      File.WriteAllText(m_file, Ini.Replace("name=Box A\n", "name=Box A\ndilutions=1,2\n"));
+      Open();
       Answer<DilutionDialog2010>(f =>
       {
         TestEnvironment.All<ComboBox>(f).Single().SelectedItem = 5;
@@ -248,9 +247,13 @@ namespace Obbera.Tests
       });
       ButtonOf(m_panel, "Dilution...").PerformClick();
       Assert.Contains("dilution=5", Ini);
+    }
 
-      string log = null;
-      m_modul.LogMessage += (sender, e) => log = e.Text;
+    [Fact]
+    public void PartnerBoxes_ChosenInTheirDialog_AreStoredOnTheChosenBox()
+    {
+      Open();
+      File.WriteAllText(m_file, Ini.Replace("name=Box A\n", "name=Box A\ndilutions=1,2\n"));
       bool okWithoutCurrentBox = true;
       Answer<SelectPartnerboxDialog>(f =>
       {
@@ -264,7 +267,9 @@ namespace Obbera.Tests
       });
       ButtonOf(m_panel, "Partner boxes...").PerformClick();
       Assert.False(okWithoutCurrentBox);
-      Assert.Equal("partner boxes: before 3, after 2", log);
+      string boxB = Ini.Split(new[] { "[box]\n" }, StringSplitOptions.None)[2];
+      Assert.Contains("beforecat=3", boxB);
+      Assert.Contains("aftercat=2", boxB);
     }
 
     [Fact]
