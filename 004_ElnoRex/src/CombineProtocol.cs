@@ -97,6 +97,48 @@ namespace ElnoRex
 		}
 
 		/// <summary>
+		/// Combines the protocols of two measurements (each channel captioned with its suffix)
+		/// into the protocol of the measurement strNewID: rows of the same time become one row,
+		/// in time order. The new measurement's row gives the start and end time where it has
+		/// them, else the given ones.
+		/// </summary>
+		public void Connect(Database database, string strID1, string strSuffix1, string strID2, string strSuffix2, string strNewID, DateTime startTime, DateTime endTime)
+		{
+			Measurement measurement = new Measurement(database);
+			DataTable table = ReadProtocol(measurement.GetProtocolFileName(strID1), strSuffix1, null);
+			DataTable second = ReadProtocol(measurement.GetProtocolFileName(strID2), strSuffix2, null);
+			int[] targets = new int[second.Columns.Count];
+			for(int i = 1; i < second.Columns.Count; i++)
+			{
+				targets[i] = table.Columns.Count;
+				table.Columns.Add("Column" + targets[i], typeof(string)).Caption = second.Columns[i].Caption;
+			}
+			foreach(DataRow row in second.Rows)
+			{
+				DataRow target = null;
+				foreach(DataRow existing in table.Rows)
+				{
+					if((DateTime)existing[0] == (DateTime)row[0])
+					{
+						target = existing;
+						break;
+					}
+				}
+				if(target == null)
+				{
+					target = table.NewRow();
+					target[0] = row[0];
+					table.Rows.Add(target);
+				}
+				for(int i = 1; i < second.Columns.Count; i++)
+				{
+					target[targets[i]] = row[i];
+				}
+			}
+			WriteProtocol(database, table, measurement.GetProtocolFileName(strNewID), strNewID, true);
+		}
+
+		/// <summary>
 		/// Writes the table (as \see ReadProtocol gives it) as the protocol of the measurement:
 		/// one channel a column, its caption split into unit and name again; an empty value
 		/// becomes "-". The start and end time are those of the measurement's row, or else those

@@ -13,7 +13,6 @@ using ElnoRex;
 using ElnoRex.Obbera330;
 using ElnoRex.Obbera350;
 using ElnoRex.Obbera350_2010;
-using Obbera.Modul.Base;
 using Obbera.UI;
 using Obbera.UI.Controls;
 using Obbera.UI.Errors;

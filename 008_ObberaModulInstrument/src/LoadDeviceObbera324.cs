@@ -12,7 +12,6 @@ namespace Obbera.Modul.Instrument
     using DalmeRex;
     using ElnoRex;
     using ElnoRex.Obbera350_2010;
-    using Obbera.UI.Wizard;
 
     /// <summary>
     /// Load-device module for the 324, shown only for the Basic program type.
@@ -97,7 +96,7 @@ namespace Obbera.Modul.Instrument
 
         protected override void OnButtonConfigureInstrumentClicked(object sender, System.EventArgs e)
         {
-            this.OnLinkModul(Obbera.Modul.Instrument.ModulIndex.ConfigureObbera324);
+            this.OnLinkModul(ModulIndex.ConfigureObbera324);
         }
 
         protected override bool IsActivateButtonVisible

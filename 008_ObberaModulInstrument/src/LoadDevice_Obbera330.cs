@@ -14,7 +14,6 @@ namespace Obbera.Modul.Instrument
     using ElnoRex;
     using ElnoRex.Obbera330General;
     using ElnoRex.Obbera330Factory;
-    using Obbera.UI.Wizard;
     using Obbera.Base.Log;
 
     /// <summary>
@@ -60,7 +59,7 @@ namespace Obbera.Modul.Instrument
 
         protected override void OnButtonConfigureInstrumentClicked(object sender, System.EventArgs e)
         {
-            this.OnLinkModul(Obbera.Modul.Instrument.ModulIndex.ConfigureObbera330);
+            this.OnLinkModul(ModulIndex.ConfigureObbera330);
         }
 
         # region "Show parent Modul"
@@ -294,7 +293,7 @@ namespace Obbera.Modul.Instrument
 
         protected override void OnButtonConfigureInstrumentClicked(object sender, System.EventArgs e)
         {
-            this.OnLinkModul(Obbera.Modul.Instrument.ModulIndex.ConfigureObbera300_2018);
+            this.OnLinkModul(ModulIndex.ConfigureObbera300_2018);
         }
 
         public override int Activate(Panel panel, Database database)

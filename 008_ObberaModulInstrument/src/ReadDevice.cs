@@ -17,13 +17,15 @@ using Obbera.UI.Controls;
 using Obbera.UI.Errors;
 using ElnoRex;
 using ElnoRex.Obbera312;
-using ElnoRex.Obbera330_2010;
 using ElnoRex.Obbera350;
 using ElnoRex.UnitConversion;
 using Obbera.UI.Forms;
 
 namespace Obbera.Modul.Instrument
 {
+	using Customer = DalmeRex.Customer;
+	using HeatingSystem = DalmeRex.HeatingSystem;
+
 	/// <summary>
 	/// implements instrument dependent "read" modules
 	/// </summary>
@@ -1405,11 +1407,10 @@ namespace Obbera.Modul.Instrument
 
 				// Owner's address is always the same as the system address	in this case!!!
 				fieldsSystem.AddField("OwnerAddress", GetOwnerAddressValue(m_device.DeviceType, this.m_programType));
-				fieldsSystem.SetField("SystemID", strSystemIDShown);
+				fieldsSystem.SetField("SystemIDShown", strSystemIDShown);
 				fieldsSystem.SetField("CustomerID", strCustomerId);
 				
-				// Insert is expected to replace SystemID in fieldsSystem with the generated key.
-				// The value set just above is only the shown ID.
+				// Insert writes the generated key into SystemID in fieldsSystem.
 				system.Insert(fieldsSystem);
 				// uses new genertated SystemID from m_database
 				strSystemIdTarget = fieldsSystem.GetField("SystemID");

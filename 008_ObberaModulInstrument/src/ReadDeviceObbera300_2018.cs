@@ -12,6 +12,9 @@ using Obbera.UI.Errors;
 
 namespace Obbera.Modul.Instrument
 {
+    using Customer = DalmeRex.Customer;
+    using HeatingSystem = DalmeRex.HeatingSystem;
+
     /// <summary>
     /// Reads the 300 2018 instrument. In EasyHeat it gives new folders and locations on the device
     /// fresh customer and system IDs and writes those IDs back to the device.

@@ -146,3 +146,17 @@ INSERT INTO Refrigerants (Name) VALUES ('R22');
 INSERT INTO Refrigerants (Name) VALUES ('R32');
 INSERT INTO Refrigerants (Name) VALUES ('R290');
 INSERT INTO Refrigerants (Name) VALUES ('R744');
+
+-- refrigerant bookings of the systems (Type 3: a refill read from an instrument)
+CREATE TABLE RefrigerantStock (
+  EntryID TEXT NOT NULL PRIMARY KEY,
+  SystemID TEXT,
+  ExecutionDate TEXT,
+  Refrigerant TEXT,
+  Amount TEXT,
+  Recipient TEXT,
+  ShortName TEXT,
+  BookingDate TEXT,
+  Type INTEGER,
+  LastChange DATETIME
+);

@@ -350,6 +350,20 @@ namespace DalmeRex
       set { setValue("Connection350", value.Type.ToString()); }
     }
 
+    // Country version of a first-generation 350 (a value of its Country350).
+    public int Country350
+    {
+      get { return Convert.ToInt32(getValue("Country350", "0")); }
+      set { setValue("Country350", value.ToString()); }
+    }
+
+    // Whether the read module offers to switch an instrument to USB mass storage.
+    public bool IsEnablingMSDAllowed
+    {
+      get { return GetBool("IsEnablingMSDAllowed", false); }
+      set { SetBool("IsEnablingMSDAllowed", value); }
+    }
+
     private Obbera350Connection GetConnection350(string strName)
     {
       Obbera350ConnectionType type;

@@ -163,6 +163,52 @@ namespace DalmeRex
       return Count("SELECT COUNT(*) FROM System WHERE CustomerID = @p0 AND Identifier = @p1", customerID, identifier) > 0;
     }
 
+    // The shown ID of the system with that key (empty if there is none).
+    public string GetSystemIDShown(string systemID)
+    {
+      return Value("SELECT SystemIDShown FROM System WHERE SystemID = @p0", systemID);
+    }
+
+    // Whether the customer already has a system with that shown ID.
+    public bool IsSystemIDShownUsedFolder(string customerID, string systemIDShown)
+    {
+      return Count("SELECT COUNT(*) FROM System WHERE CustomerID = @p0 AND SystemIDShown = @p1", customerID, systemIDShown) > 0;
+    }
+
+    // Whether the customer with that shown ID has a system with that shown ID.
+    public bool IsSystemIDShownFolderIDShownUsed(string customerIDShown, string systemIDShown)
+    {
+      return Count("SELECT COUNT(*) FROM System, Customer WHERE System.CustomerID = Customer.CustomerID AND Customer.CustomerIDShown = @p0 AND System.SystemIDShown = @p1",
+        customerIDShown, systemIDShown) > 0;
+    }
+
+    // Whether any system has that identifier.
+    public bool IsSystemIdentifierUsed(string identifier)
+    {
+      return Count("SELECT COUNT(*) FROM System WHERE Identifier = @p0", identifier) > 0;
+    }
+
+    // The key of the system with that shown ID (empty if there is none).
+    public string GetSystemIDFromShownID(string systemIDShown)
+    {
+      return Value("SELECT SystemID FROM System WHERE SystemIDShown = @p0", systemIDShown);
+    }
+
+    // The key of the customer's system with that shown ID (empty if there is none).
+    public string GetSystemIDCustomerIDSystemIDShown(string customerID, string systemIDShown)
+    {
+      return Value("SELECT SystemID FROM System WHERE CustomerID = @p0 AND SystemIDShown = @p1", customerID, systemIDShown);
+    }
+
+    private string Value(string sql, params object[] values)
+    {
+      using (DbCommand command = m_database.CreateCommand(sql, values))
+      {
+        object value = command.ExecuteScalar();
+        return (null == value || value is DBNull) ? string.Empty : Convert.ToString(value);
+      }
+    }
+
     public void Delete(string systemID)
     {
       m_database.Delete("System", "SystemID", systemID);

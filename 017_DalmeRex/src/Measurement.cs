@@ -98,6 +98,25 @@ namespace DalmeRex
       return true;
     }
 
+    public bool UpdateType(string measurementID, string type)
+    {
+      using (DbCommand command = m_database.CreateCommand("UPDATE Measurement SET Type = @p0 WHERE MeasurementID = @p1", type, measurementID))
+        return command.ExecuteNonQuery() > 0;
+    }
+
+    // The measurement with its system's and customer's columns (empty list if there is none).
+    public FieldList GetDetailsData(string measurementID)
+    {
+      using (DbCommand command = m_database.CreateCommand("SELECT Customer.*, System.*, Measurement.* FROM Measurement, System, Customer "
+        + "WHERE Measurement.SystemID = System.SystemID AND System.CustomerID = Customer.CustomerID AND Measurement.MeasurementID = @p0", measurementID))
+      using (DbDataReader reader = command.ExecuteReader())
+      {
+        if (reader.Read())
+          return m_database.FillFromDataReader(reader, false);
+      }
+      return new FieldList();
+    }
+
     public string GetFormularID(string measurementID)
     {
       using (DbCommand command = m_database.CreateCommand("SELECT FormularID FROM Measurement WHERE MeasurementID = @p0", measurementID))
