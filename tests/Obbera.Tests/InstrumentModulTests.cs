@@ -6,6 +6,7 @@ using DalmeRex;
 using Obbera.Base;
 using Obbera.Modul.Instrument;
 using Obbera.UI.Controls;
+using Obbera.UI.Forms;
 using Xunit;
 using static Obbera.Tests.TestEnvironment;
 
@@ -77,6 +78,27 @@ namespace Obbera.Tests
       All<TButtonX>(m_window.ModulPanel).Single(b => b.Text == text).PerformClick();
     }
 
+    private const string Places = "[folder]\nid=1\nname=MILLER\n[place]\nfolder=1\nid=1\nname=BOILER\n" +
+      "[protocol]\nfolder=1\nplace=1\nid=1\nstart=2024-03-01 10:00:00\nchannels=2305/140/-1\nvalues=3.5;3.6\n";
+
+    // Each read module lists the stored protocol of its instrument and reads it into the
+    // database, under the customer and system of its location.
+    [Theory]
+    [InlineData("[device]\nmodel=330\nserial=12345\nfirmware=1.31\ntype=2\n[location]\nname=BOILER\ncustomer=MILLER\n" +
+      "[protocol]\nlocation=BOILER\nstart=2024-03-01 10:00:00\ninterval=2000\ntype=0\nch1=0x0100,1,255,T flue,°C\nr1=120.5\n", 3304, "NONAME|BOILER")]
+    [InlineData("[device]\nmodel=320\nserial=32000001\nfirmware=1.11\n" + Places, 3160, "MILLER|BOILER")]
+    [InlineData("[device]\nmodel=324\nserial=32400001\n" + Places, 3240, "MILLER|BOILER")]
+    [InlineData("[device]\nmodel=300-2018\nserial=30000001\nfirmware=1.20\n" + Places, 3040, "-|BOILER")]
+    public void ReadModulReadsTheProtocolOfItsInstrument(string state, int modulIndex, string customerSystem)
+    {
+      Instrument("t.ini", state);
+      Database database = Start(ProgramType.EasyHeat, modulIndex);
+      WaitForList(1);
+      ReadChecked(0);
+      Assert.Equal(customerSystem, Query(database, "SELECT Customer.LastName, System.SystemIDShown FROM Measurement, System, Customer WHERE Measurement.SystemID = System.SystemID AND System.CustomerID = Customer.CustomerID").Single());
+      Assert.True(File.Exists(Path.Combine(m_env.Folder, "M00000001.XML")));
+    }
+
     [Fact]
     public void ReadSelectedStoresTheProtocolsUnderTheLocationsCustomersAndSystems()
     {
@@ -91,6 +113,99 @@ namespace Obbera.Tests
       Assert.True(WaitFor(() => List().Items.Cast<ListViewItem>().All(i => i.SubItems[16].Text == "Read"), 10000));
       Assert.Equal(new[] { "MILLER|BOILER", "SMITH|HEATER" },
         Query(database, "SELECT Customer.CustomerIDShown, System.SystemIDShown FROM Measurement, System, Customer WHERE Measurement.SystemID = System.SystemID AND System.CustomerID = Customer.CustomerID ORDER BY Measurement.MeasurementID"));
+    }
+
+    private void WaitForList(int count)
+    {
+      Assert.True(WaitFor(() => List().Visible && List().Items.Count == count, 10000), All<TInfoBox>(m_window.ModulPanel).First().Text);
+    }
+
+    private void ReadChecked(params int[] rows)
+    {
+      foreach (int row in rows)
+        List().Items[row].Checked = true;
+      Click("Read selected");
+      Assert.True(WaitFor(() => rows.All(r => List().Items[r].SubItems[16].Text == "Read"), 10000), string.Join(";", m_env.Messages) + "/" + string.Join(";", List().Items.Cast<ListViewItem>().Select(i => i.SubItems[16].Text)));
+    }
+
+    // A location whose data differ from the stored system: the update question, and Yes writes
+    // the instrument's data into the system and its customer.
+    [Fact]
+    public void ReadAsksToUpdateAStoredSystemWhoseLocationDataDiffer()
+    {
+      Instrument("t330.ini", T330_2010);
+      Database database = m_env.OpenDatabase();
+      FieldList customer = new FieldList();
+      customer.AddField("CustomerIDShown", "MILLER");
+      customer.AddField("LastName", "MILLER");
+      customer.AddField("City", "Old Town");
+      Assert.Equal(DatabaseError.NoError, new Customer(database).Insert(ProgramType.EasyHeat, customer));
+      FieldList system = new FieldList();
+      system.AddField("CustomerID", customer.GetField("CustomerID"));
+      system.AddField("SystemIDShown", "BOILER");
+      system.AddField("City", "Old Town");
+      system.AddField("OwnerAddress", "1");
+      Assert.Equal(DatabaseError.NoError, new DalmeRex.HeatingSystem(database).Insert(system));
+      Start(ProgramType.EasyHeat, 3304);
+      WaitForList(2);
+      ReadChecked(0);
+      Assert.Contains(m_env.Messages, m => m.Contains("\"MILLER/BOILER\""));
+      Assert.Equal("Town|Town|" + system.GetField("SystemID"), Query(database, "SELECT System.City, Customer.City, Measurement.SystemID FROM Measurement, System, Customer WHERE Measurement.SystemID = System.SystemID AND System.CustomerID = Customer.CustomerID").Single());
+    }
+
+    // Save as location: every checked protocol goes to the system chosen in the dialog.
+    [Fact]
+    public void SaveAsLocationReadsTheCheckedProtocolsIntoTheChosenSystem()
+    {
+      Instrument("t330.ini", T330_2010);
+      Database database = m_env.OpenDatabase();
+      FieldList customer = new FieldList();
+      customer.AddField("LastName", "Brown");
+      new Customer(database).Insert(ProgramType.EasyHeat, customer);
+      FieldList system = new FieldList();
+      system.AddField("CustomerID", customer.GetField("CustomerID"));
+      system.AddField("SystemIDShown", "77");
+      new DalmeRex.HeatingSystem(database).Insert(system);
+      Start(ProgramType.EasyHeat, 3304);
+      WaitForList(2);
+      List().Items[0].Checked = List().Items[1].Checked = true;
+      using (Timer timer = new Timer { Interval = 50 })
+      {
+        timer.Tick += (sender, e) =>
+        {
+          SearchLocationDialog dialog = Application.OpenForms.OfType<SearchLocationDialog>().FirstOrDefault();
+          if (null == dialog)
+            return;
+          timer.Stop();
+          All<TDataList>(dialog).Single().Items[0].Selected = true;
+          All<TButtonX>(dialog).Single(b => b.Text == "OK").PerformClick();
+        };
+        timer.Start();
+        Click("Save as location");
+      }
+      Assert.True(WaitFor(() => List().Items.Cast<ListViewItem>().All(i => i.SubItems[16].Text == "Read"), 10000));
+      Assert.Equal(new[] { system.GetField("SystemID"), system.GetField("SystemID") }, Query(database, "SELECT SystemID FROM Measurement"));
+      Assert.Single(Query(database, "SELECT * FROM System"));
+    }
+
+    // Delete removes the checked protocol from the instrument; View measurement links to the
+    // measurement module, which this build does not hold.
+    [Fact]
+    public void DeleteRemovesTheProtocolFromTheInstrumentAndViewLinksToTheMeasurement()
+    {
+      Instrument("t330.ini", T330_2010);
+      Start(ProgramType.EasyHeat, 3304);
+      WaitForList(2);
+      ReadChecked(1);
+      List().Items[1].Selected = true;
+      Application.DoEvents();
+      Click("View measurement");
+      Assert.True(WaitFor(() => m_env.Messages.Any(m => m.Contains("142")), 2000));
+      List().Items[1].Checked = true;
+      Click("Delete");
+      Assert.DoesNotContain("start=2024-03-02", State("t330.ini"));
+      Assert.Contains("start=2024-03-01", State("t330.ini"));
+      Assert.Equal("* Deleted *", List().Items[1].SubItems[7].Text);
     }
   }
 }
