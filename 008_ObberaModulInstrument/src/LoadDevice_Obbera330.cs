@@ -164,7 +164,7 @@ namespace Obbera.Modul.Instrument
             // family member uses the base implementation.
             if (this.m_obbera330.Obbera330Family == Obbera330Family.Obbera330)
             {
-                FuelData[] tabFuels = this.m_obbera330.FuelList;
+                FuelData[] tabFuels = this.m_obbera330.FuelList ?? new FuelData[0];
                 string[] tabFuelNames = new string[tabFuels.Length];
 
                 for (int i = 0; i < tabFuels.Length; i++)

@@ -6,6 +6,7 @@ using DalmeRex;
 using Obbera.Base;
 using Obbera.Modul.Instrument;
 using Obbera.UI.Controls;
+using Obbera.UI;
 using Obbera.UI.Forms;
 using Xunit;
 using static Obbera.Tests.TestEnvironment;
@@ -206,6 +207,166 @@ namespace Obbera.Tests
       Assert.DoesNotContain("start=2024-03-02", State("t330.ini"));
       Assert.Contains("start=2024-03-01", State("t330.ini"));
       Assert.Equal("* Deleted *", List().Items[1].SubItems[7].Text);
+    }
+
+    // Customer MILLER with the systems BOILER and ATTIC, customer SMITH with HEATER.
+    private Database StoreSystems(string fuel = "")
+    {
+      Database database = m_env.OpenDatabase();
+      foreach (string customerSystems in new[] { "MILLER,BOILER,ATTIC", "SMITH,HEATER" })
+      {
+        string[] names = customerSystems.Split(',');
+        FieldList customer = new FieldList();
+        customer.AddField("CustomerIDShown", names[0]);
+        customer.AddField("LastName", names[0]);
+        new Customer(database).Insert(ProgramType.EasyHeat, customer);
+        foreach (string name in names.Skip(1))
+        {
+          FieldList system = new FieldList();
+          system.AddField("CustomerID", customer.GetField("CustomerID"));
+          system.AddField("SystemIDShown", name);
+          system.AddField("Identifier", name.ToLower());
+          system.AddField("Street", "Main Street 1");
+          system.AddField("FurnaceFuel", fuel);
+          new DalmeRex.HeatingSystem(database).Insert(system);
+        }
+      }
+      return database;
+    }
+
+    // Searches the systems of the customer ID, checks them all and adds them to the instrument.
+    private void AddLocations(string customerID)
+    {
+      All<TTextBox>(m_window.ModulPanel).First().Text = customerID;
+      Click("Search");
+      foreach (ListViewItem item in List(0).Items)
+        item.Checked = true;
+      Click("Add location");
+    }
+
+    // Each load module: the systems found by the filter go into the instrument, the one it holds
+    // already is changed rather than added.
+    [Theory]
+    [InlineData("model=330-2010\nserial=12345678", ProgramType.EasyHeat, 3303)]
+    [InlineData("model=320\nserial=32000001", ProgramType.EasyHeat, 3161)]
+    [InlineData("model=324\nserial=32400001", ProgramType.Basic, 3181)]
+    [InlineData("model=300-2018\nserial=30000001", ProgramType.EasyHeat, 3041)]
+    public void LoadModulAddsTheFoundSystemsToItsInstrument(string device, ProgramType programType, int modulIndex)
+    {
+      Instrument("t.ini", "[device]\n" + device + "\n[folder]\nid=1\nname=MILLER\n[place]\nfolder=1\nid=1\nname=BOILER\n");
+      StoreSystems();
+      Start(programType, modulIndex);
+      Assert.True(WaitFor(() => List(1).Visible && List(1).Items.Count == 1, 10000), All<TInfoBox>(m_window.ModulPanel).First().Text);
+      AddLocations("MILLER");
+      Assert.Equal(2, List(0).Items.Count);
+      Assert.Empty(m_env.Messages);
+      string state = State("t.ini");
+      Assert.Contains("name=ATTIC", state);
+      Assert.Single(System.Text.RegularExpressions.Regex.Matches(state, "name=BOILER"));
+      Assert.DoesNotContain("HEATER", state);
+      Assert.Equal(2, List(1).Items.Count);
+    }
+
+    private void WaitForDeviceList(int count)
+    {
+      Assert.True(WaitFor(() => List(1).Visible && List(1).Items.Count == count, 10000), All<TInfoBox>(m_window.ModulPanel).First().Text);
+    }
+
+    // Delete location removes the checked location from the instrument.
+    [Fact]
+    public void DeleteLocationRemovesItFromTheInstrument()
+    {
+      Instrument("t330.ini", T330_2010);
+      Start(ProgramType.EasyHeat, 3303);
+      WaitForDeviceList(2);
+      List(1).Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == "HEATER").Checked = true;
+      Click("Delete location");
+      Assert.Single(List(1).Items);
+      Assert.DoesNotContain("name=HEATER", State("t330.ini"));
+      Assert.Contains("name=BOILER", State("t330.ini"));
+    }
+
+    // On the 324, Activate measuring place makes the checked location the active one.
+    [Fact]
+    public void ActivateMeasuringPlaceSetsTheActiveLocationOfThe324()
+    {
+      Instrument("t324.ini", "[device]\nmodel=324\nserial=32400001\n[folder]\nid=1\nname=MILLER\n[place]\nfolder=1\nid=1\nname=BOILER\n[place]\nfolder=1\nid=2\nname=ATTIC\n");
+      Start(ProgramType.Basic, 3181);
+      WaitForDeviceList(2);
+      List(1).Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == "ATTIC").Checked = true;
+      Click("Activate measuring place");
+      Assert.Contains("activeplace=2", State("t324.ini"));
+      Assert.Equal("*", List(1).Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == "ATTIC").SubItems[2].Text);
+    }
+
+    // A fuel the 335 does not know: the fuel chosen from the instrument's list is loaded and, on
+    // Yes, stored in the system.
+    [Fact]
+    public void LoadAsksForAFuelTheInstrumentKnows()
+    {
+      Instrument("t330.ini", "[device]\nmodel=335\nserial=23456\nfirmware=2.04\ntype=4\n[fuel]\nid=2\nname=Natural gas\n[fuel]\nid=3\nname=Oil\n");
+      Database database = StoreSystems("Coal");
+      Start(ProgramType.Professional, 3303);
+      WaitForDeviceList(0);
+      using (Timer timer = new Timer { Interval = 50 })
+      {
+        timer.Tick += (sender, e) =>
+        {
+          SelectFromListDialog dialog = Application.OpenForms.OfType<SelectFromListDialog>().FirstOrDefault();
+          if (null == dialog)
+            return;
+          timer.Stop();
+          All<ListBox>(dialog).Single().SelectedItem = "Oil";
+          All<TButtonX>(dialog).Single(b => b.Text == "OK").PerformClick();
+        };
+        timer.Start();
+        AddLocations("SMITH");
+      }
+      Assert.Contains("name=HEATER", State("t330.ini"));
+      Assert.Contains("Store the chosen fuel in the system too?", m_env.Messages);
+      Assert.Equal(new[] { "Coal", "Coal", "Oil" }, Query(database, "SELECT FurnaceFuel FROM System ORDER BY FurnaceFuel"));
+    }
+
+    // Without an instrument the module says so in its info box and offers the configuration;
+    // it connects once one is attached.
+    [Fact]
+    public void WithoutAnInstrumentTheInfoBoxShowsAndTheModulRetries()
+    {
+      Start(ProgramType.EasyHeat, 3304);
+      TInfoBox infoBox = All<TInfoBox>(m_window.ModulPanel).Single();
+      Assert.True(WaitFor(() => infoBox.Text != "Connect the instrument and switch it on.", 5000));
+      Assert.True(infoBox.Visible && infoBox.ShowButton && !List().Visible);
+      Instrument("t330.ini", T330_2010);
+      WaitForList(2);
+      Assert.False(infoBox.Visible);
+    }
+
+    // A full instrument takes no new location: the module's message.
+    [Fact]
+    public void LoadStopsAtAFullInstrument()
+    {
+      string locations = string.Concat(Enumerable.Range(1, 200).Select(i => "[location]\nname=L" + i + "\n"));
+      Instrument("t330.ini", "[device]\nmodel=330\nserial=12345\nfirmware=1.31\ntype=2\n" + locations);
+      StoreSystems();
+      Start(ProgramType.EasyHeat, 3303);
+      WaitForDeviceList(200);
+      AddLocations("SMITH");
+      Assert.Equal(new[] { "The instrument is full: no more locations fit." }, m_env.Messages);
+      Assert.DoesNotContain("HEATER", State("t330.ini"));
+    }
+
+    // Deleting a location the instrument no longer holds ends in the module's message.
+    [Fact]
+    public void DeleteReportsALocationTheInstrumentNoLongerHolds()
+    {
+      Instrument("t330.ini", T330_2010);
+      Start(ProgramType.EasyHeat, 3303);
+      WaitForDeviceList(2);
+      Instrument("t330.ini", T330_2010.Replace("[place]\nfolder=2\nid=2\nname=HEATER\n", ""));
+      List(1).Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == "HEATER").Checked = true;
+      Click("Delete location");
+      Assert.Equal(2, m_env.Messages.Count);
+      Assert.StartsWith("The locations could not be deleted from the instrument.", m_env.Messages[1]);
     }
   }
 }
