@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DalmeRex;
+using ElnoRex;
 using Obbera.Base;
 using Obbera.Modul.Instrument;
 using Obbera.UI.Controls;
@@ -29,7 +30,7 @@ namespace Obbera.Tests
       "[folder]\nid=1\nname=MILLER\nstreet=Main Street 1\ncity=Town\n[place]\nfolder=1\nid=1\nname=BOILER\n" +
       "[folder]\nid=2\nname=SMITH\n[place]\nfolder=2\nid=2\nname=HEATER\n" +
       "[protocol]\nfolder=1\nplace=1\nid=1\nstart=2024-03-01 10:00:00\nchannels=2305/140/-1,2313/140/-2\nvalues=3.5,9.61;3.6,9.55\n" +
-      "[protocol]\nfolder=2\nplace=2\nid=2\nstart=2024-03-02 11:00:00\nchannels=2305/140/-1\nvalues=4.5;4.6\n";
+      "[protocol]\nfolder=2\nplace=2\nid=2\nstart=2024-03-01 10:00:00\nchannels=2305/140/-1\nvalues=4.5;4.6\n";
 
     public InstrumentModulTests()
     {
@@ -112,6 +113,8 @@ namespace Obbera.Tests
         item.Checked = true;
       Click("Read selected");
       Assert.True(WaitFor(() => List().Items.Cast<ListViewItem>().All(i => i.SubItems[16].Text == "Read"), 10000));
+      // Protocols measured at the same time stay apart (no combining in these modules).
+      Assert.DoesNotContain(m_env.Messages, m => m.Contains("Combine"));
       Assert.Equal(new[] { "MILLER|BOILER", "SMITH|HEATER" },
         Query(database, "SELECT Customer.CustomerIDShown, System.SystemIDShown FROM Measurement, System, Customer WHERE Measurement.SystemID = System.SystemID AND System.CustomerID = Customer.CustomerID ORDER BY Measurement.MeasurementID"));
     }
@@ -204,8 +207,8 @@ namespace Obbera.Tests
       Assert.True(WaitFor(() => m_env.Messages.Any(m => m.Contains("142")), 2000));
       List().Items[1].Checked = true;
       Click("Delete");
-      Assert.DoesNotContain("start=2024-03-02", State("t330.ini"));
-      Assert.Contains("start=2024-03-01", State("t330.ini"));
+      Assert.DoesNotContain("place=2\nid=2\nstart", State("t330.ini"));
+      Assert.Contains("place=1\nid=1\nstart", State("t330.ini"));
       Assert.Equal("* Deleted *", List().Items[1].SubItems[7].Text);
     }
 
@@ -367,6 +370,49 @@ namespace Obbera.Tests
       Click("Delete location");
       Assert.Equal(2, m_env.Messages.Count);
       Assert.StartsWith("The locations could not be deleted from the instrument.", m_env.Messages[1]);
+    }
+
+    // The update question's comparison: changed fields of the location go to the system, and
+    // to the customer too where the system has the owner's address; equal fields and the keys
+    // stay out.
+    [Fact]
+    public void TheUpdateComparisonMarksChangedFieldsForSystemAndOwner()
+    {
+      Instrument("t330.ini", T330_2010);
+      Start(ProgramType.EasyHeat, 3304);
+      WaitForList(2);
+      ReadDevice modul = (ReadDevice)m_window.ActualModul;
+      LocationDescr location = new LocationDescr { strFolder = "MILLER", strLocation = "BOILER", strRoad = "New Road 5", strCity = "Town" };
+      foreach (string owner in new[] { "1", "0" })
+      {
+        FieldList system = new FieldList();
+        system.AddField("SystemID", "7");
+        system.AddField("OwnerAddress", owner);
+        system.AddField("Street", "Old Road 1");
+        system.AddField("City", "Town");
+        FieldList customer = new FieldList();
+        customer.AddField("CustomerID", "3");
+        customer.AddField("Street", "Old Road 1");
+        FieldList systemUpdate, customerUpdate;
+        modul.CheckIfHeatingSystemNeedsToBeUpdated(location, system, customer, out systemUpdate, out customerUpdate);
+        Assert.Equal("New Road 5|7", systemUpdate.GetField("Street") + "|" + systemUpdate.GetField("SystemID"));
+        Assert.False(systemUpdate.IsAvailable("City"));
+        Assert.Equal(owner == "1" ? "New Road 5|3" : "|3", customerUpdate.GetField("Street") + "|" + customerUpdate.GetField("CustomerID"));
+      }
+    }
+
+    // The modules in the module list: by edition, and the Config flag of their instrument.
+    [Theory]
+    [InlineData(ProgramType.EasyHeat, "", "3040 3041 3160 3161 3240 3303 3304")]
+    [InlineData(ProgramType.Basic, "", "3040 3041 3181 3303 3304")]
+    [InlineData(ProgramType.Service, "IsObbera330", "3040 3041")]
+    public void TheModulListHoldsTheModulsOfTheEditionsInstruments(ProgramType programType, string offFlag, string indexes)
+    {
+      Database database = m_env.OpenDatabase();
+      if (offFlag.Length > 0)
+        new Config(database).setValue(offFlag, "0");
+      using (MainWindow window = new MainWindow(database, programType, Program.DEFAULT_USER_RIGHTS))
+        Assert.Equal(indexes, string.Join(" ", window.Moduls.Where(m => m.GetType().Namespace == "Obbera.Modul.Instrument").Select(m => m.GetIndex())));
     }
   }
 }
