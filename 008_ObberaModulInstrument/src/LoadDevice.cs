@@ -960,9 +960,10 @@ namespace Obbera.Modul.Instrument {
                 }
                 if (m_dataListDevice != null) {
                     // Results are passed back through Invoke so that controls are touched only on
-                    // the UI thread. The null check covers the case where Deactivate has already
-                    // released the list.
-                    m_dataListDevice.Invoke(m_ReadLocations, new object[] {e.Message});
+                    // the UI thread (through the list's parent: Mono runs Invoke on the calling
+                    // thread while the hidden list has no window). The null check covers the case
+                    // where Deactivate has already released the list.
+                    m_dataListDevice.Parent.Invoke(m_ReadLocations, new object[] {e.Message});
                 }
                 return;
             } catch (Exception e) {
@@ -970,7 +971,7 @@ namespace Obbera.Modul.Instrument {
                 m_bInTimer = false;
                 m_device.Disconnect();
                 if (m_dataListDevice != null) {
-                    m_dataListDevice.Invoke(m_ReadLocations, new object[] { e.Message });
+                    m_dataListDevice.Parent.Invoke(m_ReadLocations, new object[] { e.Message });
                 }
                 return;
             }
@@ -978,7 +979,7 @@ namespace Obbera.Modul.Instrument {
             if (m_dataListDevice != null) {
                 // An empty info text signals success, and ReadLocationsReadyMethod then shows the
                 // list instead of the info box.
-                m_dataListDevice.Invoke(m_ReadLocations, new object[] {string.Empty});
+                m_dataListDevice.Parent.Invoke(m_ReadLocations, new object[] {string.Empty});
             }
             Application.UseWaitCursor = false;
         }

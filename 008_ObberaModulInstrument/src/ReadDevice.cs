@@ -977,8 +977,10 @@ namespace Obbera.Modul.Instrument
 				if (m_dataListProts != null)
 				{
 					// Invoke blocks this pool thread until the UI thread has shown the result. A
-					// non-empty text means failure and keeps the info box visible.
-					m_dataListProts.Invoke(m_ReadInfo, new object[] { ex2.Message });
+					// non-empty text means failure and keeps the info box visible. It goes through
+					// the list's parent: Mono runs Invoke on the calling thread while the hidden
+					// list has no window.
+					m_dataListProts.Parent.Invoke(m_ReadInfo, new object[] { ex2.Message });
 				}
 				return;
 			}
@@ -986,7 +988,7 @@ namespace Obbera.Modul.Instrument
 			m_bInTimer = false;
 			if (m_dataListProts != null)
 			{
-				m_dataListProts.Invoke(m_ReadInfo, new object[] { string.Empty });
+				m_dataListProts.Parent.Invoke(m_ReadInfo, new object[] { string.Empty });
 			}
 
 			// On the error path, return skips this line, so the wait cursor stays on.
