@@ -55,6 +55,12 @@ namespace Obbera.Base
 
     private void OnTick(object sender, EventArgs e)
     {
+      // an owner that dropped its handlers and the notifier without disposing it: stop looking
+      if (Arrived == null && Removed == null)
+      {
+        Dispose();
+        return;
+      }
       List<string> attached = Attached();
       bool bArrived = attached.Exists(s => !m_attached.Contains(s));
       bool bRemoved = m_attached.Exists(s => !attached.Contains(s));
