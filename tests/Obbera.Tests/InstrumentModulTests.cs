@@ -113,6 +113,7 @@ namespace Obbera.Tests
         item.Checked = true;
       Click("Read selected");
       Assert.True(WaitFor(() => List().Items.Cast<ListViewItem>().All(i => i.SubItems[16].Text == "Read"), 10000));
+      Assert.Equal("$% O2$% CO2$", new Config(database).AvailableChannels);
       // Protocols measured at the same time stay apart (no combining in these modules).
       Assert.DoesNotContain(m_env.Messages, m => m.Contains("Combine"));
       Assert.Equal(new[] { "MILLER|BOILER", "SMITH|HEATER" },
