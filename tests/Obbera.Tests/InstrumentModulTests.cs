@@ -415,5 +415,21 @@ namespace Obbera.Tests
       using (MainWindow window = new MainWindow(database, programType, Program.DEFAULT_USER_RIGHTS))
         Assert.Equal(indexes, string.Join(" ", window.Moduls.Where(m => m.GetType().Namespace == "Obbera.Modul.Instrument").Select(m => m.GetIndex())));
     }
+
+    // A location without a folder is found again by its shown ID alone: reading its protocol
+    // twice gives two measurements of one system.
+    [Fact]
+    public void ALocationWithoutFolderIsFoundAgainByItsShownID()
+    {
+      Instrument("t330.ini", "[device]\nmodel=330\nserial=12345\nfirmware=1.31\ntype=2\n[location]\nname=BOILER\n" +
+        "[protocol]\nlocation=BOILER\nstart=2024-03-01 10:00:00\ninterval=2000\ntype=0\nch1=0x0100,1,255,T flue,°C\nr1=120.5\n");
+      Database database = Start(ProgramType.EasyHeat, 3304);
+      WaitForList(1);
+      ReadChecked(0);
+      List().Items[0].SubItems[16].Text = string.Empty;
+      ReadChecked(0);
+      Assert.Equal(2, Query(database, "SELECT * FROM Measurement").Count);
+      Assert.Equal("BOILER|0", Query(database, "SELECT System.SystemIDShown, Customer.CustomerIDShown FROM System, Customer WHERE System.CustomerID = Customer.CustomerID").Single());
+    }
   }
 }
