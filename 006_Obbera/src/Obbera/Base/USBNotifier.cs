@@ -1,19 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
-using Obbera.Base.Communication;
-using Obbera.Communication;
 
 namespace Obbera.Base
 {
   /// <summary>
-  /// Tells when an instrument is plugged into or pulled from USB. The attached instruments (the
-  /// FTDI chips of the first generation, the 2010 family's USB driver) are looked at every
-  /// second; Arrived or Removed is raised on the UI thread when the set changes.
+  /// Tells when a device is plugged into or pulled from USB: the devices on the USB bus (as the
+  /// system lists them in /sys/bus/usb/devices) are looked at every second; Arrived or Removed is
+  /// raised on the UI thread when the set changes. It does not talk to the instruments, so it
+  /// never disturbs a module that is reading one.
   /// </summary>
   public class USBNotifier : IDisposable
   {
-    private static readonly int[] s_ftdiProducts = { 2, 13, 16 };
+    private const string USB_DEVICES = "/sys/bus/usb/devices";
 
     private Timer m_timer;
     private List<string> m_attached;
@@ -33,23 +33,8 @@ namespace Obbera.Base
     private static List<string> Attached()
     {
       List<string> attached = new List<string>();
-      try
-      {
-        using (FTDIUSB ftdi = new FTDIUSB(false))
-        {
-          foreach (int iProduct in s_ftdiProducts)
-          {
-            string[] serials = ftdi.GetSerialNumbers(iProduct, 921600);
-            if (serials != null)
-              attached.AddRange(serials);
-          }
-        }
-        foreach (Analyzer analyzer in USBDetector.USBAnalyzers())
-          attached.Add(analyzer.ProductID + " " + analyzer.SerialNumber);
-      }
-      catch (DllNotFoundException)
-      {
-      }
+      if (Directory.Exists(USB_DEVICES))
+        attached.AddRange(Directory.GetFileSystemEntries(USB_DEVICES));
       return attached;
     }
 
