@@ -13,7 +13,6 @@ using ElnoRex;
 using ElnoRex.Obbera330;
 using ElnoRex.Obbera350;
 using ElnoRex.Obbera350_2010;
-using Obbera.Modul.Base;
 using Obbera.UI;
 using Obbera.UI.Controls;
 using Obbera.UI.Errors;
@@ -961,9 +960,10 @@ namespace Obbera.Modul.Instrument {
                 }
                 if (m_dataListDevice != null) {
                     // Results are passed back through Invoke so that controls are touched only on
-                    // the UI thread. The null check covers the case where Deactivate has already
-                    // released the list.
-                    m_dataListDevice.Invoke(m_ReadLocations, new object[] {e.Message});
+                    // the UI thread (through the list's parent: Mono runs Invoke on the calling
+                    // thread while the hidden list has no window). The null check covers the case
+                    // where Deactivate has already released the list.
+                    m_dataListDevice.Parent.Invoke(m_ReadLocations, new object[] {e.Message});
                 }
                 return;
             } catch (Exception e) {
@@ -971,7 +971,7 @@ namespace Obbera.Modul.Instrument {
                 m_bInTimer = false;
                 m_device.Disconnect();
                 if (m_dataListDevice != null) {
-                    m_dataListDevice.Invoke(m_ReadLocations, new object[] { e.Message });
+                    m_dataListDevice.Parent.Invoke(m_ReadLocations, new object[] { e.Message });
                 }
                 return;
             }
@@ -979,7 +979,7 @@ namespace Obbera.Modul.Instrument {
             if (m_dataListDevice != null) {
                 // An empty info text signals success, and ReadLocationsReadyMethod then shows the
                 // list instead of the info box.
-                m_dataListDevice.Invoke(m_ReadLocations, new object[] {string.Empty});
+                m_dataListDevice.Parent.Invoke(m_ReadLocations, new object[] {string.Empty});
             }
             Application.UseWaitCursor = false;
         }
@@ -2071,7 +2071,7 @@ namespace Obbera.Modul.Instrument {
             try {
                 m_bInTimer = true;
                 if (m_iDevice == 3502010) {
-                    Obbera350_2010 t_350_2010 = (Obbera350_2010) m_device;
+                    ElnoRex.Obbera350_2010.Obbera350_2010 t_350_2010 = (ElnoRex.Obbera350_2010.Obbera350_2010) m_device;
 
                     foreach (Messbox mb in t_350_2010.Messboxes.Values) {
                         // removedIdxs and astrDeleteDevice are filled in the same loop and share

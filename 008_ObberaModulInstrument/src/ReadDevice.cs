@@ -17,13 +17,15 @@ using Obbera.UI.Controls;
 using Obbera.UI.Errors;
 using ElnoRex;
 using ElnoRex.Obbera312;
-using ElnoRex.Obbera330_2010;
 using ElnoRex.Obbera350;
 using ElnoRex.UnitConversion;
 using Obbera.UI.Forms;
 
 namespace Obbera.Modul.Instrument
 {
+	using Customer = DalmeRex.Customer;
+	using HeatingSystem = DalmeRex.HeatingSystem;
+
 	/// <summary>
 	/// implements instrument dependent "read" modules
 	/// </summary>
@@ -975,8 +977,10 @@ namespace Obbera.Modul.Instrument
 				if (m_dataListProts != null)
 				{
 					// Invoke blocks this pool thread until the UI thread has shown the result. A
-					// non-empty text means failure and keeps the info box visible.
-					m_dataListProts.Invoke(m_ReadInfo, new object[] { ex2.Message });
+					// non-empty text means failure and keeps the info box visible. It goes through
+					// the list's parent: Mono runs Invoke on the calling thread while the hidden
+					// list has no window.
+					m_dataListProts.Parent.Invoke(m_ReadInfo, new object[] { ex2.Message });
 				}
 				return;
 			}
@@ -984,7 +988,7 @@ namespace Obbera.Modul.Instrument
 			m_bInTimer = false;
 			if (m_dataListProts != null)
 			{
-				m_dataListProts.Invoke(m_ReadInfo, new object[] { string.Empty });
+				m_dataListProts.Parent.Invoke(m_ReadInfo, new object[] { string.Empty });
 			}
 
 			// On the error path, return skips this line, so the wait cursor stays on.
@@ -1405,11 +1409,10 @@ namespace Obbera.Modul.Instrument
 
 				// Owner's address is always the same as the system address	in this case!!!
 				fieldsSystem.AddField("OwnerAddress", GetOwnerAddressValue(m_device.DeviceType, this.m_programType));
-				fieldsSystem.SetField("SystemID", strSystemIDShown);
+				fieldsSystem.SetField("SystemIDShown", strSystemIDShown);
 				fieldsSystem.SetField("CustomerID", strCustomerId);
 				
-				// Insert is expected to replace SystemID in fieldsSystem with the generated key.
-				// The value set just above is only the shown ID.
+				// Insert writes the generated key into SystemID in fieldsSystem.
 				system.Insert(fieldsSystem);
 				// uses new genertated SystemID from m_database
 				strSystemIdTarget = fieldsSystem.GetField("SystemID");

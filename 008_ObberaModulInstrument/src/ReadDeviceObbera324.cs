@@ -36,7 +36,7 @@ namespace Obbera.Modul.Instrument
             // Device is set again on every open, in case it changed since construction.
             Device = (int)DeviceSurface.OBBERA324;
 
-            return new Obbera324(config.Connection324, config.LogCommunication, 0);
+            return new ElnoRex.Obbera350_2010.Obbera324(config.Connection324, config.LogCommunication, 0);
         }
 
         protected override string GetHeader()
