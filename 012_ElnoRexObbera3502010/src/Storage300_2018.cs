@@ -90,11 +90,12 @@ namespace ElnoRex.Obbera350_2010
                 result.strCustomerOrCompanyName = xf.ecCustomerLastName;
             }
 
-            // An empty folder name or "----" counts as unnamed. Such a folder gets a placeholder
+            // An empty folder name or "----" counts as unnamed: a new folder, which gets a placeholder
             // built from its number, for example folder 7 becomes "%NEW$_ (7)".
             if (string.IsNullOrEmpty(folderInfo.ecFolderName) || folderInfo.ecFolderName == "----")
             {
                 result.strFolder = "%NEW$_ (" + folderInfo.dwFolderNr + ")";
+                result.FolderIsNew = true;
             }
 
             // An unnamed measplace likewise gets a placeholder from folder and measplace number,
@@ -103,6 +104,7 @@ namespace ElnoRex.Obbera350_2010
             {
                 result.strLocation = "%NEW$_ (" + measPlaceInfo.stMeasPlaceHeader.dwFolderNr
                                     + ", " + measPlaceInfo.stMeasPlaceHeader.dwMeasPlaceNr + ")";
+                result.LocationIsNew = true;
             }
 
             return result;

@@ -101,6 +101,20 @@ namespace Obbera.Tests
       Assert.True(File.Exists(Path.Combine(m_env.Folder, "M00000001.XML")));
     }
 
+    // An unnamed folder and place of the 300-2018 are new: reading gives them the program's IDs
+    // and writes these back to the instrument.
+    [Fact]
+    public void Read300_2018GivesNewFoldersAndLocationsTheProgramsIDs()
+    {
+      Instrument("t.ini", "[device]\nmodel=300-2018\nserial=30000001\nfirmware=1.20\n" + Places.Replace("MILLER", "----").Replace("BOILER", "----"));
+      Database database = Start(ProgramType.EasyHeat, 3040);
+      WaitForList(1);
+      ReadChecked(0);
+      string[] ids = Query(database, "SELECT Customer.CustomerIDShown, System.SystemIDShown FROM Measurement, System, Customer WHERE Measurement.SystemID = System.SystemID AND System.CustomerID = Customer.CustomerID").Single().Split('|');
+      Assert.DoesNotContain("-", ids[0] + ids[1]);
+      Assert.Matches("\\[folder\\]\nid=1\nname=" + ids[0] + "\n[^\\[]*\\[place\\]\nfolder=1\nid=1\n[^\\[]*name=" + ids[1] + "\n", State("t.ini"));
+    }
+
     [Fact]
     public void ReadSelectedStoresTheProtocolsUnderTheLocationsCustomersAndSystems()
     {
