@@ -101,6 +101,29 @@ namespace Obbera.Tests
       Assert.True(File.Exists(Path.Combine(m_env.Folder, "M00000001.XML")));
     }
 
+    // The read module of a 330 (first generation) over Bluetooth (Obbera330.Connection 2): through
+    // BTManager and the simulated radio, which pairs it; leaving the module ends BTManager.
+    [Fact]
+    public void ReadModulReadsA330OverBluetooth()
+    {
+      Instrument("t.ini", "[device]\nmodel=330\nserial=12345\nfirmware=1.31\ntype=2\nbluetooth=00:0B:CE:00:30:39\n[location]\nname=BOILER\n" +
+        "[protocol]\nlocation=BOILER\nstart=2024-03-01 10:00:00\ninterval=2000\ntype=0\nch1=0x0100,1,255,T flue,°C\nr1=120.5\n");
+      Environment.SetEnvironmentVariable("OBBERA_BLUETOOTH_RADIO", null);
+      Bluetooth.Instance.ClearConnectionCache();
+      new Config(m_env.OpenDatabase()).setValue("Obbera330.Connection", "2");
+      Database database = Start(ProgramType.EasyHeat, 3304);
+      WaitForList(1);
+      ReadChecked(0);
+      Assert.Equal("BOILER", Query(database, "SELECT System.SystemIDShown FROM Measurement, System WHERE Measurement.SystemID = System.SystemID").Single());
+      Assert.Contains("bluetooth_paired=", State("t.ini"));
+      // the driver's Disconnect closes the link after the shutdown delay: BTManager ends
+      m_window.ActualModul.Deactivate();
+      m_window.Dispose();
+      m_window = null;
+      Assert.True(WaitFor(() => System.Diagnostics.Process.GetProcessesByName("BTManager").Length == 0, 10000));
+      Bluetooth.Instance.ClearConnectionCache();
+    }
+
     // An unnamed folder and place of the 300-2018 are new: reading gives them the program's IDs
     // and writes these back to the instrument.
     [Fact]
