@@ -261,11 +261,7 @@ namespace BrateVan
                 printDocument.DefaultPageSettings.Landscape = false;
                 printDocument.DefaultPageSettings.PaperSize = new PaperSize ( "Report", iWidth, iHeight );
             }
-            // Mono's printer graphics (Unix) place a text at its coordinates taken as points,
-            // whatever the resolution, while lines follow it: at 72 dpi a pixel is a point, so
-            // text and lines land where the preview has them.
-            if ( Environment.OSVersion.Platform == PlatformID.Unix )
-                printDocument.DefaultPageSettings.PrinterResolution = new PrinterResolution { Kind = PrinterResolutionKind.Custom, X = 72, Y = 72 };
+            DataTablePrinter.UsePointResolution ( printDocument );
             printDocument.PrintPage += new PrintPageEventHandler ( PrintPage );
             PrintDialog printDialog = new PrintDialog ();
             printDialog.Document = printDocument;

@@ -392,9 +392,7 @@ namespace Obbera.Modul.Obbera330.TabPages
 		{
 			System.Drawing.Printing.PrintDocument doc = new System.Drawing.Printing.PrintDocument();
 			doc.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.PrintPage);
-			// Mono's printer graphics (Unix) take a text's coordinates as points: at 72 dpi a pixel is a point.
-			if (Environment.OSVersion.Platform == PlatformID.Unix)
-				doc.DefaultPageSettings.PrinterResolution = new System.Drawing.Printing.PrinterResolution { Kind = System.Drawing.Printing.PrinterResolutionKind.Custom, X = 72, Y = 72 };
+			DataTablePrinter.UsePointResolution(doc);
 
 			System.Windows.Forms.PrintDialog dialog = new System.Windows.Forms.PrintDialog();
 			dialog.Document = doc;

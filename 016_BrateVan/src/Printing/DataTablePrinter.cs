@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Drawing;
+using System.Drawing.Printing;
 using Infragistics.Documents.Reports.Report;
 using Infragistics.Documents.Reports.Report.Section;
 using Infragistics.Documents.Reports.Report.Text;
@@ -37,6 +38,17 @@ namespace BrateVan.Printing
             m_fFontHeight = 10;
             m_bounds = RectangleF.Empty;
             m_iNextRow = -1;
+        }
+
+        /// <summary>
+        /// Mono's printer graphics (Unix) place a text at its coordinates taken as points,
+        /// whatever the resolution, while lines follow it: at 72 dpi a pixel is a point, so text
+        /// and lines land where the preview has them.
+        /// </summary>
+        public static void UsePointResolution ( PrintDocument printDocument )
+        {
+            if ( Environment.OSVersion.Platform == PlatformID.Unix )
+                printDocument.DefaultPageSettings.PrinterResolution = new PrinterResolution { Kind = PrinterResolutionKind.Custom, X = 72, Y = 72 };
         }
 
         /// <summary>
