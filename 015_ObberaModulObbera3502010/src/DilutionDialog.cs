@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Obbera.Base;
 using Obbera.UI;
 using Obbera.UI.Controls;
+using Obbera.UI.Forms;
 using ElnoRex;
 
 namespace Obbera.Modul.Obbera350_2010
@@ -45,19 +46,8 @@ namespace Obbera.Modul.Obbera350_2010
             m_comboFactor.SelectedItem = dilution.CurrentFactor;
             Controls.Add(m_comboFactor);
 
-            TButtonX okButton = new TButtonX(rm, "OK");
-            okButton.Location = new Point(10, m_comboFactor.Bottom + 15);
-            okButton.Click += new EventHandler(OnOKButtonClick);
-            Controls.Add(okButton);
-
-            TButtonX cancelButton = new TButtonX(rm, "Cancel");
-            cancelButton.Location = new Point(okButton.Right + 15, okButton.Top);
-            cancelButton.DialogResult = DialogResult.Cancel;
-            Controls.Add(cancelButton);
-
-            this.AcceptButton = okButton;
-            this.CancelButton = cancelButton;
-            this.ClientSize = new Size(Math.Max(cancelButton.Right, m_comboFactor.Right) + 10, okButton.Bottom + 10);
+            this.ClientSize = new Size(Math.Max(m_comboFactor.Right + 10, 220), m_comboFactor.Bottom + 60);
+            this.AcceptButton = DialogButtons.Add(this, rm, new EventHandler(OnOKButtonClick));
             this.ResumeLayout();
         }
 
