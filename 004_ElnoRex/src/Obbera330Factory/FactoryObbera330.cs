@@ -58,17 +58,6 @@ namespace ElnoRex.Obbera330Factory
 		/// <summary> The 330 of the first generation (folder 014, byte protocol) on that connection. </summary>
 		private static Obbera330General.Obbera330General CreateFirstGeneration(Obbera330Connection connection, bool bLogCommunication, int iSerialNumber)
 		{
-			// Over USB the driver opens the instrument of its serial number: without one (0), the
-			// first 330/335 (product id 2) or 340 (16) attached
-			if (iSerialNumber == 0 && (connection == Obbera330Connection.USB || connection == Obbera330Connection.CRADLE))
-			{
-				using (Obbera.Base.Communication.FTDIUSB usb = new Obbera.Base.Communication.FTDIUSB(false))
-				{
-					string[] serials = usb.GetSerialNumbers(2, 921600) ?? usb.GetSerialNumbers(16, 921600);
-					if (serials != null)
-						int.TryParse(serials[0], out iSerialNumber);
-				}
-			}
 			return new ElnoRex.Obbera330.Obbera330((int)connection, bLogCommunication, iSerialNumber);
 		}
 
