@@ -29,7 +29,7 @@ namespace ElnoRex.Obbera350_2010
             // Joins the two 32-bit halves into one 64-bit count, for example high 1 and low 5 give
             // 4294967301.
             long l = (((long)ft.dwHighDateTime) << 32)
-                          + (long)ft.dwLowDateTime;
+                          + (uint)ft.dwLowDateTime;
             return DateConverter.From1601(l);
         }
 

@@ -22,7 +22,7 @@ namespace Obbera.Tests
     private const string Obbera330 =
       "[device]\nmodel=330-2010\nserial=12345678\nname=Boiler room\nfirmware=1.11\ncountry=49\n" +
       "[folder]\nid=1\nname=MILLER\n[place]\nfolder=1\nid=1\nname=BOILER\n" +
-      "[protocol]\nfolder=1\nplace=1\nid=1\nstart=2024-03-01 10:00:00\nchannels=2305/140/-1,2313/140/-2\nvalues=3.5,9.61;3.6,9.55\nidentnumber=77\n" +
+      "[protocol]\nfolder=1\nplace=1\nid=1\nstart=2024-04-01 08:00:00\nchannels=2305/140/-1,2313/140/-2\nvalues=3.5,9.61;3.6,9.55\nidentnumber=77\n" +
       "[sensor]\nslot=1\ncell=167976962\ncutoffmax=8000\n[calibration]\ncell=167976962\ndate=2023-05-01\nsoll=100\nist=98\n";
 
     private const string Obbera350 =
@@ -69,6 +69,7 @@ namespace Obbera.Tests
       Assert.Equal("12345678", device.SerialNumber);
       Assert.Equal("1.11", device.FirmwareVersion);
       Protocol protocol = device.Protocols.Cast<Protocol>().Single();
+      Assert.Equal(new DateTime(2024, 4, 1, 8, 0, 0), protocol.StartTime);
       string xml = device.ReadProtocol(protocol);
       Assert.Contains("<Name>O2</Name>", xml);
       Assert.Contains("<Ch2>9.55</Ch2>", xml);
