@@ -175,6 +175,7 @@ namespace Obbera.Modul.Instrument
                         m_createdFolderIds.Add(idFolderName, id);
 
                     loc.strFolder = id;
+                    loc.FolderIsNew = false;
                 }
                 catch (DeviceException exDev)
                 {
@@ -259,6 +260,7 @@ namespace Obbera.Modul.Instrument
                         m_createdLocationIds.Add(locName, locID);
 
                     loc.strLocation = locID;
+                    loc.LocationIsNew = false;
                 }
                 catch (DeviceException exDev)
                 {

@@ -125,15 +125,17 @@ namespace Obbera.Tests
     }
 
     // An unnamed folder and place of the 300-2018 are new: reading gives them the program's IDs
-    // and writes these back to the instrument.
+    // and writes these back to the instrument, once for all protocols of the place.
     [Fact]
     public void Read300_2018GivesNewFoldersAndLocationsTheProgramsIDs()
     {
-      Instrument("t.ini", "[device]\nmodel=300-2018\nserial=30000001\nfirmware=1.20\n" + Places.Replace("MILLER", "----").Replace("BOILER", "----"));
+      Instrument("t.ini", "[device]\nmodel=300-2018\nserial=30000001\nfirmware=1.20\n" + Places.Replace("MILLER", "----").Replace("BOILER", "----") +
+        "[protocol]\nfolder=1\nplace=1\nid=2\nstart=2024-03-01 11:00:00\nchannels=2305/140/-1\nvalues=3.7\n");
       Database database = Start(ProgramType.EasyHeat, 3040);
-      WaitForList(1);
-      ReadChecked(0);
-      string[] ids = Query(database, "SELECT Customer.CustomerIDShown, System.SystemIDShown FROM Measurement, System, Customer WHERE Measurement.SystemID = System.SystemID AND System.CustomerID = Customer.CustomerID").Single().Split('|');
+      WaitForList(2);
+      ReadChecked(0, 1);
+      Assert.Equal(new[] { "1|1" }, Query(database, "SELECT COUNT(*), (SELECT COUNT(*) FROM System) FROM Customer WHERE LastName = '-'"));
+      string[] ids = Query(database, "SELECT DISTINCT Customer.CustomerIDShown, System.SystemIDShown FROM Measurement, System, Customer WHERE Measurement.SystemID = System.SystemID AND System.CustomerID = Customer.CustomerID").Single().Split('|');
       Assert.DoesNotContain("-", ids[0] + ids[1]);
       Assert.Matches("\\[folder\\]\nid=1\nname=" + ids[0] + "\n[^\\[]*\\[place\\]\nfolder=1\nid=1\n[^\\[]*name=" + ids[1] + "\n", State("t.ini"));
     }
