@@ -378,6 +378,7 @@ namespace Obbera.Tests
       Start(ProgramType.EasyHeat, 3304);
       TInfoBox infoBox = All<TInfoBox>(m_window.ModulPanel).Single();
       Assert.True(WaitFor(() => infoBox.Text != "Connect the instrument and switch it on.", 5000));
+      Assert.Equal("No instrument answers on this connection. Connect the instrument and switch it on.", infoBox.Text);
       Assert.True(infoBox.Visible && infoBox.ShowButton && !List().Visible);
       Instrument("t330.ini", T330_2010);
       WaitForList(2);
