@@ -60,7 +60,9 @@ namespace Infragistics.Win.UltraWinTabControl
     {
       get
       {
-        UltraTabPageControl page = base.SelectedTab as UltraTabPageControl;
+        // Mono's TabControl keeps its selected index when Dispose takes its pages away, and then
+        // throws; a disposed control has no selected tab.
+        UltraTabPageControl page = (IsDisposed ? null : base.SelectedTab) as UltraTabPageControl;
         return null == page ? null : page.Tab;
       }
       set
