@@ -38,6 +38,7 @@ namespace Obbera.Bluetooth
 
         public void SaveInformation(T information)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(m_strPath));
             using (FileStream stream = File.Create(m_strPath))
             {
                 new BinaryFormatter().Serialize(stream, information);
