@@ -622,6 +622,7 @@ namespace Obbera.Modul.Instrument {
                                 li.SubItems[2].Text = "*";
                             else
                                 li.SubItems[2].Text = "";
+                            m_dataSetDevice.Tables["Read"].Rows[li.Index]["IsActive"] = li.SubItems[2].Text;
                         }
                     }
                 }

@@ -333,17 +333,23 @@ namespace Obbera.Tests
       Assert.Contains("name=BOILER", State("t330.ini"));
     }
 
-    // On the 324, Activate measuring place makes the checked location the active one.
+    // On the 324, Activate measuring place makes the checked location the active one; the marker
+    // stays on it when another location is deleted.
     [Fact]
     public void ActivateMeasuringPlaceSetsTheActiveLocationOfThe324()
     {
-      Instrument("t324.ini", "[device]\nmodel=324\nserial=32400001\n[folder]\nid=1\nname=MILLER\n[place]\nfolder=1\nid=1\nname=BOILER\n[place]\nfolder=1\nid=2\nname=ATTIC\n");
+      Instrument("t324.ini", "[device]\nmodel=324\nserial=32400001\nactivefolder=1\nactiveplace=1\n[folder]\nid=1\nname=MILLER\n[place]\nfolder=1\nid=1\nname=BOILER\n" +
+        "[place]\nfolder=1\nid=2\nname=ATTIC\n[place]\nfolder=1\nid=3\nname=CELLAR\n");
       Start(ProgramType.Basic, 3181);
-      WaitForDeviceList(2);
-      List(1).Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == "ATTIC").Checked = true;
+      WaitForDeviceList(3);
+      Func<string, ListViewItem> place = name => List(1).Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == name);
+      place("ATTIC").Checked = true;
       Click("Activate measuring place");
       Assert.Contains("activeplace=2", State("t324.ini"));
-      Assert.Equal("*", List(1).Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == "ATTIC").SubItems[2].Text);
+      place("ATTIC").Checked = false;
+      place("CELLAR").Checked = true;
+      Click("Delete location");
+      Assert.Equal(new[] { "BOILER|", "ATTIC|*" }, List(1).Items.Cast<ListViewItem>().Select(i => i.SubItems[4].Text + "|" + i.SubItems[2].Text));
     }
 
     // A fuel the 335 does not know: the fuel chosen from the instrument's list is loaded and, on
