@@ -197,6 +197,17 @@ namespace Obbera.Modul.Instrument
             get { return true; }
         }
 
+        /// <summary>
+        /// A 330 of the first generation (not a 335 or 340) keeps no folders, so its locations are
+        /// removed without one, whatever customer a row loaded in this visit shows.
+        /// </summary>
+        protected override string GetFolder(DataRow dataRow)
+        {
+            if (this.Obbera330.Name.StartsWith("obbera 330") && this.Obbera330.Obbera330Family == Obbera330Family.CLASSIC)
+                return string.Empty;
+            return base.GetFolder(dataRow);
+        }
+
         protected override void SetObbera330_2010Columns()
         {
             try

@@ -333,6 +333,24 @@ namespace Obbera.Tests
       Assert.Contains("name=BOILER", State("t330.ini"));
     }
 
+    // A 330 of the first generation keeps no folders: locations changed or added in this visit
+    // are deleted from it as well.
+    [Fact]
+    public void DeleteLocationRemovesFromA330TheLocationsLoadedInThisVisit()
+    {
+      Instrument("t330.ini", "[device]\nmodel=330\nserial=12345\nfirmware=1.31\ntype=2\n[location]\nname=BOILER\n[location]\nname=CELLAR\n");
+      StoreSystems();
+      Start(ProgramType.EasyHeat, 3303);
+      WaitForDeviceList(2);
+      AddLocations("MILLER");
+      WaitForDeviceList(3);
+      foreach (ListViewItem item in List(1).Items)
+        item.Checked = item.SubItems[4].Text != "CELLAR";
+      Click("Delete location");
+      Assert.Empty(m_env.Messages.Skip(1));
+      Assert.Equal(new[] { "name=CELLAR" }, System.Text.RegularExpressions.Regex.Matches(State("t330.ini"), "name=\\w+").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value));
+    }
+
     // On the 324, Activate measuring place makes the checked location the active one; the marker
     // stays on it when another location is deleted.
     [Fact]
