@@ -178,9 +178,9 @@ namespace Obbera.Modul.Compliance
 
         private void OnZoomOut(object sender, EventArgs e)
         {
-            // Truncation toward zero means a small zoom can shrink to 0 after enough clicks, and
-            // zoom in then cannot raise it, since 1.1 × 0 is still 0.
-            var zoom = (int)(_report.Zoom / 1.1);
+            // Rounded, since the quotient of a zoom that zoom in made (110, 121) falls just below
+            // the whole number: 110 becomes 100, 121 becomes 110.
+            var zoom = (int)Math.Round(_report.Zoom / 1.1);
             _report.Zoom = zoom;
             _formEditControl.Invalidate();
             var config = new Config(_database);

@@ -165,6 +165,8 @@ namespace Obbera.Tests
 
           Click(window.ModulPanel, "Zoom in");
           Assert.Equal("110", new Config(database).getValue("ComplianceTesting.Report.Zoom", ""));
+          Click(window.ModulPanel, "Zoom out");
+          Assert.Equal("100", new Config(database).getValue("ComplianceTesting.Report.Zoom", ""));
           TButtonX previous = All<TButtonX>(window.ModulPanel).Single(b => b.Text == "Previous page");
           Assert.False(previous.Enabled);
           Click(window.ModulPanel, "Next page");
