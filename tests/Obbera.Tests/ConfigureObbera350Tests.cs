@@ -25,8 +25,8 @@ namespace Obbera.Tests
       "[ident]\nident=2306\nunits=131,139\n[ident]\nident=2305\nunits=130\n" +
       "[view:3]\nident=2306\nunit=131\n[view:3]\nident=2305\nunit=130\n" +
       "[log:3]\ncategory=1\nsection=2\nnumber=3\n" +
-      "[sensor:3]\nslot=1\ncell=168632344\nident=2306\nunit=131\nvalue=250\ncutoff=4000\ncutoffmax=8000\nfilterlife=100\nfilterleft=20\n" +
-      "[calibration:3]\ncell=168632344\ndate=2023-05-01\nsoll=100\nist=98\n[calibration:3]\ncell=168632344\ndate=2024-05-01\nsoll=300\nist=290\n";
+      "[sensor:3]\nslot=1\ncell=168042503\nident=2306\nunit=131\nvalue=250\ncutoff=4000\ncutoffmax=8000\nfilterlife=100\nfilterleft=20\n" +
+      "[calibration:3]\ncell=168042503\ndate=2023-05-01\nsoll=100\nist=98\n[calibration:3]\ncell=168042503\ndate=2024-05-01\nsoll=300\nist=290\n";
 
     private readonly TestEnvironment m_env = new TestEnvironment();
     private readonly string m_file;
@@ -70,13 +70,13 @@ namespace Obbera.Tests
       return TestEnvironment.All<Button>(parent).First(b => b.Text == text);
     }
 
-    // Activates the module on the instrument of the state file; box 3 is chosen in the box selector.
-    private UltraTabControl Open()
+    // Activates the module on the instrument of the state file; that box is chosen in the box selector.
+    private UltraTabControl Open(string state = State, int box = 3)
     {
-      File.WriteAllText(m_file, State);
+      File.WriteAllText(m_file, state);
       Answer<TargetMessboxSelector>(f =>
       {
-        TestEnvironment.All<ComboBox>(f).First().SelectedItem = 3;
+        TestEnvironment.All<ComboBox>(f).First().SelectedItem = box;
         ButtonOf(f, "OK").PerformClick();
       });
       m_modul.Activate(m_panel, m_env.OpenDatabase());
@@ -89,6 +89,15 @@ namespace Obbera.Tests
       tabs.SelectedTab = page;
       Application.DoEvents();
       return page;
+    }
+
+    // The tab of the sensor in that slot, selected.
+    private static SensorGroupBox Slot(TabPageSensorData2010 page, int slot)
+    {
+      SensorGroupBox box = TestEnvironment.All<UltraTabControl>(page.TabPage).Single().Tabs.OfType<SensorGroupBox>().Single(g => g.Sensor.Number == slot);
+      box.Selected = true;
+      Application.DoEvents();
+      return box;
     }
 
     private string Ini
@@ -234,6 +243,18 @@ namespace Obbera.Tests
         Assert.Contains("60000003", text);
         Assert.Contains("300 ppm", text);
       }
+    }
+
+    // Cells of two groups: the NO2 sensor shows its cut-off, the NO sensor is recalibrated as NO.
+    [Fact]
+    public void Sensors_CellsOfTwoGroups_EachSensorHasItsType()
+    {
+      TabPageSensorData2010 page = Page<TabPageSensorData2010>(Open(State + "[sensor:3]\nslot=2\ncell=168108033\nunit=131\ncutoff=300\ncutoffmax=500\n"));
+      Assert.Equal(300, TestEnvironment.All<TNumericUpDown>(Slot(page, 2).TabPage).Single().Value);
+      string title = null;
+      Answer<Obbera.Modul.Instrument.RecalWizard>(f => { title = f.Text; f.Close(); });
+      ButtonOf(Slot(page, 1).TabPage, "Recalibrate").PerformClick();
+      Assert.Equal("Recalibration NO", title);
     }
 
     [Fact]

@@ -28,7 +28,7 @@ namespace Obbera.Tests
     private const string Obbera350 =
       "[device]\nmodel=350\nserial=60000001\nname=Control unit\nport=can\n" +
       "[box]\ncanid=2\ntype=box\nserial=60000002\ncountry=49\npumpflow=1.2\n[box]\ncanid=3\ntype=box\nserial=60000003\ncountry=49\n" +
-      "[sensor:2]\nslot=1\ncell=168632344\nident=2306\nunit=131\nvalue=250\ncutoffmax=8000\nfilterlife=100\nfilterleft=20\n" +
+      "[sensor:2]\nslot=1\ncell=168042503\nident=2306\nunit=131\nvalue=250\ncutoffmax=8000\nfilterlife=100\nfilterleft=20\n" +
       "[log:2]\ncategory=1\nsection=2\nnumber=3\n";
 
     public Drivers2010Tests()
