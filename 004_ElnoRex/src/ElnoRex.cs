@@ -945,12 +945,12 @@ namespace ElnoRex
 
         // Names that other parts use; those that mean a member above share its value.
         COLow = 13,
-        COMM = 14,
+        COMM = CO2,
         CxHy = 15,
         NOLow = 16,
         NOx = 17,
         None = 18,
-        Ox = 19,
+        Ox = NO,
         SO2Low = 20
     }
 

@@ -257,6 +257,23 @@ namespace Obbera.Tests
       Assert.Equal("Recalibration NO", title);
     }
 
+    // A box with an NO cell and no NO2 cell: the NO sensor carries the NO2 addition; the CO2-IR
+    // sensor has its own recalibration wizard.
+    [Fact]
+    public void Sensors_NO2AdditionOnTheNOSensor_CO2IRSensorItsOwnWizard()
+    {
+      TabPageSensorData2010 page = Page<TabPageSensorData2010>(Open(State + "[sensor:3]\nslot=2\ncell=168239107\nunit=140\n"));
+      TTextBox no2 = TestEnvironment.All<TTextBox>(Slot(page, 1).TabPage).Single();
+      Assert.True(no2.Visible);
+      no2.Text = "7.5";
+      ButtonOf(m_panel, "Ready").PerformClick();
+      Assert.Contains("no2addition=7.5/", Ini);
+      Form wizard = null;
+      Answer<Form>(f => { wizard = f; f.Close(); }, f => f is ElnoRex.RecalWizardCO2IR || f is Obbera.Modul.Instrument.RecalWizard);
+      ButtonOf(Slot(page, 2).TabPage, "Recalibrate").PerformClick();
+      Assert.IsType<ElnoRex.RecalWizardCO2IR>(wizard);
+    }
+
     [Fact]
     public void Dilution_ChosenInItsDialog_IsOnTheInstrument()
     {
