@@ -245,6 +245,19 @@ namespace Obbera.Tests
       }
     }
 
+    // Only smoke number 1 changed: it is written, nothing else on the instrument changes.
+    [Fact]
+    public void SmokeNumber_OnlyOneChanged_IsWritten()
+    {
+      TabPageSmokeNumber2010 page = Page<TabPageSmokeNumber2010>(Open(State.Replace("oilderivate=1\n", "oilderivate=1\nsmoke1=2\nsmoke2=2\nsmoke3=2\nsmokemean=2\nwtt=62\n")));
+      string before = Ini;
+      FieldList changed = new FieldList();
+      changed.AddField("Smokenumber1", "3");
+      TestEnvironment.All<TEntryMask>(page.TabPage).Single().Fill(changed);
+      ButtonOf(m_panel, "Ready").PerformClick();
+      Assert.Equal(before.Replace("smoke1=2\n", "smoke1=3\n"), Ini);
+    }
+
     // Cells of two groups: the NO2 sensor shows its cut-off, the NO sensor is recalibrated as NO.
     [Fact]
     public void Sensors_CellsOfTwoGroups_EachSensorHasItsType()

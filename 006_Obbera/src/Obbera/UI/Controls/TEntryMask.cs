@@ -276,8 +276,10 @@ namespace Obbera.UI.Controls
         case TEntryMaskFilter.FilterDigit:
           return value.Trim().Length > 0 && value.Trim().TrimStart('0', '1', '2', '3', '4', '5', '6', '7', '8', '9').Length == 0;
         case TEntryMaskFilter.Integer:
-          long l;
-          return long.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out l);
+          // a whole number, also as a page fills it with a zero fraction ("62.0")
+          decimal l;
+          return decimal.TryParse(value.Trim().Replace(',', '.'), NumberStyles.Integer | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out l)
+            && l == decimal.Truncate(l);
         case TEntryMaskFilter.FilterDigitPoint:
           double d;
           return double.TryParse(value.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d);
