@@ -167,6 +167,34 @@ namespace Obbera.Tests
       Assert.Contains("no2add=8\n", State());
     }
 
+    // Once the NO2 addition is sent, a later Ready in the same visit does not ask again.
+    [Fact]
+    public void ASentNO2AdditionIsNoChangeAnyMore()
+    {
+      MainWindow window = Connected(Obbera330, ProgramType.Connect, CONFIGURE_330);
+      TTextBox[] boxes = All<TTextBox>(Page(window, "Sensors").TabPage).ToArray();
+      int asked = 0;
+      using (Timer timer = new Timer { Interval = 100 })
+      {
+        timer.Tick += (sender, e) =>
+        {
+          SimpleEntry entry = Application.OpenForms.OfType<SimpleEntry>().FirstOrDefault(f => f.Visible);
+          if (entry == null)
+            return;
+          asked++;
+          entry.AcceptButton.PerformClick();
+        };
+        timer.Start();
+        Edit(boxes[0], "8");
+        Click(window.ModulPanel, "Ready");
+        Edit(boxes[1], "4.5");
+        Click(window.ModulPanel, "Ready");
+      }
+      Assert.Equal(1, asked);
+      Assert.Equal("The settings have been sent to the instrument.", m_env.Messages.Last());
+      Assert.Contains("o2ref=4.5", State());
+    }
+
     [Fact]
     public void MemoryIsClearedAndEmptyFoldersRemovedAfterTheQuestion()
     {

@@ -516,6 +516,7 @@ namespace Obbera.Modul.Obbera330.TabPages
 					else
 					{
 						m_device.NO2Add = fNO2Add;
+						m_textNO2Add.Modified = false;
 					}
 				}
 				catch
