@@ -287,6 +287,26 @@ namespace Obbera.Tests
       Assert.IsType<ElnoRex.RecalWizardCO2IR>(wizard);
     }
 
+    // Box 2, the first of two: its recalibration is written to its sensor, though the online
+    // values stopped on box 3. (Apply is enabled at once instead of after 20 s of readings.)
+    [Fact]
+    public void Sensors_RecalibrationOnTheFirstBox_IsWrittenToIt()
+    {
+      TabPageSensorData2010 page = Page<TabPageSensorData2010>(Open(State.Replace("[sensor:3]", "[sensor:2]").Replace("[calibration:3]", "[calibration:2]"), 2));
+      Answer<Obbera.Modul.Instrument.RecalWizard>(f =>
+      {
+        TestEnvironment.All<TTextBox>(f).Last().Text = "250";
+        ButtonOf(f, "Next").PerformClick();
+        ButtonOf(f, "Next").PerformClick();
+        Button apply = ButtonOf(f, "Apply");
+        apply.Enabled = true;
+        apply.PerformClick();
+      });
+      ButtonOf(Slot(page, 1).TabPage, "Recalibrate").PerformClick();
+      Assert.Equal(3, Ini.Split(new[] { "[calibration:2]" }, StringSplitOptions.None).Length - 1);
+      Assert.Contains("soll=250\nist=250", Ini);
+    }
+
     [Fact]
     public void Dilution_ChosenInItsDialog_IsOnTheInstrument()
     {

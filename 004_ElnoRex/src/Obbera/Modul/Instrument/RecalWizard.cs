@@ -580,6 +580,8 @@ namespace Obbera.Modul.Instrument
                             }
                             // This writes the entered test value together with the last raw
                             // reading m_fIst taken by OnTimer.
+                            // StopOnline left the last box on the bus selected: back to the saved one.
+                            m_obbera350_2010.CanID = m_iCanID;
                             m_obbera350_2010.SetSensorRecalData(m_sensor.CellType, m_fExpectedValue, m_fIst, byZeroing);
                             Obbera.UI.Errors.Error.showInfo(_rm, 16112);
                         }
