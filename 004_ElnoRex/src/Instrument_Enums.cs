@@ -353,7 +353,7 @@ namespace ElnoRex
 		obbera330 = T330_2010,
 		obbera330i1 = obbera_330_2i,
 		obbera350 = T350_2010_MB,
-		obbera350_350XL = T324,
+		obbera350_350XL = CuWithBox,
 		obbera350_Mini_Box = T350_2010_MB,
 		obberaEasy_320 = T320,
 		obberaEasy_330FL = T330_2010,

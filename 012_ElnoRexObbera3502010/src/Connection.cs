@@ -810,6 +810,9 @@ namespace ElnoRex.Obbera350_2010
                                     break;
                                 case E_DEVICETYPES.E_TYPE_T350_CU:
                                     thisBoxDeviceType = DeviceType.obbera350_350XL;
+                                    // A 324 lists itself so, yet it is no control unit with boxes.
+                                    if (m_settings.Device is Obbera324)
+                                        thisBoxDeviceType = DeviceType.obbera324;
                                     break;
                                 case E_DEVICETYPES.E_TYPE_T330_2: //this type number is not properly transferred to present LabSoft :-(( (also just CU)
                                     thisBoxDeviceType = DeviceType.obbera_330_2i;

@@ -445,6 +445,7 @@ namespace ElnoRex.Obbera350_2010
                     break;
                 case DeviceType.oxygen:
                     // fall-through: same res eg.
+                case DeviceType.ruler:
                 case DeviceType.LeakageMeter:
                     iReturnCode = GetCtryStringLng(GetCulture(), uID, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                     break;
@@ -477,6 +478,7 @@ namespace ElnoRex.Obbera350_2010
                     break;
                 case DeviceType.oxygen:
                     // fall-through: same res eg.
+                case DeviceType.ruler:
                 case DeviceType.LeakageMeter:
                     iReturnCode = GetCtryString(GetCulture(), uID, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                     break;
@@ -509,6 +511,7 @@ namespace ElnoRex.Obbera350_2010
                     break;
                 case DeviceType.oxygen:
                     // fall-through: same res eg.
+                case DeviceType.ruler:
                 case DeviceType.LeakageMeter:
                     iReturnCode = GetLangString(GetCulture(), uID, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                     break;

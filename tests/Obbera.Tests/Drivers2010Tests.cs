@@ -170,6 +170,24 @@ namespace Obbera.Tests
       }
     }
 
+    // A 350 with its control unit on the bus: CAN id 1 selects the control unit.
+    [Fact]
+    public void Obbera350_ControlUnitOnTheBus_CanId1SelectsIt()
+    {
+      Instrument("t350.ini", "[device]\nmodel=350\nserial=60000001\ncountry=49\nlanguage=2\npassword=4711\n" +
+        "[box]\ncanid=1\ntype=cu\nserial=60000001\n[box]\ncanid=2\ntype=box\nserial=60000002\ncountry=49\nlanguage=0\npassword=1234\n");
+      Obbera350_2010 device = new Obbera350_2010(new Obbera350Connection(), false);
+      device.Connect();
+      device.CanID = 2;
+      device.CanID = 1;
+      Assert.Equal("60000001", device.SerialNumber);
+      Assert.Equal(2, device.Language.ID);
+      Assert.Equal("4711", device.Password);
+      device.Language = new Language350_2010(device.DeviceType, 1);
+      Assert.Contains("serial=60000001\nlanguage=1\n", State("t350.ini"));
+      device.Disconnect();
+    }
+
     [Fact]
     public void Checks_NoInstrumentSlaveModeMeasuringAndAGoneProtocol_EndInDeviceExceptions()
     {
