@@ -327,6 +327,8 @@ namespace ElnoRex
             m_timer.Enabled = false;
             // Online stoppen
             m_obbera350_2010.StopOnline();
+            // StopOnline left the last box on the bus selected: back to the saved one.
+            m_obbera350_2010.CanID = m_iCanID;
 
             switch (m_state)
             {
@@ -493,6 +495,7 @@ namespace ElnoRex
 
                     m_timer.Enabled = false;
                     m_obbera350_2010.StopOnline();
+                    m_obbera350_2010.CanID = m_iCanID;
                     // Step 0 sends the target value together with the last reading, which
                     // concludes the recalibration; the dialog then returns OK.
                     m_obbera350_2010.SetSensorRecalData(m_sensor.CellType, m_fExpectedValue, m_fIst, 0);

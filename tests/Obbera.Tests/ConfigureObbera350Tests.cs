@@ -288,11 +288,14 @@ namespace Obbera.Tests
     }
 
     // Box 2, the first of two: its recalibration is written to its sensor, though the online
-    // values stopped on box 3. (Apply is enabled at once instead of after 20 s of readings.)
+    // values stopped on box 3, also after a wizard was cancelled. (Apply is enabled at once
+    // instead of after 20 s of readings.)
     [Fact]
     public void Sensors_RecalibrationOnTheFirstBox_IsWrittenToIt()
     {
       TabPageSensorData2010 page = Page<TabPageSensorData2010>(Open(State.Replace("[sensor:3]", "[sensor:2]").Replace("[calibration:3]", "[calibration:2]"), 2));
+      Answer<Obbera.Modul.Instrument.RecalWizard>(f => ButtonOf(f, "Cancel").PerformClick());
+      ButtonOf(Slot(page, 1).TabPage, "Recalibrate").PerformClick();
       Answer<Obbera.Modul.Instrument.RecalWizard>(f =>
       {
         TestEnvironment.All<TTextBox>(f).Last().Text = "250";

@@ -472,6 +472,8 @@ namespace Obbera.Modul.Instrument
         {
             m_timer.Enabled = false;
             m_obbera350_2010.StopOnline();
+            // StopOnline left the last box on the bus selected: back to the saved one.
+            m_obbera350_2010.CanID = m_iCanID;
             this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.Close();
         }
@@ -578,10 +580,10 @@ namespace Obbera.Modul.Instrument
                             {
                                 byZeroing = 0x01; //Vol%
                             }
-                            // This writes the entered test value together with the last raw
-                            // reading m_fIst taken by OnTimer.
                             // StopOnline left the last box on the bus selected: back to the saved one.
                             m_obbera350_2010.CanID = m_iCanID;
+                            // This writes the entered test value together with the last raw
+                            // reading m_fIst taken by OnTimer.
                             m_obbera350_2010.SetSensorRecalData(m_sensor.CellType, m_fExpectedValue, m_fIst, byZeroing);
                             Obbera.UI.Errors.Error.showInfo(_rm, 16112);
                         }
