@@ -117,14 +117,19 @@ namespace Obbera.Tests
       Assert.Equal("BOILER", Query(database, "SELECT System.SystemIDShown FROM Measurement, System WHERE Measurement.SystemID = System.SystemID").Single());
       Assert.Contains("bluetooth_paired=", State("t.ini"));
       // leaving the module: the driver's Disconnect closes the link after the shutdown delay, BTManager ends
-      Assert.True(m_window.Open(1));
-      Assert.True(WaitFor(() => System.Diagnostics.Process.GetProcessesByName("BTManager").Length == 0, 10000));
+      Action leave = () =>
+      {
+        Assert.True(m_window.Open(1));
+        Assert.True(WaitFor(() => System.Diagnostics.Process.GetProcessesByName("BTManager").Length == 0, 10000));
+      };
+      leave();
       // back in the module: BTManager reconnects through the saved connection, and the link stays up
       Assert.True(m_window.Open(3304));
       WaitForList(1);
       WaitFor(() => false, 2500);
       ReadChecked(0);
       Assert.Equal(2, Query(database, "SELECT MeasurementID FROM Measurement").Count);
+      leave();
       Bluetooth.Instance.ClearConnectionCache();
     }
 
