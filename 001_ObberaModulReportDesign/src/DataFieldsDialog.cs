@@ -1510,8 +1510,8 @@ namespace Obbera.Modul.ReportDesign {
                 List<string> subFolders = new List<string>();
 
                 // The general table is tried first. The program-specific tables are consulted only
-                // when it has no entry, so a name present in both takes its place from the general
-                // table.
+                // when it has no entry, except for EK, whose table is always consulted so that a
+                // name present in both takes its place from the EK table.
                 bool bFound = ExtractCategories(
                     m_dataFieldCategories,
                     m_fieldsReport.GetFieldName(iField),
@@ -1521,8 +1521,8 @@ namespace Obbera.Modul.ReportDesign {
 
                 // EK-only names such as the CoolingDevice variants of the boiler fields are
                 // reachable only through this table. Their names also appear in the general table,
-                // though, which matches first.
-                if (!bFound && programType == ProgramType.EK) {
+                // so a match here overrides the general placement.
+                if (programType == ProgramType.EK) {
                     bFound = ExtractCategories(
                     m_dataFieldCategoriesEK,
                     m_fieldsReport.GetFieldName(iField),
