@@ -487,8 +487,11 @@ namespace Obbera.Bluetooth
                         {
                             case 0:
                                 TextLogger.LogInfo("no data to send");
-                                // A zero-byte read is also what a failed or broken pipe gives.
-                                // This path loops again immediately without a sleep.
+                                // Zero bytes are only returned when the pipe read failed, so the
+                                // pipe is no longer usable and the manager closes.
+                                stateMsg = "pipe read failed";
+                                Close();
+                                bContinue = false;
                                 continue;   // Keine Daten vom EE_350_1e empfangen.
                             case 1:
                                 // Unpairs the device before disconnecting, so an explicit close
@@ -566,6 +569,7 @@ namespace Obbera.Bluetooth
 
                             // notify EE with closing code 255
                             m_data.Add(255);
+                            m_bWaitForData = true;
                             WriteDataIntoPipe();
                             DeleteConnectionCache();
                             Close();
@@ -605,7 +609,13 @@ namespace Obbera.Bluetooth
         private uint ReadFromPipeUntilSomethingWasRead()
         {
             UInt32 uBytesRead = 0;
-            ReadFile(m_hFile, m_lpBuffer, (uint)m_lpBuffer.Length, out uBytesRead, IntPtr.Zero);
+            do
+            {
+                if (!ReadFile(m_hFile, m_lpBuffer, (uint)m_lpBuffer.Length, out uBytesRead, IntPtr.Zero))
+                {
+                    return 0;
+                }
+            } while (uBytesRead == 0);
 
             return uBytesRead;
         }
