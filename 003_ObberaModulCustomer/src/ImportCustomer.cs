@@ -958,12 +958,18 @@ namespace Obbera.Modul.Customer
 							return alString;
 						}
 						// A closing quote ends the field; characters up to the next delimiter or
-						// line end are skipped, and a doubled quote inside a quoted field also
-						// ends it here.
+						// line end are skipped, and a doubled quote inside a quoted field adds
+						// one quote to the value.
 						if (iKey == 34)												// next char !="""?
 						{															// end of string
-							alString.Add(strRecord);
 							iKey = stream.Read();									// read the next, if it is the EOS, then return unTill Now.
+							if (iKey == 34)
+							{
+								strRecord += (char)iKey;
+								iKey = stream.Read();
+								continue;
+							}
+							alString.Add(strRecord);
 							while (true)
 							{
 								if (iKey == iDelimiter)								// if the 'record delimiter was read,then the Loop is Default started.
@@ -1042,10 +1048,16 @@ namespace Obbera.Modul.Customer
 				// header "a;b;c,d" gives comma 1, semicolon 2, tab 0, so semicolon (59) wins.
 				if (iDelimiterComma >= iDelimiterSemicolon)
 					iDelimiterSemicolon = 0;
+				else
+					iDelimiterComma = 0;
 				if (iDelimiterComma >= iDelimiterTab)
 					iDelimiterTab = 0;
+				else
+					iDelimiterComma = 0;
 				if (iDelimiterSemicolon >= iDelimiterTab)
 					iDelimiterTab = 0;
+				else
+					iDelimiterSemicolon = 0;
 
 				// The later assignments override the earlier ones, so semicolon beats comma, and
 				// comma beats tab, when more than one count survives.
