@@ -211,6 +211,7 @@ namespace ElnoRex
             }
             else
             {
+                StopDisconnectTimer();
                 BtManagerProcess.FindAndKill(false);
                 CloseNamedPipe();
 
@@ -329,6 +330,7 @@ namespace ElnoRex
                     // cleared and the shutdown delay drops to 100 ms.
                     ClearConnectionCache(); 
                 }
+                StopDisconnectTimer();
                 BtManagerProcess.FindAndKill(false);
                 CloseNamedPipe();
 
