@@ -481,10 +481,10 @@ namespace ElnoRex
                                             {
                                                 // The decimal places shown match those in the source
                                                 // text. For example, "12.345" gives 3 places and the
-                                                // format "0.000", using the decimal separator of the
-                                                // app's localization settings.
+                                                // format "0.000", since Excel format strings always
+                                                // use '.' as the decimal separator.
                                                 int iDecimalPlaces = strValue.Length - (endIndex + 1);
-                                                string strFormatString = "0" + Obbera.Base.Localize.Format.NumberFormat.NumberDecimalSeparator;
+                                                string strFormatString = "0.";
                                                 worksheetMeasurement.Rows[row].Cells[i2 + 1].CellFormat.FormatString = strFormatString.PadRight(2 + iDecimalPlaces, '0');
                                             }
                                             else
