@@ -360,10 +360,10 @@ namespace ElnoRex
 				string strFieldName = fieldsOrg.GetFieldName(i);
 				string strFieldNameTest = strFieldName.Replace("MeasureData.", string.Empty);
 
-				// int.MaxValue marks a name that is not numeric. It is at least
-				// USER_TYPE_NEW_NR_START, so such a name still passes the user type test below and
-				// keeps its original value.
-				int typeId = int.MaxValue;
+				// int.MinValue marks a name that is not numeric. It is below
+				// USER_TYPE_NEW_NR_START, so such a name fails the user type test below and
+				// is dropped.
+				int typeId = int.MinValue;
 				try
 				{
 					// A failed conversion is swallowed on purpose, leaving the marker value in
