@@ -482,7 +482,10 @@ namespace Obbera.Modul.Instrument
         {
             // Every close path, including after a successful Apply, stops the timer and the
             // device's online mode.
-            OnCancelButtonClick(this, e);
+            m_timer.Enabled = false;
+            m_obbera350_2010.StopOnline();
+            // StopOnline left the last box on the bus selected: back to the saved one.
+            m_obbera350_2010.CanID = m_iCanID;
 
             base.OnFormClosing(e);
         }
