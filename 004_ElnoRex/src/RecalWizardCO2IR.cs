@@ -243,6 +243,7 @@ namespace ElnoRex
             m_timer = new System.Windows.Forms.Timer();
 			m_timer.Interval = 1000;
             m_timer.Tick += new EventHandler(OnTimer);
+            FormClosed += new FormClosedEventHandler(OnFormClosed);
 
             // Aktuelles tab entscheiden
             if (m_strPassword.Length == 0 || m_strPassword == Constants350.PWD_EMPTY)
@@ -345,6 +346,20 @@ namespace ElnoRex
 
             DialogResult = DialogResult.Cancel;
             Close();
+        }
+
+        private void OnFormClosed(Object sender, FormClosedEventArgs e)
+        {
+            // A running timer means a stabilising or measuring phase was interrupted.
+            if (m_timer.Enabled)
+            {
+                m_timer.Enabled = false;
+                m_obbera350_2010.StopOnline();
+                // StopOnline left the last box on the bus selected: back to the saved one.
+                m_obbera350_2010.CanID = m_iCanID;
+                m_obbera350_2010.SetSensorRecalData(m_sensor.CellType, 0f, 0f, 4);
+            }
+            m_timer.Dispose();
         }
 
         private void OnNextClicked(Object sender, EventArgs e)
