@@ -173,7 +173,7 @@ namespace ElnoRex
 			}
 			else if (string.Equals(strFuelName, Localize.GetText(rm, "Fuel.Gasoline"), StringComparison.CurrentCultureIgnoreCase))
 			{
-				return DalmeRex.FuelType.Gaseous;
+				return DalmeRex.FuelType.Fluid;
 			}
 			else if (string.Equals(strFuelName, Localize.GetText(rm, "Fuel.LiquidGas"), StringComparison.CurrentCultureIgnoreCase))
 			{
