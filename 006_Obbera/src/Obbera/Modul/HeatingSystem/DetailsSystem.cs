@@ -1595,6 +1595,10 @@ namespace Obbera.Modul.HeatingSystem
 
         public override bool Deactivate()
         {
+            if (m_tabControl == null)
+            {
+                return true;
+            }
             // A new handler instance still unsubscribes, because delegates to the same target and
             // method compare equal.
             m_modulPanel.Resize -= new System.EventHandler(this.OnResize);
@@ -1888,7 +1892,11 @@ namespace Obbera.Modul.HeatingSystem
                 }
             }
 
-            m_dataListMeasurement.DataSet = m_database.FillDataSet("SELECT MeasurementID, MeasureTime, Type FROM Measurement WHERE SystemID = '" + m_strActualSystemID.Replace("'", "''") + "'");
+            m_dataListMeasurement.DataSet = m_database.FillDataSet("SELECT MeasurementID, MeasureTime, Type, FormularID FROM Measurement WHERE SystemID = '" + m_strActualSystemID.Replace("'", "''") + "'");
+            for (int i = 0; i < m_dataListMeasurement.Items.Count; i++)
+            {
+                m_dataListMeasurement.Items[i].SubItems[3].Text = Localize.GetText(m_rm, m_dataListMeasurement.Items[i].SubItems[3].Text.Length == 0 ? "no" : "yes");
+            }
         }
 
         private void OnCopyFormButton(object sender, EventArgs e)
