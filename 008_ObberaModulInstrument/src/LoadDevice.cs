@@ -1482,9 +1482,9 @@ namespace Obbera.Modul.Instrument {
             dataRowInsertDevice["Street"] = location.strRoad;
             dataRowInsertDevice["ZIPCode"] = location.strZIP;
             dataRowInsertDevice["City"] = location.strCity;
-            // The new DeviceID continues the read sequence. It equals the number of rows before
-            // the insert, for example 12 rows give "12".
-            dataRowInsertDevice["DeviceID"] = dataTableDevice.Rows.Count.ToString();
+            // The new DeviceID continues the read sequence. It is one more than the highest
+            // DeviceID in the table, so it stays unique after deletions.
+            dataRowInsertDevice["DeviceID"] = GetNextDeviceID(dataTableDevice);
 
             switch (m_programType) {
                 case ProgramType.KLM:
@@ -1529,6 +1529,20 @@ namespace Obbera.Modul.Instrument {
             } catch (DeviceException ex) {
                 FindErrorReason(i, ex);
             }
+        }
+
+        /// <summary>
+        /// Returns one more than the highest DeviceID in the table, as text.
+        /// </summary>
+        private static string GetNextDeviceID(System.Data.DataTable dataTable) {
+            int iNext = 0;
+            foreach (DataRow row in dataTable.Rows) {
+                int iID;
+                if (Int32.TryParse(row["DeviceID"] as string, out iID) && iID >= iNext) {
+                    iNext = iID + 1;
+                }
+            }
+            return iNext.ToString();
         }
 
         /// <summary>
@@ -1585,7 +1599,7 @@ namespace Obbera.Modul.Instrument {
             }
             location.strFolder = fieldsCustomer.GetField("CustomerIDShown");
             location.CanID = iCanID;
-            location.strRoad = fieldsCustomer.GetField("Street");
+            location.strRoad = fields.GetField("Street");
             location.strZIP = fields.GetField("ZIPCode");
             location.strCity = fields.GetField("City");
             location.strCountry = fieldsCustomer.GetField("Country");
