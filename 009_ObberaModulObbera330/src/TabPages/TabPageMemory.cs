@@ -165,7 +165,7 @@ namespace Obbera.Modul.Obbera330.TabPages
 		{
 			int number;
 			
-			if (m_programType == ProgramType.BA)
+			if (m_programType == ProgramType.BA && m_device.DeviceType != ObberaDevices.Obbera330Modular)
 			{
 				number = 21018;
 			}
