@@ -670,7 +670,7 @@ namespace Obbera.Modul.Compliance
 			// The element holding the gas's own concentration is named prefix+gasId without
 			// underscore, which FromXml reads through its explicit cases. The other components use
 			// "_X" suffixes, except CO, written as "...CO" without underscore in the NO, NO2 and
-			// O2 cases, so FromXml's "_CO" check does not match them.
+			// O2 cases, which FromXml rewrites to the "_CO" form before matching.
 			switch (gasId)
 			{
 				case "CO":
@@ -720,6 +720,10 @@ namespace Obbera.Modul.Compliance
 			SpanTestCalibrationGasCO = null;
 			SpanTestCalibrationGasNO = null;
 			SpanTestCalibrationGasNO2 = null;
+			InterferenceTestCalibrationGasO2 = null;
+			InterferenceTestCalibrationGasCO = null;
+			InterferenceTestCalibrationGasNO = null;
+			InterferenceTestCalibrationGasNO2 = null;
 			SpanTestMeasuredO2 = null;
 			SpanTestMeasuredCO = null;
 			SpanTestMeasuredNO = null;
@@ -784,6 +788,9 @@ namespace Obbera.Modul.Compliance
 									case "STARTTIME":
 										this.MeasureData.StartTime = DateTime.Parse(strText, System.Globalization.DateTimeFormatInfo.InvariantInfo);
 										break;
+									case "ENDTIME":
+										this.MeasureData.StopTime = DateTime.Parse(strText, System.Globalization.DateTimeFormatInfo.InvariantInfo);
+										break;
 									case "INSTRUMENT":
 										this.MeasureData.Instrument = strText;
 										break;
@@ -844,6 +851,34 @@ namespace Obbera.Modul.Compliance
 										{
 											SpanTestCalibrationGasNO2 = CreateEmptyCalibrationGas(SpanTestCalibrationGasNO2);
 											SpanTestCalibrationGasNO2.NO2 = val.Value;
+										}
+										break;
+									case "INTERFERENCETESTCALIBRATIONGASO2":
+										if (val != null)
+										{
+											InterferenceTestCalibrationGasO2 = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasO2);
+											InterferenceTestCalibrationGasO2.O2 = val.Value;
+										}
+										break;
+									case "INTERFERENCETESTCALIBRATIONGASCO":
+										if (val != null)
+										{
+											InterferenceTestCalibrationGasCO = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasCO);
+											InterferenceTestCalibrationGasCO.CO = val.Value;
+										}
+										break;
+									case "INTERFERENCETESTCALIBRATIONGASNO":
+										if (val != null)
+										{
+											InterferenceTestCalibrationGasNO = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasNO);
+											InterferenceTestCalibrationGasNO.NO = val.Value;
+										}
+										break;
+									case "INTERFERENCETESTCALIBRATIONGASNO2":
+										if (val != null)
+										{
+											InterferenceTestCalibrationGasNO2 = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasNO2);
+											InterferenceTestCalibrationGasNO2.NO2 = val.Value;
 										}
 										break;
 									case "ZEROTESTMEASUREDO2":
@@ -922,6 +957,8 @@ namespace Obbera.Modul.Compliance
 									// gas, "<Test>CalibrationGas<Gas>_<Field>".
 									default:
 										name = textReader.Name.ToUpperInvariant();
+										if (name.EndsWith("NOCO") || name.EndsWith("O2CO"))
+											name = name.Substring(0, name.Length - 2) + "_CO";
 										DB.CalibrationGas xxx = null;
 										if (name.StartsWith("ZEROTESTCALIBRATIONGAS"))
 										{
