@@ -46,9 +46,9 @@ namespace ElnoRex.Obbera350_2010
         public Channels(TMEMPROT protHeader, FILEPOSINFOEXTRA fpe, ref XmlProtocol xmlProtocol, Settings settings, bool isMaritime)
         {
             m_settings = settings;
-            // Stays 0 when the device reports no DILUTION_INFO channel, so the extra dilution
-            // column is then keyed at device column 0.
-            m_iDilutionInfoChannelPos = 0;
+            // Stays -1 when the device reports no DILUTION_INFO channel; the extra dilution
+            // column is then not added.
+            m_iDilutionInfoChannelPos = -1;
             List<string> strMeanValues = new List<string>();
             bool addMeanValueRow = IsCompleteMeanValueMeasurement(protHeader);
             if (addMeanValueRow)
@@ -57,15 +57,15 @@ namespace ElnoRex.Obbera350_2010
             {
                 ReadAndAddChannels(protHeader, fpe, ref xmlProtocol, ref strMeanValues, isMaritime);
             }
-            if (IsDilutionFactorColumnNeeded(protHeader))
+            if (IsDilutionFactorColumnNeeded(protHeader) && m_iDilutionInfoChannelPos >= 0)
             {
                 xmlProtocol.AddChannel(m_settings.Device.GetChannelIdent("DilutionFactor"), "", 1);
 
                 ProtocolChannel dilutionChannel = ProtocolChannel.CreateDilutionChannel();
                 // Appended last, so its report index equals the number of channels read before it.
                 dilutionChannel.iIndex = channels.Count;
-                // Shares the dilution info channel's key; if a read channel already sits at that
-                // column, Add throws.
+                // Shares the dilution info channel's key; that column is never added as a read
+                // channel.
                 channels.Add(m_iDilutionInfoChannelPos, dilutionChannel);
                 // Keeps the mean value list aligned with the channel list; the dilution column has
                 // no mean.
@@ -377,6 +377,8 @@ namespace ElnoRex.Obbera350_2010
         /// </summary>
         public void UpdateDilutionBools(float[] floats)
         {
+            if (m_iDilutionInfoChannelPos < 0)
+                return;
             float fDilutionFactor = floats[m_iDilutionInfoChannelPos];
             int iPos = 0;
             foreach (ProtocolChannel channel in channels.Values)
