@@ -100,7 +100,8 @@ namespace ElnoRex.Obbera350_2010
 			try
 			{
 				// SPI call
-				DriverObbera350_2010.OBBERA350SPI_GetLogEntries(m_settings.DeviceID, byFilter, ref byReqEntries, pEntries, (uint)nSizeENTRYSET);
+				int iResult = DriverObbera350_2010.OBBERA350SPI_GetLogEntries(m_settings.DeviceID, byFilter, ref byReqEntries, pEntries, (uint)nSizeENTRYSET);
+				Helper2010.HandleError(iResult, "GetLogEntries", m_settings.Device);
 				//transform result
 				List<LOGENTRYSET> entries = new List<LOGENTRYSET>();
 				if (byReqEntries > 0)
