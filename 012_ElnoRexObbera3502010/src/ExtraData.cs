@@ -794,7 +794,7 @@ namespace ElnoRex.Obbera350_2010
 		/// <returns>dictionary with keys and values of extras</returns>
 		public Dictionary<string,string> ToDictionary(Protocol protocol, TMEMPROT protHeader, string strSerialNumber, bool isMaritime)
 		{
-			// Every key below is added with Add, so a key written twice makes the whole call
+			// Most keys below are added with Add, so a key written twice makes the whole call
 			// throw; the catch logs and rethrows.
 			Dictionary <string,string> m_XmlHeaderExtras = new Dictionary<string, string>();
 			
@@ -1139,10 +1139,10 @@ namespace ElnoRex.Obbera350_2010
 					case E_MEAS_TYPE.MEAS_PROG_WATER_WATER_LOAD :
 						// These water programs set a fixed test medium that replaces any value
 						// read from the user views; the water/air load program writes none.
-						m_XmlHeaderExtras.Add("TestMedium",Localize.GetText(m_settings.ResourceManager,"TestMedium.Water"));
+						m_XmlHeaderExtras["TestMedium"] = Localize.GetText(m_settings.ResourceManager,"TestMedium.Water");
 						break;
 					case E_MEAS_TYPE.MEAS_PROG_WATER_AIR_TIGHTNESS:
-						m_XmlHeaderExtras.Add("TestMedium",Localize.GetText(m_settings.ResourceManager,"TestMedium.AmbientAir"));
+						m_XmlHeaderExtras["TestMedium"] = Localize.GetText(m_settings.ResourceManager,"TestMedium.AmbientAir");
 						break;
 					case E_MEAS_TYPE.MEAS_PROG_WATER_AIR_LOAD:
 						break;
