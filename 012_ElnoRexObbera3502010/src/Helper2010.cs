@@ -303,11 +303,18 @@ namespace ElnoRex.Obbera350_2010
                 else if (iVersion == iMajorNeeded)
                 {
                     int minor = 0;
+                    // Only the leading digits of the minor part are parsed.
+                    string strMinor = words.Length > 1 ? words[1] : string.Empty;
+                    int iMinorDigits = 0;
+                    while (iMinorDigits < strMinor.Length && char.IsDigit(strMinor[iMinorDigits]))
+                    {
+                        iMinorDigits++;
+                    }
                     // With an equal major version, a missing or unparsable minor part gives false.
-                    // Continuing the example, "1R01" does not parse, so "V3.1R01" fails a 3.1
+                    // Continuing the example, "1R01" yields 1, so "V3.1R01" passes a 3.1
                     // check.
                     if (words.Length > 1
-                        && int.TryParse(words[1], NumberStyles.None, CultureInfo.InvariantCulture, out minor))
+                        && int.TryParse(strMinor.Substring(0, iMinorDigits), NumberStyles.None, CultureInfo.InvariantCulture, out minor))
                     {
                         bFound = (minor >= iMinorNeeded);
                     }
