@@ -23,6 +23,7 @@ namespace ElnoRex.Obbera350_2010
         private bool m_bOnlineValuesFreshAir;
         private bool m_bIsMaritime;
         private bool m_bHasFuel;
+        private Dictionary<int, bool> m_hasFuelByCanID = new Dictionary<int, bool>();
         private List<double> _onlineReadingTimes;
 
         public int AdditionalOnlineDigits 
@@ -109,6 +110,7 @@ namespace ElnoRex.Obbera350_2010
                         // AddCalculatedChannelsToOnlineConfiguration and, later,
                         // AddCalculatedOnlineValues read.
                         SetOnlineMeasType();
+                        m_hasFuelByCanID[messbox.CanID] = m_bHasFuel;
                         TVIEWVALUE[] currentValue = m_settings.GetCurrentValues();
                         foreach (TVIEWVALUE value in currentValue)
                         {
@@ -432,6 +434,7 @@ namespace ElnoRex.Obbera350_2010
                     if (m_settings.IsBoxWithMeasurement(messbox.DeviceType)) 
                     {
                         m_settings.CanID = messbox.CanID;
+                        m_hasFuelByCanID.TryGetValue(messbox.CanID, out m_bHasFuel);
                         // Only the GetCurrentValues call is timed, and that time feeds the
                         // connection quality.
                         DateTime startReadingTimes = DateTime.Now;
@@ -510,8 +513,8 @@ namespace ElnoRex.Obbera350_2010
         } 
         
         /// <summary>
-        /// Returns true once no box is zeroing or idle. The result follows the last box checked, so
-        /// a later fresh-air box sets true again after an earlier false. A box that is neither
+        /// Returns true once no box is zeroing or idle. A fresh-air box counts as ready but does not
+        /// override an earlier box that is not ready. A box that is neither
         /// measuring nor in fresh air is given a start command.
         /// </summary>
         public virtual bool IsOnlineReady()
@@ -543,7 +546,7 @@ namespace ElnoRex.Obbera350_2010
                                 passedPercentages.Add((((status.dwMaxValue - status.dwCurrentValue) * 100) / status.dwMaxValue));
                         }
                         else if (statusBox == StatusBox.FreshAir)
-                            bResult = true;
+                            bResult = bResult && true;
                         else if (statusBox != StatusBox.Measuring)
                         {
                             bResult = false;
