@@ -662,6 +662,8 @@ namespace ElnoRex.Obbera350_2010
                 System.Threading.Thread.Sleep(1000);
 
                 this.m_settings.Device.OnLogMessage(LogType.Debug, 0, "SetExternVals ");
+                this.SetExternVals(nCoeffIndex, iPosition, fValue);
+                System.Threading.Thread.Sleep(1000);
 
                 this.m_settings.Device.OnLogMessage(LogType.Debug, 0, "StartCrossAdjustment ");
                 this.StartCrossAdjustment(iPosition);
@@ -670,7 +672,8 @@ namespace ElnoRex.Obbera350_2010
                 GSREG_ALIGNSET_REG pAlignData = new GSREG_ALIGNSET_REG();
                 pAlignData.byChan = 0;
                 pAlignData.byIndex = (byte)nCoeffIndex;
-                // Both target values are sent as 0; fValue is only logged.
+                // Both target values are sent as 0; fValue reaches the sensor through the extern
+                // values.
                 pAlignData.fRawTgtVal = 0;
                 pAlignData.fNormTgtVal = 0;
 
