@@ -1146,7 +1146,7 @@ namespace ElnoRex.Obbera350_2010
                 {
                     CheckConnection();
                     // The firmware version is read once and cached until Reset clears it.
-                    if (m_strFirmwareVersion == String.Empty)
+                    if (String.IsNullOrEmpty(m_strFirmwareVersion))
                     {
                         ushort usFirmwareVersion = 0;
                         int iErrCode = DriverObbera350_2010.OBBERA350SPI_GetFirmwareVersion(DeviceID, ref usFirmwareVersion);
