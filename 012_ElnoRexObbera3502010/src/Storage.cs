@@ -196,7 +196,10 @@ namespace ElnoRex.Obbera350_2010
                     }
                     m_settings.Device.OnLogMessage(LogType.DEBUG, 0, "done with protocols. found " + DsProtokolle.Count);
                 }
-                catch { }
+                catch
+                {
+                    throw;
+                }
 
                 return DsProtokolle;
             }
@@ -852,9 +855,11 @@ namespace ElnoRex.Obbera350_2010
                         // missing, the error code forces HandleError to fail.
                         if ((iRet >= 0) && uFldId >= 0xFFFffffe)
                         {
-                            // This assumes a list exists for iSamePNr; without one the indexer
-                            // throws.
-                            m_locations[iSamePNr].Clear();
+                            // The cached list for iSamePNr is emptied if present, and new entries
+                            // are no longer added, so a later read loads the full list.
+                            if (m_locations.ContainsKey(iSamePNr))
+                                m_locations[iSamePNr].Clear();
+                            bDoNotUpdateCache = true;
                             uFldId = GetFolderID(strFolder);
                             if (uFldId == uint.MaxValue)
                                 iRet = int.MinValue;
@@ -1890,8 +1895,9 @@ namespace ElnoRex.Obbera350_2010
                 r = DriverObbera350_2010.OBBERA350SPI_SetRemoveFolder(m_settings.DeviceID, E_REMOVEOPERATION.REMOVE_ALL, 1);
                 Helper2010.HandleError(r, "SetRemoveFolderALL", m_settings.Device);
 
-                // Only this box's location cache is dropped; the record cache is kept.
+                // This box's location cache and the record cache are dropped.
                 m_locations.Remove(m_settings.CanID);
+                m_protocols = null;
 
                 Thread.Sleep(500);
 
