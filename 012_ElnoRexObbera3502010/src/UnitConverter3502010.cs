@@ -297,9 +297,9 @@ namespace ElnoRex.Obbera350_2010
 			tmeasValue.byExp = defaultMeasValue.byExp;
 			switch ((Einheit)defaultMeasValue.wUnit)
 			{
-				// The value in square metres is multiplied by one million, e.g. 0.002 gives 2000.
+				// The value in square metres is converted to kcmil, matching the reader.
 				case Einheit.g14BI_U_Area_kcmil:
-					tmeasValue.Value.fValue = fValueISO * 1000 * 1000;
+					tmeasValue.Value.fValue = UnitConv.ISOToUser(fValueISO, ConverterUnits.areaKCirMil);
 					break;
 
 				case Einheit.g14BI_U_Area_cm2:
