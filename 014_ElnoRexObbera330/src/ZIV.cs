@@ -39,9 +39,9 @@ namespace ElnoRex.Obbera330
                 case (Einheit.UNIT_CM2): return "UNIT_CM2";  // ZIV: UNIT_PHYS_AREA_DM2
                 case Einheit.UNIT_S_LITER: return "UNIT_S_LITER"; // ZIV: UNIT_PHYS_VOLUME_LITER
                 case Einheit.UNIT_MPS: return "UNIT_MPS"; // ZIV: UNIT_SPEED_METER_PER_SECOND_E0
-                // Volume percent is written as UNIT_NONE, not as a percent unit. The O2 and CO2
-                // identifiers set their own percent unit in GetIdentNameZIV2013.
-                case Einheit.UNIT_VOL_PERCENT: return "UNIT_NONE"; // ZIV: unbekannt
+                // Volume percent is passed through under its own name, as the O2, CO2 and humidity
+                // identifiers in GetIdentNameZIV2013 also use it.
+                case Einheit.UNIT_VOL_PERCENT: return "UNIT_VOL_PERCENT"; // ZIV: unbekannt
                 // This code is written as plain percent.
                 case Einheit.UNIT_VMW_PERCENT: return "UNIT_PERCENT"; // ZIV: UNIT_FRACTION_PERCENT
                 case Einheit.eUNIT_G: return "UNIT_G"; // ZIV: UNIT_PHYS_MASS_GRAM, 124
