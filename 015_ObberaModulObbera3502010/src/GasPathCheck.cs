@@ -185,11 +185,10 @@ namespace Obbera.Modul.Obbera350_2010
             }
             else
             {
-                Close();
+                this.Shown += delegate { Close(); };
             }
 
-            // This is reset after the Close call above, so a dialog closed here does not stay
-            // marked as closing.
+            // This is reset here, so the dialog does not start out marked as closing.
             m_bIsClosing = false;
 
             this.ResumeLayout();
@@ -290,13 +289,14 @@ namespace Obbera.Modul.Obbera350_2010
                 System.Threading.Thread.Sleep(100);
             }
 
-            // The pump is stopped on every close, whether the check passed or not.
-            m_device.StopPump();
+            // The pump is stopped on every close of a running check, whether it passed or not.
+            if (m_timer.Enabled)
+                m_device.StopPump();
             m_timer.Tick -= new EventHandler(OnTimerTick);
             m_timer.Stop();
             // Every close reports OK, including closing by the window's X button.
             DialogResult = DialogResult.OK;
-            Close();
+            base.OnClosing(e);
         }
     }
 }
