@@ -245,9 +245,9 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 			m_upDownCutOffLevel.Left = m_labelCutOffLevels.Right + delta;
 			m_upDownCutOffLevel.Top = m_labelCutOffLevels.Top - 2;
 			m_upDownCutOffLevel.ValueChanged += new EventHandler(OnCutOffValueChanged);
-			// Keystrokes raise CutOffValueChanged directly. This path skips the m_bIsFilled guard
-			// and does not set IsCutOffDirty.
-			m_upDownCutOffLevel.KeyPress += new KeyPressEventHandler(CutOffValueChanged);
+			// Keystrokes go through the same handler as value changes, so they respect the
+			// m_bIsFilled guard and set IsCutOffDirty.
+			m_upDownCutOffLevel.KeyPress += delegate(object s, KeyPressEventArgs ke) { OnCutOffValueChanged(s, ke); };
 			m_upDownCutOffLevel.Hide();
 			m_panel.Controls.Add(m_upDownCutOffLevel);
 
