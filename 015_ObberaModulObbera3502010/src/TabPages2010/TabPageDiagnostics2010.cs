@@ -183,7 +183,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
                         if ((state[i].Text != null) && (state[i].Text.Contains("Err_")))
                             dataRow["ErrorText"] = Localize.GetText(m_rm, "UnknownError.Text").Replace("#", state[i].Text).Replace("Err_", "");
                         else
-                            dataRow["ErrorText"] = state[i].Text.Replace(@"\-", string.Empty);
+                            dataRow["ErrorText"] = (state[i].Text ?? string.Empty).Replace(@"\-", string.Empty);
 
                         dataTable.Rows.Add(dataRow);
                     }
