@@ -599,6 +599,8 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
                 //Ident without unit
                 //and deactivate combo
                 case 0:
+                    m_userViews[m_selectedIndex].unit = 0;
+                    m_listDisplay.Items[m_selectedIndex].SubItems[2].Text = string.Empty;
                     m_comboUnit.Enabled = false;
                     return;
                 //Ident with 1 unit
