@@ -276,9 +276,9 @@ namespace BrateVan
                     bool bExist = false;
                     foreach ( FileInfo fi in arrayFiles )
                     {
-                        // Both paths come from the same listing, so fi equal to file always
-                        // matches. As written, a name ending in ")" is therefore never added.
-                        if ( file.FullName.Contains ( fi.FullName ) )
+                        // Both paths come from the same listing, so the file itself is skipped
+                        // and only other files of the listing are compared.
+                        if ( fi.FullName != file.FullName && file.FullName.Contains ( fi.FullName ) )
                         {
                             bExist = true;
                             break;
