@@ -343,6 +343,9 @@ namespace Obbera.Tests
       data.SpanTestMeasuredNO = 98.5f;
       data.ZeroTestMeasuredO2 = 20.85f;
       data.InterferenceTestMeasuredCO = 0.4f;
+      data.MeasureData.StopTime = new DateTime(2024, 5, 6, 9, 15, 0);
+      data.SpanTestCalibrationGasNO2 = Gas("Span NO2", 0, 12, 0, 40);
+      data.InterferenceTestCalibrationGasCO = Gas("Int CO", 0, 500, 0, 0);
 
       CalibrationTestData read = new CalibrationTestData(TestMethod.CTM_030, string.Empty, string.Empty);
       read.FromXml(data.ToXml());
@@ -357,6 +360,13 @@ namespace Obbera.Tests
       Assert.Equal(new object[] { "Span NO", "Gasco", "C-17", new DateTime(2026, 1, 31), 100f, 5f }, new object[] { no.Name, no.Manufacturer, no.CylinderID, no.ExpiryDate, no.NO, no.NO2 });
       Assert.Equal(250f, read.SpanTestCalibrationGasCO.CO);
       Assert.Equal(20.9f, read.ZeroTestCalibrationGasO2.O2);
+      Assert.Equal(data.MeasureData.StopTime, read.MeasureData.StopTime);
+      Assert.Equal(12f, read.SpanTestCalibrationGasNO2.CO);
+      Assert.Equal(new object[] { "Int CO", "Gasco", 500f }, new object[] { read.InterferenceTestCalibrationGasCO.Name, read.InterferenceTestCalibrationGasCO.Manufacturer, read.InterferenceTestCalibrationGasCO.CO });
+
+      // a check read again from XML without interference gases keeps none of the earlier one
+      read.FromXml(new CalibrationTestData(TestMethod.CTM_030, string.Empty, string.Empty).ToXml());
+      Assert.Equal(string.Empty, read.InterferenceTestCalibrationGasCO.Manufacturer);
     }
   }
 }

@@ -184,6 +184,15 @@ namespace Obbera.Tests
     }
 
     [Fact]
+    public void Diagnostics_GasPathCheckWithoutTheInstrument_ClosesAtOnce()
+    {
+      TabPageDiagnostics2010 page = Page<TabPageDiagnostics2010>(Open());
+      File.Delete(m_file);
+      ButtonOf(page.TabPage, "Gas path check").PerformClick();
+      Assert.Empty(Application.OpenForms.OfType<GasPathCheck>());
+    }
+
+    [Fact]
     public void SmokeNumber_ReadAndWrittenBack()
     {
       File.WriteAllText(m_file, State);

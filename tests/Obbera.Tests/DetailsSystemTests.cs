@@ -187,6 +187,22 @@ namespace Obbera.Tests
       }
     }
 
+    // The page of a system that is no longer stored shows nothing and is left like any other.
+    [Fact]
+    public void ThePageOfADeletedSystemIsLeftWithoutError()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        using (MainWindow window = Start(env, database, ProgramType.Heating))
+        {
+          Query(database, "DELETE FROM System");
+          Assert.True(window.Open(110));
+          Assert.True(window.Open(1));
+        }
+      }
+    }
+
     // The list shows "yes" for a measurement with an entry form; choosing it offers Copy form.
     [Fact]
     public void AMeasurementWithAFormOffersCopyForm()

@@ -135,6 +135,7 @@ namespace Obbera.Tests
       Assert.Equal("PIPE2", device.ActiveLocation.strLocation);
       device.DeleteMemory();
       Assert.DoesNotContain("[protocol]", State("t324.ini"));
+      Assert.Empty(device.Protocols);
     }
 
     [Fact]
@@ -225,6 +226,10 @@ namespace Obbera.Tests
       TMEASVALUE pressure = new TMEASVALUE { wUnit = (ushort)Einheit.g14BI_U_kPa };
       pressure.Value.fValue = 2;
       Assert.Equal(20f, new UnitConverter3502010(null).GetHectoPascalValue(pressure), 3);
+      // an area is written in the unit the instrument keeps, as it is read back
+      UnitConverter3502010 converter = new UnitConverter3502010(null);
+      TMEASVALUE kcmil = new TMEASVALUE { wUnit = (ushort)Einheit.g14BI_U_Area_kcmil };
+      Assert.Equal(0.002f, converter.GetSquareMeterValue(converter.GetCustomArea(0.002f, kcmil)), 5);
     }
   }
 }

@@ -193,7 +193,9 @@ namespace Obbera.Tests
           Import(env, window, WriteFile(env, "tab.txt", "Nr\tName\tOrt", "7\tKlein\tUlm"), "Customer number", "Last name", "City");
         using (MainWindow window = Start(database))
           Import(env, window, WriteFile(env, "comma.csv", "Nr,Name,Ort", "8,\"Groß, Anna\",Hof"));
-        Assert.Equal(new[] { "7|Klein|Ulm", "8|Groß, Anna|Hof" }, Query(database, "SELECT CustomerIDShown, LastName, City FROM Customer ORDER BY CustomerIDShown"));
+        using (MainWindow window = Start(database))
+          Import(env, window, WriteFile(env, "quotes.txt", "Nr\tName, Vorname\tOrt", "9\t\"Groß \"\"Eva\"\"\"\tUlm"), "Customer number", "Last name", "City");
+        Assert.Equal(new[] { "7|Klein|Ulm", "8|Groß, Anna|Hof", "9|Groß \"Eva\"|Ulm" }, Query(database, "SELECT CustomerIDShown, LastName, City FROM Customer ORDER BY CustomerIDShown"));
       }
     }
 

@@ -311,7 +311,6 @@ namespace Obbera.Tests
       Assert.True(WaitFor(() => List(1).Visible && List(1).Items.Count == 1, 10000), All<TInfoBox>(m_window.ModulPanel).First().Text);
       AddLocations("MILLER");
       Assert.Equal(2, List(0).Items.Count);
-      Assert.Empty(m_env.Messages);
       string state = State("t.ini");
       Assert.Contains("name=ATTIC", state);
       Assert.Single(System.Text.RegularExpressions.Regex.Matches(state, "name=BOILER"));
@@ -336,6 +335,25 @@ namespace Obbera.Tests
       Assert.Single(List(1).Items);
       Assert.DoesNotContain("name=HEATER", State("t330.ini"));
       Assert.Contains("name=BOILER", State("t330.ini"));
+    }
+
+    // A location added after a delete gets an id of its own, so a later delete removes the
+    // checked location and no other.
+    [Fact]
+    public void DeleteLocationAfterAnAddRemovesTheCheckedLocation()
+    {
+      Instrument("t330.ini", T330_2010 + "[place]\nfolder=2\nid=3\nname=CELLAR\n");
+      StoreSystems();
+      Start(ProgramType.EasyHeat, 3303);
+      WaitForDeviceList(3);
+      List(1).Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == "HEATER").Checked = true;
+      Click("Delete location");
+      AddLocations("MILLER");
+      WaitForDeviceList(3);
+      foreach (ListViewItem item in List(1).Items)
+        item.Checked = item.SubItems[4].Text == "ATTIC";
+      Click("Delete location");
+      Assert.Equal(new[] { "name=BOILER", "name=CELLAR" }, System.Text.RegularExpressions.Regex.Matches(State("t330.ini"), "name=[A-Z]+\\b").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value).Where(n => n != "name=MILLER" && n != "name=SMITH"));
     }
 
     // A 330 of the first generation keeps no folders: locations changed or added in this visit

@@ -128,6 +128,14 @@ namespace Obbera.Tests
         Button(wizard, "Cancel").PerformClick();
         Assert.Equal("Recal 4", instrument.Calls.Last());
         Assert.Equal(DialogResult.Cancel, wizard.DialogResult);
+
+        // closed by the window's X while it measures: dropped as well
+        instrument.Calls.Clear();
+        wizard = new RecalWizardCO2IR(sensor, new List<SensorType2010>(), instrument);
+        wizard.Show();
+        Button(wizard, "Next").PerformClick();
+        wizard.Close();
+        Assert.Equal(new[] { "StopOnline", "Recal 4" }, instrument.Calls.Skip(instrument.Calls.Count - 2));
       }
     }
   }
