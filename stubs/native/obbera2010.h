@@ -1,6 +1,6 @@
 /* Stand-in for the native libraries of the 2010 instrument family (obbera3XXE, obbera3XXT,
    obberaEmUSB, obberaRS232): the simulated instruments of shared/DESIGN.md. All four are built
-   into one shared object (libobbera2010.so, mapped by dllmap in 006_Obbera/App.config), so the
+   into one shared object (libobbera2010.so, mapped by dllmap in Obbera/App.config), so the
    device ids that EmUSB/RS232 hand out are known to the 3XXE/3XXT calls.
    Each call loads the instrument's state file (instrument_state.h), reads or changes it and
    saves it. The README describes the state file. */

@@ -1,5 +1,5 @@
 /* Native structures and numbers of the 2010-family instrument libraries, as the drivers
-   (012_ElnoRexObbera3502010) declare them: Sequential, Pack=1, strings UTF-16 (uint16_t[N]).
+   (ElnoRex.Obbera350_2010) declare them: Sequential, Pack=1, strings UTF-16 (uint16_t[N]).
    Part of the stand-in for obbera3XXE/obbera3XXT/obberaEmUSB/obberaRS232 (stubs/native). */
 #ifndef OBBERA350_TYPES_H
 #define OBBERA350_TYPES_H
