@@ -959,65 +959,65 @@ namespace Obbera.Modul.Compliance
 										name = textReader.Name.ToUpperInvariant();
 										if (name.EndsWith("NOCO") || name.EndsWith("O2CO"))
 											name = name.Substring(0, name.Length - 2) + "_CO";
-										DB.CalibrationGas xxx = null;
+										DB.CalibrationGas gas = null;
 										if (name.StartsWith("ZEROTESTCALIBRATIONGAS"))
 										{
 											// "NO_" is tested before "NO2_", "CO_" and "O2_"
 											// because "NO2_" also contains "O2_" but not "NO_";
 											// reordering would send NO2 fields to the O2 gas.
 											if (name.Contains("NO_"))
-												xxx = ZeroTestCalibrationGasNO = CreateEmptyCalibrationGas(ZeroTestCalibrationGasNO);
+												gas = ZeroTestCalibrationGasNO = CreateEmptyCalibrationGas(ZeroTestCalibrationGasNO);
 											else if (name.Contains("NO2_"))
-												xxx = ZeroTestCalibrationGasNO2 = CreateEmptyCalibrationGas(ZeroTestCalibrationGasNO2);
+												gas = ZeroTestCalibrationGasNO2 = CreateEmptyCalibrationGas(ZeroTestCalibrationGasNO2);
 											else if (name.Contains("CO_"))
-												xxx = ZeroTestCalibrationGasCO = CreateEmptyCalibrationGas(ZeroTestCalibrationGasCO);
+												gas = ZeroTestCalibrationGasCO = CreateEmptyCalibrationGas(ZeroTestCalibrationGasCO);
 											else if (name.Contains("O2_"))
-												xxx = ZeroTestCalibrationGasO2 = CreateEmptyCalibrationGas(ZeroTestCalibrationGasO2);
+												gas = ZeroTestCalibrationGasO2 = CreateEmptyCalibrationGas(ZeroTestCalibrationGasO2);
 										}
 										if (name.StartsWith("SPANTESTCALIBRATIONGAS"))
 										{
 											if (name.Contains("NO_"))
-												xxx = SpanTestCalibrationGasNO = CreateEmptyCalibrationGas(SpanTestCalibrationGasNO);
+												gas = SpanTestCalibrationGasNO = CreateEmptyCalibrationGas(SpanTestCalibrationGasNO);
 											else if (name.Contains("NO2_"))
-												xxx = SpanTestCalibrationGasNO2 = CreateEmptyCalibrationGas(SpanTestCalibrationGasNO2);
+												gas = SpanTestCalibrationGasNO2 = CreateEmptyCalibrationGas(SpanTestCalibrationGasNO2);
 											else if (name.Contains("CO_"))
-												xxx = SpanTestCalibrationGasCO = CreateEmptyCalibrationGas(SpanTestCalibrationGasCO);
+												gas = SpanTestCalibrationGasCO = CreateEmptyCalibrationGas(SpanTestCalibrationGasCO);
 											else if (name.Contains("O2_"))
-												xxx = SpanTestCalibrationGasO2 = CreateEmptyCalibrationGas(SpanTestCalibrationGasO2);
+												gas = SpanTestCalibrationGasO2 = CreateEmptyCalibrationGas(SpanTestCalibrationGasO2);
 										}
 										if (name.StartsWith("INTERFERENCETESTCALIBRATIONGAS"))
 										{
 											if (name.Contains("NO_"))
-												xxx = InterferenceTestCalibrationGasNO = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasNO);
+												gas = InterferenceTestCalibrationGasNO = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasNO);
 											else if (name.Contains("NO2_"))
-												xxx = InterferenceTestCalibrationGasNO2 = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasNO2);
+												gas = InterferenceTestCalibrationGasNO2 = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasNO2);
 											else if (name.Contains("CO_"))
-												xxx = InterferenceTestCalibrationGasCO = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasCO);
+												gas = InterferenceTestCalibrationGasCO = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasCO);
 											else if (name.Contains("O2_"))
-												xxx = InterferenceTestCalibrationGasO2 = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasO2);
+												gas = InterferenceTestCalibrationGasO2 = CreateEmptyCalibrationGas(InterferenceTestCalibrationGasO2);
 										}
 
 										// The suffix checks are not exclusive: a name ending in
 										// "_NO2" also ends in "_O2", so an "_NO2" element sets
 										// both NO2 and O2 on the gas.
-										if (xxx != null)
+										if (gas != null)
 										{
 											if (name.EndsWith("_MANUFACTURER"))
-												xxx.Manufacturer = strText;
+												gas.Manufacturer = strText;
 											if (name.EndsWith("_EXPIRYDATE"))
-												xxx.ExpiryDate = Convert.ToDateTime(strText, System.Globalization.DateTimeFormatInfo.InvariantInfo);
+												gas.ExpiryDate = Convert.ToDateTime(strText, System.Globalization.DateTimeFormatInfo.InvariantInfo);
 											if (name.EndsWith("_CYLINDERID"))
-												xxx.CylinderID = strText;
+												gas.CylinderID = strText;
 											// An unparsable or empty concentration is stored as 0
 											// rather than left unchanged.
 											if (name.EndsWith("_NO"))
-												xxx.NO = val == null ? 0 : val.Value;
+												gas.NO = val == null ? 0 : val.Value;
 											if (name.EndsWith("_NO2"))
-												xxx.NO2 = val == null ? 0 : val.Value;
+												gas.NO2 = val == null ? 0 : val.Value;
 											if (name.EndsWith("_O2"))
-												xxx.O2 = val == null ? 0 : val.Value;
+												gas.O2 = val == null ? 0 : val.Value;
 											if (name.EndsWith("_CO"))
-												xxx.CO = val == null ? 0 : val.Value;
+												gas.CO = val == null ? 0 : val.Value;
 										}
 										break;
 								}

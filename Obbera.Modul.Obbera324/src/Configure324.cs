@@ -183,9 +183,7 @@ namespace Obbera.Modul.Obbera324
             m_timer.Dispose();
             m_timer = null;
             m_obbera324.LogMessage -= new Base.Log.LogEvent(OnLogMessage);
-            IDisposable disposableDevice = (object)m_obbera324 as IDisposable;
-            if (disposableDevice != null)
-                disposableDevice.Dispose();
+            m_obbera324.Dispose();
             m_bConnected = false;
 
             Form form = (Form)m_modulPanel.TopLevelControl;
