@@ -171,10 +171,10 @@ namespace BrateVan
                     // Example: i = 0 gives "System.Special01"; the index is padded to two digits
                     // to match the field names.
                     string strConfDbName = "System.Special" + (i + 1).ToString().PadLeft(2, '0');
-                    string temp = conf.getValue(strConfDbName, string.Empty);
+                    string strCaption = conf.getValue(strConfDbName, string.Empty);
 
-                    if (temp != string.Empty)
-                        result.Add(strConfDbName.Replace("System.Special", "SystemSpecial"), temp);
+                    if (strCaption != string.Empty)
+                        result.Add(strConfDbName.Replace("System.Special", "SystemSpecial"), strCaption);
                 }
 
 		    return result;
@@ -472,7 +472,7 @@ namespace BrateVan
                                 // font. If that font fails, the layout font is kept; the size that
                                 // is passed to the table printer follows whichever font is used.
                                 Font fontField = fontDefault;
-                                float m_iCurrentFontSize = m_iFontSize;
+                                float fCurrentFontSize = m_iFontSize;
                                 if ( field.FontType == TReportFieldFont.special )
                                 {
                                     try
@@ -482,7 +482,7 @@ namespace BrateVan
                                                                GetFontStyle ( field.Bold, field.Italics,
                                                                               field.Underline, field.Strikeout ),
                                                                GraphicsUnit.Point );
-                                        m_iCurrentFontSize = (float) field.FontSize;
+                                        fCurrentFontSize = (float) field.FontSize;
                                     }
                                     catch
                                     {
@@ -632,7 +632,7 @@ namespace BrateVan
                                         {
                                             // Table text follows the size of the field font in
                                             // points.
-                                            m_dataTablePrinter.FontHeight = m_iCurrentFontSize;
+                                            m_dataTablePrinter.FontHeight = fCurrentFontSize;
 
                                             // A non-zero table area is printed fully inside the
                                             // field. Area 0 only stores the settings and remembers
@@ -661,15 +661,13 @@ namespace BrateVan
                                             PrintBorder ( g, field.Color, 2, rect.X, rect.Y + rect.Height, rect.X + rect.Width, rect.Y + rect.Height );
                                         else
                                         {
-                                            string strKey = field.FieldID;
-                                            strLabel = m_fieldsFormular.GetField ( strKey );
+                                            strLabel = m_fieldsFormular.GetField ( field.FieldID );
                                             g.DrawString ( strLabel, fontField, brushBlack, rect, stringFormat );
                                         }
                                         break;
                                     case TReportFieldType.checkBoxField:
                                         {
-                                            string strKey = field.FieldID;
-                                            strLabel = m_fieldsFormular.GetField ( strKey );
+                                            strLabel = m_fieldsFormular.GetField ( field.FieldID );
                                             // Example: the check mark box is inset by 0.05 mm on
                                             // the left and top and made 0.1 mm smaller, so the
                                             // cross stays inside the border.
@@ -684,7 +682,7 @@ namespace BrateVan
 
                                                 using ( Pen pen = new Pen ( Color.Black ) )
                                                 {
-                                                    pen.Width = (float) ( g.DpiX / 100 );
+                                                    pen.Width = g.DpiX / 100;
                                                     g.DrawLine ( pen, rect.Left, rect.Top, rect.Left + rect.Width, rect.Top + rect.Height );
                                                     g.DrawLine ( pen, rect.Left, rect.Top + rect.Height, rect.Left + rect.Width, rect.Top );
                                                 }
@@ -774,7 +772,7 @@ namespace BrateVan
                         break;
                 }
                 // Line width is 1/100 inch whatever the device resolution.
-                pen.Width = (float) ( g.DpiX / 100 );
+                pen.Width = g.DpiX / 100;
                 g.DrawLine ( pen, iCol1, iLine1, iCol2, iLine2 );
             }
         }

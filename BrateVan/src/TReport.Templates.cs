@@ -259,13 +259,13 @@ namespace BrateVan
                                 // needs it for its whole life.
                                 MemoryStream memoryStream = new MemoryStream ();
                                 byte[] arrayBytes = new byte[ 100 ];
-                                int ic = 0;
+                                int iBytesRead = 0;
                                 do
                                 {
-                                    ic = textReader.ReadBinHex ( arrayBytes, 0, 100 );
-                                    memoryStream.Write ( arrayBytes, 0, ic );
+                                    iBytesRead = textReader.ReadBinHex ( arrayBytes, 0, 100 );
+                                    memoryStream.Write ( arrayBytes, 0, iBytesRead );
                                 }
-                                while ( ic >= 100 );
+                                while ( iBytesRead >= 100 );
                                 image = new Bitmap ( memoryStream );
                             }
                             break;
@@ -785,12 +785,11 @@ namespace BrateVan
         {
             // Entry forms live in the database folder as "E" plus the six-digit LCID plus the name
             // plus ".xml", so each culture has its own file.
-            string strFilename = m_database.Directory +
-                                 "\\E" +
-                                 Localize.Location.LCID.ToString ().PadLeft ( 6, '0' ) +
-                                 strTemplateName +
-                                 ".xml";
-            return strFilename;
+            return m_database.Directory +
+                   "\\E" +
+                   Localize.Location.LCID.ToString ().PadLeft ( 6, '0' ) +
+                   strTemplateName +
+                   ".xml";
         }
 
         /// <summary>

@@ -359,9 +359,9 @@ namespace BrateVan
             // Looks up "DataSheet.<name>" in resources. If there is no entry, the key itself,
             // including the "DataSheet." prefix, is returned as the display name.
             string strResId = "DataSheet." + strShortName;
-            String strTest = m_rm.GetString ( strResId );
-            if ( strTest != null )
-                strResId = strTest;
+            String strLocalized = m_rm.GetString ( strResId );
+            if ( strLocalized != null )
+                strResId = strLocalized;
             return strResId;
         }
 

@@ -71,7 +71,7 @@ namespace ElnoRex
 		/// <summary>
 		/// Liefert Config abhängige Brennstoffe
 		/// </summary>
-		public static string[] GetAny(DalmeRex.Config config, System.Resources.ResourceManager m_rm)
+		public static string[] GetAny(DalmeRex.Config config, System.Resources.ResourceManager rm)
 		{
 			// A null config throws here, before any model check.
 			NValidate.Framework.Demand.That(config, "config").IsNotNull();
@@ -100,7 +100,7 @@ namespace ElnoRex
 			// no configured list.
 			if(arrFuels== null)
 			{
-				arrFuels = GetDefaultOnly(m_rm);
+				arrFuels = GetDefaultOnly(rm);
 			}
 			return arrFuels;
 		}

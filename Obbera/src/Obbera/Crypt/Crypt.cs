@@ -1,4 +1,4 @@
-// The namespace Customer.cs names in a using line; the first commit uses nothing from it.
+// Customer.cs names this namespace in a using line but uses nothing from it.
 namespace Obbera.Crypt
 {
 }

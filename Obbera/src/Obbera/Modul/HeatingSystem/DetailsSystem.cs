@@ -193,64 +193,64 @@ namespace Obbera.Modul.HeatingSystem
 
             if (preferedTemperature == "1")
             {
-                m_unitsTemp = Units.Temp_1;
+                m_unitsTemp = Units.GradF;
             }
             else
             {
-                m_unitsTemp = Units.Temp_0;
+                m_unitsTemp = Units.GradC;
             }
 
             string preferedLength = config.PreferedLength;
 
             if (preferedLength == "1")
             {
-                m_unitsLength = Units.Length_3;
-                m_unitsArea = Units.Area_8;
+                m_unitsLength = Units.Inch;
+                m_unitsArea = Units.SquareInch;
             }
             else if (preferedLength == "2")
             {
-                m_unitsLength = Units.Length_4;
-                m_unitsArea = Units.Area_9;
+                m_unitsLength = Units.Foot;
+                m_unitsArea = Units.SquareFoot;
             }
             else
             {
-                m_unitsLength = Units.Length_2;
-                m_unitsArea = Units.Area_5;
+                m_unitsLength = Units.Meter;
+                m_unitsArea = Units.SquareMeter;
             }
 
             string prefPressAbs = config.PreferedPressure;
 
             if (prefPressAbs == "1")
             {
-                m_unitsPressure = Units.Pres_15;
+                m_unitsPressure = Units.mbar;
             }
             else if (prefPressAbs == "2")
             {
-                m_unitsPressure = Units.Pres_16;
+                m_unitsPressure = Units.inHg;
             }
             else if (prefPressAbs == "3")
             {
-                m_unitsPressure = Units.Pres_18;
+                m_unitsPressure = Units.inW;
             }
             else if (prefPressAbs == "4")
             {
-                m_unitsPressure = Units.Pres_20;
+                m_unitsPressure = Units.psi;
             }
             else if (prefPressAbs == "5")
             {
-                m_unitsPressure = Units.Pres_13;
+                m_unitsPressure = Units.kPa;
             }
             else if (prefPressAbs == "6")
             {
-                m_unitsPressure = Units.Pres_14;
+                m_unitsPressure = Units.MPa;
             }
             else if (prefPressAbs == "7")
             {
-                m_unitsPressure = Units.Pres_10;
+                m_unitsPressure = Units.bar;
             }
             else
             {
-                m_unitsPressure = Units.Pres_12;
+                m_unitsPressure = Units.hPa;
             }
 
             bool showComplianceTestData = (m_programType == ProgramType.HVAC && config.HasComplianceTest);
@@ -801,26 +801,26 @@ namespace Obbera.Modul.HeatingSystem
 
             // The refrigerant and oil units follow the same preference scheme as ShowReport, which
             // repeats this mapping. Keep both in sync.
-            Units refrigerantUnit = Units.Mass_24;
+            Units refrigerantUnit = Units.Kg;
             string preferedRefrigerant = config.PreferedRefrigerant;
             if (preferedRefrigerant == "1")
             {
-                refrigerantUnit = Units.Mass_25;
+                refrigerantUnit = Units.Lb;
             }
             if (preferedRefrigerant == "2")
             {
-                refrigerantUnit = Units.Mass_26;
+                refrigerantUnit = Units.Ounce;
             }
             if (preferedRefrigerant == "3")
             {
-                refrigerantUnit = Units.Mass_27;
+                refrigerantUnit = Units.Gramm;
             }
 
-            Units oilAmountUnit = Units.Vol_28;
+            Units oilAmountUnit = Units.Liter;
             string preferedOilAmount = config.PreferedOilAmount;
             if (preferedOilAmount == "1")
             {
-                oilAmountUnit = Units.Vol_30;
+                oilAmountUnit = Units.Gallon;
             }
 
             displayCooling.AddLine(Localize.GetText(m_rm, "Label.Refrigerant.Text"), systemDetails.GetField("Refrigerant"));
@@ -868,10 +868,10 @@ namespace Obbera.Modul.HeatingSystem
             }
             displayCooling.AddLine(Localize.GetText(m_rm, "Label.MaxPressHigh.Text"), maxPressHigh.ToString("F1", NumberFormatInfo.CurrentInfo) + " " + UnitConv.GetName(m_unitsPressure));
 
-            Units altUnit = Units.Length_2;
+            Units altUnit = Units.Meter;
             if (config.PreferedAltitude == "1")
             {
-                altUnit = Units.Length_4;
+                altUnit = Units.Foot;
             }
 
             float altitude = 0;
@@ -2252,29 +2252,29 @@ namespace Obbera.Modul.HeatingSystem
             FieldList[] fieldLists = new FieldList[1];
             fieldLists[0] = new FieldList();
 
-            Config c = new Config(m_database);
-            c.FillOwnerData(fieldLists[0]);
+            Config config = new Config(m_database);
+            config.FillOwnerData(fieldLists[0]);
 
             DalmeRex.HeatingSystem heatingSystem = new DalmeRex.HeatingSystem(m_database);
             heatingSystem.FillSystemData(m_strActualSystemID, fieldLists[0], false);
-            Units unitRefrigerant = Units.Mass_24;
-            string preferedRefrigerant = c.PreferedRefrigerant;
+            Units unitRefrigerant = Units.Kg;
+            string preferedRefrigerant = config.PreferedRefrigerant;
             if (preferedRefrigerant == "1")
             {
-                unitRefrigerant = Units.Mass_25;
+                unitRefrigerant = Units.Lb;
             }
             if (preferedRefrigerant == "2")
             {
-                unitRefrigerant = Units.Mass_26;
+                unitRefrigerant = Units.Ounce;
             }
             if (preferedRefrigerant == "3")
             {
-                unitRefrigerant = Units.Mass_27;
+                unitRefrigerant = Units.Gramm;
             }
             fieldLists[0].AddField("UnitRefrigerant", UnitConv.GetName(unitRefrigerant));
 
-            DalmeRex.Customer Customer = new DalmeRex.Customer(m_database);
-            Customer.FillCustomerData(m_strActualCustomerID, fieldLists[0], false);
+            DalmeRex.Customer customer = new DalmeRex.Customer(m_database);
+            customer.FillCustomerData(m_strActualCustomerID, fieldLists[0], false);
 
             fieldLists[0].AddField("ActualDate", System.DateTime.Now.ToString("d", DateTimeFormatInfo.CurrentInfo));
 
@@ -2328,7 +2328,7 @@ namespace Obbera.Modul.HeatingSystem
                 if (combobox.SelectedIndex != 0)
                 {
                     string curMeasrmtID = m_dataListMeasPrint.Items[i].Text;
-                    FieldList details = measurement.GetMeasurementDetails(curMeasrmtID, c.CheckMeasurementSignature, false);
+                    FieldList details = measurement.GetMeasurementDetails(curMeasrmtID, config.CheckMeasurementSignature, false);
 
                     FillDataTable(details.GetField("Protocol"));
 
@@ -2546,8 +2546,7 @@ namespace Obbera.Modul.HeatingSystem
                 string[] strSplit = strCol.Split(' ');
                 if (strSplit.Length == 2 && strSplit[1] == strIdent)
                 {
-                    string value = m_dataTable.Rows[iRow][x] as String;
-                    return value;
+                    return m_dataTable.Rows[iRow][x] as String;
                 }
             }
             return string.Empty;
@@ -2607,14 +2606,14 @@ namespace Obbera.Modul.HeatingSystem
             m_dataTable = new DataTable();
             m_dataTable.Columns.Add(m_rm.GetString("Column.DateTime.Text"), typeof(string));
 
-            int iColumNr1 = 1;
+            int iRowNr = 1;
             int iColumNr2 = 1;
             int iColumNr3 = 1;
-            bool fToBeDeleted = false;
+            bool bDiluted = false;
             string strValue = string.Empty;
             string chID = "M1";
             string chDataID = string.Empty;
-            string COLUMNINFO = "ChannelInfo1";
+            string strColumnInfoID = "ChannelInfo1";
             string curValue = string.Empty;
             string unit = string.Empty;
             DataRow newRow = null;
@@ -2633,7 +2632,7 @@ namespace Obbera.Modul.HeatingSystem
                     {
                         case XmlNodeType.Element:
                             {
-                                fToBeDeleted = false;
+                                bDiluted = false;
                                 if (reader.HasAttributes)
                                 {
                                     for (int i = 0; (i < reader.AttributeCount); i++)
@@ -2644,7 +2643,7 @@ namespace Obbera.Modul.HeatingSystem
                                         // each stored value.
                                         if (reader.Name == "Diluted" && reader.Value == "1")
                                         {
-                                            fToBeDeleted = true;
+                                            bDiluted = true;
                                         }
                                     }
                                     reader.MoveToElement();
@@ -2675,8 +2674,8 @@ namespace Obbera.Modul.HeatingSystem
                                 else if (reader.Name.Equals(chID))
                                 {
                                     m_dataTable.Rows.Add(newRow);
-                                    iColumNr1++;
-                                    chID = "M" + iColumNr1;
+                                    iRowNr++;
+                                    chID = "M" + iRowNr;
                                 }
                                 else if (reader.Name.Equals(chDataID))
                                 {
@@ -2710,7 +2709,7 @@ namespace Obbera.Modul.HeatingSystem
                                             {
                                                 int decimals = strValue.Length - separatorPos - 1;
                                                 Decimal val = Decimal.Parse(strValue, NumberFormatInfo.InvariantInfo);
-                                                if (fToBeDeleted)
+                                                if (bDiluted)
                                                 {
                                                     newRow[iColumNr2] = "*" + val.ToString("N" + decimals);
                                                 }
@@ -2731,18 +2730,18 @@ namespace Obbera.Modul.HeatingSystem
 
                                     if (!valueSet)
                                     {
-                                        if (fToBeDeleted)
+                                        if (bDiluted)
                                         {
                                             strValue = "*" + strValue;
                                         }
                                         newRow[iColumNr2] = strValue;
                                     }
 
-                                    fToBeDeleted = false;
+                                    bDiluted = false;
                                     iColumNr2++;
                                     chDataID = "Ch" + iColumNr2;
                                 }
-                                else if (reader.Name.Equals(COLUMNINFO))
+                                else if (reader.Name.Equals(strColumnInfoID))
                                 {
                                     // The special name "Endtime" replaces the unit with the
                                     // localized "End" label. Otherwise the name is added after the
@@ -2763,7 +2762,7 @@ namespace Obbera.Modul.HeatingSystem
                                     unit = String.Empty;
 
                                     iColumNr3++;
-                                    COLUMNINFO = "ChannelInfo" + iColumNr3;
+                                    strColumnInfoID = "ChannelInfo" + iColumNr3;
                                 }
                                 else if (reader.Name.Equals("Time"))
                                 {

@@ -773,17 +773,17 @@ namespace Obbera.Modul.HeatingSystem
 
 				// The year 1900 is used as the "not set" date and year, and it matches the lower
 				// limit of the year controls.
-				DateTime actual = new DateTime(1900, 1, 1);
-				string strDefaultYear = actual.Year.ToString();
+				DateTime dateNotSet = new DateTime(1900, 1, 1);
+				string strDefaultYear = dateNotSet.Year.ToString();
 				systemFieldList.AddField("BoilerYear", strDefaultYear);
 				systemFieldList.AddField("FurnaceYear", strDefaultYear);
 				systemFieldList.AddField("MaintenanceInterval", "12");
 				// byte.MaxValue is stored as the initial BoilerTypeInt value for a new record.
 				systemFieldList.AddField("BoilerTypeInt", byte.MaxValue.ToString());
-				systemFieldList.AddField("StartUpBoiler", actual.ToString("G", DateTimeFormatInfo.CurrentInfo));
-				systemFieldList.AddField("StartUpBurner", actual.ToString("G", DateTimeFormatInfo.CurrentInfo));
-				systemFieldList.AddField("LastChimneyVisit", actual.ToString("G", DateTimeFormatInfo.CurrentInfo));
-				systemFieldList.AddField("LastService", actual.ToString("G", DateTimeFormatInfo.CurrentInfo));
+				systemFieldList.AddField("StartUpBoiler", dateNotSet.ToString("G", DateTimeFormatInfo.CurrentInfo));
+				systemFieldList.AddField("StartUpBurner", dateNotSet.ToString("G", DateTimeFormatInfo.CurrentInfo));
+				systemFieldList.AddField("LastChimneyVisit", dateNotSet.ToString("G", DateTimeFormatInfo.CurrentInfo));
+				systemFieldList.AddField("LastService", dateNotSet.ToString("G", DateTimeFormatInfo.CurrentInfo));
 
 				m_strActualSystemID = string.Empty;
 
@@ -1049,7 +1049,7 @@ namespace Obbera.Modul.HeatingSystem
 			float f = 1;
 			try
 			{
-				f = (float)Convert.ToSingle(m_strlastSelectedOffsetFactorDefault);
+				f = Convert.ToSingle(m_strlastSelectedOffsetFactorDefault);
 			}
 			catch
 			{ }
@@ -1217,8 +1217,7 @@ namespace Obbera.Modul.HeatingSystem
 
 			if (finished != null)
 			{
-				var ea = new SystemFinishedEventArgs(fields.GetField("SystemID"));
-				finished(this, ea);
+				finished(this, new SystemFinishedEventArgs(fields.GetField("SystemID")));
 			}
 
 			return true;
@@ -1725,15 +1724,15 @@ namespace Obbera.Modul.HeatingSystem
 			FieldList fields = new FieldList();
 			m_entryMaskInstallation.Read(fields);
 
-			bool bHumidity = false;
+			bool bGasOrOil = false;
 			switch (DefaultFuels.GetFuelType(m_rm, fields.GetField("FurnaceFuel")))
 			{
 				case FuelType.Gas:
-					bHumidity = true;
+					bGasOrOil = true;
 					m_entryMaskInstallation.VisibilityGroup = "Gas";
 					break;
 				case FuelType.Oil:
-					bHumidity = true;
+					bGasOrOil = true;
 					m_entryMaskInstallation.VisibilityGroup = "Oil";
 					break;
 				case FuelType.Solid:
@@ -1746,7 +1745,7 @@ namespace Obbera.Modul.HeatingSystem
 			}
 			// Rating exclusivity is enforced only for gas and oil. Solid fuel keeps all three
 			// combos independent.
-			if (bHumidity)
+			if (bGasOrOil)
 			{
 				// Check rating
 				if (fields.GetField("AdditionalData1") != "0")

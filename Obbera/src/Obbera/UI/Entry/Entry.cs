@@ -1,4 +1,4 @@
-// The namespace ImportCustomer names in a using line; the first commit uses nothing from it.
+// ImportCustomer names this namespace in a using line but uses nothing from it.
 namespace Obbera.UI.Entry
 {
 }
