@@ -301,21 +301,21 @@ namespace ElnoRex.Obbera312
 				if (iExtraSize > 0)
 				{
 					// Daten holen
-					byte[] inBuffer = new byte[1 + byItemStart3.Length];
-					inBuffer[0] = 0xC7;
+					byte[] byRequest = new byte[1 + byItemStart3.Length];
+					byRequest[0] = 0xC7;
 					for(int i = 0; i < byItemStart3.Length; i++)
 					{
-						inBuffer[i + 1] = byItemStart3[i];
+						byRequest[i + 1] = byItemStart3[i];
 					}
-					byte[] outBuffer = m_obberaProtokoll.TransceiveData(inBuffer, inBuffer.Length);
-					DumpBuffer(outBuffer);
+					byte[] byResponse = m_obberaProtokoll.TransceiveData(byRequest, byRequest.Length);
+					DumpBuffer(byResponse);
 					// The first byte tells the record layout apart. 0x06 is a single-point record
 					// whose mode is at byte 23, and 0x07 is a two-point record whose mode is at
 					// byte 3. An unknown mode leaves the protocol type at 0.
-					switch(outBuffer[0])
+					switch(byResponse[0])
 					{
 						case 0x06: // Einpunktmessung (312)
-							switch(outBuffer[23])
+							switch(byResponse[23])
 							{
 								case 0x00: iProtocolType = 101; break;	// Kleben
 								case 0x01: iProtocolType = 121; break;	// Druck absolut
@@ -323,7 +323,7 @@ namespace ElnoRex.Obbera312
 							}
 							break;
 						case 0x07: // Zweipunktmessung (308)
-							switch(outBuffer[3])
+							switch(byResponse[3])
 							{
 								case 0x05: iProtocolType = 101;break;	// Kleben
 								case 0x06: iProtocolType = 121;break;	// Druck absolut
@@ -436,7 +436,7 @@ namespace ElnoRex.Obbera312
 			}
 			uint iInstType;
 			iInstType = BitConverter.ToUInt16(byDataExtract, 2);
-			if (iInstType != 312)
+			if (iInstType != (uint)DeviceType.Instrument312)
 			{
 				OnLogMessage(LogType.DEVICECOMM, 112, "ident not correct");
 				ThrowError(DeviceError.DEVICE_WRONG_DEVICE);
@@ -1080,11 +1080,11 @@ namespace ElnoRex.Obbera312
 							// Each record uses iChCount × 4 bytes, and every channel value is read
 							// both as int and as float. The converter chooses between them using
 							// the resolution byte.
-							int iValue = iElement * iChCount * 4 + 4 * iChannel;
+							int iOffset = iElement * iChCount * 4 + 4 * iChannel;
 							try
 							{
-								int iInt = BitConverter.ToInt32(byPortionResp, iValue);
-								float fFloat= BitConverter.ToSingle(byPortionResp, iValue);
+								int iInt = BitConverter.ToInt32(byPortionResp, iOffset);
+								float fFloat= BitConverter.ToSingle(byPortionResp, iOffset);
 								// Each new value minus the previous result alternates signs. With
 								// two channels this leaves Ch2 − Ch1, which is written as the ΔP
 								// channel.

@@ -58,8 +58,7 @@ namespace ElnoRex
         /// </summary>
         public static string ChangeBlanks(string strChannelName)
         {
-            string strChangedName= strChannelName.Trim().Replace(' ', '_');
-            return strChangedName;
+            return strChannelName.Trim().Replace(' ', '_');
         }
     }
 }

@@ -361,9 +361,8 @@ namespace ElnoRex
         private BtConnectionResult CreateNamedPipe()
         {
             m_bError = false;
-            DateTime dtNow = DateTime.Now;
             // Tries for up to 180 seconds, every 50 ms, giving up early if BtManager exits.
-            DateTime dtEnd = dtNow.AddMilliseconds(180000);
+            DateTime dtEnd = DateTime.Now.AddMilliseconds(180000);
             // Versuche NamedPipe zu öffnen. Es kann sein das es nicht gleich funktioniert,
             // da die anderen sich noch um andere Informationen kümmern (Bluetooth Device Name,
             // Serial Number usw.). Deshalb checken wir das so lange, bis Zeit abgelaufen ist.

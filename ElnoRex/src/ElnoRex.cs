@@ -907,7 +907,7 @@ namespace ElnoRex
         public sbyte byExp;
     }
 
-    public delegate void ProtocolEventHandler(object sender, ProtocolEventArgs systemChangedEvent);
+    public delegate void ProtocolEventHandler(object sender, ProtocolEventArgs protocolEventArgs);
 
     public struct ErrorState
     {

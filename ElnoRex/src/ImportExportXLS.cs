@@ -60,7 +60,7 @@ namespace ElnoRex
                     case "O2Ref":
                     case "CO2max":
                         {
-                            float value = (float)float.Parse(measurementDetails.GetField(i), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
+                            float value = float.Parse(measurementDetails.GetField(i), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                             // Negative values are left out, but nRow still advances, so the sheet
                             // keeps an empty row in their place.
                             if (value >= 0f)
@@ -78,9 +78,9 @@ namespace ElnoRex
                     default:
                         try
                         {
-                            float value = (float)float.Parse(measurementDetails.GetField(i), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
+                            float value = float.Parse(measurementDetails.GetField(i), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                             worksheetInformation.Rows[nRow].Cells[0].Value = text;
-                            worksheetInformation.Rows[nRow].Cells[1].Value = (float)value;
+                            worksheetInformation.Rows[nRow].Cells[1].Value = value;
                         }
                         catch
                         {
@@ -150,9 +150,9 @@ namespace ElnoRex
                             }
                             try
                             {
-                                float value = (float)float.Parse(fieldsSystem.GetField(i), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
+                                float value = float.Parse(fieldsSystem.GetField(i), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                                 worksheetInformation.Rows[nRow].Cells[0].Value = text;
-                                worksheetInformation.Rows[nRow].Cells[1].Value = (float)value;
+                                worksheetInformation.Rows[nRow].Cells[1].Value = value;
                             }
                             catch
                             {
@@ -197,9 +197,9 @@ namespace ElnoRex
                     default:
                         try
                         {
-                            float value = (float)float.Parse(fieldsCustomer.GetField(i), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
+                            float value = float.Parse(fieldsCustomer.GetField(i), System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                             worksheetInformation.Rows[nRow].Cells[0].Value = text;
-                            worksheetInformation.Rows[nRow].Cells[1].Value = (float)value;
+                            worksheetInformation.Rows[nRow].Cells[1].Value = value;
                         }
                         catch
                         {
@@ -313,13 +313,13 @@ namespace ElnoRex
                     }
 
                     string protocol = measurementDetails.GetField("Protocol");
-                    // i1 counts measurement blocks (M1, M2 ...), i2 counts channel values within
-                    // the current block (Ch1, Ch2 ...), and i3 counts channel headers
+                    // iBlock counts measurement blocks (M1, M2 ...), iChannel counts channel values within
+                    // the current block (Ch1, Ch2 ...), and iChannelInfo counts channel headers
                     // (ChannelInfo1 ...). Each element name is matched only while its counter
                     // points at it.
-                    int i1 = 1;
-                    int i2 = 1;
-                    int i3 = 1;
+                    int iBlock = 1;
+                    int iChannel = 1;
+                    int iChannelInfo = 1;
 
                     bool bDiluted = false;
 
@@ -382,7 +382,7 @@ namespace ElnoRex
                                     if (textReader.Name.Equals(strKey))  // next measurement block
                                     {
                                         row++;
-                                        i2 = 1;
+                                        iChannel = 1;
                                         strKeyValue = "Ch1";
                                         color = System.Drawing.Color.Black;
                                         if (iRanges != null)
@@ -447,8 +447,8 @@ namespace ElnoRex
                                         // element names. In practice this is overwritten by "Ch1"
                                         // at the next Mn start tag.
                                         strKeyValue = strValue;
-                                        i1++;
-                                        strKey = "M" + i1.ToString();
+                                        iBlock++;
+                                        strKey = "M" + iBlock.ToString();
 
                                     }
                                     else if (textReader.Name.Equals(strKeyValue))
@@ -465,9 +465,9 @@ namespace ElnoRex
                                             try
                                             {
                                                 DateTime dtTime = System.DateTime.Parse(strValue, System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat);
-                                                worksheetMeasurement.Rows[row].Cells[i2 + 1].Value = dtTime.ToString("G", System.Globalization.DateTimeFormatInfo.CurrentInfo);
-                                                worksheetMeasurement.Rows[row].Cells[i2 + 1].CellFormat.FormatString = sDateTimeFormat;
-                                                worksheetMeasurement.Rows[row].Cells[i2 + 1].CellFormat.Font.ColorInfo = new Infragistics.Documents.Excel.WorkbookColorInfo(color);
+                                                worksheetMeasurement.Rows[row].Cells[iChannel + 1].Value = dtTime.ToString("G", System.Globalization.DateTimeFormatInfo.CurrentInfo);
+                                                worksheetMeasurement.Rows[row].Cells[iChannel + 1].CellFormat.FormatString = sDateTimeFormat;
+                                                worksheetMeasurement.Rows[row].Cells[iChannel + 1].CellFormat.Font.ColorInfo = new Infragistics.Documents.Excel.WorkbookColorInfo(color);
                                                 bDateWritten = true;
                                             }
                                             catch { }
@@ -476,7 +476,7 @@ namespace ElnoRex
                                         {
 
                                             endIndex = strValue.IndexOf(".");
-                                            worksheetMeasurement.Rows[row].Cells[i2 + 1].CellFormat.Font.ColorInfo = new Infragistics.Documents.Excel.WorkbookColorInfo(color);
+                                            worksheetMeasurement.Rows[row].Cells[iChannel + 1].CellFormat.Font.ColorInfo = new Infragistics.Documents.Excel.WorkbookColorInfo(color);
                                             if (endIndex > 0)
                                             {
                                                 // The decimal places shown match those in the source
@@ -485,32 +485,32 @@ namespace ElnoRex
                                                 // use '.' as the decimal separator.
                                                 int iDecimalPlaces = strValue.Length - (endIndex + 1);
                                                 string strFormatString = "0.";
-                                                worksheetMeasurement.Rows[row].Cells[i2 + 1].CellFormat.FormatString = strFormatString.PadRight(2 + iDecimalPlaces, '0');
+                                                worksheetMeasurement.Rows[row].Cells[iChannel + 1].CellFormat.FormatString = strFormatString.PadRight(2 + iDecimalPlaces, '0');
                                             }
                                             else
-                                                worksheetMeasurement.Rows[row].Cells[i2 + 1].CellFormat.FormatString = "0";
+                                                worksheetMeasurement.Rows[row].Cells[iChannel + 1].CellFormat.FormatString = "0";
                                             try
                                             {
                                                 if (bDiluted)
-                                                    worksheetMeasurement.Rows[row].Cells[i2 + 1].CellFormat.Font.Italic = Infragistics.Documents.Excel.ExcelDefaultableBoolean.True;
+                                                    worksheetMeasurement.Rows[row].Cells[iChannel + 1].CellFormat.Font.Italic = Infragistics.Documents.Excel.ExcelDefaultableBoolean.True;
                                                 // Values are parsed as decimal in the invariant
                                                 // culture, so the digits are not changed by float
                                                 // rounding. Anything that does not parse is stored
                                                 // as plain text.
                                                 decimal value = decimal.Parse(strValue, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
-                                                worksheetMeasurement.Rows[row].Cells[i2 + 1].Value = value;
+                                                worksheetMeasurement.Rows[row].Cells[iChannel + 1].Value = value;
                                             }
                                             catch
                                             {
-                                                worksheetMeasurement.Rows[row].Cells[i2 + 1].Value = strValue;
+                                                worksheetMeasurement.Rows[row].Cells[iChannel + 1].Value = strValue;
                                             }
                                         }
 
                                         bDiluted = false;
-                                        i2++;
+                                        iChannel++;
                                         // Channel values fill columns from 2 onward. Columns 0 and
                                         // 1 hold the date-time and the run time.
-                                        strKeyValue = "Ch" + i2.ToString();
+                                        strKeyValue = "Ch" + iChannel.ToString();
 
                                     }
                                     else if (textReader.Name.Equals(strChannelInfo))
@@ -522,11 +522,11 @@ namespace ElnoRex
                                             strUnit = Obbera.Base.Localize.GetText(rm, "Label.End.Text");
                                         else if (strName.Length > 0)
                                             strUnit = (strUnit + " " + strName);
-                                        worksheetMeasurement.Rows[0].Cells[i3 + 1].Value = Obbera.Base.Unicode.VisibleChars(strUnit.Trim());
+                                        worksheetMeasurement.Rows[0].Cells[iChannelInfo + 1].Value = Obbera.Base.Unicode.VisibleChars(strUnit.Trim());
                                         strName = String.Empty;
                                         strUnit = String.Empty;
-                                        i3++;
-                                        strChannelInfo = "ChannelInfo" + i3.ToString();
+                                        iChannelInfo++;
+                                        strChannelInfo = "ChannelInfo" + iChannelInfo.ToString();
                                     }
 
                                     else if (textReader.Name.Equals("Time"))

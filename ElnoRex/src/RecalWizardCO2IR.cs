@@ -76,10 +76,10 @@ namespace ElnoRex
             SuspendLayout();
 
             // toolbar manager
-            Infragistics.Win.UltraWinToolbars.UltraToolbarsManager m_manager = new Infragistics.Win.UltraWinToolbars.UltraToolbarsManager();
-            m_manager.Office2007UICompatibility = true;
-            m_manager.FormDisplayStyle = FormDisplayStyle.RoundedFixed;
-            m_manager.DockWithinContainer = this;
+            Infragistics.Win.UltraWinToolbars.UltraToolbarsManager toolbarsManager = new Infragistics.Win.UltraWinToolbars.UltraToolbarsManager();
+            toolbarsManager.Office2007UICompatibility = true;
+            toolbarsManager.FormDisplayStyle = FormDisplayStyle.RoundedFixed;
+            toolbarsManager.DockWithinContainer = this;
 
             // form
             DialogResult = DialogResult.Cancel;
@@ -590,7 +590,7 @@ namespace ElnoRex
                 // reading comes from the same module the wizard started on.
                 m_obbera350_2010.CanID = m_iCanID;
 				sensorRecalValue = m_obbera350_2010.GetSensorRecalValue(m_sensor.CellType, false, Einheit.VolProz);
-				m_fIst = (float) sensorRecalValue.fOutChannel;
+				m_fIst = sensorRecalValue.fOutChannel;
 		    }
 		    catch
 		    {
@@ -660,10 +660,10 @@ namespace ElnoRex
 
             // The Y axis spans every value seen so far, readings and test-gas values alike, before
             // the autoscale rounding with step 0.01.
-            Autoscale as1 = new Autoscale(m_dMin, m_dMax, 0.01);
-            m_graphItem.SetYScale(as1.Min, as1.Max, 0.01);
-            m_graphItem.MinValue = as1.Min;
-            m_graphItem.MaxValue = as1.Max;
+            Autoscale autoscale = new Autoscale(m_dMin, m_dMax, 0.01);
+            m_graphItem.SetYScale(autoscale.Min, autoscale.Max, 0.01);
+            m_graphItem.MinValue = autoscale.Min;
+            m_graphItem.MaxValue = autoscale.Max;
 
             // The X axis shows at least 5 minutes. After 7.5 minutes the span is 7.5, so the curve
             // always fills the plot from the phase start.

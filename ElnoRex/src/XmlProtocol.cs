@@ -314,7 +314,7 @@ namespace ElnoRex
 		/// <summary> Add timestamp with a set of values - i.e. each value in values needs to correspond to a channel added earlier </summary>
 		/// <param name="timestamp">DateTime of measurement</param>
 		/// <param name="fValues">float array with values in the same order as channels added with <see cref="AddChannel"/></param>
-		public void AddValues(DateTime timestamp, float[] fValues, bool[] fAreDiluted)
+		public void AddValues(DateTime timestamp, float[] fValues, bool[] bAreDiluted)
 		{
 			// Throws when the array length does not match the channel count, so every value has a
 			// channel format.
@@ -327,7 +327,7 @@ namespace ElnoRex
 				values[i] = fValues[i].ToString(m_Channels[i].Format, CultureInfo.InvariantCulture);
 			}
 
-			AddValues(timestamp, values, fAreDiluted);
+			AddValues(timestamp, values, bAreDiluted);
 		}
 
 		/// <summary> Add timestamp with a set of values - i.e. each value in values needs to correspond to a channel added earlier </summary>

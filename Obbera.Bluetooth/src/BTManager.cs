@@ -72,7 +72,7 @@ namespace Obbera.Bluetooth
             m_bRetryingTransmissionToDevice = false;
             // command line contains: "<filename> <identifier> <Obbera-Instrument> <connection data file>"
             // e.g. "BTManager.exe 4712 327978 connection.dat"
-            List<string> commands = SplitCommandLine(Environment.CommandLine).ToArray().ToList();
+            List<string> commands = SplitCommandLine(Environment.CommandLine);
             int argLen = commands.Count;
 
             if (argLen < 4)

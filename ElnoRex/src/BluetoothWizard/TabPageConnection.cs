@@ -167,7 +167,7 @@ namespace ElnoRex.BluetoothWizard
                     m_BTState = BTConnectionState.Pairing;
                     // A pairing error is only logged; the connect attempt still goes ahead.
                     int iPairError = ActualDevice.Device.Pair(ActualDevice.Radio, "1234");
-                    if (iPairError != 0)
+                    if (iPairError != wclErrors.WCL_E_SUCCESS)
                     {
                         TextLogger.LogInfo("Pairing returned " + wclErrors.wclGetErrorMessage(iPairError));
                     }
@@ -219,7 +219,7 @@ namespace ElnoRex.BluetoothWizard
 
             // Any result, success or failure, ends the running attempt for the timeout check.
             m_timeConnectionStarted = DateTime.MaxValue;
-            if (e.Error == 0)
+            if (e.Error == wclErrors.WCL_E_SUCCESS)
             {
                 m_BTState = BTConnectionState.Connected;
                 //request more details about the instrument and leave

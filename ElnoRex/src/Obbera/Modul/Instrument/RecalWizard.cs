@@ -115,10 +115,10 @@ namespace Obbera.Modul.Instrument
 
             this.SuspendLayout();
 
-            Infragistics.Win.UltraWinToolbars.UltraToolbarsManager _ultraToolbarsManager1 = new Infragistics.Win.UltraWinToolbars.UltraToolbarsManager();
-            _ultraToolbarsManager1.Office2007UICompatibility = true;
-            _ultraToolbarsManager1.FormDisplayStyle = Infragistics.Win.UltraWinToolbars.FormDisplayStyle.StandardMdiSupport;
-            _ultraToolbarsManager1.DockWithinContainer = this;
+            Infragistics.Win.UltraWinToolbars.UltraToolbarsManager toolbarsManager = new Infragistics.Win.UltraWinToolbars.UltraToolbarsManager();
+            toolbarsManager.Office2007UICompatibility = true;
+            toolbarsManager.FormDisplayStyle = Infragistics.Win.UltraWinToolbars.FormDisplayStyle.StandardMdiSupport;
+            toolbarsManager.DockWithinContainer = this;
 
             // The dialog starts as Cancel, so closing it any way other than through the final
             // Apply step reports Cancel.
@@ -576,18 +576,18 @@ namespace Obbera.Modul.Instrument
                     {
                         try
                         {
-                            byte byZeroing = 0x00; //PPM
+                            byte byMode = 0x00; //PPM
                             // Any dilution above 1 sends mode 0x01 (vol%) instead of 0x00 (ppm)
                             // with the recal data.
                             if (_iDiltutionFactor > 1)
                             {
-                                byZeroing = 0x01; //Vol%
+                                byMode = 0x01; //Vol%
                             }
                             // StopOnline left the last box on the bus selected: back to the saved one.
                             m_obbera350_2010.CanID = m_iCanID;
                             // This writes the entered test value together with the last raw
                             // reading m_fIst taken by OnTimer.
-                            m_obbera350_2010.SetSensorRecalData(m_sensor.CellType, m_fExpectedValue, m_fIst, byZeroing);
+                            m_obbera350_2010.SetSensorRecalData(m_sensor.CellType, m_fExpectedValue, m_fIst, byMode);
                             Obbera.UI.Errors.Error.showInfo(_rm, 16112);
                         }
                         catch
