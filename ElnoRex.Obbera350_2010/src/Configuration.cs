@@ -37,7 +37,7 @@ namespace ElnoRex.Obbera350_2010
 			get
 			{
 				// Type 805 does not support reading the country.
-				if ((int)this.m_settings.DeviceType == 805)
+				if (this.m_settings.DeviceType == DeviceType.ANALOG)
 				{
 					this.m_settings.Device.ThrowError(DeviceError.COMMAND_NOT_AVAILABLE, null);
 				}
@@ -65,7 +65,7 @@ namespace ElnoRex.Obbera350_2010
 					{
 						foreach (Messbox messbox in this.m_settings.Messboxes.Values)
 						{
-							if ((int)messbox.DeviceType != 805)
+							if (messbox.DeviceType != DeviceType.ANALOG)
 							{
 								this.SetCountry(value, messbox.CanID);
 							}
@@ -83,7 +83,7 @@ namespace ElnoRex.Obbera350_2010
 			// Calling this.Country re-enters the getter under the lock the caller already holds.
 			// That works because C# locks are re-entrant. The write happens only when the ID
 			// differs, so setting the current country again does not restart the device.
-			if (((int)value.ID != this.Country.ID) && ((int)this.m_settings.DeviceType != 805))
+			if (((int)value.ID != this.Country.ID) && (this.m_settings.DeviceType != DeviceType.ANALOG))
 			{
 				bool flag = false;
 				Country350_2010[] possibleCountries = this.GetPossibleCountries();
@@ -120,7 +120,7 @@ namespace ElnoRex.Obbera350_2010
 			get
 			{
 				// View lists are available only on device types 356, 331, 320 and 301.
-				if (((int)this.m_settings.DeviceType != 356) && ((int)this.m_settings.DeviceType != 331) && (((int)this.m_settings.DeviceType != 320) && ((int)this.m_settings.DeviceType != 301)))
+				if ((this.m_settings.DeviceType != DeviceType.T350_2010_MB) && (this.m_settings.DeviceType != DeviceType.T331) && ((this.m_settings.DeviceType != DeviceType.T320) && (this.m_settings.DeviceType != DeviceType.T301)))
 				{
 					this.m_settings.Device.ThrowError(DeviceError.COMMAND_NOT_AVAILABLE, null);
 				}
@@ -132,19 +132,19 @@ namespace ElnoRex.Obbera350_2010
 					ushort currentMeasurementId = this.m_settings.GetCurrentMeasurementId();
 					// The buffer is sized for the largest possible list, so the device can never
 					// write past it whatever count it returns.
-					uint num = Constants350.MAX_VIEWIDENTS * (uint)Marshal.SizeOf(typeof(TVIEW_PARAM));
-					IntPtr ptr = Marshal.AllocHGlobal((int)num);
-					ushort num2 = 0;
-					byte num3 = 0;
+					uint uBufferSize = Constants350.MAX_VIEWIDENTS * (uint)Marshal.SizeOf(typeof(TVIEW_PARAM));
+					IntPtr ptr = Marshal.AllocHGlobal((int)uBufferSize);
+					ushort wNumOfViews = 0;
+					byte bIsPossibleToSave = 0;
 					DriverObbera350_2010.OBBERA350SPI_SetTimeout(this.m_settings.DeviceID, 50000U);
 					// The device writes the maximum list length into m_usMaxViewParams. The setter
 					// relies on that cached value to limit how long a list may be.
-					int error = DriverObbera350_2010.OBBERA350SPI_GetViewList(this.m_settings.DeviceID, currentMeasurementId, ref currentMeasurementId, ref num3, ref num2, ref this.m_usMaxViewParams, ptr, num);
+					int error = DriverObbera350_2010.OBBERA350SPI_GetViewList(this.m_settings.DeviceID, currentMeasurementId, ref currentMeasurementId, ref bIsPossibleToSave, ref wNumOfViews, ref this.m_usMaxViewParams, ptr, uBufferSize);
 					Helper2010.HandleError(error, "GetViewList  ", this.m_settings.Device, ptr);
 					DriverObbera350_2010.OBBERA350SPI_SetTimeout(this.m_settings.DeviceID, 0U);
 					this.m_settings.Device.OnLogMessage(LogType.DEBUG, 0, string.Concat(new object[]
 					{
-						num2, 
+						wNumOfViews, 
 						" current view values of ", 
 						this.m_usMaxViewParams, 
 						" found"
@@ -152,16 +152,16 @@ namespace ElnoRex.Obbera350_2010
 					// The device reports more current entries than its own maximum. The buffer is
 					// freed here because ThrowError leaves the method and the free further down
 					// would never run.
-					if (num2 > this.m_usMaxViewParams)
+					if (wNumOfViews > this.m_usMaxViewParams)
 					{
 						Marshal.FreeHGlobal(ptr);
 						this.m_settings.Device.ThrowError(DeviceError.PARAMETER_OUT_OF_RANGE, "returned more view values than allowed");
 					}
-					// The result always has m_usMaxViewParams slots, not num2. The slots past the
+					// The result always has m_usMaxViewParams slots, not wNumOfViews. The slots past the
 					// reported count are filled with blank lines below, so callers see a
 					// fixed-length list.
 					array = new UserView350[(int)this.m_usMaxViewParams];
-					for (int i = 0; i < (int)num2; i++)
+					for (int i = 0; i < (int)wNumOfViews; i++)
 					{
 						TVIEW_PARAM tview_PARAM = (TVIEW_PARAM)Marshal.PtrToStructure(new IntPtr(ptr.ToInt64() + (long)(i * Marshal.SizeOf(typeof(TVIEW_PARAM)))), typeof(TVIEW_PARAM));
 						array[i] = default(UserView350);
@@ -180,9 +180,9 @@ namespace ElnoRex.Obbera350_2010
 						}
 					}
 					Marshal.FreeHGlobal(ptr);
-					if ((uint)num2 < (uint)this.m_usMaxViewParams)
+					if ((uint)wNumOfViews < (uint)this.m_usMaxViewParams)
 					{
-						for (int i = (int)num2; i < (int)this.m_usMaxViewParams; i++)
+						for (int i = (int)wNumOfViews; i < (int)this.m_usMaxViewParams; i++)
 						{
 							array[i].dwIdent = Constants350.IDENT_OF_BLANK_LINE;
 							array[i].unit = Einheit.BLANK_LINE;
@@ -204,7 +204,7 @@ namespace ElnoRex.Obbera350_2010
 				Demand.That<Array>(value, "value").IsNotNullOrEmpty();
 				Demand.That<int>(value.Length, "length of value for UserView").IsLessThanOrEqualTo((int)this.m_usMaxViewParams);
 				this.m_settings.CheckConnection();
-				if (((int)this.m_settings.DeviceType != 356) && ((int)this.m_settings.DeviceType != 331) && (((int)this.m_settings.DeviceType != 320) && ((int)this.m_settings.DeviceType != 301)))
+				if ((this.m_settings.DeviceType != DeviceType.T350_2010_MB) && (this.m_settings.DeviceType != DeviceType.T331) && ((this.m_settings.DeviceType != DeviceType.T320) && (this.m_settings.DeviceType != DeviceType.T301)))
 				{
 					this.m_settings.Device.ThrowError(DeviceError.COMMAND_NOT_AVAILABLE, null);
 				}
@@ -243,7 +243,7 @@ namespace ElnoRex.Obbera350_2010
 						array[j].ViewType = E_VIEWTYPE.VIEW_DIGITS;
 					}
 					// The size is cast to ushort, so the list's byte size must stay below 65536.
-					ushort num = (ushort)((int)array.Length * Marshal.SizeOf(typeof(TVIEW_PARAM)));
+					ushort num = (ushort)(array.Length * Marshal.SizeOf(typeof(TVIEW_PARAM)));
 					IntPtr ptr = Marshal.AllocHGlobal((int)num);
 					for (int j = 0; j < array.Length; j++)
 					{
@@ -356,7 +356,7 @@ namespace ElnoRex.Obbera350_2010
 				Language350_2010[] array = new Language350_2010[num];
 				if (num > 0U)
 				{
-					for (int i = 0; (long)i < (long)((ulong)num); i++)
+					for (int i = 0; i < num; i++)
 					{
 						ushort num3 = (ushort)Marshal.ReadInt16(intPtr, i * Marshal.SizeOf(typeof(ushort)));
 						array[i] = new Language350_2010(this.m_settings.DeviceType, num3);
@@ -400,7 +400,7 @@ namespace ElnoRex.Obbera350_2010
 				if (num > 0U)
 				{
 					array = new Country350_2010[num];
-					for (int i = 0; (long)i < (long)((ulong)num); i++)
+					for (int i = 0; i < num; i++)
 					{
 						array[i] = new Country350_2010(this.m_settings.DeviceType, (ushort)Marshal.ReadInt16(intPtr, i * Marshal.SizeOf(typeof(ushort))));
 					}
@@ -536,9 +536,9 @@ namespace ElnoRex.Obbera350_2010
 					Helper2010.HandleError(error, "GetQAVersion", this.m_settings.Device);
 					// The high byte is the major part and the low byte the minor part, both in
 					// hex. Example: 0x0105 gives "1.05".
-					uint num = (uint)(qaversion >> 8);
-					uint num2 = qaversion & 255U;
-					string text = string.Format("{0:X}.{1:X02}", num, num2);
+					uint major = (uint)(qaversion >> 8);
+					uint minor = qaversion & 255U;
+					string text = string.Format("{0:X}.{1:X02}", major, minor);
 					result = text;
 				}
 				return result;
@@ -579,14 +579,14 @@ namespace ElnoRex.Obbera350_2010
 				this.m_settings.CheckConnection();
 				// Starts at 255 so that a failed read gives an out-of-range percentage. Type 301
 				// reads the system battery, all other types read the accumulator capacity.
-				byte b = 255;
-				byte c = 0;
+				byte byBatLevel = 255;
+				byte byChargingState = 0;
 				byte result;
 				lock (this.m_settings.Device)
 				{
-					if ((int)this.m_settings.DeviceType == 301)
+					if (this.m_settings.DeviceType == DeviceType.T301)
 					{
-						int error = DriverObbera350_2010.OBBERA350SPI_GetSystemBatteryStatus(this.m_settings.DeviceID, ref b, ref c);
+						int error = DriverObbera350_2010.OBBERA350SPI_GetSystemBatteryStatus(this.m_settings.DeviceID, ref byBatLevel, ref byChargingState);
 						Helper2010.HandleError(error, "GetSystemBatteryStatus", this.m_settings.Device);
 					}
 					else
@@ -594,9 +594,9 @@ namespace ElnoRex.Obbera350_2010
 						TACCUINFO taccuinfo = default(TACCUINFO);
 						int error = DriverObbera350_2010.OBBERA350SPI_GetAccuInfo(this.m_settings.DeviceID, ref taccuinfo);
 						Helper2010.HandleError(error, "GetAccuInfo", this.m_settings.Device);
-						b = taccuinfo.bCapacity;
+						byBatLevel = taccuinfo.bCapacity;
 					}
-					result = b;
+					result = byBatLevel;
 				}
 				return result;
 			}
@@ -650,7 +650,7 @@ namespace ElnoRex.Obbera350_2010
 					}
 					foreach (Messbox messbox in this.m_settings.Messboxes.Values)
 					{
-						if ((int)messbox.DeviceType != 805)
+						if (messbox.DeviceType != DeviceType.ANALOG)
 						{
 							this.m_settings.CanID = messbox.CanID;
 							// The length sent includes the terminating null. Each box except type
@@ -902,7 +902,7 @@ namespace ElnoRex.Obbera350_2010
 					{
 						// Each value is read as a signed 32-bit int and reinterpreted as uint, so
 						// all bit patterns are kept.
-						array[i] = (uint)((ulong)Marshal.ReadInt32(intPtr, i * Marshal.SizeOf(typeof(uint))));
+						array[i] = (uint)Marshal.ReadInt32(intPtr, i * Marshal.SizeOf(typeof(uint)));
 					}
 					Marshal.FreeHGlobal(intPtr);
 				}
@@ -939,7 +939,7 @@ namespace ElnoRex.Obbera350_2010
 						Helper2010.HandleError(error, "GetViewIdentRelationshipList", this.m_settings.Device, intPtr);
 						for (int i = 0; i < (int)num; i++)
 						{
-							array[i] = (uint)((ulong)Marshal.ReadInt32(intPtr, i * Marshal.SizeOf(typeof(uint))));
+							array[i] = (uint)Marshal.ReadInt32(intPtr, i * Marshal.SizeOf(typeof(uint)));
 						}
 						Marshal.FreeHGlobal(intPtr);
 					}
@@ -958,7 +958,7 @@ namespace ElnoRex.Obbera350_2010
 		public string GetDeviceIndentNumber()
 		{
 			this.m_settings.CheckConnection();
-			if (((int)this.m_settings.DeviceType != 331) && ((int)this.m_settings.DeviceType != 301))
+			if ((this.m_settings.DeviceType != DeviceType.T331) && (this.m_settings.DeviceType != DeviceType.T301))
 			{
 				this.m_settings.Device.ThrowError(DeviceError.COMMAND_NOT_AVAILABLE, null);
 			}

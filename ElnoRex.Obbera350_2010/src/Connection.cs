@@ -534,8 +534,8 @@ namespace ElnoRex.Obbera350_2010
 			if (m_settings.Device.DeviceType != DeviceType.obbera_350_Cool)
 			{
 				StringBuilder sbBTAddress = new StringBuilder(Constants350.MAX_NAME_LENGTH + 1);
-				uint tmp = 0;
-				DriverObbera350_2010.OBBERA350SPI_GetBluetoothAddress(m_settings.DeviceID, ref tmp, sbBTAddress, (uint)(Constants350.MAX_NAME_LENGTH + 1));
+				uint dwLength = 0;
+				DriverObbera350_2010.OBBERA350SPI_GetBluetoothAddress(m_settings.DeviceID, ref dwLength, sbBTAddress, (uint)(Constants350.MAX_NAME_LENGTH + 1));
 				m_settings.Device.OnLogMessage(LogType.Protocol, 0, "Bluetooth address of device is " + sbBTAddress.ToString());
 			}
 			BluetoothModule moduleVersion = GetBluetoothModuleVersion();
@@ -739,7 +739,7 @@ namespace ElnoRex.Obbera350_2010
 					UInt16 wIdent = 0;
 					// This result is discarded on purpose; the call only has to happen before
 					// GetCanID.
-					DriverObbera350_2010.OBBERA350SPI_GetIdent(m_settings.DeviceID, ref wIdent);	//dummy call necessary because of bug 42996
+					DriverObbera350_2010.OBBERA350SPI_GetIdent(m_settings.DeviceID, ref wIdent);
 					hr = DriverObbera350_2010.OBBERA350SPI_GetCanID(m_settings.DeviceID, ref byCanId);
 					Helper2010.HandleError(hr, "GetCanID", m_settings.Device);
 					m_settings.Device.OnLogMessage(LogType.Protocol, 0, "trying to add the box itself to the list");
@@ -758,7 +758,7 @@ namespace ElnoRex.Obbera350_2010
 					UInt16 wIdent = 0;
 					// This result is discarded on purpose; the call only has to happen before
 					// GetBoxList.
-					DriverObbera350_2010.OBBERA350SPI_GetIdent(m_settings.DeviceID, ref wIdent);	//dummy call necessary because of bug 42996
+					DriverObbera350_2010.OBBERA350SPI_GetIdent(m_settings.DeviceID, ref wIdent);
 					hr = DriverObbera350_2010.OBBERA350SPI_GetBoxList(m_settings.DeviceID, ref numberOfBoxesConnected, unmanagedArray, Constants350.MAX_NUM_BOXES);
 					Helper2010.HandleError(hr, "GetBoxList", m_settings.Device, unmanagedArray);
 					m_settings.Device.OnLogMessage(LogType.Information, 0, numberOfBoxesConnected + " boxes found");
@@ -1177,12 +1177,12 @@ namespace ElnoRex.Obbera350_2010
 				{
 					m_settings.CheckConnection();
 					DriverObbera350_2010.OBBERA350SPI_SetTimeout(m_settings.DeviceID, 5000);
-					StringBuilder sbSerialNumber = new StringBuilder(Constants350.MAX_NAME_LENGTH + 1);
-					UInt32 dummyCanId = 0;
-					int hr = DriverObbera350_2010.OBBERA350SPI_GetDeviceName(m_settings.DeviceID, ref dummyCanId, sbSerialNumber, (uint)(Constants350.MAX_NAME_LENGTH + 1));
+					StringBuilder sbName = new StringBuilder(Constants350.MAX_NAME_LENGTH + 1);
+					UInt32 dwLength = 0;
+					int hr = DriverObbera350_2010.OBBERA350SPI_GetDeviceName(m_settings.DeviceID, ref dwLength, sbName, (uint)(Constants350.MAX_NAME_LENGTH + 1));
 					DriverObbera350_2010.OBBERA350SPI_SetTimeout(m_settings.DeviceID, 0);
 					Helper2010.HandleError(hr, "GetDeviceName", m_settings.Device);
-					name = sbSerialNumber.ToString();
+					name = sbName.ToString();
 				}
 			}
 			catch (System.Exception)

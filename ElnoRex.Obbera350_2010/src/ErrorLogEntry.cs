@@ -140,8 +140,7 @@ namespace ElnoRex.Obbera350_2010
 			//determine log enties that occurred at any time and that must be confirmed
 			lock (m_settings.Device)
 			{
-				// Filter 15 equals FILTER_FOR_WARNINGS.
-				foreach (LOGENTRYSET entry in GetNewLogEntries(15))
+				foreach (LOGENTRYSET entry in GetNewLogEntries(FILTER_FOR_WARNINGS))
 				{
 					ConfirmOneLogEntry(entry.logEntry);
 				}
@@ -153,11 +152,11 @@ namespace ElnoRex.Obbera350_2010
 			m_settings.Device.OnLogMessage(LogType.DEBUG, 0, "confirming category" + logEntry.byCategory + " section " + logEntry.bySection);
 			// Category 24, section 46 gives (24 << 8) + 46 = 6190.
 			ushort usFlags = (ushort)((logEntry.byCategory << 8) + logEntry.bySection); // usFlags: lower byte = section, high byte = category
-			byte usuresixteen = 0x0000; //reserved, just a padder
+			byte byReserved = 0x0000; //reserved, just a padder
 
 			try
 			{
-				int iResult = DriverObbera350_2010.OBBERA350SPI_SetLogEntry(m_settings.DeviceID, usFlags, 2, (byte)usuresixteen);
+				int iResult = DriverObbera350_2010.OBBERA350SPI_SetLogEntry(m_settings.DeviceID, usFlags, 2, byReserved);
 				Helper2010.HandleError(iResult, "SetLogEntry", m_settings.Device);
 			}
 			catch (DeviceException ex)

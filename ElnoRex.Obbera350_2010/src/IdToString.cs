@@ -185,16 +185,16 @@ namespace ElnoRex.Obbera350_2010
         {
             // The code goes through a byte cast, so only the low 8 bits of the enum value reach
             // the libraries and the placeholder. For example, 0x105 becomes 5.
-            UInt32 op = (byte)(emeas);
+            UInt32 uMeasType = (byte)(emeas);
 
             StringBuilder strTrans = new StringBuilder(MAX_BUFFER_SIZE);
-            Console.WriteLine("IdToString: Meastype#" + op);
+            Console.WriteLine("IdToString: Meastype#" + uMeasType);
             UInt32 uNeededSize = 0;
             int iReturnCode;
             if (bUseLongVersion)
             {
                 iReturnCode = GetMeasTypeStringLng(GetCulture(), 
-                                                op, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
+                                                uMeasType, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                 // A reported size of exactly 1 is taken to mean the library had no text for this
                 // code, so the next library is tried. The order is this library, then
                 // IdToString330, then IdToString324, and the first one that reports any other size
@@ -202,11 +202,11 @@ namespace ElnoRex.Obbera350_2010
                 if (uNeededSize == (UInt32)1)
                 {
                     iReturnCode = IdToString330.GetMeasTypeStringLng(GetCulture(),
-                                                op, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
+                                                uMeasType, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                     if (uNeededSize == (UInt32)1)
                     {
                         iReturnCode = IdToString324.GetMeasTypeStringLng(GetCulture(),
-                                                op, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
+                                                uMeasType, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                     }
                 }
                
@@ -214,22 +214,22 @@ namespace ElnoRex.Obbera350_2010
             else
             {
                 iReturnCode = GetMeasTypeString(GetCulture(), 
-                                                op, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
+                                                uMeasType, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                 if (uNeededSize == (UInt32)1)
                 {
                     iReturnCode = IdToString330.GetMeasTypeString(GetCulture(),
-                                                 op, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
+                                                 uMeasType, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                     if (uNeededSize == (UInt32)1)
                     {
                         iReturnCode = IdToString324.GetMeasTypeString(GetCulture(),
-                                                 op, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
+                                                 uMeasType, strTrans, ref uNeededSize, MAX_BUFFER_SIZE);
                     }
                 }
             }
 
             Console.WriteLine("IdToString: res=" + iReturnCode);
 
-            return EvaluateTranslationResult(strTrans.ToString(), op, iReturnCode, uNeededSize, "MeasType_");
+            return EvaluateTranslationResult(strTrans.ToString(), uMeasType, iReturnCode, uNeededSize, "MeasType_");
 
         }
 

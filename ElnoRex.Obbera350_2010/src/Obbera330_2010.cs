@@ -236,7 +236,7 @@ namespace ElnoRex.Obbera350_2010
        // string is being parsed.
        this.m_settings.CheckConnection();
        string strFirmwareVersionActual = 
-         ((Obbera330_2010)(object)m_settings.Device).FirmwareVersion;
+         ((Obbera330_2010)m_settings.Device).FirmwareVersion;
        return Helper2010.IsFirmwareVersionEqualOrGreaterThan(iMajorNeeded, iMinorNeeded, strFirmwareVersionActual);
      }
 
@@ -775,8 +775,7 @@ namespace ElnoRex.Obbera350_2010
 
        public override Einheit[] GetViewUnits( ViewIdent viewIdent )
        {
-         Einheit[] eh = base.GetViewUnits (viewIdent);
-         return eh;
+         return base.GetViewUnits (viewIdent);
 
        } // GetViewUnits
        void OnLogLocal(object sender, LogEventArgs logEvent)

@@ -148,7 +148,7 @@ namespace ElnoRex.Obbera350_2010
                 Helper2010.HandleError(err, "GetSensorRecalValue", m_settings.Device);
                 // The recalibration channel must report in the unit the caller expects; a mismatch
                 // is treated as an invalid parameter and no value is returned.
-                if (outchannel.MeasValue.wUnit != (ushort)(uint)unitSensor)
+                if (outchannel.MeasValue.wUnit != (ushort)unitSensor)
                 {
                     m_settings.Device.ThrowError(DeviceError.ParameterInvalid);
                 }
@@ -168,7 +168,7 @@ namespace ElnoRex.Obbera350_2010
             foreach (TVIEWVALUE tViewValue in this.m_settings.GetCurrentValues())
             {
                 TVIEWVALUE tViewValueLocal = tViewValue;
-                if (tViewValueLocal.tChannelInfo.dwIdent == dwIdent && tViewValueLocal.tMeasValue.wUnit == (ushort)(uint)unitSensor)
+                if (tViewValueLocal.tChannelInfo.dwIdent == dwIdent && tViewValueLocal.tMeasValue.wUnit == (ushort)unitSensor)
                 {
                     fViewValue = tViewValueLocal.tMeasValue.Value.fValue;
                 }
@@ -420,7 +420,7 @@ namespace ElnoRex.Obbera350_2010
                 || m_settings.DeviceType == DeviceType.OBBERA300
                 || m_settings.DeviceType == DeviceType.OBBERA335NO)
             {
-                bool o2FOS = false;
+                bool hasNitricOxideCell = false;
                 bool hasNitrousOxygen = false;
                 // Any failure while reading the sensors is swallowed; the flags keep whatever was
                 // found so far, so the result can be false simply because the device could not be
@@ -435,24 +435,24 @@ namespace ElnoRex.Obbera350_2010
                         }
                         if ((sensor.CellType & CellTypes.GroupMask) == CellTypes.GroupNOx)
                         {
-                            o2FOS = true;
+                            hasNitricOxideCell = true;
                             hasNitrousOxygen = true;
 
                         }
                         if ((sensor.CellType & CellTypes.GroupMask) == CellTypes.GroupNO)
                         {
-                            o2FOS = true;
+                            hasNitricOxideCell = true;
                         }
                         if ((sensor.CellType & CellTypes.GroupMask) == CellTypes.GroupNOLow)
                         {
-                            o2FOS = true;
+                            hasNitricOxideCell = true;
                         }
                     }
                 }
                 catch
                 {
                 }
-                if (o2FOS)
+                if (hasNitricOxideCell)
                 {
                     if (hasNitrousOxygen)
                     {
@@ -740,7 +740,7 @@ namespace ElnoRex.Obbera350_2010
             {
                 if (i == nCoeffIndex)
                 {
-                    externVals[i] = (float)fValue;
+                    externVals[i] = fValue;
                 }
                 else
                 {
@@ -814,22 +814,21 @@ namespace ElnoRex.Obbera350_2010
         }
 
         /// <summary>
-        /// The flag is named the opposite of what it means: it becomes true when at least one error
-        /// is logged, and "no error" is written only when the list is null or empty.
+        /// Logs each error state; "no error" is written only when the list is null or empty.
         /// </summary>
         private void LogErrorState()
         {
-            bool noError = false;
+            bool errorLogged = false;
             ErrorState[] errors = this.m_settings.Device.GetErrorState();
             if (errors != null)
             {
                 for (int i = 0; i < errors.Length; i++)
                 {
                     this.m_settings.Device.OnLogMessage(LogType.Debug, 0, "ErrorState " + errors[i].Number);
-                    noError = true;
+                    errorLogged = true;
                 }
             }
-            if (!noError)
+            if (!errorLogged)
             {
                 this.m_settings.Device.OnLogMessage(LogType.Debug, 0, "no error");
             }

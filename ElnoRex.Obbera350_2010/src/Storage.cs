@@ -1462,8 +1462,8 @@ namespace ElnoRex.Obbera350_2010
                             measurementsToRead -= sliceSize;
                             // Progress is the percentage of readings already consumed. After 100
                             // of 250 readings it reports 40.
-                            var dneu = (((float)(numberOfReadings - measurementsToRead)) / (numberOfReadings) * 100);
-                            ProgressEventArgs pea = new ProgressEventArgs((int)dneu);
+                            var percentRead = (((float)(numberOfReadings - measurementsToRead)) / (numberOfReadings) * 100);
+                            ProgressEventArgs pea = new ProgressEventArgs((int)percentRead);
                             m_settings.Device.OnProgress(this, pea);
 
                             // A remainder smaller than one slice is merged into the current slice
@@ -1514,8 +1514,7 @@ namespace ElnoRex.Obbera350_2010
             resultView.tMeasValue = tMeasVal;
             resultView.tChannelInfo.dwIdent = (uint)channelEasy.dwIdent;
             var result = new NoFloat(resultView, m_settings.DeviceType);
-            string st = result.ToString();
-            return st;
+            return result.ToString();
         }
 
         internal TMEMPROT TryGetTMemProt(FILEPOSINFOEXTRA fpe)
@@ -1555,7 +1554,7 @@ namespace ElnoRex.Obbera350_2010
             // known.
             if (protPos.IsFromStoredBox)
             {
-                strSerialNo = m_settings.Device.FormatSerialNumber((object)protPos.uSerialNumberStoredBox);
+                strSerialNo = m_settings.Device.FormatSerialNumber(protPos.uSerialNumberStoredBox);
                 int iCanIdFromProt = m_settings.GetCanIdFromSerialNumber(strSerialNo);
                 if (iCanIdFromProt > 0)
                 {

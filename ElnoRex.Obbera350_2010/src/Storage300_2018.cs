@@ -65,29 +65,29 @@ namespace ElnoRex.Obbera350_2010
             // comment flag). If the entry is missing, the base description is returned unchanged.
             if (m_measplaces.ContainsKey(GetTuple(measPlaceInfo)))
             {
-                var xm = m_measplaces[GetTuple(measPlaceInfo)];
-                Storage.AddMeasPlaceExtrasFrenchToLocationDescr(result, xm.stFrenchMeasPlaceDataExtras);
+                var cachedMeasPlace = m_measplaces[GetTuple(measPlaceInfo)];
+                Storage.AddMeasPlaceExtrasFrenchToLocationDescr(result, cachedMeasPlace.stFrenchMeasPlaceDataExtras);
 
                 // if not migrated firmware location may contain garbage at the end!
-                result.strLocationName = xm.ecName;
+                result.strLocationName = cachedMeasPlace.ecName;
 
                 // Bit 0 of dwExtraDataFlags marks a stored comment. The comment is read, which
                 // costs an extra device round trip, only when both the firmware and this flag
                 // allow it.
-                if( this.SupportsCommentsOnMeasplaces && ((xm.dwExtraDataFlags & 0x00000001) == 0x00000001) )
+                if( this.SupportsCommentsOnMeasplaces && ((cachedMeasPlace.dwExtraDataFlags & 0x00000001) == 0x00000001) )
                     result.strLocationComment = GetComment(result);
             }
 
             if (m_folders.ContainsKey(folderInfo.dwFolderNr))
             {
-                var xf = m_folders[folderInfo.dwFolderNr];
+                var cachedFolder = m_folders[folderInfo.dwFolderNr];
                 // if not migrated firmware folder may contain garbage at the end!
-                result.strName = xf.folderInfo.ecContactName;
-                result.strPhoneNumber = xf.ecPhoneNumber;
-                result.strEmailAddress = xf.ecEmail;
-                result.strCountry = xf.ecCountry;
-                result.strGivenName = xf.ecCustomerFirstName;
-                result.strCustomerOrCompanyName = xf.ecCustomerLastName;
+                result.strName = cachedFolder.folderInfo.ecContactName;
+                result.strPhoneNumber = cachedFolder.ecPhoneNumber;
+                result.strEmailAddress = cachedFolder.ecEmail;
+                result.strCountry = cachedFolder.ecCountry;
+                result.strGivenName = cachedFolder.ecCustomerFirstName;
+                result.strCustomerOrCompanyName = cachedFolder.ecCustomerLastName;
             }
 
             // An empty folder name or "----" counts as unnamed: a new folder, which gets a placeholder
@@ -118,14 +118,14 @@ namespace ElnoRex.Obbera350_2010
             if (m_folders == null || m_folders.Count == 0)
                 m_settings.Device.ThrowError(DeviceError.InternalError, "no cached folders, retrieve them before");
 
-            var xfi = m_folders[locForPath.Folder.dwFolderNr];
-            xfi.folderInfo.ecFolderName = strNewFolderId;
+            var cachedFolder = m_folders[locForPath.Folder.dwFolderNr];
+            cachedFolder.folderInfo.ecFolderName = strNewFolderId;
             // FOLDERINFO2S is a value type, so the changed copy has to be written back into the
             // dictionary for the cache to hold the new name.
-            m_folders[locForPath.Folder.dwFolderNr] = xfi; // update Folder Structure in cache
+            m_folders[locForPath.Folder.dwFolderNr] = cachedFolder; // update Folder Structure in cache
 
             DriverObbera350_2010.OBBERA350SPI_SetTimeout(m_settings.DeviceID, 5000);
-            int iRet = DriverObbera350_2010.OBBERA350SPI_SetFolder2s(m_settings.DeviceID, xfi);
+            int iRet = DriverObbera350_2010.OBBERA350SPI_SetFolder2s(m_settings.DeviceID, cachedFolder);
             Helper2010.HandleError(iRet, "SetFolder2S", m_settings.Device);
         }
 
