@@ -394,9 +394,7 @@ namespace ElnoRex.Obbera330
 				ThrowError(DeviceError.InvalidResponse);
 
 			// The country version arrives as a 32-bit integer at the start of the reply.
-			int int0 = BitConverter.ToInt32(extractdata,0) ;
-
-			m_countryVersion = (CountryVersion)int0;
+			m_countryVersion = (CountryVersion)BitConverter.ToInt32(extractdata,0);
 
 			// The protocol cache is cleared on every initialisation, because it may belong to a
 			// different device.
@@ -1689,7 +1687,7 @@ namespace ElnoRex.Obbera330
 		/// </summary>
 		private string ConvertByteToString( byte[] byData, int iStart, int iMaxLen )
 		{
-			string andresult	= string.Empty;
+			string result	= string.Empty;
 			try
 			{
 				for ( int i=0; i<iMaxLen; i++ )
@@ -1701,14 +1699,14 @@ namespace ElnoRex.Obbera330
 					if( cBuffer == 0x00 )
 						break;
 
-					andresult += cBuffer;
+					result += cBuffer;
 				}
 			}
 			catch( Exception e )
 			{
 				OnLogMessage( LogType.Standard, 888, "ConvertByteToString error " + e.Message );
 			}
-			return andresult;
+			return result;
 		}
 		#endregion
 		#region Characteristic
@@ -2254,10 +2252,10 @@ namespace ElnoRex.Obbera330
 						{
 						}
 
-						int AndProtType			= GetProtocolTypeEasySoft( prottype );
+						int iProtType			= GetProtocolTypeEasySoft( prottype );
             
 						m_protocols.Add( location, dateStart, dateEnd, DeviceType.Obbera330, 0, byAktLogItemId, 
-                             AndProtType, strOperator);
+                             iProtType, strOperator);
 
 					}
 					catch
@@ -2376,7 +2374,7 @@ namespace ElnoRex.Obbera330
 						  switch (iExtraId)
 						  {
 							case 0xFF0A:
-							  tdescrlocation.AbsPressure = (float)utilConverter330.GetHectoPascalValue(pActualUnit);
+							  tdescrlocation.AbsPressure = utilConverter330.GetHectoPascalValue(pActualUnit);
 							  break;
 							case 0xFF12:
 							  tdescrlocation.PitotFactor = (float)pActualUnit.Value.fValue;
@@ -2385,35 +2383,35 @@ namespace ElnoRex.Obbera330
 							  tdescrlocation.OffsetFactor = (float)pActualUnit.Value.fValue;
 							  break;
 							case 0xFF14:
-							  tdescrlocation.TempAmbAir = (float)utilConverter330.GetCelsiusValue(pActualUnit);
+							  tdescrlocation.TempAmbAir = utilConverter330.GetCelsiusValue(pActualUnit);
 							  break;
 							case 0xFF15:
 							  tdescrlocation.HumAmbAir = (float)pActualUnit.Value.fValue;
 							  break;
 							case 0xFF16:
-							  tdescrlocation.DewpAmbAir = (float)utilConverter330.GetCelsiusValue(pActualUnit);
+							  tdescrlocation.DewpAmbAir = utilConverter330.GetCelsiusValue(pActualUnit);
 							  break;
 
 							case 0xFF17:
-							  tdescrlocation.CrossDimA = (float)utilConverter330.GetMeterValue(pActualUnit);
+							  tdescrlocation.CrossDimA = utilConverter330.GetMeterValue(pActualUnit);
 							  break;
 							case 0xFF18:
 							  // For a rectangular section, 0xFF18 holds the second dimension.
 							  // Otherwise it is the first dimension.
 							  if (tdescrlocation.CrossSectionType == 2)
-								tdescrlocation.CrossDimB = (float)utilConverter330.GetMeterValue(pActualUnit);
+								tdescrlocation.CrossDimB = utilConverter330.GetMeterValue(pActualUnit);
 							  else
-								tdescrlocation.CrossDimA = (float)utilConverter330.GetMeterValue(pActualUnit);
+								tdescrlocation.CrossDimA = utilConverter330.GetMeterValue(pActualUnit);
 							  break;
 							case 0xFF19:
-							  tdescrlocation.CrossDimA = (float)utilConverter330.GetMeterValue(pActualUnit);
+							  tdescrlocation.CrossDimA = utilConverter330.GetMeterValue(pActualUnit);
 							  break;
 							case 0xFF1A:
-							  tdescrlocation.CrossDimB = (float)utilConverter330.GetMeterValue(pActualUnit);
+							  tdescrlocation.CrossDimB = utilConverter330.GetMeterValue(pActualUnit);
 							  break;
 							case 0xFF1B:
 							  tdescrlocation.CrossDimA =
-                  (float)utilConverter330.GetSquareMeterValue(pActualUnit);
+                  utilConverter330.GetSquareMeterValue(pActualUnit);
 							  break;
 						  }
 						}
@@ -2426,10 +2424,10 @@ namespace ElnoRex.Obbera330
 			return tdescrlocation;
 		}
 
-		private int GetCrossSectionType(int p)
+		private int GetCrossSectionType(int iExtraId)
 		{
 			int iRetCrossSection = -1;
-			switch (p)
+			switch (iExtraId)
 			{
 				case 0xFF17:
 					iRetCrossSection = 0;
@@ -3071,7 +3069,7 @@ namespace ElnoRex.Obbera330
 			string mode = "F" + Math.Abs(burnParam.tMeasValFuelHumidity.byExp);
 			settings.Add("FuelHumidity", burnParam.tMeasValFuelHumidity.Value.fValue.ToString(mode, CultureInfo.InvariantCulture.NumberFormat));
 
-			if (burnParam.tMeasValPower.wUnit == 117)
+			if ((Einheit)burnParam.tMeasValPower.wUnit == Einheit.PowerkW)
 			{
 				mode = "F" + Math.Abs(burnParam.tMeasValPower.byExp);
 				settings.Add("NominalPower", burnParam.tMeasValPower.Value.fValue.ToString(mode, CultureInfo.InvariantCulture.NumberFormat));
@@ -3422,8 +3420,7 @@ namespace ElnoRex.Obbera330
 			if ( rBuffer.Length != 4 )
 				ThrowError( DeviceError.InvalidResponse );
      
-			var andResult		= BitConverter.ToSingle( rBuffer, 0 );
-			return andResult; 
+			return BitConverter.ToSingle( rBuffer, 0 );
 		}
 
 		private void SetFloatValue( OPCode330 opCode, float fValue )
@@ -3515,13 +3512,12 @@ namespace ElnoRex.Obbera330
 				var usYear				= BitConverter.ToInt16(extractdata2, 4);
 				// The reply layout is hour at 0, minute at 1, second at 2, a 16-bit year at 4,
 				// month at 6 and day at 7.
-				var tTime				= unchecked((sbyte)extractdata2[6]);
-				var tDate				= unchecked((sbyte)extractdata2[7]);
+				var tMonth				= unchecked((sbyte)extractdata2[6]);
+				var tDay				= unchecked((sbyte)extractdata2[7]);
 				var tHour				= unchecked((sbyte)extractdata2[0]);
 				var tMin				= unchecked((sbyte)extractdata2[1]);
 				var tSec				= unchecked((sbyte)extractdata2[2]);
-				var	andResult			= new DateTime( usYear, tTime, tDate, tHour, tMin, tSec );
-				return andResult; 
+				return new DateTime( usYear, tMonth, tDay, tHour, tMin, tSec );
 			} 
 		}
 
@@ -3534,9 +3530,9 @@ namespace ElnoRex.Obbera330
 			{
 				byte[] extractdata2		= SimpleRead( OPCode330.GET_LASTSERVICEDATE );
 				int usYear				= BitConverter.ToInt16(extractdata2, 0);
-				sbyte tDate				= (sbyte)extractdata2[2];
-				sbyte tTime				= (sbyte)extractdata2[3];
-				return new DateTime(usYear, tDate, tTime);
+				sbyte tMonth				= (sbyte)extractdata2[2];
+				sbyte tDay				= (sbyte)extractdata2[3];
+				return new DateTime(usYear, tMonth, tDay);
 			}
 		}
 
@@ -3702,16 +3698,16 @@ namespace ElnoRex.Obbera330
 			if ( byUsedFlue.Length != iAnzahlUser * 15 )
 				ThrowError( DeviceError.InvalidResponse );
 
-			string[] andresult = new string[iAnzahlUser];
+			string[] result = new string[iAnzahlUser];
 			for (int i=0; i<iAnzahlUser; i++)
 			{
 				string strIdent = GetIdentName330( BitConverter.ToInt32(byUsedFlue,15*i) );
 				string strUnit	= GetUnitName330( BitConverter.ToInt16(byUsedFlue, 15*i+8) );
-				andresult[i]	= strUnit + " " + strIdent;
-				andresult[i]	= andresult[i].Trim();
+				result[i]	= strUnit + " " + strIdent;
+				result[i]	= result[i].Trim();
 			}
 
-			return andresult;
+			return result;
 		}
 
 		public override ActualMeasurementValue[] GetActualMeasurement()
@@ -4184,10 +4180,10 @@ namespace ElnoRex.Obbera330
 			{
 				try
 				{
-					if ( (byte)byData[15*i+4] == 0xff &&
-						(byte)byData[15*i+5] == 0xff &&
-						(byte)byData[15*i+6] == 0xff &&
-						(byte)byData[15*i+7] == 0xff )
+					if ( byData[15*i+4] == 0xff &&
+						byData[15*i+5] == 0xff &&
+						byData[15*i+6] == 0xff &&
+						byData[15*i+7] == 0xff )
 							values[i] = "-";
 					else
 					{
@@ -4285,13 +4281,13 @@ namespace ElnoRex.Obbera330
 					{
 						pRes[i].viewIdent		= ViewIdent.Leer;
 						pRes[i].strViewIdent	= string.Empty;
-						pRes[i].unit			= (Einheit)0x63;
+						pRes[i].unit			= Einheit.Invalid;
 						pRes[i].strUnit			= string.Empty;
 						pRes[i].byIdent			= 0;
 					}
 					else
 					{
-						var	uiViewIdent			= (uint)BitConverter.ToUInt32( pData, 8*i );
+						var	uiViewIdent			= BitConverter.ToUInt32( pData, 8*i );
 						pRes[i].viewIdent		= (ViewIdent)uiViewIdent;
 						pRes[i].strViewIdent	= this.GetIdentName330( (int)uiViewIdent );
 						pRes[i].unit			= (Einheit)pData[8*i+4];
@@ -4388,7 +4384,7 @@ namespace ElnoRex.Obbera330
 					if ( (pAllIds[12*i+0] != 0x00) ||
 						 (pAllIds[12*i+1] != 0xff) )
 					{
-						uiViewIdent			= (uint)BitConverter.ToUInt32( pAllIds, 12*i );
+						uiViewIdent			= BitConverter.ToUInt32( pAllIds, 12*i );
 						m_ViewIDeals[id].viewIdent = (ViewIdent)uiViewIdent;
 						m_ViewIDeals[id].strViewIdent = GetIdentName330( (Int32)uiViewIdent );
 						m_ViewIDeals[id].byIdent = pAllIds[12*i+4];

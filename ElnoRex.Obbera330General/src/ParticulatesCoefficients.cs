@@ -27,7 +27,7 @@ namespace ElnoRex.Obbera330General
     public bool AreValid()
     {
       bool flag = false;
-      if ((double) this.FuelHumidity >= 0.0 && (double) this.FuelHumidity <= 100.0 && ((double) this.AmbientHumidity >= 0.0 && (double) this.AmbientHumidity <= 100.0) && ((double) this.AmbientTemperature >= (double) MIN_AMB_TEMPERATURE && (double) this.AmbientTemperature <= (double) MAX_AMB_TEMPERATURE))
+      if ((double) this.FuelHumidity >= (double) MIN_HUMIDITY && (double) this.FuelHumidity <= (double) MAX_HUMIDITY && ((double) this.AmbientHumidity >= (double) MIN_HUMIDITY && (double) this.AmbientHumidity <= (double) MAX_HUMIDITY) && ((double) this.AmbientTemperature >= (double) MIN_AMB_TEMPERATURE && (double) this.AmbientTemperature <= (double) MAX_AMB_TEMPERATURE))
         flag = true;
       return flag;
     }
@@ -37,7 +37,7 @@ namespace ElnoRex.Obbera330General
     /// </summary>
     public override string ToString()
     {
-      return "FuelHumidity: " + (object) this.FuelHumidity + " || AmbientTemperature: " + (object) this.AmbientTemperature + " || AmbientHumidity: " + (object) this.AmbientHumidity;
+      return "FuelHumidity: " + this.FuelHumidity + " || AmbientTemperature: " + this.AmbientTemperature + " || AmbientHumidity: " + this.AmbientHumidity;
     }
   }
 }

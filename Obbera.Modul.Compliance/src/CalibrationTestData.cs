@@ -522,7 +522,7 @@ namespace Obbera.Modul.Compliance
 			writer.Formatting = Formatting.Indented;
 			writer.WriteStartDocument();
 			writer.WriteStartElement("MeasProtocol");
-			int rows = (int)MeasureData.Data.Rows.Count;
+			int rows = MeasureData.Data.Rows.Count;
 			writer.WriteElementString("Instrument", MeasureData.Instrument);
 			writer.WriteElementString("SerialNumber", MeasureData.SerialNumber);
 			// One column is the creation-date column, so the channel count is the column count
@@ -629,17 +629,17 @@ namespace Obbera.Modul.Compliance
 					{
 						// The value 60*a+b is added as seconds, so "2:05" gives StartTime plus 125
 						// seconds; a non-numeric part makes int.Parse throw.
-						int minutes = 60 * int.Parse(h[0]) + int.Parse(h[1]);
-						d = d.AddSeconds(minutes);
+						int seconds = 60 * int.Parse(h[0]) + int.Parse(h[1]);
+						d = d.AddSeconds(seconds);
 					}
 					writer.WriteStartElement("M" + (rowIndex + 1).ToString());
 					writer.WriteElementString("Time", d.ToString("G", System.Globalization.DateTimeFormatInfo.InvariantInfo));
 					ci = 1;
-					for (int notUsedInt = 0; notUsedInt < row.ItemArray.Length; notUsedInt++)
+					for (int columnIndex = 0; columnIndex < row.ItemArray.Length; columnIndex++)
 					{
-						if (notUsedInt != xmlColCreationDate)
+						if (columnIndex != xmlColCreationDate)
 						{
-							string oneItem = (string)row[notUsedInt];
+							string oneItem = (string)row[columnIndex];
 							// Row values are rewritten with the invariant separator so the XML
 							// does not depend on the writing culture; "12,5" becomes "12.5".
 							oneItem = oneItem.Replace(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator, System.Globalization.NumberFormatInfo.InvariantInfo.NumberDecimalSeparator);

@@ -920,7 +920,7 @@ namespace Obbera.Modul.Customer
 			}
 			catch (Exception exc)
 			{
-				Error.showErrorText((Control)m_modulPanel, m_rm, (int)ModulError.ImportReadFile, exc.Message);
+				Error.showErrorText(m_modulPanel, m_rm, (int)ModulError.ImportReadFile, exc.Message);
 				return false;
 			}
 
@@ -944,15 +944,15 @@ namespace Obbera.Modul.Customer
 				// Reads one field per call; a field starting with a double quote (code 34) is read
 				// up to the next quote, so delimiters and line breaks inside quotes stay part of
 				// the value.
-				int iKey = (int)stream.Read();
+				int iKey = stream.Read();
 
 				//================ Check if '"' ================
 				if (iKey == 34)
 				{
-					iKey = (int)stream.Read();										// get the next char, and test if it is the end of the quote
+					iKey = stream.Read();										// get the next char, and test if it is the end of the quote
 					while (true)
 					{
-						if (iKey == (int)(-1))										// end of stream
+						if (iKey == -1)										// end of stream
 						{
 							alString.Add(strRecord);
 							return alString;
@@ -1072,7 +1072,7 @@ namespace Obbera.Modul.Customer
 			}
 			catch (Exception exc)
 			{
-				Error.showErrorText((Control)m_modulPanel, m_rm, (int)ModulError.ImportReadFile, exc.Message);
+				Error.showErrorText(m_modulPanel, m_rm, (int)ModulError.ImportReadFile, exc.Message);
 				iDelimiter = 0;
 			}
 			return iDelimiter;

@@ -566,7 +566,7 @@ namespace Obbera.Modul.Instrument {
                 m_buttonActivateMeasplace.Enabled = IsActivateButtonVisible;
 
                 //test if the 3 digit canid is checked twice.
-                IList<int> l=new List<int>();
+                IList<int> canIds=new List<int>();
                 for (int i = 0; i < m_dataListDevice.CheckedItems.Count; i++) // check on device data
                 {
                     // Sub-item 1 is the CAN ID column (iColDeviceCanId). Activation is allowed
@@ -578,8 +578,8 @@ namespace Obbera.Modul.Instrument {
                         return;
                     }
 
-                    if (!l.Contains(iCanId))
-                        l.Add(iCanId);
+                    if (!canIds.Contains(iCanId))
+                        canIds.Add(iCanId);
                     else {
                         m_buttonActivateMeasplace.Enabled = false;
                         return;
@@ -1813,7 +1813,7 @@ namespace Obbera.Modul.Instrument {
             }
             // A 330 is treated as having no address data when its name starts with "obbera
             // 330-1".
-            if((int)m_device.DeviceType == 330 && m_device.Name.StartsWith("obbera 330-1")) {
+            if(m_device.DeviceType == DeviceType.T330 && m_device.Name.StartsWith("obbera 330-1")) {
                 bDevice = false;
             }
             if (m_iDevice == 350) {
@@ -2098,7 +2098,7 @@ namespace Obbera.Modul.Instrument {
                                 // The target box is chosen by setting CanID on the device before
                                 // each single removal call. Removals for different boxes must
                                 // therefore stay in this order.
-                                t_350_2010.CanID = (int) mb.CanID;
+                                t_350_2010.CanID = mb.CanID;
                                 m_device.RemoveLocations(astrDeleteDevice[k]);
                             }
                         }
@@ -2273,8 +2273,8 @@ namespace Obbera.Modul.Instrument {
             // An empty fuel, or a device that reports no fuel list, counts as available, so no
             // dialog is shown.
             bool bAvail = (string.IsNullOrEmpty(strFuelOnPc) || FuelNames.Length == 0);
-            foreach (string loc in FuelNames) {
-                if (loc == strFuelOnPc) {
+            foreach (string fuelName in FuelNames) {
+                if (fuelName == strFuelOnPc) {
                     bAvail = true;
                     break;
                 }

@@ -1329,11 +1329,7 @@ namespace Obbera.Modul.Instrument
 				string strRefrigerantProt = string.Empty;
 				if (iIdxToken1 > 0 && iIdxToken2 > iIdxToken1)
 				{
-					// The start offset is ColumnPlantSave, which is 13, the length of
-					// "<Refrigerant>", so the substring starts right after the opening tag. For
-					// "<Refrigerant>R744</Refrigerant>" at index 40, the closing tag is at 57, so
-					// the result is the 4 characters from 53: "R744".
-					strRefrigerantProt = strData.Substring(iIdxToken1 + ColumnPlantSave, iIdxToken2 - iIdxToken1 - ColumnPlantSave);
+					strRefrigerantProt = strData.Substring(iIdxToken1 + "<Refrigerant>".Length, iIdxToken2 - iIdxToken1 - "<Refrigerant>".Length);
 				}
 
 				// A differing refrigerant is only remembered here. The question to the user is
@@ -1382,13 +1378,11 @@ namespace Obbera.Modul.Instrument
 			// check and eventually update the customer shown id
 			HeatingSystem system = new HeatingSystem(m_database);
 
-			// Despite its name, this flag is the result of IsSystemIDShownUsedFolder, so true
-			// means the shown ID is already used in this customer's folder.
-			bool bSystemIDShownNotUsed = system.IsSystemIDShownUsedFolder(strCustomerId, strSystemIDShown);
+			bool bSystemIDShownUsedInFolder = system.IsSystemIDShownUsedFolder(strCustomerId, strSystemIDShown);
 			bool bFolderEmpty = loc.strFolder == string.Empty;
 			bool bSystemIDShownUsed = system.IsSystemIDShownUsed(strSystemIDShown);
 			// add new systeem only if system id shown does not exist, and when it is a system path
-			if (!bSystemIDShownNotUsed && (!bFolderEmpty || !bSystemIDShownUsed))
+			if (!bSystemIDShownUsedInFolder && (!bFolderEmpty || !bSystemIDShownUsed))
 			{
 				// customer id is generated here
 				OnLogMessage(Log.LogType.Debug, (int) ErrorTable.ERR_MISC_SYSTEM, "SystemIDShown " + strSystemIDShown + " is not used ");
@@ -1850,9 +1844,8 @@ namespace Obbera.Modul.Instrument
 			string strRefrigerant = string.Empty;
 			if (iIdxToken1 > 0 && iIdxToken2 > iIdxToken1)
 			{
-				// The same 13-character offset as above skips "<Refrigerant>". If the tag is
-				// missing, or sits at index 0, the refrigerant stays empty.
-				strRefrigerant = strProtocol.Substring(iIdxToken1 + ColumnPlantSave, iIdxToken2 - iIdxToken1 - ColumnPlantSave);
+				// If the tag is missing, or sits at index 0, the refrigerant stays empty.
+				strRefrigerant = strProtocol.Substring(iIdxToken1 + "<Refrigerant>".Length, iIdxToken2 - iIdxToken1 - "<Refrigerant>".Length);
 			}
 
 			RefrigerantStock refrigerantStock = new RefrigerantStock(m_database);
@@ -2018,7 +2011,7 @@ namespace Obbera.Modul.Instrument
 					Measurement measurement = new Measurement(m_database);
 					FieldList fieldsMeasurementDB = measurement.GetDetailsData(strMeasurementID);
 
-					m_dataListProts.Items[protocolToRead.Item].SubItems[9].Text = fieldsMeasurementDB.GetField("CustomerID");
+					m_dataListProts.Items[protocolToRead.Item].SubItems[ColumnFolderSave].Text = fieldsMeasurementDB.GetField("CustomerID");
 					m_dataListProts.Items[protocolToRead.Item].SubItems[ColumnFolderSaveShown].Text = fieldsMeasurementDB.GetField("CustomerIDShown");
 					m_dataListProts.Items[protocolToRead.Item].SubItems[ColumnPlantSave].Text = fieldsMeasurementDB.GetField("Identifier");
 

@@ -79,7 +79,7 @@ namespace Obbera.Modul.Instrument
 
         protected override void OnButtonConfigureInstrumentClicked(object sender, EventArgs e)
         {
-            OnLinkModul((ModulIndex)ModulIndex.instrument300_2018Configure);
+            OnLinkModul(ModulIndex.instrument300_2018Configure);
         }
 
         public override bool Deactivate()

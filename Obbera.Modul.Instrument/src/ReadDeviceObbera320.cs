@@ -77,7 +77,7 @@ namespace Obbera.Modul.Instrument
 
         protected override void OnButtonConfigureInstrumentClicked(object sender, EventArgs e)
         {
-            OnLinkModul((ModulIndex)ModulIndex.instrument320Configure);
+            OnLinkModul(ModulIndex.instrument320Configure);
         }
 
         public override bool Deactivate()

@@ -92,7 +92,7 @@ namespace Obbera.Modul.Instrument
 
         protected override void OnButtonConfigureInstrumentClicked(object sender, EventArgs e)
         {
-            OnLinkModul((ModulIndex)ModulIndex.instrument324Configure);
+            OnLinkModul(ModulIndex.instrument324Configure);
         }
 
         protected override bool IsActivatingMSDSupportedByDevice

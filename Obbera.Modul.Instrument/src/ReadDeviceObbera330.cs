@@ -80,7 +80,7 @@ namespace Obbera.Modul.Instrument
 
         public override int GetIndex()
         {
-            return 3304;
+            return (int)ModulIndex.Easyheat_ReadObbera330;
         }
 
         public override Bitmap GetBitmap()

@@ -34,7 +34,7 @@ namespace Obbera.Modul.Obbera330 {
         public override int GetIndex() {
             // This is the position in the list of modules, so it should differ from the other
             // modules' indexes, such as 3163 and 3384.
-            return 3044;
+            return (int)ModulIndex.ConfigureObbera300_2018;
         }
 
         public override Bitmap GetBitmap() {

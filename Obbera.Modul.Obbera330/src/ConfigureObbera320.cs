@@ -62,7 +62,7 @@ namespace Obbera.Modul.Obbera330 {
 
 		public override int GetIndex() {
 			// This must not clash with the indexes of the other modules, such as 3044 and 3384.
-			return 3163; // The position in the list of modules
+			return (int)ModulIndex.instrument320Configure; // The position in the list of modules
 		}
 
 		//------------------------------------------------------------

@@ -40,7 +40,7 @@ namespace Obbera.Modul.Obbera330 {
 
         public override int GetIndex() {
             // This must not clash with the indexes of the other modules, such as 3044 and 3163.
-            return 3384; // The position in the list of modules
+            return (int)ModulIndex.EasyHeat_Config_330_380; // The position in the list of modules
         }
 
         //------------------------------------------------------------

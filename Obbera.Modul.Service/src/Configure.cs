@@ -51,7 +51,7 @@ namespace Obbera.Modul.Service
 
         public override int GetIndex()
         {
-            return 19010;
+            return (int)ModulIndex.Configure;
         }
 
         public override Bitmap GetSmallBitmap()

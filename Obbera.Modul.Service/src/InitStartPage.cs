@@ -208,54 +208,54 @@ namespace Obbera.Modul.Service
     {
       // All read entries come before all configure entries, so when slots run out the configure
       // entries are dropped first.
-      List<InitialPageEntry> pressureEntries = new List<InitialPageEntry>();
+      List<InitialPageEntry> fluegasEntries = new List<InitialPageEntry>();
 
       // Abgasgerät 300 2018
       if (config.IsObbera300_2018 && config.IsObbera300_2018_Allowed)
       {
-        pressureEntries.Add(new InitialPageEntry(ModulIndex.EasyHeat_Messwerte_300_2018, Localize.GetText(rm, "Modul.ReadObbera300_2018.Text")));
+        fluegasEntries.Add(new InitialPageEntry(ModulIndex.EasyHeat_Messwerte_300_2018, Localize.GetText(rm, "Modul.ReadObbera300_2018.Text")));
       }
 
       // Abgasmessgerät 330i
       if (config.IsObbera330)
       {
-        pressureEntries.Add(new InitialPageEntry(ModulIndex.Easyheat_ReadObbera330, Localize.GetText(rm, "Modul.ReadObbera330.Text")));
+        fluegasEntries.Add(new InitialPageEntry(ModulIndex.Easyheat_ReadObbera330, Localize.GetText(rm, "Modul.ReadObbera330.Text")));
       }
 
       // Abgasmessgerät 320
       if (config.IsObbera320)
       {
-        pressureEntries.Add(new InitialPageEntry(ModulIndex.Easyheat_Messwerte_320, Localize.GetText(rm, "Modul.ReadObbera320.Text")));
+        fluegasEntries.Add(new InitialPageEntry(ModulIndex.Easyheat_Messwerte_320, Localize.GetText(rm, "Modul.ReadObbera320.Text")));
       }
 
       // Abgas 300 2018
       if (config.IsObbera300_2018_Allowed && config.IsObbera300_2018)
       {
-        pressureEntries.Add(new InitialPageEntry(ModulIndex.EasyHeat_Config_300_2018, Localize.GetText(rm, "Modul.ConfigureObbera300_2018.Text")));
+        fluegasEntries.Add(new InitialPageEntry(ModulIndex.EasyHeat_Config_300_2018, Localize.GetText(rm, "Modul.ConfigureObbera300_2018.Text")));
       }
       
       // Abgasmessung 330i
       if (config.IsObbera330)
       {
-        pressureEntries.Add(new InitialPageEntry(ModulIndex.EasyHeat_Config_330, Localize.GetText(rm, "Modul.ConfigureObbera330.Text")));
+        fluegasEntries.Add(new InitialPageEntry(ModulIndex.EasyHeat_Config_330, Localize.GetText(rm, "Modul.ConfigureObbera330.Text")));
       }
 
       // Abgasmessung 320
       if (config.IsObbera320)
       {
-        pressureEntries.Add(new InitialPageEntry(ModulIndex.Easyheat_ConfigObbera320, Localize.GetText(rm, "Modul.ConfigureObbera320.Text")));
+        fluegasEntries.Add(new InitialPageEntry(ModulIndex.Easyheat_ConfigObbera320, Localize.GetText(rm, "Modul.ConfigureObbera320.Text")));
       }
 
       if (config.IsObbera330_380_Allowed && config.IsObbera330_380)
       {
-        pressureEntries.Add(new InitialPageEntry(ModulIndex.EasyHeat_Config_330_380, Localize.GetText(rm, "Modul.ConfigureObbera330_380.Text")));
+        fluegasEntries.Add(new InitialPageEntry(ModulIndex.EasyHeat_Config_330_380, Localize.GetText(rm, "Modul.ConfigureObbera330_380.Text")));
       }
 
       if (config.HasHeizungscheck)
       {
-        pressureEntries.Add(new InitialPageEntry(ModulIndex.UrlHeatingCheck, Localize.GetText(rm, "Modul.Heatingcheck.Text")));
+        fluegasEntries.Add(new InitialPageEntry(ModulIndex.UrlHeatingCheck, Localize.GetText(rm, "Modul.Heatingcheck.Text")));
       }
-      return pressureEntries;
+      return fluegasEntries;
     }
 
     private static void AddFavoriteConfig(Config config, int iIndex, int iModulIndex, String strDescription)

@@ -59,7 +59,7 @@ namespace Obbera.Modul.Service
 
     public override int GetIndex()
     {
-      return 1;
+      return (int)ModulIndex.InitialPage;
     }
 
     public override Bitmap GetBitmap()

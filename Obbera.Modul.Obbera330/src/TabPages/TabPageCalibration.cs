@@ -138,14 +138,14 @@ namespace Obbera.Modul.Obbera330.TabPages
 					// True when the cell type name does not start with "O2". Only those sensors
 					// get the detail list, table and graph. Every sensor still gets its name label
 					// and a possible recal button.
-					bool bIsOxygenSensor = !m_sensorCalData[i].CellType.ToString().StartsWith("O2");
+					bool bIsNotOxygenSensor = !m_sensorCalData[i].CellType.ToString().StartsWith("O2");
 
 					TLabel label = new TLabel(m_device.GetSensorName(m_sensorCalData[i].CellType.ToString()), iLeft, iTop);
 					TabPage.Controls.Add(label);
 
 					iTop += label.Height + 6;
 
-					if (bIsOxygenSensor)
+					if (bIsNotOxygenSensor)
 					{
 						TDisplayList displayList = new TDisplayList();
 
@@ -647,9 +647,9 @@ namespace Obbera.Modul.Obbera330.TabPages
 				AddText(page, m_device.GetSensorName(m_sensorCalData[i].CellType.ToString()), 0, top, colLeft);
 				top += 28;
 
-				bool bIsOxygenSensor = !m_sensorCalData[i].CellType.ToString().StartsWith("O2");
+				bool bIsNotOxygenSensor = !m_sensorCalData[i].CellType.ToString().StartsWith("O2");
 
-				if (bIsOxygenSensor)
+				if (bIsNotOxygenSensor)
 				{
 					int iPosGap = 0;
 

@@ -212,12 +212,12 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
                 {
                     // Calibrations[0] is shown as the calibration date, but only when it is later
                     // than 1 January 2010; older or default dates are skipped.
-                    DateTime nextCalDate = pSensorCalData.Calibrations[0].Date;
-                    if (nextCalDate > new DateTime(2010,1,1))
+                    DateTime calibrationDate = pSensorCalData.Calibrations[0].Date;
+                    if (calibrationDate > new DateTime(2010,1,1))
                     {
                         AddText(Page, Localize.GetText(m_rm, "Label.CalibrationDate.Text"),
                                 0, fY, fColumnWidth);
-                        AddText(Page, nextCalDate.ToString("d"), fColumnWidth,
+                        AddText(Page, calibrationDate.ToString("d"), fColumnWidth,
                                 fY, Page.Width - fColumnWidth - 20);
                         fY += ONE_LINE_HEIGHT;
 

@@ -141,12 +141,12 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 			int anchor_y = 4;
 			int anchor_x = 10;
 			int delta = 8;
-			TLabel temp = new TLabel();
+			TLabel labelState = new TLabel();
 
-			temp.Left = anchor_x;
-			temp.Top = anchor_y + 15;
-			temp.Text = Localize.GetText(m_rm, "Label.State.Text");
-			m_panel.Controls.Add(temp);
+			labelState.Left = anchor_x;
+			labelState.Top = anchor_y + 15;
+			labelState.Text = Localize.GetText(m_rm, "Label.State.Text");
+			m_panel.Controls.Add(labelState);
 
 
 			m_labelStatusTrafficLight = new TLabel();
@@ -155,7 +155,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 			m_labelStatusTrafficLight.Image = bitmap;
 			m_labelStatusTrafficLight.AutoSize = false;
 			m_labelStatusTrafficLight.Top = anchor_y;
-			m_labelStatusTrafficLight.Left = temp.Right + 10;
+			m_labelStatusTrafficLight.Left = labelState.Right + 10;
 			m_panel.Controls.Add(m_labelStatusTrafficLight);
 
 			m_labelStatusMessageText = new TLabel();
@@ -166,7 +166,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 
 
 			TLabel labelSerialNumber = new TLabel();
-			labelSerialNumber.Left = temp.Left;
+			labelSerialNumber.Left = labelState.Left;
 			labelSerialNumber.Top = m_labelStatusTrafficLight.Bottom + 10;
 			labelSerialNumber.Text = Localize.GetText(m_rm, "Label.SerialNumber.Text");
 			m_panel.Controls.Add(labelSerialNumber);
@@ -566,7 +566,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 						{
 						dateLastRecal = calData.Calibrations[iRecalCount].Date;
 						}
-					if (m_sensor.CellType == CellTypes.RHTemp || (int)m_sensor.CellType == 0x0A072001)
+					if (m_sensor.CellType == CellTypes.RHTemp || m_sensor.CellType == CellTypes.CO2_Digital)
 						{
 						item.SubItems.Add(calData.Calibrations[iRecalCount].Soll.ToString("F2") + " %");
 						item.SubItems.Add(calData.Calibrations[iRecalCount].Ist.ToString("F2") + " %");
@@ -630,12 +630,12 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 
 			if (m_sensor.SensorType == SensorType2010.COMM)
 				{
-				RecalWizardCO2IR co2IrWizard = new RecalWizardCO2IR(m_sensor, this.m_sensorTypes, (ICalibratable)m_obbera350_2010);
+				RecalWizardCO2IR co2IrWizard = new RecalWizardCO2IR(m_sensor, this.m_sensorTypes, m_obbera350_2010);
 				co2IrWizard.ShowDialog();
 				}
 			else
 				{
-				Obbera.Modul.Instrument.RecalWizard recalWizard = new Obbera.Modul.Instrument.RecalWizard(m_sensor, this.m_sensorTypes, (ICalibratable)m_obbera350_2010);
+				Obbera.Modul.Instrument.RecalWizard recalWizard = new Obbera.Modul.Instrument.RecalWizard(m_sensor, this.m_sensorTypes, m_obbera350_2010);
 				recalWizard.ShowDialog();
 				}
 

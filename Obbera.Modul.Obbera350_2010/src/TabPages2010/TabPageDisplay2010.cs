@@ -85,11 +85,11 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
             m_listDisplay.AllowColumnReorder = false;
 
             m_listDisplay.Font = UIDefaults.DialogFont;
-            m_listDisplay.Columns.Add((string)Localize.GetText(m_rm, "Header.Channel.Text"),
+            m_listDisplay.Columns.Add(Localize.GetText(m_rm, "Header.Channel.Text"),
                 55, HorizontalAlignment.Left);
-            m_listDisplay.Columns.Add((string)Localize.GetText(m_rm, "Header.Value.Text"),
+            m_listDisplay.Columns.Add(Localize.GetText(m_rm, "Header.Value.Text"),
                 95, HorizontalAlignment.Left);
-            m_listDisplay.Columns.Add((string)Localize.GetText(m_rm, "Header.Unit.Text"),
+            m_listDisplay.Columns.Add(Localize.GetText(m_rm, "Header.Unit.Text"),
                 95, HorizontalAlignment.Left);
 
             m_listDisplay.Left = 10;
@@ -333,7 +333,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
                     string ident = m_userViews[i].strViewIdent;
 
                     listViewItem.SubItems.Add(Unicode.VisibleChars(ident));
-                    listViewItem.SubItems.Add(Device.GetUnitName350((int)(uint)(m_userViews[i].unit)));
+                    listViewItem.SubItems.Add(Device.GetUnitName350((int)(m_userViews[i].unit)));
                 }
 
                 m_listDisplay.Items.Add(listViewItem);
@@ -591,7 +591,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
             //Fill comboboxunit
             for (int i = 0; i < m_identInfos[nSelectedIdent - 1].units.Length; i++)
             {
-                m_comboUnit.Items.Add(Device.GetUnitName350((int)(uint)(m_identInfos[nSelectedIdent - 1].units[i])));
+                m_comboUnit.Items.Add(Device.GetUnitName350((int)(m_identInfos[nSelectedIdent - 1].units[i])));
             }
             //activate combobox & index
             switch(m_identInfos[nSelectedIdent - 1].units.Length)

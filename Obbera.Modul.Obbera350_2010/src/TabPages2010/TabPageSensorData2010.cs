@@ -160,8 +160,8 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 			// Number -1 marks a box with no sensor after disconnect.
 			emptySensor.Number = -1;
 
-			foreach (SensorGroupBox boy in m_groupSlots) {
-				boy.Sensor = emptySensor;				
+			foreach (SensorGroupBox box in m_groupSlots) {
+				box.Sensor = emptySensor;				
 			}
 		}
 		
@@ -217,7 +217,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 			
 			foreach (SensorGroupBox box in m_groupSlots) {
 				// A cell type of 0 counts as an empty slot and is left out of the report.
-				if (box.Sensor.CellType != 0) {
+				if (box.Sensor.CellType != CellTypes.NIL) {
 					mySensors.Add(box.Sensor, m_device.GetCalibrationData(box.Sensor.CellType));
 				}
 			}
