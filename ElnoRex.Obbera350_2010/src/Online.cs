@@ -545,9 +545,7 @@ namespace ElnoRex.Obbera350_2010
                             if (status.dwMaxValue > 0)
                                 passedPercentages.Add((((status.dwMaxValue - status.dwCurrentValue) * 100) / status.dwMaxValue));
                         }
-                        else if (statusBox == StatusBox.FreshAir)
-                            bResult = bResult && true;
-                        else if (statusBox != StatusBox.Measuring)
+                        else if (statusBox != StatusBox.Measuring && statusBox != StatusBox.FreshAir)
                         {
                             bResult = false;
                             m_settings.Action = E_MEAS_ACTION.MEAS_START;

@@ -247,7 +247,7 @@ namespace Obbera.Modul.Obbera350_2010.TabPages2010
 			m_upDownCutOffLevel.ValueChanged += new EventHandler(OnCutOffValueChanged);
 			// Keystrokes go through the same handler as value changes, so they respect the
 			// m_bIsFilled guard and set IsCutOffDirty.
-			m_upDownCutOffLevel.KeyPress += delegate(object s, KeyPressEventArgs ke) { OnCutOffValueChanged(s, ke); };
+			m_upDownCutOffLevel.KeyPress += new KeyPressEventHandler(OnCutOffValueChanged);
 			m_upDownCutOffLevel.Hide();
 			m_panel.Controls.Add(m_upDownCutOffLevel);
 
