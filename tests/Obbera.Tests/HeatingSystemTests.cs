@@ -142,20 +142,7 @@ namespace Obbera.Tests
           InsertSystem(database, customerID, "SystemIDShown", "17", "Identifier", "Keller", "BoilerManufacturer", "Buderus", "NozzleSize", "0.60", "AbsPressure", "950.0000");
           OpenMask(window);
 
-          // The dialog lists the stored systems; the first is chosen and OK clicked.
-          Timer timer = new Timer { Interval = 50 };
-          timer.Tick += (sender, e) =>
-          {
-            SearchLocationDialog dialog = Application.OpenForms.OfType<SearchLocationDialog>().FirstOrDefault();
-            if (null == dialog)
-              return;
-            timer.Stop();
-            All<TDataList>(dialog).Single().Items[0].Selected = true;
-            All<TButtonX>(dialog).Single(b => b.Text == "OK").PerformClick();
-          };
-          timer.Start();
-          Click(window, "Copy from");
-          timer.Dispose();
+          ChooseTheFirstListed(() => Click(window, "Copy from"));
 
           Enter(window, "SystemIDShown", "18");
           Click(window, "Apply");
@@ -163,6 +150,31 @@ namespace Obbera.Tests
           // The stored hPa are shown in the user's unit (Pa) and stored back unchanged.
           Assert.Equal(new[] { "17|Keller|Buderus|0.60|950.0000", "18||Buderus|0.60|950.0000" },
             Query(database, "SELECT SystemIDShown, Identifier, BoilerManufacturer, NozzleSize, AbsPressure FROM System ORDER BY SystemIDShown"));
+        }
+      }
+    }
+
+    [Fact]
+    public void ACondensateSystemEditedAfterACopyIsSavedUnderItsOwnShownID()
+    {
+      using (TestEnvironment env = new TestEnvironment())
+      {
+        Database database = env.OpenDatabase();
+        string customerID;
+        using (MainWindow window = Start(env, database, out customerID, ProgramType.Condensate))
+        {
+          InsertSystem(database, customerID, "SystemIDShown", "17", "BoilerManufacturer", "Buderus");
+          OpenMask(window);
+          Enter(window, "SystemIDShown", "18");
+          Click(window, "Apply");
+          Assert.Empty(env.Messages);
+
+          // The new system opens for editing; the copy leaves its shown ID as it is.
+          OpenMask(window);
+          ChooseTheFirstListed(() => Click(window, "Copy from"));
+          Click(window, "Apply");
+          Assert.Empty(env.Messages);
+          Assert.Equal(new[] { "17|Buderus", "18|Buderus" }, Query(database, "SELECT SystemIDShown, BoilerManufacturer FROM System ORDER BY SystemIDShown"));
         }
       }
     }

@@ -222,20 +222,7 @@ namespace Obbera.Tests
       Start(ProgramType.EasyHeat, 3304);
       WaitForList(2);
       List().Items[0].Checked = List().Items[1].Checked = true;
-      using (Timer timer = new Timer { Interval = 50 })
-      {
-        timer.Tick += (sender, e) =>
-        {
-          SearchLocationDialog dialog = Application.OpenForms.OfType<SearchLocationDialog>().FirstOrDefault();
-          if (null == dialog)
-            return;
-          timer.Stop();
-          All<TDataList>(dialog).Single().Items[0].Selected = true;
-          All<TButtonX>(dialog).Single(b => b.Text == "OK").PerformClick();
-        };
-        timer.Start();
-        Click("Save as location");
-      }
+      ChooseTheFirstListed(() => Click("Save as location"));
       Assert.True(WaitFor(() => List().Items.Cast<ListViewItem>().All(i => i.SubItems[16].Text == "Read"), 10000));
       Assert.Equal(new[] { system.GetField("SystemID"), system.GetField("SystemID") }, Query(database, "SELECT SystemID FROM Measurement"));
       Assert.Single(Query(database, "SELECT * FROM System"));

@@ -5,7 +5,9 @@ using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using DalmeRex;
+using Obbera.UI.Controls;
 using Obbera.UI.Errors;
+using Obbera.UI.Forms;
 
 // Error.Show is one static hook: tests that answer message boxes must not run at the same time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -51,6 +53,25 @@ namespace Obbera.Tests
         System.Threading.Thread.Sleep(20);
       }
       return condition();
+    }
+
+    // The action opens the search dialog; its first row is chosen and OK clicked.
+    public static void ChooseTheFirstListed(Action open)
+    {
+      using (Timer timer = new Timer { Interval = 50 })
+      {
+        timer.Tick += (sender, e) =>
+        {
+          SearchLocationDialog dialog = Application.OpenForms.OfType<SearchLocationDialog>().FirstOrDefault();
+          if (null == dialog)
+            return;
+          timer.Stop();
+          All<TDataList>(dialog).Single().Items[0].Selected = true;
+          All<Button>(dialog).Single(b => b.Text == "OK").PerformClick();
+        };
+        timer.Start();
+        open();
+      }
     }
 
     // The controls of that type in the control, at any depth.

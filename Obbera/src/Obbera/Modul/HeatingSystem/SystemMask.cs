@@ -887,7 +887,9 @@ namespace Obbera.Modul.HeatingSystem
 		private void SetCrossSectionDataOnUI(FieldList systemFieldList)
 		{
 			string strCrossSectionfType = systemFieldList.GetField("CrossSectionType");
-			m_strSystemIdShownOld = systemFieldList.GetField("SystemIDShown");
+			// The copy action hands in a list without the shown ID; the record's own one stays.
+			if (systemFieldList.IsAvailable("SystemIDShown"))
+				m_strSystemIdShownOld = systemFieldList.GetField("SystemIDShown");
 
 			float fCrossDimA = 0.5f;
 			float fCrossDimB = 0.5f;
