@@ -54,8 +54,8 @@ namespace ElnoRex.Obbera350_2010
 		}
 
 		/// <summary>
-		/// Converts a pressure to hPa. Unknown units produce no warning and fall back to 920 psi
-		/// converted to hPa instead of 0.
+		/// Converts a pressure to hPa. Unknown units fall back to 920 mbar instead of 0, with a
+		/// warning.
 		/// </summary>
 		public float GetHectoPascalValue(TMEASVALUE tmeasValue)
 		{
@@ -94,8 +94,17 @@ namespace ElnoRex.Obbera350_2010
 					fValueISO = UnitConv.UserToISO(tmeasValue.Value.fValue, ConverterUnits.Pressure_InchMercury);
 					break;
 
+				case Einheit.g14BI_U_kgcm2:
+					fValueISO = UnitConv.UserToISO(tmeasValue.Value.fValue, ConverterUnits.Pressure_KgcSquare);
+					break;
+
+				case Einheit.g14BI_U_mmHg:
+					fValueISO = UnitConv.UserToISO(tmeasValue.Value.fValue, ConverterUnits.Pressure_Millimeter_Mercury);
+					break;
+
 				default:
-					fValueISO = UnitConv.UserToISO((float)920, ConverterUnits.Pressure_PSI);
+					fValueISO = UnitConv.UserToISO((float)920, ConverterUnits.Pressure_MBar);
+					DefaultValueUsed(tmeasValue, fValueISO, "GetHectoPascalValue");
 					break;
 			}
 
@@ -212,7 +221,6 @@ namespace ElnoRex.Obbera350_2010
 			tmeasValue = new TMEASVALUE();
 			tmeasValue.wUnit = defaultMeasValue.wUnit;
 			tmeasValue.byExp = defaultMeasValue.byExp;
-			// kgcm2 and mmHg can be written here although GetHectoPascalValue cannot read them.
 			switch ((Einheit)defaultMeasValue.wUnit)
 			{
 				case Einheit.g14BI_U_mbar:

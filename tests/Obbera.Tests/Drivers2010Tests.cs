@@ -230,6 +230,9 @@ namespace Obbera.Tests
       UnitConverter3502010 converter = new UnitConverter3502010(null);
       TMEASVALUE kcmil = new TMEASVALUE { wUnit = (ushort)Einheit.g14BI_U_Area_kcmil };
       Assert.Equal(0.002f, converter.GetSquareMeterValue(converter.GetCustomArea(0.002f, kcmil)), 5);
+      // so is a pressure, in every unit the converter writes
+      foreach (Einheit pressureUnit in new[] { Einheit.g14BI_U_kgcm2, Einheit.g14BI_U_mmHg })
+        Assert.Equal(950f, converter.GetHectoPascalValue(converter.GetCustomPressure(950f, new TMEASVALUE { wUnit = (ushort)pressureUnit })), 2);
     }
   }
 }
