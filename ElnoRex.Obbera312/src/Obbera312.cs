@@ -308,6 +308,10 @@ namespace ElnoRex.Obbera312
 						byRequest[i + 1] = byItemStart3[i];
 					}
 					byte[] byResponse = m_obberaProtokoll.TransceiveData(byRequest, byRequest.Length);
+					if (byResponse == null)
+					{
+						ThrowError(DeviceError.DEVICE_NO_RESPONSE);
+					}
 					DumpBuffer(byResponse);
 					// The first byte tells the record layout apart. 0x06 is a single-point record
 					// whose mode is at byte 23, and 0x07 is a two-point record whose mode is at
@@ -341,7 +345,7 @@ namespace ElnoRex.Obbera312
 					DateTime t1 = LongToDateTime(BitConverter.ToUInt32(bb, 19));
 					int iCycle = BitConverter.ToInt32(bb, 23);
 					int iCnt = BitConverter.ToInt32(bb, 27);
-					DateTime t2 = t1.AddMilliseconds(iCycle * (iCnt - 1));
+					DateTime t2 = t1.AddMilliseconds((double)iCycle * (iCnt - 1));
 					LocationDescr locDescr = new LocationDescr();
 					locDescr.strFolder = "NOFOLDER";
 					locDescr.strLocation = strLocation;
@@ -797,9 +801,8 @@ namespace ElnoRex.Obbera312
 				int iCount = BitConverter.ToInt32(byItemReport, 27);
 				int iChCount = BitConverter.ToInt16(byItemReport, 31);
 				DateTime t1 = LongToDateTime(BitConverter.ToUInt32(byItemReport, 19));
-				// The product is computed in int milliseconds. A count of 0 gives −cycle, so the
-				// end time lies before the start.
-				DateTime t2 = t1.AddMilliseconds(iCycle * (iCount - 1));
+				// A count of 0 gives −cycle, so the end time lies before the start.
+				DateTime t2 = t1.AddMilliseconds((double)iCycle * (iCount - 1));
 				xml.WriteElementString("Instrument", "obbera 312-4");
 				xml.WriteElementString("SerialNumber", SerialNumber);
 				xml.WriteElementString("FirmwareVersion", FirmwareVersion);
@@ -829,6 +832,10 @@ namespace ElnoRex.Obbera312
 						byOpenCommand[i + 1] = byStorageKey[i];
 					}
 					byte[] byOpen = m_obberaProtokoll.TransceiveData(byOpenCommand, byOpenCommand.Length);
+					if (byOpen == null)
+					{
+						ThrowError(DeviceError.DEVICE_NO_RESPONSE);
+					}
 					// A leak-test header is written only for the single-point layout (0x06). Times
 					// at offsets 3 and 7 arrive in ms and are exported in whole seconds.
 					if (byOpen[0] == 0x06)
@@ -1067,7 +1074,7 @@ namespace ElnoRex.Obbera312
 					for(int iElement = 0; iElement < iElementsInThisRequest; iElement++)
 					{
 						int iMessNr = i + iElement + 1;
-						DateTime tMess = t1.AddMilliseconds(iCycle * (i + iElement));
+						DateTime tMess = t1.AddMilliseconds((double)iCycle * (i + iElement));
 						
 						int iInc = 0;
 						float fAltValue = 0f;

@@ -1878,6 +1878,8 @@ namespace ElnoRex.Obbera330
 				if ( bConnected == false )
 					ThrowError( DeviceError.CannotOpenComPort );
 
+				m_bProtocolsLoaded = false;
+
 				byte[] deletememoryCommand = new byte[2];
 				deletememoryCommand[0] = OP_MEMORY;
 				deletememoryCommand[1] = (byte)0x0d;
@@ -4388,7 +4390,7 @@ namespace ElnoRex.Obbera330
 						m_ViewIDeals[id].viewIdent = (ViewIdent)uiViewIdent;
 						m_ViewIDeals[id].strViewIdent = GetIdentName330( (Int32)uiViewIdent );
 						m_ViewIDeals[id].byIdent = pAllIds[12*i+4];
-						m_ViewIDeals[id].units = null;
+						m_ViewIDeals[id].units = GetViewUnits( (ViewIdent)uiViewIdent );
 
 						id++;
 					}

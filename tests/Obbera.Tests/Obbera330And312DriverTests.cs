@@ -316,6 +316,19 @@ namespace Obbera.Tests
     }
 
     [Fact]
+    public void TheTemperaturesOfA330AreRelatedToEachOther()
+    {
+      Instrument("a330.ini", Device330 + "[fuel]\nid=0\nname=Oil\n[location]\nname=BOILER\n" +
+        "[protocol]\nlocation=BOILER\nstart=2024-03-01 10:00:00\ninterval=1000\ntype=0\n" +
+        "ch1=0x0100,1,255,T flue,°C\nch2=0x0200,131,0,CO,ppm\nch3=0x0101,2,255,T air,°F\nr1=120.5;15;68\n");
+      using (Obbera330 obbera = Connect330(12345))
+      {
+        Assert.Equal(new uint[] { 0x0100, 0x0101 }, obbera.GetRelatedIdents(0x0101));
+        Assert.Empty(obbera.GetRelatedIdents(0x0200));
+      }
+    }
+
+    [Fact]
     public void FuelsOfA335AreListedAndChanged()
     {
       string path = Instrument("a335.ini", Device335 + "[fuel]\nid=2\nname=Natural gas\nco2max=11.7\n[fuel]\nid=30\nname=User 1\nco2max=15\nuser=1\n");
@@ -345,6 +358,7 @@ namespace Obbera.Tests
         obbera.SynchronizeTime();
         Assert.InRange(obbera.DateTime, DateTime.Now.AddSeconds(-5), DateTime.Now.AddSeconds(5));
 
+        Assert.Equal(2, obbera.Protocols.Count);
         obbera.DeleteMemory();
         Assert.Empty(obbera.GetAllLocations());
         Assert.Empty(obbera.Protocols);
@@ -387,6 +401,19 @@ namespace Obbera.Tests
         Assert.Empty(obbera.Protocols);
       }
       Assert.DoesNotContain("[protocol]", File.ReadAllText(path));
+
+      // An hourly log of a month ends more than 2^31 ms after its start.
+      Instrument("b312.ini", Device312 + "[location]\nname=HOUSE\n[protocol]\nlocation=HOUSE\nstart=2024-05-01 12:00:00\ncycle=3600000\nch1=0x3E,254\n" +
+        string.Concat(Enumerable.Range(1, 720).Select(i => "r" + i + "=1.5\n")));
+      using (Obbera312 obbera = Connect312(64))
+      {
+        Protocol protocol = obbera.Protocols.Cast<Protocol>().Single();
+        Assert.Equal(new DateTime(2024, 5, 31, 11, 0, 0), protocol.EndTime);
+        XmlDocument xml = new XmlDocument();
+        xml.LoadXml(obbera.ReadProtocol(protocol));
+        Assert.Equal("05/31/2024 11:00:00", xml.DocumentElement.SelectSingleNode("EndTime").InnerText);
+        Assert.Equal("05/31/2024 11:00:00", xml.DocumentElement.SelectSingleNode("M720/Time").InnerText);
+      }
     }
 
     [Fact]
