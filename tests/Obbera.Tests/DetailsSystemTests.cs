@@ -84,24 +84,6 @@ namespace Obbera.Tests
       Application.DoEvents();
     }
 
-    // Clicks OK in the first dialog of that type that opens while the action runs.
-    private static void WithDialog<T>(Action action) where T : Form
-    {
-      using (Timer timer = new Timer { Interval = 50 })
-      {
-        timer.Tick += (sender, e) =>
-        {
-          T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
-          if (null == dialog)
-            return;
-          timer.Stop();
-          All<TButtonX>(dialog).Single(b => b.Text == "OK").PerformClick();
-        };
-        timer.Start();
-        action();
-      }
-    }
-
     [Fact]
     public void TheDetailsShowTheStoredValuesInThePreferredUnitsAndTheTasksAndMeasurements()
     {

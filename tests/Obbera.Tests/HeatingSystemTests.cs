@@ -142,7 +142,7 @@ namespace Obbera.Tests
           InsertSystem(database, customerID, "SystemIDShown", "17", "Identifier", "Keller", "BoilerManufacturer", "Buderus", "NozzleSize", "0.60", "AbsPressure", "950.0000");
           OpenMask(window);
 
-          ChooseTheFirstListed(() => Click(window, "Copy from"));
+          WithDialog<SearchLocationDialog>(() => Click(window, "Copy from"), ChooseTheFirstListed);
 
           Enter(window, "SystemIDShown", "18");
           Click(window, "Apply");
@@ -171,7 +171,7 @@ namespace Obbera.Tests
 
           // The new system opens for editing; the copy leaves its shown ID as it is.
           OpenMask(window);
-          ChooseTheFirstListed(() => Click(window, "Copy from"));
+          WithDialog<SearchLocationDialog>(() => Click(window, "Copy from"), ChooseTheFirstListed);
           Click(window, "Apply");
           Assert.Empty(env.Messages);
           Assert.Equal(new[] { "17|Buderus", "18|Buderus" }, Query(database, "SELECT SystemIDShown, BoilerManufacturer FROM System ORDER BY SystemIDShown"));

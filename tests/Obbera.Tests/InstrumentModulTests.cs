@@ -222,7 +222,7 @@ namespace Obbera.Tests
       Start(ProgramType.EasyHeat, 3304);
       WaitForList(2);
       List().Items[0].Checked = List().Items[1].Checked = true;
-      ChooseTheFirstListed(() => Click("Save as location"));
+      WithDialog<SearchLocationDialog>(() => Click("Save as location"), ChooseTheFirstListed);
       Assert.True(WaitFor(() => List().Items.Cast<ListViewItem>().All(i => i.SubItems[16].Text == "Read"), 10000));
       Assert.Equal(new[] { system.GetField("SystemID"), system.GetField("SystemID") }, Query(database, "SELECT SystemID FROM Measurement"));
       Assert.Single(Query(database, "SELECT * FROM System"));
@@ -389,20 +389,7 @@ namespace Obbera.Tests
       Database database = StoreSystems("Coal");
       Start(ProgramType.Professional, 3303);
       WaitForDeviceList(0);
-      using (Timer timer = new Timer { Interval = 50 })
-      {
-        timer.Tick += (sender, e) =>
-        {
-          SelectFromListDialog dialog = Application.OpenForms.OfType<SelectFromListDialog>().FirstOrDefault();
-          if (null == dialog)
-            return;
-          timer.Stop();
-          All<ListBox>(dialog).Single().SelectedItem = "Oil";
-          All<TButtonX>(dialog).Single(b => b.Text == "OK").PerformClick();
-        };
-        timer.Start();
-        AddLocations("SMITH");
-      }
+      WithDialog<SelectFromListDialog>(() => AddLocations("SMITH"), dialog => All<ListBox>(dialog).Single().SelectedItem = "Oil");
       Assert.Contains("name=HEATER", State("t330.ini"));
       Assert.Contains("Store the chosen fuel in the system too?", m_env.Messages);
       Assert.Equal(new[] { "Coal", "Coal", "Oil" }, Query(database, "SELECT FurnaceFuel FROM System ORDER BY FurnaceFuel"));

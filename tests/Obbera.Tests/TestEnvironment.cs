@@ -55,23 +55,30 @@ namespace Obbera.Tests
       return condition();
     }
 
-    // The action opens the search dialog; its first row is chosen and OK clicked.
-    public static void ChooseTheFirstListed(Action open)
+    // Clicks OK in the first dialog of that type that opens while the action runs, after the
+    // choice (if any) is made in it.
+    public static void WithDialog<T>(Action action, Action<T> choose = null) where T : Form
     {
       using (Timer timer = new Timer { Interval = 50 })
       {
         timer.Tick += (sender, e) =>
         {
-          SearchLocationDialog dialog = Application.OpenForms.OfType<SearchLocationDialog>().FirstOrDefault();
+          T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
           if (null == dialog)
             return;
           timer.Stop();
-          All<TDataList>(dialog).Single().Items[0].Selected = true;
-          All<Button>(dialog).Single(b => b.Text == "OK").PerformClick();
+          choose?.Invoke(dialog);
+          All<TButtonX>(dialog).Single(b => b.Text == "OK").PerformClick();
         };
         timer.Start();
-        open();
+        action();
       }
+    }
+
+    // The search dialog's first row.
+    public static void ChooseTheFirstListed(SearchLocationDialog dialog)
+    {
+      All<TDataList>(dialog).Single().Items[0].Selected = true;
     }
 
     // The controls of that type in the control, at any depth.
